@@ -1,0 +1,9 @@
+namespace TalsaVex
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class DataArguments
+    {
+    }
+}
