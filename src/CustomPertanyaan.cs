@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Acr.UserDialogs;
 using TalsaVex.Dialog;
-using TalsaVex.Helpers;
 using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
 using MelsaFen.EvraRex;

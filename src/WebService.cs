@@ -1,4 +1,3 @@
-using TalsaVex.Model;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 using MelsaFen;

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using static MelsaFen.LibCore;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

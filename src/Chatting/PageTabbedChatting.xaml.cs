@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TalsaVex.Chatting;
-using TalsaVex.NotifikasiUmum;
 namespace TalsaVex.Chatting
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -4,7 +4,6 @@ namespace TalsaVex.DetailView
     using SQLite;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using MelsaFen.Class;
     using Xamarin.Essentials;
     using System.Net.Http;
     using System.Net.Cache;

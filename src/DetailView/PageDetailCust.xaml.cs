@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using TalsaVex.Base;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 using MelsaFen;

@@ -4,9 +4,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
-using static TalsaVex.PageUmum.DoubleclickEventGesture;
 using Acr.UserDialogs;
-using static TalsaVex.PageUmum.TapGestureTestForm;
 using TalsaVex.Dialog;
 
 namespace TalsaVex.DetailView

@@ -1,6 +1,3 @@
-using CustomControl;
-using TalsaVex.Model;
-using MelsaFen.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;

@@ -20,7 +20,6 @@ using System.Linq;
 using Android.Content;
 using TalsaVex.Droid;
 using TalsaVex;
-using MelsaFen.Views;
 
 namespace TalsaVex.Droid
 {

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static TalsaVex.Utils.Global;
 
 namespace TalsaVex.MainHome
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using TalsaVex.Service.Respons;
-using TalsaVex.Service.Viewmodel;
 using TalsaVex.Utils;
-using MelsaFen.Service.Api;
 using Xamarin.Forms;
 
 namespace TalsaVex.MainView

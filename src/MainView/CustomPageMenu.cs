@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using TalsaVex.Service.Respons;
-using TalsaVex.Service.Viewmodel;
-using MelsaFen.Service.Api;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;

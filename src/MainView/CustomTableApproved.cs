@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms.Xaml;
 using TalsaVex.Helper;
 using System.Linq;
-using TalsaVex.Command;
 using System.Runtime.CompilerServices;
 using TalsaVex.Models;
 using Xamarin.Essentials;

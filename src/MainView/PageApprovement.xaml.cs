@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
 using TalsaVex.Models;
-using TalsaVex.Service.database;
-using TalsaVex.Service.Request;
 using TalsaVex.Service.Respons;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using TalsaVex.DataType;
 using TalsaVex.DetailView;
 using TalsaVex.Service.Respons;
 using MelsaFen;

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using TalsaVex.Antarmuka.Absen;
 using TalsaVex.Helper;
 using TalsaVex.Utils;
 using MelsaFen;

@@ -3,7 +3,6 @@ using MelsaFen.EvraRex;
 using System.Timers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using MelsaFen.Class;
 using System.IO.Compression;
 using Xamarin.Essentials;
 

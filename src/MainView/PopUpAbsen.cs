@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using TalsaVex.Helper;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using TalsaVex.Connection;
 using System.Net.Http;
 using Acr.UserDialogs;
 using Newtonsoft.Json;

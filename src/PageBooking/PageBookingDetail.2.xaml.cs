@@ -2,7 +2,6 @@ using Acr.UserDialogs;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 using MelsaFen;
-using MelsaFen.Model;
 using MelsaFen.EvraRex;
 using System;
 using System.Collections.Generic;

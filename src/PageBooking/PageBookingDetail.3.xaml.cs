@@ -5,12 +5,9 @@ using System.Linq;
 using Acr.UserDialogs;
 
 using TalsaVex.Dialog;
-using TalsaVex.FunctionChk;
 using TalsaVex.PageBooking;
-using TalsaVex.PageClose;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
-using TalsaVex.Tables;
 
 using MelsaFen;
 

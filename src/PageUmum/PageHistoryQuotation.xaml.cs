@@ -1,5 +1,4 @@
 using TalsaVex.Service;
-using TalsaVex.Service.Interface;
 using TalsaVex.Service.Respons;
 using Newtonsoft.Json;
 using System;

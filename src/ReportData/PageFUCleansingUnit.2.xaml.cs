@@ -1,4 +1,3 @@
-using TalsaVex.Config;
 using TalsaVex.Utils;
 using Rg.Plugins.Popup.Services;
 using SuaveControls.MaterialForms;

@@ -2,16 +2,8 @@ using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Android.Content.ClipData;
-using static Android.Renderscripts.Sampler;
-using AndroidX.Lifecycle;
-using TalsaVex.ViewModels;
 using static SQLite.SQLite3;
 using TalsaVex.Models;
-using TalsaVex.MasterData;
-using TalsaVex.ReportData.ChekList;
-using TalsaVex.OnTaskData;
-using TalsaVex.Repository;
 using Acr.UserDialogs;
 
 namespace TalsaVex.ReportData

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
-using MelsaFen.App;
+using static MelsaFen.App;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

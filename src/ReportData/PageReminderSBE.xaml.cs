@@ -7,7 +7,7 @@ using TalsaVex.Dialog;
 using TalsaVex.PageBooking;
 using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
-using MelsaFen.App;
+using static MelsaFen.App;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

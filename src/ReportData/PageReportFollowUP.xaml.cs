@@ -4,7 +4,6 @@ using Acr.UserDialogs;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 using MelsaFen;
-using MelsaFen.Constants;
 using MelsaFen.EvraRex;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -8,7 +8,7 @@ using TalsaVex.PageBooking;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
-using MelsaFen.App;
+using static MelsaFen.App;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;

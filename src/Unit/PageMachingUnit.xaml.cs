@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using Android.Util;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 using TalsaVex.Utils;

@@ -1,10 +1,7 @@
 using Acr.UserDialogs;
 using TalsaVex.Service;
-using TalsaVex.ServiceList;
 using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
-using MelsaFen.LocalItems;
-using MelsaFen.Locals.ResponseList;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

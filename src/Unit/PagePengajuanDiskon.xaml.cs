@@ -7,16 +7,13 @@ using System.Threading.Tasks;
 using TalsaVex.Unit;
 using Acr.UserDialogs;
 using TalsaVex.Service.Respons;
-using TalsaVex.MasterData;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using MelsaFen.Unit;
 using TalsaVex.DetailView;
 using Plugin.CurrentActivity;
 using TalsaVex.Utils;
 using TalsaVex.ReportData;
 using TalsaVex.Service;
-using TalsaVex.ClassDef;
 using Rg.Plugins.Popup.Extensions;
 
 namespace TalsaVex.Unit

@@ -1,9 +1,7 @@
-using Android.Provider;
 using Xamarin.Forms;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using TalsaVex.Service.CodeWS;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Acr.UserDialogs;
@@ -11,7 +9,6 @@ using Acr.UserDialogs;
 using SQLite;
 using TalsaVex.Service.Respons;
 using TalsaVex.Dialog;
-using TalsaVex.MasterPage;
 using Rg.Plugins.Popup.Services;
 using TalsaVex.Utils;
 

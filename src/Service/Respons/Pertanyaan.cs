@@ -1,4 +1,3 @@
-using TalsaVex.View;
 using System;
 using System.Collections.Generic;
 
