@@ -7,11 +7,6 @@ namespace TalsaVex.MainView
 {
     public partial class Page_AddCust : ContentPage
     {
-        private Page_AddCust()
-        {
-            this.InitializeComponent();
-        }
-
         private static Page_AddCust _instance;
         /// <summary>
         /// Returns one shared page, so entered data and the visible step persist between visits. It
@@ -22,6 +17,8 @@ namespace TalsaVex.MainView
             if (_instance == null) _instance = new Page_AddCust();
             return _instance;
         }
+
+        public string Address { get; set; }
 
         private Page_AddCust(string address)
         {

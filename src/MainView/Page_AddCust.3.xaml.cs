@@ -8,7 +8,6 @@ using Xamarin.Essentials;
 
 namespace TalsaVex.MainView
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Page_AddCust : ContentPage
     {
         /// <summary>
