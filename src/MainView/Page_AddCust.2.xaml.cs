@@ -227,6 +227,7 @@ namespace TalsaVex.MainView
                 HasUnevenRows = true,
                 SelectionMode = ListViewSelectionMode.None
             };
+            listVjawaban.ItemTemplate = TemplateJawaban();
 
             entryCatatanCust = CreateEntry("Catatan Customer");
 

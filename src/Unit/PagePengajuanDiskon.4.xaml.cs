@@ -24,7 +24,6 @@ using ListView = Xamarin.Forms.ListView;
 
 namespace TalsaVex.Unit
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PagePengajuanDiskon : ContentPage
     {
         public PagePengajuanDiskon()
@@ -34,21 +33,6 @@ namespace TalsaVex.Unit
 
         bool check = true, check_list = true;
         Color batasBawah = Color.FromHex("#05b9d3"), batasAtas = Color.FromHex("#f66734");  
-        private void OnBtnAddUnit_Clicked(object sender, EventArgs e)
-        {
-            layoutLastUnit.Children.Add(new CustomPertanyaan());
-        }
-
-        private void OnButtonBackSoal_Clicked(object sender, EventArgs e)
-        {
-            layoutFrameLastUnit.IsVisible = false;
-        }
-
-        private void OnButtonNextSoal_Clicked(object sender, EventArgs e)
-        {
-            layoutFrameLastUnit.IsVisible = true;
-        }
-
         private StackLayout layoutMenu;
         private StackLayout layoutListMenu;
         private async void btnAction_Clicked(object sender, EventArgs e)
@@ -67,6 +51,7 @@ namespace TalsaVex.Unit
         }
 
         bool globalCheckDiskon = false;
+#if FOREIGN_SIGNALR
         private async void btnAjukanSM_Clicked(object sender, EventArgs e)
         {
             List<Dictionary<string, double>> dataList = new List<Dictionary<string, double>>();
@@ -315,6 +300,7 @@ namespace TalsaVex.Unit
 
             }
         }
+#endif
          
         public class JsonResult
         {
@@ -364,6 +350,7 @@ namespace TalsaVex.Unit
             await Task.Delay(200);
         }
 
+#if FOREIGN_SIGNALR
         /// <summary>
         /// Recalculates the negotiated price from productCost and the approval limit, shows price
         /// and percentage, then sends the update. The grid is re-serialized first so
@@ -486,6 +473,7 @@ namespace TalsaVex.Unit
             // depends on the previous state.
             this.btnAction_Clicked(this, EventArgs.Empty);
         }
+#endif
 
         public class I
         {
@@ -509,6 +497,7 @@ namespace TalsaVex.Unit
         }
 
 
+#if FOREIGN_SIGNALR
         /// <summary>
         /// This requires dataJsonArray[0] to hold the grid JSON written just before the call. An
         /// empty array throws here.
@@ -599,6 +588,7 @@ namespace TalsaVex.Unit
 
 
         }
+#endif
 
         private void btnSendMessage_Clicked(object sender, EventArgs e)
         {
@@ -767,6 +757,7 @@ namespace TalsaVex.Unit
                 BackgroundColor = Color.Transparent,
                 HasUnevenRows = true
             };
+            listViewDataPengajuan.ItemTemplate = CreateTemplateDataPengajuan();
 
             StackLayout layoutHeader = new StackLayout
             {
