@@ -4,6 +4,42 @@ using SuaveControls.MaterialForms;
 namespace TalsaVex.MainView {
 
     public partial class PageAbsenPengajuanIzin : ContentPage {
+        private StackLayout layoutUtama;
+        private StackLayout layoutService;
+        private StackLayout slMasterData;
+        private StackLayout ldKeperluan;
+        private StackLayout ldTipe;
+        private StackLayout ldJumlahTipe;
+        private StackLayout ldNextTipe;
+        private StackLayout slAnggotaStaff;
+        private StackLayout slTanggalPengajuan;
+        private StackLayout pageAddTanggal;
+        private StackLayout pageInfo;
+        private Label labelKodeIzin;
+        private Label labelStatusIzin;
+        private Label lTipe;
+        private Label lJumlahTipe;
+        private Label lNextTipe;
+        private Label labelMessageInfo;
+        private Frame layoutMasterUpdate;
+        private Frame layoutMasterAdd;
+        private Frame layoutPeserta;
+        private Frame layoutTanggal;
+        private Frame frameAddTanggal;
+        private Picker pKeperluan;
+        private Picker pTipe;
+        private Picker pJumlahTipe;
+        private Picker pNextTipe;
+        private Button btnAddStaff;
+        private Button btnAddDate;
+        private Button btnSubmitAddTgl;
+        private Button btnBackInfo;
+        private MaterialButton btnBackIzin;
+        private MaterialButton btnSubmitIzin;
+        private DatePicker dpTglAwal;
+        private DatePicker dpTglAkhir;
+        private Entry edKeterangan;
+
         /// <summary>
         /// Builds all three layers in one grid; later children (info panel) draw over earlier ones.
         /// </summary>
