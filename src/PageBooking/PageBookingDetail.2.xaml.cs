@@ -1,6 +1,7 @@
 using Acr.UserDialogs;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
+using Respons = TalsaVex.Service.Respons;
 using MelsaFen;
 using MelsaFen.EvraRex;
 using System;
@@ -204,7 +205,7 @@ namespace TalsaVex.PageBooking
             Navigation.PushAsync(new PageServiceType(dataBooking, ListServiceType));
         }
 
-        private void radioAction_OnChangeSelected(object sender, Item e)
+        private void radioAction_OnChangeSelected(object sender, ItemModel e)
         {
             var radioButton = (RFRadioButton)sender;
             // The value held here replaces "SBE" when the selection is turned into a string.

@@ -10,6 +10,7 @@ using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 
 using MelsaFen;
+using EvraRex = MelsaFen.EvraRex;
 
 using Rg.Plugins.Popup.Services;
 
