@@ -11,6 +11,30 @@ namespace TalsaVex.ReportData
 {
     public partial class PageFUCleansingUnit : ContentPage
     {
+        private StackLayout pLoading;
+        private StackLayout pCreateFU;
+        private CustomForm validTelpn;
+        private CustomForm stTelpn;
+        private CustomForm stCust;
+        private MaterialButton buttonBackCreate;
+        private MaterialButton buttonNextCreate;
+        private StackLayout pTerhubungFU;
+        private CustomForm stBooking;
+        private CustomForm stTradeIn;
+        private CustomForm stBeliUnit;
+        private CustomForm stTestDrive;
+        private CustomForm stBookingOther;
+        private MaterialButton buttonBackTerhubung;
+        private MaterialButton buttonNextTerhubung;
+        private StackLayout pReviewFU;
+        private ListView listVjawaban;
+        private MaterialButton buttonBackReview;
+        private MaterialButton buttonNextReview;
+        private StackLayout pDetailFU;
+        private ListView listVDetail;
+        private MaterialButton buttonBackData;
+        private MaterialButton buttonNextData;
+
         /// <summary>
         /// Builds five stacked panels in one Grid; only the loading panel starts visible, others
         /// are shown later.
@@ -196,6 +220,24 @@ namespace TalsaVex.ReportData
             root.Children.Add(pDetailFU);
 
             Content = root;
+        }
+
+        /// <summary>
+        /// Template loaders of the two lists: each call builds a new row cell, the review rows as
+        /// CreateActionCell does and the result rows as CreateActionItemTemplate does.
+        /// </summary>
+        class gt
+        {
+            public object[] parentValues;
+            public PageFUCleansingUnit root;
+            public object LoadDataTemplate() => root.CreateActionCell();
+        }
+
+        class gu
+        {
+            public object[] parentValues;
+            public PageFUCleansingUnit root;
+            public object LoadDataTemplate() => root.CreateActionItemTemplate().CreateContent();
         }
     }
 }
