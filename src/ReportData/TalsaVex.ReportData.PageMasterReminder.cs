@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TalsaVex.ReportData
 {
-	[XamlFilePath ("ReportData/PageMasterReminder.xaml")]
 	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class PageMasterReminder : ContentPage
 	{
