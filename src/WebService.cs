@@ -16,12 +16,13 @@ namespace TalsaVex
 {
 	public class WebService
 	{
-		public const string BASEURL = "http://203.0.113.10/torlevex2internal";
-		public const string BASEURLDC = "http://192.168.100.2:8000";
-		public const string BASEURLMR = "http://192.168.100.89:9000";
+		public static readonly string BASEURL = Here("http://203.0.113.10/torlevex2internal");
+		public static readonly string BASEURLDC = Here("http://192.168.100.2:8000");
+		public static readonly string BASEURLMR = Here("http://192.168.100.89:9000");
 		public const string BASEURLDCV = "http://192.168.100.14:9000";
-		public const string BASEDOMAIN = "https://apps.retailer.example";
+		public static readonly string BASEDOMAIN = Here("https://apps.retailer.example");
 		public static string BASEURLLOKAL = WebService.BASEURLMR;
+		public static string Here(string url) => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TALSAVEX_SERVER")) ? url : System.Text.RegularExpressions.Regex.Replace(url, "^[a-z]+://[^/]+", Environment.GetEnvironmentVariable("TALSAVEX_SERVER").TrimEnd('/'));
 		public static bool IsDatacenter = false;
 
 		public const string TOKEN_KEY = "token";
@@ -178,7 +179,7 @@ namespace TalsaVex
 							{ QUERY_KEY, query},
 							{ QUERYTEMP_KEY, queryins},
 						};
-					var uri = action == 0?"http://203.0.113.10/torlevex2internal/db/select":"http://203.0.113.10/torlevex2internal/db/exec";
+					var uri = Here(action == 0?"http://203.0.113.10/torlevex2internal/db/select":"http://203.0.113.10/torlevex2internal/db/exec");
 					var httpClient = new HttpClient();
 					var jsonSettings = new JsonSerializerSettings()
 					{
@@ -554,7 +555,7 @@ namespace TalsaVex
 			{
 				if (ValidParams(parameters))
 				{
-					var domain = "http://retailer.example:9000";
+					var domain = Here("http://retailer.example:9000");
 					string uri = domain + "/apiLoad";
 					if (!isReportType)
 					{
@@ -666,7 +667,7 @@ namespace TalsaVex
 
 		public static string getURL(int action)
 		{
-			string uri = "http://203.0.113.10/torlevex2internal/db";
+			string uri = Here("http://203.0.113.10/torlevex2internal/db");
 			if (action == ACT_REPORT)
 			{
 				uri += "/report";
@@ -866,7 +867,7 @@ namespace TalsaVex
 			string result = "";
 			try
 			{
-				var tRequest = WebRequest.Create("https://fcm.googleapis.com/fcm/send");
+				var tRequest = WebRequest.Create(Here("https://fcm.googleapis.com/fcm/send"));
 				tRequest.Method = "post";
 
 				tRequest.Headers.Add(string.Format("Authorization: key={0}", "YOUR_FCM_SERVER_KEY"));

@@ -11,7 +11,7 @@ namespace TalsaVex.Helper
         /// <summary>
         /// Base address, joined in front of urlTorlevex.
         /// </summary>
-        public static string ipTorlevex = "http://203.0.113.10/";
+        public static string ipTorlevex = WebService.Here("http://203.0.113.10/");
         public static string urlTorlevex = "torlevex2internal/api/apiLoad/";
         public static string kodeAbsen = "KARYAWANABSENINSERT";
         public static double torlevexLat = -7.936436;

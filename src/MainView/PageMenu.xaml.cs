@@ -210,7 +210,7 @@ namespace TalsaVex.MainView
         public async Task LoadImageAsync()
         {
             // Definisikan URL gambar
-            string imageUrl = "http://203.0.113.10/admin/assets/SalesInfo/test.jpeg";
+            string imageUrl = WebService.Here("http://203.0.113.10/admin/assets/SalesInfo/test.jpeg");
 
             // Menggunakan HttpClient untuk mendapatkan gambar dari URL
             using (HttpClient httpClient = new HttpClient())
