@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using MelsaFen;
 using TalsaVex.Service;
 using TalsaVex.Service.Respons;
 using Xamarin.Essentials;
@@ -15,7 +16,7 @@ namespace TalsaVex
     /// Process-wide shared state: lookup lists loaded from the server, page-refresh flags and
     /// helpers. Every member is static, so any page can read or overwrite them.
     /// </summary>
-    public class StaticItems
+    public static class StaticItems
     {
         public static List<string> listKota = new List<string> {
             "Kab Bangkalan"
@@ -136,7 +137,7 @@ namespace TalsaVex
         /// </summary>
         /// <param name="kata"></param>
         /// <returns></returns>
-        public static bool CekNotEmpty(string kata)
+        public static bool CekNotEmpty(this string kata)
         {
             // A null, empty or all-space string gives false, so "   " counts as empty.
             return (!string.IsNullOrEmpty(kata) && !string.IsNullOrWhiteSpace(kata) && !kata.Replace(" ","").Equals("")) ? true : false;
@@ -343,7 +344,7 @@ namespace TalsaVex
         /// </summary>
         /// <param name="entrys"></param>
         /// <returns></returns>
-        public static bool CekEntrysNotEmpty(Entry[] entrys)
+        public static bool CekEntrysNotEmpty(params Entry[] entrys)
         {
             try
             {

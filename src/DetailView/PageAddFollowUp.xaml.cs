@@ -338,11 +338,11 @@ namespace TalsaVex.DetailView {
 					}
 					if (isSimpan) {
 						string anwser = "";
-						foreach (Pertanyaan data in Items_Review) {
+						foreach (Pertanyaan soal in Items_Review) {
 							// Builds "k1.j1,k2.j2": a comma only goes between pairs, so an empty
 							// review list sends an empty string. A null Kode or JawabanUser throws
 							// and ends the save silently.
-							anwser += (anwser.Equals("") ? "" : ",") + cekString(data.Kode) + "." + cekString(data.JawabanUser);
+							anwser += (anwser.Equals("") ? "" : ",") + cekString(soal.Kode) + "." + cekString(soal.JawabanUser);
 						}
 						// Defaults to today when no date is picked, formatted yyyy-MM-dd for the
 						// server.
@@ -355,7 +355,7 @@ namespace TalsaVex.DetailView {
 						Dictionary<string, string> param4 = new Dictionary<string, string>() {
 							{ "params[0]", kodePelanggan},
 							{ "params[1]", radioAction.TextSelected},
-							{ "params[2]", MelsaFen.StaticItems.CekPetik(entryKeterangan.Text)},
+							{ "params[2]", StaticItems.CekPetik(entryKeterangan.Text)},
 							{ "params[3]", MelsaFen.App.staffLogin.UserName},
 							{ "params[4]", kodenota},
 							{ "params[5]", janjiBayar},

@@ -47,7 +47,7 @@ namespace TalsaVex.MainHome
                 Text = "Detail",
                 BindingName = "Kode",
                 width = 100,
-                type = DataGridColumn.TablesType.Button,
+                type = TypeCell.Button,
                 Clicked = OnButtonDetailClicked
             };
 
@@ -60,7 +60,7 @@ namespace TalsaVex.MainHome
                     Text = "Note",
                     BindingName = "Kode",
                     width = 100,
-                    type = DataGridColumn.TablesType.Button,
+                    type = TypeCell.Button,
                     Clicked = actionNoteClick
                 };
             }

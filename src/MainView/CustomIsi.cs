@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
+using System.Threading.Tasks;
 using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
 using Xamarin.Forms;

@@ -276,7 +276,7 @@ namespace TalsaVex.ReportData
                 {
                     if (StaticItems.Items_ModulAkses.Count <= 0)
                     {
-                        bool Ada_Akses = await TalsaVex.Utils.MasterData.GetModulAkses();
+                        bool Ada_Akses = (await TalsaVex.Utils.MasterData.GetModulAkses()).Count > 0;
                     }
                 }
                 catch
