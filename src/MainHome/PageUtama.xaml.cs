@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using PagePenagihanCustomer = TalsaVex.MainView.PageJanjiTagih;
 
 namespace TalsaVex.MainHome
 {
