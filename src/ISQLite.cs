@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace TalsaVex
+{
+    public interface ISQLite
+    {
+        SQLiteConnection GetConnection();
+    }
+}
