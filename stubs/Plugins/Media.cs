@@ -79,7 +79,7 @@ namespace Plugin.Media
                     Log.Print(tag, "cancelled");
                     return null;
                 }
-                string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Pictures", directory ?? "");
+                string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Pictures", directory ?? "");
                 Directory.CreateDirectory(dir);
                 string ext = Path.GetExtension(source);
                 string name = "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss");
