@@ -29,7 +29,7 @@ namespace Rg.Plugins.Popup.Services
                     throw new InvalidOperationException("The page has been pushed already.");
                 Screen.Popups.Add(page);
             }
-            Screen.Refresh();
+            await Refresh();
             await page.AppearingAnimationBegin();
             await page.AppearingAnimationEnd();
         });
@@ -57,8 +57,27 @@ namespace Rg.Plugins.Popup.Services
             }
             await page.DisappearingAnimationBegin();
             lock (Screen.Popups) Screen.Popups.Remove(page);
-            Screen.Refresh();
+            await Refresh();
             await page.DisappearingAnimationEnd();
+        }
+
+        /// <summary>Refreshes the screen as its own piece of main-thread work, so that a push made
+        /// while the screen sends page events (an OnAppearing that opens a popup) is seen after them.</summary>
+        static Task Refresh()
+        {
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            MainLoop.Post(() =>
+            {
+                try
+                {
+                    Screen.Refresh();
+                }
+                finally
+                {
+                    done.SetResult(true);
+                }
+            });
+            return done.Task;
         }
 
         static Task OnMain(Func<Task> work)
