@@ -25,7 +25,6 @@ namespace Xamarin.Forms.Maps
         public override int GetHashCode() => HashCode.Combine(Latitude, Longitude);
         public static bool operator ==(Position a, Position b) => a.Equals(b);
         public static bool operator !=(Position a, Position b) => !a.Equals(b);
-        public override string ToString() => Latitude + "," + Longitude;
     }
 
     public readonly struct Distance
