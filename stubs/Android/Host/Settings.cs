@@ -9,6 +9,9 @@ namespace Android.Host
 {
     public static class Settings
     {
+        /// <summary>The installed app's package and version (as in src/Droid/AndroidManifest.xml).</summary>
+        public const string PackageName = "com.talsavex.droid", VersionName = "1.0";
+
         public static string DeviceId => Environment.GetEnvironmentVariable("TALSAVEX_DEVICE_ID") ?? "standin-device";
 
         /// <summary>The GPS fix ("lat,lon"), or null when TALSAVEX_GPS is unset (no fix).</summary>
