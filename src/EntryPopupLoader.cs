@@ -5,9 +5,9 @@ using Android.Content;
 using Android.Widget;
 using Android.Runtime;
 using Android.OS;
-using Android.Views.InputMethods;
-using Android.Text;
 using Android.Views;
+
+[assembly: Dependency(typeof(TalsaVex.EntryPopupLoader))]
 
 namespace TalsaVex
 {

@@ -17,15 +17,12 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Android.Util;
 using System.Linq;
-using Java.Util.Concurrent;
-using Android.Locations;
 using Android;
 using Android.App;
+using Activity = Android.App.Activity;
 using Android.Content;
 using Xamarin.Forms.Internals;
 using Android.Content.PM;
-using Android.Icu.Text;
-using Java.Interop;
 using Android.OS;
 using System.Net.Http;
 

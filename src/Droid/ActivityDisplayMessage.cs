@@ -18,6 +18,9 @@ namespace TalsaVex.Droid
     [Activity(Theme = "@style/DialogThemeBack", Label = "ActivityDisplayMessage")]
     public class ActivityDisplayMessage : AndroidX.AppCompat.App.AppCompatActivity
     {   
+        // Raw resource id of the notification sound, used in the notification's sound URI.
+        public static readonly int Notsound = Resource.Raw.notifsound;
+
         string Kode = "";
         Android.OS.PowerManager.WakeLock wakelock;
         TextView textV, textVT;

@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Util;
 using AndroidX.Core.App;
 using Firebase.Messaging;
-using Java.Net;
 using Newtonsoft.Json;
 using Plugin.Geolocator.Abstractions;
 using Plugin.Media;

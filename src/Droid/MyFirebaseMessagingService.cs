@@ -27,7 +27,7 @@ namespace TalsaVex.Droid
     /// Receives every FCM message for the app, turns each one into a notification, a pop-up, a data
     /// refresh or a sign-out, and keeps the device token registered with the server.
     /// </summary>
-    [Service(Exported = true, Enabled = true)]
+    [Android.App.Service(Exported = true, Enabled = true)]
     [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
     public class MyFirebaseMessagingService : FirebaseMessagingService
     {
