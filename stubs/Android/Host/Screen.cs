@@ -62,7 +62,12 @@ namespace Android.Host
             var come = now.Where(p => !shown.Contains(p)).ToList();
             shown = now;
             foreach (var p in gone) p.SendDisappearing();
-            foreach (var p in come) p.SendAppearing();
+            foreach (var p in come)
+            {
+                // A rendered page runs its pending platform work (e.g. a DisplayAlert asked before it was shown).
+                p.IsPlatformEnabled = true;
+                p.SendAppearing();
+            }
             var top = now.LastOrDefault();
             if (top != null && top != Current)
             {
