@@ -107,7 +107,7 @@ namespace Android.Util
     {
         public static int Error(string tag, string msg)
         {
-            Host.Log.Print("E/" + tag, msg);
+            Host.Log.Record("E/" + tag, msg);
             return 0;
         }
     }

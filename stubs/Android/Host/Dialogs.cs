@@ -49,9 +49,16 @@ namespace Android.Host
 
         public static void Print(string tag, string text)
         {
+            var line = Record(tag, text);
+            if (!Quiet) Console.WriteLine(line);
+        }
+
+        /// <summary>Keeps a line without printing it (logcat: the app prints its own log lines).</summary>
+        public static string Record(string tag, string text)
+        {
             var line = "[" + tag + "] " + text;
             lock (Lines) Lines.Add(line);
-            if (!Quiet) Console.WriteLine(line);
+            return line;
         }
     }
 }
