@@ -78,7 +78,6 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName;
         public string VersionName;
     }
 
@@ -87,7 +86,7 @@ namespace Android.Content.PM
         public PackageInfo GetPackageInfo(string packageName, int flags)
         {
             if (packageName != Settings.PackageName) throw new Java.Lang.Exception("NameNotFoundException: " + packageName);
-            return new PackageInfo { PackageName = packageName, VersionName = Settings.VersionName };
+            return new PackageInfo { VersionName = Settings.VersionName };
         }
     }
 }

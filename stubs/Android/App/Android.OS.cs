@@ -52,7 +52,6 @@ namespace Android.OS
 
             internal WakeLock(WakeLockFlags flags, string tag) { this.tag = tag + " (" + flags + ")"; }
 
-            public bool IsHeld => held > 0;
             public void SetReferenceCounted(bool value) => counted = value;
 
             public void Acquire()

@@ -70,9 +70,6 @@ namespace Android.Gms.Tasks
         internal System.Threading.Tasks.Task<Java.Lang.Object> Inner;
 
         internal static Task Run(Func<Java.Lang.Object> work) => new Task { Inner = System.Threading.Tasks.Task.Run(work) };
-
-        public bool IsComplete => Inner.IsCompleted;
-        public Java.Lang.Object Result => Inner.Result;
     }
 }
 
