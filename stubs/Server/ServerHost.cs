@@ -31,10 +31,19 @@ namespace TalsaVex.Server
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             builder.WebHost.UseUrls(url);
             var app = builder.Build();
-            app.Run(ctx => Handle(store, ctx));
+            app.Run(async ctx =>
+            {
+                System.Threading.Interlocked.Increment(ref inFlight);
+                try { await Handle(store, ctx); }
+                finally { System.Threading.Interlocked.Decrement(ref inFlight); }
+            });
             app.StartAsync().GetAwaiter().GetResult();
             return app;
         }
+
+        static int inFlight;
+        /// <summary>Requests being answered now (a test waits for none before it looks).</summary>
+        public static int InFlight => inFlight;
 
         static readonly string[] kodePaths = { "api/apiload", "api/api2load", "apilokal/apiload", "apilokal/api2load", "apiload", "api2load" };
         static readonly string[] sqlPaths = { "db", "db/select", "db/exec", "db/report", "db/simpan" };

@@ -57,6 +57,8 @@ namespace Android.Host
             return done.Task.GetAwaiter().GetResult();
         }
 
+        public static bool IsIdle { get { lock (gate) return work.Count == 0 && busy == 0; } }
+
         /// <summary>Waits until the queue has stayed empty for quietMs (work that awaits the
         /// network posts again when its answer comes), or until timeout.</summary>
         public static bool WaitIdle(int quietMs = 300, int timeoutMs = 30000)
