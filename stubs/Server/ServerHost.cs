@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -121,7 +122,7 @@ namespace TalsaVex.Server
             c.Open();
             using var tx = c.BeginTransaction();
             if (Convert.ToInt64(Command(c, tx, "SELECT COUNT(*) FROM sqlite_master WHERE type = 'table'").ExecuteScalar()) == 0)
-                Command(c, tx, Resource("schema.sql") + "\n" + Resource("seed.sql")).ExecuteNonQuery();
+                Command(c, tx, Resource("schema") + "\n" + Resource("seed")).ExecuteNonQuery();
             tx.Commit();
         }
 
@@ -223,11 +224,18 @@ namespace TalsaVex.Server
             } while (r.NextResult());
         }
 
+        /// <summary>The file name.sql and then each name.AREA.sql (one per part of the app), joined.</summary>
         static string Resource(string name)
         {
-            using var s = typeof(Store).Assembly.GetManifestResourceStream(name);
-            using var reader = new StreamReader(s);
-            return reader.ReadToEnd();
+            var text = new StringBuilder();
+            foreach (var file in typeof(Store).Assembly.GetManifestResourceNames()
+                         .Where(n => n == name + ".sql" || n.StartsWith(name + ".") && n.EndsWith(".sql")).OrderBy(n => n.Length > name.Length + 4).ThenBy(n => n, StringComparer.Ordinal))
+            {
+                using var s = typeof(Store).Assembly.GetManifestResourceStream(file);
+                using var reader = new StreamReader(s);
+                text.AppendLine(reader.ReadToEnd());
+            }
+            return text.ToString();
         }
 
         /// <summary>kodes.sql: each "-- kode: NAME" line (with " report" for the ReportList
@@ -238,7 +246,7 @@ namespace TalsaVex.Server
             string name = null;
             bool report = false;
             var sql = new StringBuilder();
-            foreach (var line in (Resource("kodes.sql") + "\n-- kode: -").Split('\n'))
+            foreach (var line in (Resource("kodes") + "\n-- kode: -").Split('\n'))
             {
                 var m = Regex.Match(line, @"^--\s*kode:\s*(\S+)(\s+report)?");
                 if (!m.Success)

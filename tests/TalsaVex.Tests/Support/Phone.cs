@@ -84,6 +84,28 @@ namespace TalsaVex.Tests
 
         public T Find<T>(Element root, string name) where T : class => Get(() => root.FindByName<T>(name) ?? throw new InvalidOperationException(name + " not found"));
 
+        /// <summary>Signs in through the login page as the user would; returns the page shown.</summary>
+        public Page Login(string user, string password)
+        {
+            var login = Shown<TalsaVex.MainView.Page_Login_Awal>();
+            Do(() =>
+            {
+                login.FindByName<Entry>("entryUserEmail").Text = user;
+                login.FindByName<Entry>("entryUserPassword").Text = password;
+                login.FindByName<Button>("buttonLogin").SendClicked();
+            });
+            return Top;
+        }
+
+        /// <summary>Signs in as a seeded user (admin, supervisor, sales) and waits for the home page.</summary>
+        public TalsaVex.MainHome.PageUtama SignIn(string user = "sales")
+        {
+            Login(user, Password(user));
+            return Shown<TalsaVex.MainHome.PageUtama>();
+        }
+
+        public string Password(string user) => (string)Scalar("SELECT Password FROM MasterStaff WHERE UserName = @p0", user);
+
         public void Answer(params string[] answers) => Dialogs.Answer(answers);
 
         /// <summary>The dialogs shown since the start (kind: title | message).</summary>
