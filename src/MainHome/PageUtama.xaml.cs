@@ -617,7 +617,7 @@ namespace TalsaVex.MainHome
 
 
 
-                    ActivitasUser actAsyn = SQLiteDB.LoginApps();
+                    ActivitasUser actAsyn = SQLiteDB.LoginApps(false);
                     opCode = actAsyn.Kode;
                     Dictionary<string, string> values = new Dictionary<string, string>()
                     {
