@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Android.Host;
 using MelsaFen;
-using Microsoft.AspNetCore.Builder;
 using TalsaVex.MainHome;
 using TalsaVex.MainView;
 using TalsaVex.PageUmum;
@@ -120,8 +118,7 @@ namespace TalsaVex.Tests
             Background(phone);
             Assert.Equal(1L, phone.Scalar("SELECT COUNT(*) FROM ActivitasUser WHERE StatusData = 2 AND TglClose <> ''"));
             Foreground(phone);
-            var server = ServerOf(phone);
-            server.StopAsync().GetAwaiter().GetResult();
+            phone.Server.StopAsync().GetAwaiter().GetResult();
             Background(phone);
             Until(() => phone.Get(() => SQLiteDB.GetActivitasUsers(0).Count) > 0, "a close row left unsent");
             ServerHost.Start(phone.ServerUrl, phone.ServerDb);
@@ -247,9 +244,5 @@ namespace TalsaVex.Tests
         {
             phone.Do(() => Launcher.Current.Finish());
         }
-
-        /// <summary>The server stand-in that Phone started (private there).</summary>
-        static WebApplication ServerOf(Phone phone) =>
-            (WebApplication)typeof(Phone).GetField("server", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(phone);
     }
 }

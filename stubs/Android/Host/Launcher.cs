@@ -22,9 +22,11 @@ namespace Android.Host
         public static Activity Current { get { lock (stack) return stack.LastOrDefault(); } }
         public static List<Activity> Activities { get { lock (stack) return stack.ToList(); } }
 
-        /// <summary>Starts the [Activity(MainLauncher = true)] class of the app.</summary>
+        /// <summary>Starts the [Activity(MainLauncher = true)] class of the app. As on Android,
+        /// the app's own files folder (SpecialFolder.Personal) exists before it runs.</summary>
         public static Activity StartMain(Assembly app)
         {
+            System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.Create);
             var type = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException(app.GetName().Name + " has no [Activity(MainLauncher = true)]");
             return Start(type);

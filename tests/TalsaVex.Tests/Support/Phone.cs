@@ -20,16 +20,16 @@ namespace TalsaVex.Tests
     public sealed class Phone : IDisposable
     {
         public readonly string Home, ServerDb, ServerUrl;
-        readonly WebApplication server;
+        public readonly WebApplication Server;
 
         public Phone(bool start = true)
         {
             Home = Path.Combine(Path.GetTempPath(), "talsavex-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(Home, "Documents"));
+            Directory.CreateDirectory(Home);
             Environment.SetEnvironmentVariable("HOME", Home);
             ServerDb = Path.Combine(Home, "server.db");
-            server = ServerHost.Start("http://127.0.0.1:0", ServerDb);
-            ServerUrl = server.Urls.First();
+            Server = ServerHost.Start("http://127.0.0.1:0", ServerDb);
+            ServerUrl = Server.Urls.First();
             Environment.SetEnvironmentVariable("TALSAVEX_SERVER", ServerUrl);
             if (start) Launch();
         }
