@@ -1072,7 +1072,7 @@ namespace TalsaVex.Droid
                 // Copies the matching properties from Sales into the local MasterStaff record.
                 // UserName is passed to createQueryLite as the key column.
                 MasterStaff masterMenu = (MasterStaff)SQLiteDB.CopyObjectValue(sales, new MasterStaff());
-                string query1 = SQLiteDB.createQueryLite(masterMenu, new string[] { "UserName" }, 1, "MasterStaff");
+                string query1 = SQLiteDB.createQueryLite(masterMenu, new string[] { "UserName" }, 2, "MasterStaff");
                 int jmlData = SQLiteDB.Execute(query1);
                 // Replaces the in-memory session with the saved record, so later StaffLogin reads
                 // see the refreshed values.
