@@ -130,10 +130,12 @@ namespace TalsaVex.Tests
 
             Deliver(phone, "torlevex#promo", "Promo", "Diskon akhir tahun");
             Assert.Equal("Diskon akhir tahun", Notifications.Shown.Single(n => n.Title == "Promo").Text);
+            var before = Notifications.Shown;
             Push.Deliver(Payload("torlevex#promo", null, null, new { title = "Servis", body = "Jadwal servis besok" }));
             phone.Idle();
-            var servis = Notifications.Shown.Where(n => n.Text == "Jadwal servis besok").ToList();
-            Assert.Equal(typeof(MainActivity), Assert.Single(servis).ContentIntent.Intent.Component);
+            var servis = Assert.Single(Notifications.Shown.Except(before));
+            Assert.Equal("Jadwal servis besok", servis.Text);
+            Assert.Equal(typeof(MainActivity), servis.ContentIntent.Intent.Component);
         }
 
         [Fact]
