@@ -33,6 +33,28 @@ namespace TalsaVex.Tests
         static List<string> Rows(Phone phone, PageMasterBooking list) =>
             phone.Get(() => list.FindByName<TalsaVex.Utils.DataGrid>("dataGridBooking").ItemsSource.Cast<ReportList>().Select(r => r.Column1).ToList());
 
+        // Taps the Detail cell of the booking's row and waits for its detail page.
+        static PageBookingDetail Open(Phone phone, PageMasterBooking list, string kode)
+        {
+            var detail = Views<Button>(phone, list).First(b => b.Text == "Detail" && b.ClassId == kode);
+            phone.Do(() => detail.SendClicked());
+            return phone.Shown<PageBookingDetail>();
+        }
+
+        // The header grid's rows, "title: value".
+        static List<string> Header(Phone phone, PageBookingDetail page) => phone.Get(() =>
+        {
+            var cells = page.FindByName<Grid>("gridDetailBooking").Children.OfType<Label>().Select(l => l.Text).ToList();
+            return Enumerable.Range(0, cells.Count / 3).Select(i => cells[i * 3] + ": " + cells[i * 3 + 2]).ToList();
+        });
+
+        // The texts of the rows in a layout of createViewDetail frames ("title value").
+        static List<string> Lines(Phone phone, PageBookingDetail page, string layout) => phone.Get(() =>
+            page.FindByName<StackLayout>(layout).Children.Select(f => string.Join(" ", ((StackLayout)((Frame)f).Content).Children.OfType<Label>().Select(l => l.Text))).ToList());
+
+        static List<string> Buttons(Phone phone, PageBookingDetail page) =>
+            Views<Button>(phone, page).Where(b => b.IsVisible && b.ClassId != null).Select(b => b.ClassId).ToList();
+
         [Fact]
         public void ListFiltersSearchesAndReportsSent()
         {
@@ -52,6 +74,39 @@ namespace TalsaVex.Tests
                 ((TapGestureRecognizer)list.FindByName<Image>("searchAction").GestureRecognizers[0]).SendTapped(null);
             });
             Assert.Equal(new[] { "BK-S02" }, Rows(phone, list));
+        }
+
+        [Fact]
+        public void DetailShowsBookingServicesHistoryAndButtonsByAccess()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Open(phone, List(phone, "admin"), "BK-S01");
+            Assert.Equal("BK-S01", phone.Get(() => page.FindByName<Label>("labelKodeBooking").Text));
+            var header = Header(phone, page);
+            Assert.Contains("Nama: Rina Wulandari", header);
+            Assert.Contains("Nopol: N1234AB", header);
+            Assert.Contains("Jenis: WORKSHOP", header);
+            Assert.Contains("NamaStaff: Budi Sales", header);
+            Assert.Equal(new[] { "Service SERVICE", "Service SBE 10K" }, Lines(phone, page, "layoutDataService"));
+            Assert.Single(Lines(phone, page, "layoutDataHistoryStatus"), l => l.EndsWith("CREATE"));
+            Assert.NotNull(phone.Scalar("SELECT 1 FROM BookingMRA WHERE UserName = 'admin' AND Status = 'READ' AND KodeBooking = 'BK-S01'"));
+            // Not the creator: no edit nor service change; reschedule back for a unit not come yet.
+            Assert.Equal(new[] { "reschadule", "call", "callstaff", "realisasi", "editnopol", "editcabang", "batal" }, Buttons(phone, page));
+        }
+
+        [Fact]
+        public void DetailHidesActionsOfImportedOrDoneBookings()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var list = List(phone, "admin");
+            var page = Open(phone, list, "00001/01/ALT01");
+            Assert.Equal("ALT01", phone.Get(() => page.FindByName<Label>("labelKodeBooking").Text));
+            Assert.Equal(new[] { "callstaff", "editnopol", "editcabang" }, Buttons(phone, page));
+            phone.Do(() => page.Navigation.PopAsync());
+            page = Open(phone, list, "BK-S03");
+            Assert.Equal(new[] { "call", "callstaff", "realisasi", "editnopol", "editcabang" }, Buttons(phone, page));
         }
     }
 }
