@@ -55,6 +55,44 @@ namespace TalsaVex.Tests
         static List<string> Buttons(Phone phone, PageBookingDetail page) =>
             Views<Button>(phone, page).Where(b => b.IsVisible && b.ClassId != null).Select(b => b.ClassId).ToList();
 
+        // Sends a tap to the first tap recognizer on or under the view.
+        static void Tap(Phone phone, View view)
+        {
+            var v = Views<View>(phone, view).First(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            phone.Do(() => v.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(v));
+        }
+
+        // Picks the row of the list popup (DialogSearchList) that reads value.
+        static void Pick(Phone phone, string value)
+        {
+            var popup = phone.Shown<TalsaVex.Dialog.DialogSearchList>();
+            var list = phone.Find<ListView>(popup, "listViewPopup");
+            phone.Do(() => list.SelectedItem = list.ItemsSource.Cast<TalsaVex.Dialog.DataPopup>().First(d => d.Value == value));
+        }
+
+        static void Check(Phone phone, Element root, string title) =>
+            phone.Do(() => Views<MelsaFen.EvraRex.RFCheckBox>(phone, root).First(c => c.Title == title).IsChecked = true);
+
+        static void Radio(Phone phone, Element root, string text) =>
+            phone.Do(() => Views<RadioButton>(phone, root).First(r => (string)r.Content == text).IsChecked = true);
+
+        // Opens the booking form from the list's Add and answers its first step; time is picked
+        // from the Time List of TglBooking (tomorrow, the form's default day).
+        static PageAddBooking NewBooking(Phone phone, PageMasterBooking list, string nama, string nopol, string time)
+        {
+            phone.Do(() => ((IMenuItemController)list.ToolbarItems.Single(t => t.Text == "Add")).Activate());
+            var page = phone.Shown<PageAddBooking>();
+            var soal = Views<TalsaVex.CustomPertanyaan.DisplayQuestion>(phone, page).ToDictionary(q => phone.Get(() => q.KodeSoal));
+            phone.Answer("Time List");
+            Tap(phone, Views<MelsaFen.EvraRex.RFSearchEntry>(phone, soal["TglBooking"]).Single());
+            Pick(phone, time);
+            var answers = new Dictionary<string, string> { ["NamaBooking"] = nama, ["NoTelpn"] = "0812 3456 7890", ["NOPOL"] = nopol, ["TypeUnit"] = "Avanza", ["Keterangan"] = "Servis rutin" };
+            phone.Do(() => { foreach (var a in answers) Views<Entry>(phone, soal[a.Key]).First().Text = a.Value; });
+            return page;
+        }
+
+        static void Next(Phone phone, PageAddBooking page) => phone.Do(() => page.FindByName<Button>("buttonNextSoal").SendClicked());
+
         [Fact]
         public void ListFiltersSearchesAndReportsSent()
         {
@@ -107,6 +145,37 @@ namespace TalsaVex.Tests
             phone.Do(() => page.Navigation.PopAsync());
             page = Open(phone, list, "BK-S03");
             Assert.Equal(new[] { "call", "callstaff", "realisasi", "editnopol", "editcabang" }, Buttons(phone, page));
+        }
+
+        [Fact]
+        public void AddBookingFromListIsStoredAndListed()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var list = List(phone, "sales");
+            var page = NewBooking(phone, list, "Yusuf Maulana", "n 88 zz", "14:00");
+            Next(phone, page);
+            Assert.True(phone.Get(() => page.FindByName<StackLayout>("layoutService").IsVisible));
+            Check(phone, page, "SERVICE");
+            Check(phone, page, "SBE");
+            Radio(phone, page, "SBE 20.000 KM");
+            Radio(phone, page, "Batu");
+            Next(phone, page);
+            Assert.True(phone.Get(() => page.FindByName<StackLayout>("layoutReview").IsVisible));
+            phone.Do(() => page.FindByName<Button>("buttonNextReview").SendClicked());
+            Assert.True(phone.Said("Success Add Booking!"));
+            phone.Shown<PageMasterBooking>();
+            var now = DateTime.Now;
+            const string d = "0123456789abcdefghijklmnopqrstuvwxyz";
+            var kode = ($"{d[now.Year - 2000]}{d[now.Month]}{d[now.Day]}").ToUpper() + "-001";
+            var row = phone.Rows("SELECT * FROM Booking WHERE Kode = @p0", kode).Single();
+            Assert.Equal("Yusuf Maulana", row["NamaBooking"]);
+            Assert.Equal("N88ZZ", row["NOPOL"]);
+            Assert.Equal(now.AddDays(1).ToString("yyyy-MM-dd") + " 14:00:00", row["TglBooking"]);
+            Assert.Equal("00001/03", row["KodeCabang"]);
+            Assert.Equal(1L, row["Pra"]);
+            Assert.Equal("SBE 20K,SERVICE", phone.Scalar("SELECT group_concat(Keterangan) FROM (SELECT Keterangan FROM BookingService WHERE KodeBooking = @p0 ORDER BY 1)", kode));
+            Assert.Contains(kode, Rows(phone, list));
         }
     }
 }
