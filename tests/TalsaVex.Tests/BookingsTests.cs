@@ -76,22 +76,47 @@ namespace TalsaVex.Tests
         static void Radio(Phone phone, Element root, string text) =>
             phone.Do(() => Views<RadioButton>(phone, root).First(r => (string)r.Content == text).IsChecked = true);
 
+        static TalsaVex.CustomPertanyaan.DisplayQuestion Soal(Phone phone, PageAddBooking page, string kode) =>
+            Views<TalsaVex.CustomPertanyaan.DisplayQuestion>(phone, page).Single(q => phone.Get(() => q.KodeSoal) == kode);
+
+        static void Jawab(Phone phone, PageAddBooking page, string kode, string text)
+        {
+            var entry = Views<Entry>(phone, Soal(phone, page, kode)).First();
+            phone.Do(() => entry.Text = text);
+        }
+
         // Opens the booking form from the list's Add and answers its first step; time is picked
         // from the Time List of TglBooking (tomorrow, the form's default day).
         static PageAddBooking NewBooking(Phone phone, PageMasterBooking list, string nama, string nopol, string time)
         {
             phone.Do(() => ((IMenuItemController)list.ToolbarItems.Single(t => t.Text == "Add")).Activate());
             var page = phone.Shown<PageAddBooking>();
-            var soal = Views<TalsaVex.CustomPertanyaan.DisplayQuestion>(phone, page).ToDictionary(q => phone.Get(() => q.KodeSoal));
             phone.Answer("Time List");
-            Tap(phone, Views<MelsaFen.EvraRex.RFSearchEntry>(phone, soal["TglBooking"]).Single());
+            Tap(phone, Views<MelsaFen.EvraRex.RFSearchEntry>(phone, Soal(phone, page, "TglBooking")).Single());
             Pick(phone, time);
-            var answers = new Dictionary<string, string> { ["NamaBooking"] = nama, ["NoTelpn"] = "0812 3456 7890", ["NOPOL"] = nopol, ["TypeUnit"] = "Avanza", ["Keterangan"] = "Servis rutin" };
-            phone.Do(() => { foreach (var a in answers) Views<Entry>(phone, soal[a.Key]).First().Text = a.Value; });
+            Jawab(phone, page, "NamaBooking", nama);
+            Jawab(phone, page, "NoTelpn", "0812 3456 7890");
+            Jawab(phone, page, "NOPOL", nopol);
+            Jawab(phone, page, "TypeUnit", "Avanza");
+            Jawab(phone, page, "Keterangan", "Servis rutin");
             return page;
         }
 
         static void Next(Phone phone, PageAddBooking page) => phone.Do(() => page.FindByName<Button>("buttonNextSoal").SendClicked());
+
+        // A tap on an entry: its renderer marks it focused (no renderer runs here).
+        static void Focus(Phone phone, VisualElement view)
+        {
+            phone.Do(() => ((IElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
+        }
+
+        static PageBookingDetail Detail(Phone phone, string user, string kode) => Open(phone, List(phone, user), kode);
+
+        static void Click(Phone phone, PageBookingDetail page, string classId) =>
+            phone.Do(() => Views<Button>(phone, page).First(b => b.ClassId == classId).SendClicked());
+
+        static void Save(Phone phone, Element panel) =>
+            phone.Do(() => Views<Button>(phone, panel).Single(b => b.Text == "Save").SendClicked());
 
         [Fact]
         public void ListFiltersSearchesAndReportsSent()
@@ -176,6 +201,74 @@ namespace TalsaVex.Tests
             Assert.Equal(1L, row["Pra"]);
             Assert.Equal("SBE 20K,SERVICE", phone.Scalar("SELECT group_concat(Keterangan) FROM (SELECT Keterangan FROM BookingService WHERE KodeBooking = @p0 ORDER BY 1)", kode));
             Assert.Contains(kode, Rows(phone, list));
+        }
+
+        [Fact]
+        public void AddBookingRefusesMissingAnswersBookedPlatesAndSolvenoWithoutAddress()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = NewBooking(phone, List(phone, "sales"), "Lina", "", "10:00");
+            Assert.True(phone.Said("Booking pada jam ini sudah sebanyak 6 Unit"));
+            bool Step2() => phone.Get(() => page.FindByName<StackLayout>("layoutService").IsVisible);
+            Next(phone, page);
+            Assert.True(phone.Said("Please Select your Answer!"));
+            Assert.False(Step2());
+            // The user's own booking of the plate that day blocks.
+            Jawab(phone, page, "NOPOL", "N1234AB");
+            Next(phone, page);
+            Assert.True(phone.Said("Anda sudah membuat booking dengan nopol ini"));
+            Assert.False(Step2());
+            // Another user's booking disables its type; sales are not offered WARRANTY.
+            Jawab(phone, page, "NOPOL", "N4321GH");
+            Next(phone, page);
+            Assert.True(Step2());
+            var boxes = Views<MelsaFen.EvraRex.RFCheckBox>(phone, page.FindByName<StackLayout>("layoutCheckBoxService"));
+            string Box(string title) => phone.Get(() =>
+            {
+                var b = boxes.Single(x => x.Title.StartsWith(title));
+                return b.IsVisible ? b.Title + (b.IsEnabled ? "" : " disabled") : "hidden";
+            });
+            Assert.Equal("AUTODETAILING (Book by Other) disabled", Box("AUTODETAILING"));
+            Assert.Equal("hidden", Box("WARRANTY"));
+            // An open work order (PKB) of the plate disables SERVICE.
+            phone.Do(() => page.FindByName<Button>("buttonBackSoal").SendClicked());
+            Jawab(phone, page, "NOPOL", "N7777KL");
+            Next(phone, page);
+            Assert.Equal("SERVICE (Ada PKB) disabled", Box("SERVICE"));
+            Assert.Equal("AUTODETAILING", Box("AUTODETAILING"));
+            // SOLVENO needs Kota, Kecamatan and an address.
+            Check(phone, page, "AUTODETAILING");
+            Radio(phone, page, "SOLVENO");
+            Next(phone, page);
+            Assert.True(phone.Said("Silahkan Lengkapi Kota, Kecamatan dan Alamat Service/Customer!"));
+            Assert.False(phone.Get(() => page.FindByName<StackLayout>("layoutReview").IsVisible));
+        }
+
+        [Fact]
+        public void RescheduleMovesTheDate()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Detail(phone, "sales", "BK-S01");
+            Click(phone, page, "reschadule");
+            var panel = phone.Find<StackLayout>(page, "layoutReschadule");
+            Assert.True(phone.Get(() => panel.IsVisible));
+            Save(phone, panel);
+            Assert.True(phone.Said("Tgl tidak boleh sama dengan tanggal sebelumnya"));
+            var day = DateTime.Today.AddDays(2);
+            var time = phone.Find<Entry>(page, "timeBooking");
+            phone.Do(() => phone.Find<DatePicker>(page, "dateBooking").Date = day);
+            phone.Answer("Time List");
+            Focus(phone, time);
+            Pick(phone, "15:30");
+            Save(phone, panel);
+            Assert.True(phone.Said("Keterangan tidak boleh kosong"));
+            phone.Do(() => phone.Find<Entry>(page, "keterangan").Text = "Customer minta mundur");
+            Save(phone, panel);
+            Assert.True(phone.Said("Success Reschadule!"));
+            Assert.Contains("Tanggal: " + day.ToString("dd-MM-yyyy") + "  15:30", Header(phone, page));
+            Assert.Equal(day.ToString("yyyy-MM-dd") + " 15:30:00", phone.Scalar("SELECT TglBooking FROM Booking WHERE Kode = 'BK-S01'"));
         }
     }
 }
