@@ -270,5 +270,139 @@ namespace TalsaVex.Tests
             Assert.Contains("Tanggal: " + day.ToString("dd-MM-yyyy") + "  15:30", Header(phone, page));
             Assert.Equal(day.ToString("yyyy-MM-dd") + " 15:30:00", phone.Scalar("SELECT TglBooking FROM Booking WHERE Kode = 'BK-S01'"));
         }
+
+        [Fact]
+        public void EditPlateRefusesABookedPlate()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Detail(phone, "sales", "BK-S01");
+            Click(phone, page, "editnopol");
+            var panel = phone.Find<StackLayout>(page, "layoutEditNopol");
+            phone.Do(() =>
+            {
+                phone.Find<Entry>(page, "NopolData").Text = "N4321GH";
+                phone.Find<Entry>(page, "KeteranganNopol").Text = "Salah ketik";
+            });
+            Save(phone, panel);
+            Assert.True(phone.Said("Nopol Sudah terdaftar di Booking service lain.\nBK-A01 Oleh Andi Administrator"));
+            Assert.Equal("N1234AB", phone.Scalar("SELECT NOPOL FROM Booking WHERE Kode = 'BK-S01'"));
+            phone.Do(() => phone.Find<Entry>(page, "NopolData").Text = "n 9999 xy");
+            Save(phone, panel);
+            Assert.True(phone.Said("Success Change Nopol!"));
+            Assert.Contains("Nopol: N9999XY", Header(phone, page));
+            Assert.Equal("N9999XY", phone.Scalar("SELECT NOPOL FROM Booking WHERE Kode = 'BK-S01'"));
+        }
+
+        [Fact]
+        public void EditBookingChangesUnitNoteAndSuggestion()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Detail(phone, "sales", "BK-S01");
+            Click(phone, page, "editbooking");
+            var panel = phone.Find<StackLayout>(page, "layoutEditBooking");
+            Assert.Equal("Avanza 1.3 G", phone.Get(() => phone.Find<Entry>(page, "editUnitBook").Text));
+            phone.Do(() =>
+            {
+                phone.Find<Entry>(page, "editUnitBook").Text = "Avanza 1.5 Veloz";
+                phone.Find<Entry>(page, "editKeteranganBook").Text = "Tambah cek AC";
+            });
+            Check(phone, panel, "Cek Rem");
+            Save(phone, panel);
+            Assert.True(phone.Said("Success Reschadule!"));
+            var header = Header(phone, page);
+            Assert.Contains("Unit: Avanza 1.5 Veloz", header);
+            Assert.Contains("Keterangan: Tambah cek AC", header);
+            Assert.Contains("KetSaran: Saran Cek Rem", header);
+        }
+
+        [Fact]
+        public void CancelNeedsAReason()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Detail(phone, "sales", "BK-S01");
+            Click(phone, page, "batal");
+            var panel = phone.Find<StackLayout>(page, "layoutBatalBooking");
+            Save(phone, panel);
+            Assert.True(phone.Said("Alasan Batal tidak boleh kosong"));
+            Assert.Equal("CREATE", phone.Scalar("SELECT StatusBooking FROM Booking WHERE Kode = 'BK-S01'"));
+            phone.Do(() => phone.Find<Entry>(page, "alasanBatal").Text = "Customer ke luar kota");
+            Save(phone, panel);
+            Assert.True(phone.Said("Success Batal Booking!"));
+            Assert.Contains("Status: BATAL", Header(phone, page));
+            Assert.NotNull(phone.Scalar("SELECT 1 FROM BookingStatus WHERE KodeBooking = 'BK-S01' AND Keterangan LIKE 'BATAL : Customer ke luar kota%'"));
+        }
+
+        [Fact]
+        public void ChangeBranch()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Detail(phone, "sales", "BK-S01");
+            Click(phone, page, "editcabang");
+            var picker = phone.Find<Picker>(page, "CabangName");
+            phone.Do(() => picker.SelectedIndex = picker.ItemsSource.Cast<Cabangs>().ToList().FindIndex(c => c.NamaCabang == "Batu"));
+            Save(phone, phone.Find<StackLayout>(page, "layoutEditCabang"));
+            Assert.True(phone.Said("Yakin Mau Ganti Cabang?"));
+            phone.Shown<PageMasterBooking>();
+            Assert.Equal("00001/03", phone.Scalar("SELECT KodeCabang FROM Booking WHERE Kode = 'BK-S01'"));
+        }
+
+        [Fact]
+        public void RealisasiMarksTheBookingEnteredOnce()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var list = List(phone, "supervisor");
+            var page = Open(phone, list, "BK-S01");
+            Click(phone, page, "realisasi");
+            Assert.True(phone.Said("Apakah anda sudah membookingkan ke Altius?"));
+            phone.Shown<PageMasterBooking>();
+            Assert.Equal("supervisor", phone.Scalar("SELECT BookingAltiusBy FROM Booking WHERE Kode = 'BK-S01'"));
+            page = Open(phone, list, "BK-S01");
+            Click(phone, page, "realisasi");
+            Assert.True(phone.Said("Booking ini sudah ada di altius"));
+        }
+
+        [Fact]
+        public void ModifyServicesReplacesTheUsersServices()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var detail = Detail(phone, "sales", "BK-S01");
+            phone.Do(() => phone.Find<Button>(detail, "BtnModify").SendClicked());
+            var page = phone.Shown<PageServiceType>();
+            var save = Views<Button>(phone, page).Single(b => b.Text == "Save");
+            // The booking's services are marked blue, and its SBE variant is chosen.
+            Assert.Equal(new[] { "SERVICE", "SBE" }, Views<MelsaFen.EvraRex.RFCheckBox>(phone, page).Where(c => phone.Get(() => c.TextColor) == Color.Blue).Select(c => c.Text));
+            phone.Do(() => save.SendClicked());
+            Assert.True(phone.Said("Silahkan Pilih Pekerjaan yang tersedia"));
+            Check(phone, page, "SERVICE");
+            Check(phone, page, "SBE");
+            phone.Do(() => save.SendClicked());
+            Assert.True(phone.Said("Typo Service Sama dengan yang sebelumnya"));
+            phone.Do(() => Views<MelsaFen.EvraRex.RFCheckBox>(phone, page).Single(c => c.Text == "SBE").IsChecked = false);
+            Check(phone, page, "AUTODETAILING");
+            phone.Do(() => phone.Find<Entry>(page, "entryKeteranganService").Text = "Ganti paket");
+            phone.Do(() => save.SendClicked());
+            Assert.True(phone.Said("Success Change Service!"));
+            phone.Shown<PageBookingDetail>();
+            Assert.Equal(new[] { "Service AUTODETAILING", "Service SERVICE" }, Lines(phone, detail, "layoutDataService"));
+        }
+
+        [Fact]
+        public void CallsTheCustomerAndTheStaff()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Detail(phone, "admin", "BK-S01");
+            Click(phone, page, "call");
+            phone.Answer("WhatsApp");
+            Click(phone, page, "callstaff");
+            lock (Android.Host.Settings.OpenedUris)
+                Assert.Equal(new[] { "tel:081234500001", "whatsapp://send?phone=6281200000003" }, Android.Host.Settings.OpenedUris);
+        }
     }
 }
