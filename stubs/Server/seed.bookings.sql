@@ -58,3 +58,7 @@ SELECT Kode, s.Keterangan, CreateBy, CreateDate
 
 INSERT INTO BookingStatus (KodeBooking, Keterangan, CreateBy, CreateDate)
 SELECT Kode, 'CREATE', CreateBy, CreateDate FROM Booking;
+
+INSERT OR IGNORE INTO MasterWilayah (Kode, Keterangan, KodeMaster) VALUES
+    ('050500', 'KOTA MALANG', '050000'), ('050600', 'KOTA BATU', '050000'),
+    ('050501', 'LOWOKWARU', '050500'), ('050502', 'KLOJEN', '050500'), ('050601', 'BUMIAJI', '050600');

@@ -404,5 +404,27 @@ namespace TalsaVex.Tests
             lock (Android.Host.Settings.OpenedUris)
                 Assert.Equal(new[] { "tel:081234500001", "whatsapp://send?phone=6281200000003" }, Android.Host.Settings.OpenedUris);
         }
+
+        [Fact]
+        public void AddSolvenoBookingAsAdminKeepsTheAddress()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = NewBooking(phone, List(phone, "admin"), "Nur Aini", "N 4455 QR", "16:00");
+            Next(phone, page);
+            Check(phone, page, "SERVICE");
+            Radio(phone, page, "SOLVENO");
+            Tap(phone, phone.Find<View>(page, "entryKota"));
+            Pick(phone, "KOTA MALANG");
+            Tap(phone, phone.Find<View>(page, "entryKecamatan"));
+            Pick(phone, "LOWOKWARU");
+            phone.Do(() => phone.Find<Entry>(page, "entryAlamat").Text = "Jl. Bunga Coklat 12");
+            Next(phone, page);
+            phone.Do(() => page.FindByName<Button>("buttonNextReview").SendClicked());
+            Assert.True(phone.Said("Success Add Booking!"));
+            var row = phone.Rows("SELECT * FROM Booking WHERE NOPOL = 'N4455QR'").Single();
+            Assert.Equal(new object[] { 1L, "Jl. Bunga Coklat 12", "KOTA MALANG", "LOWOKWARU", "00001/01", 0L, "STF001" },
+                new[] { row["IsSOLVENO"], row["AlamatSOLVENO"], row["Kota"], row["Kecamatan"], row["KodeCabang"], row["Pra"], row["KodeStaff"] });
+        }
     }
 }
