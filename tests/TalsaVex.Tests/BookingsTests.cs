@@ -126,6 +126,8 @@ namespace TalsaVex.Tests
             var list = List(phone, "supervisor");
             Assert.Equal(new[] { "BK-S01", "BK-S02", "BK-S03" }, Rows(phone, list));
             Assert.Equal(10L, phone.Scalar("SELECT COUNT(*) FROM BookingMRA WHERE UserName = 'supervisor' AND Status = 'SENT'"));
+            phone.Do(() => list.FindByName<Picker>("pickerStatus").SelectedIndex = 1);
+            Assert.Equal(new[] { "BK-S01", "BK-S02" }, Rows(phone, list));
             phone.Do(() => list.FindByName<Picker>("pickerStatus").SelectedIndex = 3);
             Assert.Equal(new[] { "BK-S02" }, Rows(phone, list));
             phone.Do(() => list.FindByName<Picker>("pickerStatus").SelectedIndex = 2);
@@ -265,9 +267,17 @@ namespace TalsaVex.Tests
             Save(phone, panel);
             Assert.True(phone.Said("Keterangan tidak boleh kosong"));
             phone.Do(() => phone.Find<Entry>(page, "keterangan").Text = "Customer minta mundur");
+            // Moved to a service at the customer's place (SOLVENO), which needs the address.
+            phone.Do(() => phone.Find<Button>(page, "btnJenisBooking").SendClicked());
+            Save(phone, panel);
+            Assert.True(phone.Said("ALamat Service tidak boleh kosong"));
+            phone.Do(() => phone.Find<Entry>(page, "entryAlamat").Text = "Jl. Ijen 5");
             Save(phone, panel);
             Assert.True(phone.Said("Success Reschadule!"));
-            Assert.Contains("Tanggal: " + day.ToString("dd-MM-yyyy") + "  15:30", Header(phone, page));
+            var header = Header(phone, page);
+            Assert.Contains("Tanggal: " + day.ToString("dd-MM-yyyy") + "  15:30", header);
+            Assert.Contains("Jenis: SOLVENO", header);
+            Assert.Contains("Alamat: Jl. Ijen 5", header);
             Assert.Equal(day.ToString("yyyy-MM-dd") + " 15:30:00", phone.Scalar("SELECT TglBooking FROM Booking WHERE Kode = 'BK-S01'"));
         }
 
