@@ -25,7 +25,7 @@ namespace TalsaVex.Tests
         public Phone(bool start = true)
         {
             Home = Path.Combine(Path.GetTempPath(), "talsavex-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Home);
+            Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", Home);
             ServerDb = Path.Combine(Home, "server.db");
             Server = ServerHost.Start("http://127.0.0.1:0", ServerDb);
