@@ -2,15 +2,12 @@
 -- plan SPK, units and billing promises. Notes (p2) come with their quotes doubled by the app.
 
 -- kode: PELANGGAN
--- p0 Kode -> Customer. BolehPengajuanDiskon: the customer's last plan SPK is started.
-SELECT m.Kode, m.KodeStaff, m.Nama, m.Status, m.Photo, m.TanggalStatus, m.TanggalLastFollowUP, m.StatusAwal,
-       m.NoTelpn, m.Alamat, m.Kecamatan, m.Kota, m.Propinsi, m.Kelurahan, s.NamaLengkap AS NamaSales, m.NotaSPK,
-       m.demografi, m.CreateBy, m.CreateDate, m.Operator,
-       CAST(julianday('now','localtime') - julianday(m.CreateDate) AS INTEGER) AS UmurCust, m.NamaCustAltius,
-       '0' AS SudahPengajuanDiskon,
-       CASE WHEN (SELECT Aksi FROM PlanSPK p WHERE p.KodeCust = m.Kode ORDER BY p.Id DESC LIMIT 1) = 'start' THEN '1' ELSE '0' END AS BolehPengajuanDiskon
-  FROM MasterCustomer m LEFT JOIN MasterStaff s ON s.KodeStaff = m.KodeStaff
- WHERE m.Kode = @p0;
+-- p0 a customer's Kode -> the customer; UmurCust its age in days (as the customers part has it).
+SELECT m.Kode, m.KodeStaff, m.Nama, m.Status, m.Photo, m.TanggalStatus, m.TanggalLastFollowUP, m.StatusAwal, m.NoTelpn,
+       m.Alamat, m.Kecamatan, m.Kota, m.Propinsi, m.Kelurahan, s.NamaLengkap AS NamaSales, m.NotaSPK, m.demografi,
+       m.CreateBy, m.CreateDate, m.Operator, CAST(julianday('now', 'localtime') - julianday(m.CreateDate) AS INTEGER) AS UmurCust,
+       m.NamaCustAltius, m.SudahPengajuanDiskon, m.BolehPengajuanDiskon
+  FROM MasterCustomer m LEFT JOIN MasterStaff s ON s.KodeStaff = m.KodeStaff WHERE m.Kode = @p0;
 
 -- kode: DETAILCUSTDATA
 -- p0 KodeCust -> Jawaban: each answer (Kode its row, KodePertanyaan the question's text,
@@ -32,15 +29,16 @@ SELECT Kode, Model AS KodePertanyaan, Keterangan, TahunUnit AS Tahun FROM Detail
 SELECT Kode, Keterangan FROM MerekMobil ORDER BY Keterangan;
 
 -- kode: WILAYAH
--- p0 the parent's code ('2' for the cities) -> Jawaban.
+-- p0 the parent region ('2' for the cities) -> its regions.
 SELECT Kode, Keterangan FROM MasterWilayah WHERE KodeMaster = @p0 ORDER BY Keterangan;
 
 -- kode: ADDCUSTGETSOAL
-SELECT Kode, Keterangan, Type, Proses, GroupPage, Urutan, KodeLink, NextProses FROM MasterPertanyaan
- WHERE aktif = 1 ORDER BY Proses, GroupPage, Urutan;
+SELECT Kode, Keterangan, Type, Proses, GroupPage, Urutan, KodeLink, NextProses
+  FROM MasterPertanyaan WHERE aktif = 1 ORDER BY Proses, GroupPage, Urutan;
 
 -- kode: ADDCUSTGETJAWABAN
-SELECT Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses, KodeOtherProses FROM DetailPertanyaan;
+SELECT Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses, KodeOtherProses
+  FROM DetailPertanyaan ORDER BY KodePertanyaan, Kode;
 
 -- kode: GETDATABELUMLENGKAP
 -- p0 KodeCust, p1 the status' code -> ModelUmum: the questions that status needs and the
@@ -105,9 +103,11 @@ SELECT soal || '_' || @p0, @p0, soal, jawab, @p3, @p3 FROM j
 SELECT Kode, Tgl, Status, Keterangan, KodeCust, CreateDate FROM DetailStatusCust WHERE KodeCust = @p0 ORDER BY Tgl DESC;
 
 -- kode: CUSTPLANINGSPK
--- p0 KodeCust, p1 UserName, p2 start | stop, p3 reason, p4 plan date.
+-- p0 KodeCust, p1 UserName, p2 start | stop, p3 reason, p4 plan date. A started plan allows the
+-- customer's discount request.
 INSERT INTO PlanSPK (KodeCust, UserName, Aksi, Alasan, TglPlan, TglEntry)
 VALUES (@p0, @p1, @p2, @p3, @p4, strftime('%Y-%m-%d %H:%M:%f','now','localtime'));
+UPDATE MasterCustomer SET BolehPengajuanDiskon = CASE WHEN @p2 = 'start' THEN '1' ELSE '0' END WHERE Kode = @p0;
 
 -- kode: DETAILCUSTTAGIH
 -- p0 KodeCust -> FollowUP: the billing promises, newest first (Tgl the next billing date).

@@ -2,15 +2,16 @@
 -- units, SPKs, plans and billing promises. Shared tables use the column names of the app's own
 -- SQL and response classes (Service/Respons/Customer.cs, Respons.Jawaban.cs, Pertanyaan.cs).
 
--- Customers (PELANGGAN -> Customer; the raw-SQL UPDATEs of the detail pages). NamaSales, UmurCust,
--- SudahPengajuanDiskon and BolehPengajuanDiskon are worked out by PELANGGAN.
+-- Customers (PELANGGAN -> Customer; the raw-SQL UPDATEs of the detail pages); NamaSales and UmurCust
+-- are worked out by PELANGGAN, BolehPengajuanDiskon follows the plan SPK (CUSTPLANINGSPK).
 CREATE TABLE IF NOT EXISTS MasterCustomer (
-    Kode TEXT PRIMARY KEY, KodeStaff TEXT, Nama TEXT, Status TEXT, Photo TEXT,
-    TanggalStatus TEXT, TanggalLastFollowUP TEXT, StatusAwal TEXT,
-    NoTelpn TEXT, Alamat TEXT, Kecamatan TEXT, Kota TEXT, Propinsi TEXT, Kelurahan TEXT,
-    NotaSPK TEXT NOT NULL DEFAULT '', demografi TEXT, NamaCustAltius TEXT,
-    CreateBy TEXT, CreateDate TEXT DEFAULT (strftime('%Y-%m-%d %H:%M:%f','now','localtime')),
-    Operator TEXT, TglEntry TEXT DEFAULT (strftime('%Y-%m-%d %H:%M:%f','now','localtime'))
+    Kode TEXT PRIMARY KEY, KodeStaff TEXT, Nama TEXT, Status TEXT, Photo TEXT NOT NULL DEFAULT '',
+    TanggalStatus TEXT, TanggalLastFollowUP TEXT, StatusAwal TEXT, NoTelpn TEXT, Alamat TEXT,
+    Kecamatan TEXT, Kota TEXT, Propinsi TEXT, Kelurahan TEXT, NotaSPK TEXT NOT NULL DEFAULT '',
+    demografi TEXT, CreateBy TEXT, CreateDate TEXT DEFAULT (strftime('%Y-%m-%d %H:%M:%f','now','localtime')),
+    Operator TEXT, TglEntry TEXT DEFAULT (strftime('%Y-%m-%d %H:%M:%f','now','localtime')),
+    NamaCustAltius TEXT NOT NULL DEFAULT '', SudahPengajuanDiskon TEXT NOT NULL DEFAULT '0',
+    BolehPengajuanDiskon TEXT NOT NULL DEFAULT '0'
 );
 
 -- A customer's answers: KodeSoal the question (MasterPertanyaan.Kode), Keterangan the answer.
@@ -23,8 +24,8 @@ CREATE TABLE IF NOT EXISTS DetailCustomer (
 
 -- Follow-up history: every status given to a customer (follow-up, SPK change, suspend/stop).
 CREATE TABLE IF NOT EXISTS DetailStatusCust (
-    Kode TEXT PRIMARY KEY, Tgl TEXT, Status TEXT, Keterangan TEXT, NextFUSUSPEND TEXT,
-    KodeCust TEXT NOT NULL, CreateBy TEXT, Operator TEXT,
+    Kode TEXT PRIMARY KEY, KodeCust TEXT NOT NULL, Tgl TEXT, Status TEXT, Keterangan TEXT,
+    NextFUSUSPEND TEXT, CreateBy TEXT, Operator TEXT,
     CreateDate TEXT DEFAULT (strftime('%Y-%m-%d %H:%M:%f','now','localtime')),
     TglEntry TEXT DEFAULT (strftime('%Y-%m-%d %H:%M:%f','now','localtime'))
 );
@@ -53,10 +54,10 @@ CREATE TABLE IF NOT EXISTS DetailPertanyaan (
 CREATE TABLE IF NOT EXISTS SoalWajibStatus (Status TEXT NOT NULL, KodeSoal TEXT NOT NULL, PRIMARY KEY (Status, KodeSoal));
 
 -- Regions (WILAYAH): cities under KodeMaster '2', then kecamatan and kelurahan under their parent.
-CREATE TABLE IF NOT EXISTS MasterWilayah (Kode TEXT PRIMARY KEY, Keterangan TEXT NOT NULL, KodeMaster TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS MasterWilayah (Kode TEXT PRIMARY KEY, Keterangan TEXT, KodeMaster TEXT);
 
 -- Car brands (MEREKMOBIL) and leasing companies (the look-up SQL of a LoadQuery answer).
-CREATE TABLE IF NOT EXISTS MerekMobil (Kode TEXT PRIMARY KEY, Keterangan TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS MerekMobil (Kode TEXT PRIMARY KEY, Keterangan TEXT);
 CREATE TABLE IF NOT EXISTS MasterLeasing (Kode TEXT PRIMARY KEY, Keterangan TEXT NOT NULL);
 
 -- SPKs (orders) issued by the dealer; a nota is taken when a customer's NotaSPK names it.

@@ -1,8 +1,8 @@
--- Server stand-in seed, customer detail part (issue 5): two customers of the sales user (Rina, a
--- hot prospect paying cash, with a photo and a car; Agus, with an SPK on credit; Dewi, with an SPK
--- paid in cash), the questions
--- and answers they use, regions, car brands, leasing companies, SPKs and the detail's module
--- access. Shared tables take their rows with INSERT OR IGNORE.
+-- Server stand-in seed, customer detail part (issue 5): three customers of the sales user, entered
+-- by the supervisor (Rina, a hot prospect paying cash, with a photo and a car; Agus, with an SPK
+-- on credit; Dewi, with an SPK paid in cash), their answers, history and units; leasing
+-- companies, SPKs, billing promises and the detail's module access. Shared tables take their rows
+-- with INSERT OR IGNORE.
 
 INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan) VALUES
     ('UPDATEDETAIL', 'Ubah jawaban customer', 'administrator', 'Administrator', 20),
@@ -17,30 +17,35 @@ INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan
     ('STOPSUSPEND', 'Suspend / stop follow up', 'sales', 'Sales', 24);
 
 INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, Photo, TanggalStatus, TanggalLastFollowUP, StatusAwal, NoTelpn, Alamat, Kecamatan, Kota, Propinsi, Kelurahan, NotaSPK, demografi, CreateBy, CreateDate, Operator, TglEntry) VALUES
-    ('CD001', 'STF003', 'Rina Wijaya', 'HOTPROSPECT HIGH', 'CD001_PROFILE.jpg', '2024-01-10 09:00:00.000', '2024-01-10 09:00:00.000', 'PROSPECT', '081355500001', 'Jl. Bromo 7', 'Klojen', 'Kota Malang', 'Jawa Timur', 'Oro-oro Dowo', '', 'ADD', 'sales', '2024-01-05 10:00:00.000', 'sales', '2024-01-10 09:00:00.000'),
-    ('CD002', 'STF003', 'Agus Salim', 'SPK', '', '2024-02-01 11:00:00.000', '2024-02-01 11:00:00.000', 'HOTPROSPECT HIGH', '081355500002', 'Jl. Ijen 20', 'Klojen', 'Kota Malang', 'Jawa Timur', '', '00001/01/000101', 'FIRST', 'sales', '2024-01-08 10:00:00.000', 'sales', '2024-02-01 11:00:00.000'),
-    ('CD003', 'STF003', 'Dewi Lestari', 'SPK', '', '2024-02-03 10:00:00.000', '2024-02-03 10:00:00.000', 'PROSPECT', '081355500003', 'Jl. Kawi 3', 'Klojen', 'Kota Malang', 'Jawa Timur', '', '00001/01/000303', 'FIRST', 'sales', '2024-01-20 10:00:00.000', 'sales', '2024-02-03 10:00:00.000');
+    ('CD001', 'STF003', 'Rina Wijaya', 'HOTPROSPECT HIGH', 'CD001_PROFILE.jpg', '2024-01-10 09:00:00.000', '2024-01-10 09:00:00.000', 'PROSPECT', '081355500001', 'Jl. Bromo 7', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'ORO-ORO DOWO', '', 'ADD', 'supervisor', '2024-01-05 10:00:00.000', 'sales', '2024-01-10 09:00:00.000'),
+    ('CD002', 'STF003', 'Agus Salim', 'SPK', '', '2024-02-01 11:00:00.000', '2024-02-01 11:00:00.000', 'HOTPROSPECT HIGH', '081355500002', 'Jl. Ijen 20', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', '', '00001/01/000101', 'FIRST', 'supervisor', '2024-01-08 10:00:00.000', 'sales', '2024-02-01 11:00:00.000'),
+    ('CD003', 'STF003', 'Dewi Lestari', 'SPK', '', '2024-02-03 10:00:00.000', '2024-02-03 10:00:00.000', 'PROSPECT', '081355500003', 'Jl. Kawi 3', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', '', '00001/01/000303', 'FIRST', 'supervisor', '2024-01-20 10:00:00.000', 'sales', '2024-02-03 10:00:00.000');
 
-INSERT OR IGNORE INTO MasterPertanyaan (Kode, Keterangan, Type, Proses, GroupPage, Urutan, KodeLink, NextProses, aktif) VALUES
-    ('S0005_20200101000001', 'Pekerjaan', 'FREETEXT', 'S0005', 1, 1, '', '', 1),
-    ('S0005_20200101000002', 'Cara Pembayaran', 'OPTION', 'S0005', 1, 2, '', '', 1),
-    ('S0006_20200101000001', 'Leasing', 'OPTION', 'S0006', 1, 1, '', '', 1),
-    ('S0006_20200101000002', 'Tenor (bulan)', 'FREETEXT', 'S0006', 1, 2, '', '', 1),
-    ('S0003_20200101000001', 'Email', 'FREETEXT', 'S0003', 1, 1, '', '', 1);
+-- The questions and answers used here, as the customers part seeds them (same rows), and a look-up
+-- of leasing companies added to the Leasing question.
+INSERT OR IGNORE INTO MasterPertanyaan (Kode, Keterangan, Type, Proses, GroupPage, Urutan, NextProses) VALUES
+    ('S0002_01', 'Pekerjaan', 'FREETEXT', 'S0002', 1, 2, ''),
+    ('S0002_02', 'Cara Bayar', 'RADIOBUTTON', 'S0002', 2, 1, ''),
+    ('S0003_01', 'Pekerjaan', 'FREETEXT', 'S0003', 1, 2, ''),
+    ('S0006_01', 'Leasing', 'RADIOBUTTON', 'S0006', 1, 1, '');
 
-INSERT OR IGNORE INTO DetailPertanyaan (Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses, KodeOtherProses) VALUES
-    ('S0005_20200101000002_1', 'TUNAI', 'S0005_20200101000002', '0', '', ''),
-    ('S0005_20200101000002_2', 'KREDIT', 'S0005_20200101000002', '0', '', ''),
-    ('S0006_20200101000001_Q', 'SELECT Kode, Keterangan FROM MasterLeasing WHERE Keterangan <> <petiksatu><petiksatu> ORDER BY Keterangan', 'S0006_20200101000001', '1', '', '');
+INSERT OR IGNORE INTO DetailPertanyaan (Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses) VALUES
+    ('J0002_02_1', 'Tunai', 'S0002_02', '0', 'S0005'),
+    ('J0002_02_2', 'Kredit', 'S0002_02', '0', 'S0006'),
+    ('J0006_01_1', 'Adira Finance', 'S0006_01', '0', ''),
+    ('J0006_01_2', 'BCA Finance', 'S0006_01', '0', ''),
+    ('J0006_01_Q', 'SELECT Kode, Keterangan FROM MasterLeasing WHERE Keterangan <> <petiksatu><petiksatu> ORDER BY Keterangan', 'S0006_01', '1', '');
 
-INSERT OR IGNORE INTO SoalWajibStatus (Status, KodeSoal) VALUES ('HOTPROSPECTHIGH', 'S0003_20200101000001');
+INSERT OR IGNORE INTO MasterLeasing (Kode, Keterangan) VALUES ('LS01', 'Mandala Finance'), ('LS02', 'Sinar Leasing');
+
+INSERT OR IGNORE INTO SoalWajibStatus (Status, KodeSoal) VALUES ('HOTPROSPECTHIGH', 'S0003_01');
 
 INSERT OR IGNORE INTO DetailCustomer (Kode, KodeCust, KodeSoal, Keterangan, CreateBy, Operator, CreateDate, TglEntry) VALUES
-    ('S0005_20200101000001_CD001', 'CD001', 'S0005_20200101000001', 'Wiraswasta', 'sales', 'sales', '2024-01-05 10:00:00.000', '2024-01-05 10:00:00.000'),
-    ('S0005_20200101000002_CD001', 'CD001', 'S0005_20200101000002', 'TUNAI', 'sales', 'sales', '2024-01-05 10:00:00.000', '2024-01-05 10:00:00.000'),
-    ('S0005_20200101000001_CD002', 'CD002', 'S0005_20200101000001', 'Guru', 'sales', 'sales', '2024-01-08 10:00:00.000', '2024-01-08 10:00:00.000'),
-    ('S0005_20200101000002_CD002', 'CD002', 'S0005_20200101000002', 'KREDIT', 'sales', 'sales', '2024-01-08 10:00:00.000', '2024-01-08 10:00:00.000'),
-    ('S0005_20200101000002_CD003', 'CD003', 'S0005_20200101000002', 'TUNAI', 'sales', 'sales', '2024-01-20 10:00:00.000', '2024-01-20 10:00:00.000');
+    ('CD001_S0002_01', 'CD001', 'S0002_01', 'Wiraswasta', 'sales', 'sales', '2024-01-05 10:00:00.000', '2024-01-05 10:00:00.000'),
+    ('CD001_S0002_02', 'CD001', 'S0002_02', 'Tunai', 'sales', 'sales', '2024-01-05 10:00:00.000', '2024-01-05 10:00:00.000'),
+    ('CD002_S0002_01', 'CD002', 'S0002_01', 'Guru', 'sales', 'sales', '2024-01-08 10:00:00.000', '2024-01-08 10:00:00.000'),
+    ('CD002_S0002_02', 'CD002', 'S0002_02', 'Kredit', 'sales', 'sales', '2024-01-08 10:00:00.000', '2024-01-08 10:00:00.000'),
+    ('CD003_S0002_02', 'CD003', 'S0002_02', 'Tunai', 'sales', 'sales', '2024-01-20 10:00:00.000', '2024-01-20 10:00:00.000');
 
 INSERT OR IGNORE INTO DetailStatusCust (Kode, Tgl, Status, Keterangan, KodeCust, CreateBy, Operator) VALUES
     ('sales_CD001_1', '2024-01-05 10:00:00.000', 'PROSPECT', 'Bertemu di pameran', 'CD001', 'sales', 'sales'),
@@ -48,16 +53,13 @@ INSERT OR IGNORE INTO DetailStatusCust (Kode, Tgl, Status, Keterangan, KodeCust,
     ('sales_CD002_1', '2024-02-01 11:00:00.000', 'SPK', 'SPK Toyota Rush', 'CD002', 'sales', 'sales');
 
 INSERT OR IGNORE INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit, CreateBy, Operator) VALUES
-    ('CD001_1', 'CD001', 'Toyota', 'Avanza G', '2015', 'sales', 'sales');
+    ('CD001_1', 'CD001', 'TOYOTA', 'Avanza G', '2015', 'sales', 'sales');
 
+-- Regions and brands used here, as the customers part seeds them (same rows).
 INSERT OR IGNORE INTO MasterWilayah (Kode, Keterangan, KodeMaster) VALUES
-    ('3573', 'Kota Malang', '2'), ('3507', 'Kabupaten Malang', '2'),
-    ('357301', 'Klojen', '3573'), ('357302', 'Lowokwaru', '3573'),
-    ('35730101', 'Oro-oro Dowo', '357301'), ('35730201', 'Dinoyo', '357302'), ('35730202', 'Tlogomas', '357302');
+    ('3573', 'KOTA MALANG', '2'), ('357302', 'BLIMBING', '3573'), ('3573021001', 'POLEHAN', '357302');
 
-INSERT OR IGNORE INTO MerekMobil (Kode, Keterangan) VALUES ('TYT', 'Toyota'), ('HND', 'Honda'), ('DHT', 'Daihatsu'), ('SZK', 'Suzuki');
-
-INSERT OR IGNORE INTO MasterLeasing (Kode, Keterangan) VALUES ('LS01', 'Mandala Finance'), ('LS02', 'Sinar Leasing');
+INSERT OR IGNORE INTO MerekMobil (Kode, Keterangan) VALUES ('TOYOTA', 'TOYOTA'), ('SUZUKI', 'SUZUKI');
 
 INSERT OR IGNORE INTO DataSPK (KodeNota, NamaSTNK, NamaDebitur, KodeStaff, NamaUnit, Lunas) VALUES
     ('00001/01/000101', 'Agus Salim', 'Agus Salim', 'STF003', 'Toyota Rush 1.5 S', 0),

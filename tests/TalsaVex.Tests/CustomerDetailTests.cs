@@ -30,7 +30,7 @@ namespace TalsaVex.Tests
             phone.SignIn("sales");
             var page = OpenDetail(phone, "CD001");
             var head = Header(phone, page);
-            Assert.Equal(new[] { "Rina Wijaya", "HOTPROSPECT HIGH", "081355500001", "Jl. Bromo 7, Oro-oro Dowo, Klojen, Kota Malang", "Sales : Budi Sales", "Demografi : ADD" },
+            Assert.Equal(new[] { "Rina Wijaya", "HOTPROSPECT HIGH", "081355500001", "Jl. Bromo 7, ORO-ORO DOWO, KLOJEN, KOTA MALANG", "Sales : Budi Sales", "Demografi : ADD" },
                 phone.Get(() => new[] { "lblNamaCust", "lblStatusCust", "lblPhoneCust", "lblAlamatCust", "lblNamaSales", "lblDemografi" }.Select(n => head.FindByName<Label>(n).Text).ToArray()));
             Assert.Contains(Answers(phone, page), a => a.KodePertanyaan == "Pekerjaan" && a.Keterangan == "Wiraswasta");
 
@@ -41,7 +41,7 @@ namespace TalsaVex.Tests
             Assert.Equal(file, ((FileImageSource)phone.Shown<PageZoomingImage>().Source).File);
 
             phone.Do(() => head.FindByName<Button>("btnShowUnit").SendClicked());
-            Assert.Equal(new[] { "Toyota 2015 Avanza G" }, Units(phone, head));
+            Assert.Equal(new[] { "TOYOTA 2015 Avanza G" }, Units(phone, head));
         }
 
         [Fact]
@@ -52,7 +52,7 @@ namespace TalsaVex.Tests
             phone.SignIn("supervisor");
             var head = Header(phone, OpenDetail(phone, "CD001"));
             Assert.Equal("-", phone.Get(() => head.FindByName<Label>("lblPhoneCust").Text));
-            Assert.Equal("Jl. Bromo 7, Oro-oro Dowo, Klojen, Kota Malang", phone.Get(() => head.FindByName<Label>("lblAlamatCust").Text));
+            Assert.Equal("Jl. Bromo 7, ORO-ORO DOWO, KLOJEN, KOTA MALANG", phone.Get(() => head.FindByName<Label>("lblAlamatCust").Text));
         }
 
         [Fact]
@@ -62,7 +62,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.SignIn("sales");
             var page = OpenDetail(phone, "CD001");
-            var row = Answers(phone, page).Single(a => a.Keterangan == "TUNAI");
+            var row = Answers(phone, page).Single(a => a.Keterangan == "Tunai");
             phone.Do(() =>
             {
                 var list = page.FindByName<ListView>("listviewDetail");
@@ -72,18 +72,16 @@ namespace TalsaVex.Tests
             });
             var edit = phone.Shown<PageEditJawaban>();
             var soal = edit.FindByName<CustomPertanyaan>("customPertanyaan");
-            AnswerQuestion(phone, soal, "Cara Pembayaran", "KREDIT");
+            AnswerQuestion(phone, soal, "Cara Bayar", "Kredit");
             phone.Do(() => edit.FindByName<Button>("buttonSubmit").SendClicked());
             AnswerQuestion(phone, soal, "Leasing", "Sinar Leasing");
-            AnswerQuestion(phone, soal, "Tenor (bulan)", "36");
             phone.Do(() => edit.FindByName<Button>("buttonSubmit").SendClicked());
             Assert.True(phone.Said("Sukses Update Data!"));
             phone.Shown<PageDetailCust>();
             var shown = Answers(phone, page).Select(a => a.KodePertanyaan + "=" + a.Keterangan).ToList();
-            Assert.Contains("Cara Pembayaran=KREDIT", shown);
+            Assert.Contains("Cara Bayar=Kredit", shown);
             Assert.Contains("Leasing=Sinar Leasing", shown);
-            Assert.Contains("Tenor (bulan)=36", shown);
-            Assert.Equal(3L, phone.Scalar("SELECT COUNT(*) FROM DetailCustomer WHERE KodeCust = 'CD001' AND Keterangan IN ('KREDIT', 'Sinar Leasing', '36')"));
+            Assert.Equal("S0002_02=Kredit,S0006_01=Sinar Leasing", phone.Scalar("SELECT group_concat(KodeSoal || '=' || Keterangan) FROM (SELECT * FROM DetailCustomer WHERE KodeCust = 'CD001' AND KodeSoal IN ('S0002_02', 'S0006_01') ORDER BY KodeSoal)"));
         }
 
         [Fact]
@@ -100,7 +98,7 @@ namespace TalsaVex.Tests
                 edit.FindByName<MaterialEntry>("entryCustPhone").Text = "081399988877";
                 edit.FindByName<MaterialEntry>("entryCustAddress").Text = "Jl. Kalpataru 12";
             });
-            foreach (var (entry, pick) in new[] { ("entryCustCity", "Kota Malang"), ("entryCustKecamatan", "Lowokwaru"), ("entryCustKelurahan", "Tlogomas") })
+            foreach (var (entry, pick) in new[] { ("entryCustCity", "KOTA MALANG"), ("entryCustKecamatan", "BLIMBING"), ("entryCustKelurahan", "POLEHAN") })
             {
                 Focus(phone, edit.FindByName<Entry>(entry));
                 Pick(phone, pick);
@@ -110,8 +108,8 @@ namespace TalsaVex.Tests
             phone.Shown<PageDetailCust>();
             var head = Header(phone, page);
             Assert.Equal("081399988877", phone.Get(() => head.FindByName<Label>("lblPhoneCust").Text));
-            Assert.Equal("Jl. Kalpataru 12, Tlogomas, Lowokwaru, Kota Malang", phone.Get(() => head.FindByName<Label>("lblAlamatCust").Text));
-            Assert.Equal("Tlogomas", phone.Scalar("SELECT Kelurahan FROM MasterCustomer WHERE Kode = 'CD001'"));
+            Assert.Equal("Jl. Kalpataru 12, POLEHAN, BLIMBING, KOTA MALANG", phone.Get(() => head.FindByName<Label>("lblAlamatCust").Text));
+            Assert.Equal("POLEHAN", phone.Scalar("SELECT Kelurahan FROM MasterCustomer WHERE Kode = 'CD001'"));
         }
 
         [Fact]
@@ -224,15 +222,15 @@ namespace TalsaVex.Tests
             phone.Do(() => All<Button>(edit.Content).Single(b => b.Text == "Add Unit").SendClicked());
             var card = phone.Get(() => ((StackLayout)edit.FindByName<StackLayout>("layoutLastUnit")).Children.Last());
             Focus(phone, All<Entry>(card).Single(e => e.Placeholder == "Select Model"));
-            Pick(phone, "Daihatsu");
+            Pick(phone, "SUZUKI");
             Focus(phone, All<Entry>(card).Single(e => e.Placeholder == "Select Tahun"));
             Pick(phone, "Tahun 2020");
-            phone.Do(() => All<Entry>(card).Single(e => e.Placeholder == "Type Your Car").Text = "Xenia R");
+            phone.Do(() => All<Entry>(card).Single(e => e.Placeholder == "Type Your Car").Text = "Ertiga GX");
             phone.Do(() => edit.FindByName<Button>("buttonSubmit").SendClicked());
             Assert.True(phone.Said("Success Update Data!"));
             phone.Shown<PageDetailCust>();
-            Assert.Equal(new[] { "Toyota 2015 Avanza Veloz", "Daihatsu 2020 Xenia R" }, Units(phone, head));
-            Assert.Equal("CD001_2", phone.Scalar("SELECT Kode FROM DetailCustLastUnit WHERE KodeCust = 'CD001' AND Model = 'Daihatsu' AND TahunUnit = '2020'"));
+            Assert.Equal(new[] { "TOYOTA 2015 Avanza Veloz", "SUZUKI 2020 Ertiga GX" }, Units(phone, head));
+            Assert.Equal("CD001_2", phone.Scalar("SELECT Kode FROM DetailCustLastUnit WHERE KodeCust = 'CD001' AND Model = 'SUZUKI' AND TahunUnit = '2020'"));
         }
 
         [Fact]
@@ -258,12 +256,12 @@ namespace TalsaVex.Tests
             phone.Do(() => add.FindByName<MaterialEntry>("entryKeterangan").Text = "Test drive hari Sabtu");
             phone.Do(() => add.FindByName<Button>("buttonSubmit").SendClicked());
             Assert.True(phone.Get(() => add.FindByName<StackLayout>("layoutPertanyaan").IsVisible));
-            AnswerQuestion(phone, add.FindByName<CustomPertanyaan>("customPertanyaan"), "Email", "rina.w@contoh.id");
+            AnswerQuestion(phone, add.FindByName<CustomPertanyaan>("customPertanyaan"), "Pekerjaan", "Wiraswasta, toko bangunan");
             phone.Do(() => add.FindByName<Button>("buttonSubmit").SendClicked());
             Assert.True(phone.Said("Sukses Tambah Follow UP!"));
             phone.Shown<PageDetailFollowUp>();
             Assert.EndsWith("|HOTPROSPECT HIGH|Test drive hari Sabtu", History(phone, fu, "dataGridFollowUp")[0]);
-            Assert.Equal("rina.w@contoh.id", phone.Scalar("SELECT Keterangan FROM DetailCustomer WHERE KodeCust = 'CD001' AND KodeSoal = 'S0003_20200101000001'"));
+            Assert.Equal("Wiraswasta, toko bangunan", phone.Scalar("SELECT Keterangan FROM DetailCustomer WHERE KodeCust = 'CD001' AND KodeSoal = 'S0003_01'"));
         }
 
         [Fact]
