@@ -1,6 +1,7 @@
--- Server stand-in seed, customer detail part (issue 5): three customers of the sales user, entered
--- by the supervisor (Rina, a hot prospect paying cash, with a photo and a car; Agus, with an SPK
--- on credit; Dewi, with an SPK paid in cash), their answers, history and units; leasing
+-- Server stand-in seed, customer detail part (issue 5): three customers of Nina, the inactive
+-- salesperson, entered by the supervisor and now followed up by the sales user (so they stay out
+-- of the sales user's own lists): Rina, a hot prospect paying cash, with a photo and a car; Agus,
+-- with an SPK on credit; Dewi, with an SPK paid in cash. Their answers, history and units; leasing
 -- companies, SPKs, billing promises and the detail's module access. Shared tables take their rows
 -- with INSERT OR IGNORE.
 
@@ -17,9 +18,9 @@ INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan
     ('STOPSUSPEND', 'Suspend / stop follow up', 'sales', 'Sales', 24);
 
 INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, Photo, TanggalStatus, TanggalLastFollowUP, StatusAwal, NoTelpn, Alamat, Kecamatan, Kota, Propinsi, Kelurahan, NotaSPK, demografi, CreateBy, CreateDate, Operator, TglEntry) VALUES
-    ('CD001', 'STF003', 'Rina Wijaya', 'HOTPROSPECT HIGH', 'CD001_PROFILE.jpg', '2024-01-10 09:00:00.000', '2024-01-10 09:00:00.000', 'PROSPECT', '081355500001', 'Jl. Bromo 7', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'ORO-ORO DOWO', '', 'ADD', 'supervisor', '2024-01-05 10:00:00.000', 'sales', '2024-01-10 09:00:00.000'),
-    ('CD002', 'STF003', 'Agus Salim', 'SPK', '', '2024-02-01 11:00:00.000', '2024-02-01 11:00:00.000', 'HOTPROSPECT HIGH', '081355500002', 'Jl. Ijen 20', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', '', '00001/01/000101', 'FIRST', 'supervisor', '2024-01-08 10:00:00.000', 'sales', '2024-02-01 11:00:00.000'),
-    ('CD003', 'STF003', 'Dewi Lestari', 'SPK', '', '2024-02-03 10:00:00.000', '2024-02-03 10:00:00.000', 'PROSPECT', '081355500003', 'Jl. Kawi 3', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', '', '00001/01/000303', 'FIRST', 'supervisor', '2024-01-20 10:00:00.000', 'sales', '2024-02-03 10:00:00.000');
+    ('CD001', 'STF004', 'Rina Wijaya', 'HOTPROSPECT HIGH', 'CD001_PROFILE.jpg', '2024-01-10 09:00:00.000', '2024-01-10 09:00:00.000', 'PROSPECT', '081355500001', 'Jl. Bromo 7', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'ORO-ORO DOWO', '', 'ADD', 'supervisor', '2024-01-05 10:00:00.000', 'sales', '2024-01-10 09:00:00.000'),
+    ('CD002', 'STF004', 'Agus Salim', 'SPK', '', '2024-02-01 11:00:00.000', '2024-02-01 11:00:00.000', 'HOTPROSPECT HIGH', '081355500002', 'Jl. Ijen 20', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', '', '00001/01/000101', 'FIRST', 'supervisor', '2024-01-08 10:00:00.000', 'sales', '2024-02-01 11:00:00.000'),
+    ('CD003', 'STF004', 'Dewi Lestari', 'SPK', '', '2024-02-03 10:00:00.000', '2024-02-03 10:00:00.000', 'PROSPECT', '081355500003', 'Jl. Kawi 3', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', '', '00001/01/000303', 'FIRST', 'supervisor', '2024-01-20 10:00:00.000', 'sales', '2024-02-03 10:00:00.000');
 
 -- The questions and answers used here, as the customers part seeds them (same rows), and a look-up
 -- of leasing companies added to the Leasing question.

@@ -30,7 +30,7 @@ namespace TalsaVex.Tests
             phone.SignIn("sales");
             var page = OpenDetail(phone, "CD001");
             var head = Header(phone, page);
-            Assert.Equal(new[] { "Rina Wijaya", "HOTPROSPECT HIGH", "081355500001", "Jl. Bromo 7, ORO-ORO DOWO, KLOJEN, KOTA MALANG", "Sales : Budi Sales", "Demografi : ADD" },
+            Assert.Equal(new[] { "Rina Wijaya", "HOTPROSPECT HIGH", "081355500001", "Jl. Bromo 7, ORO-ORO DOWO, KLOJEN, KOTA MALANG", "Sales : Nina Nonaktif", "Demografi : ADD" },
                 phone.Get(() => new[] { "lblNamaCust", "lblStatusCust", "lblPhoneCust", "lblAlamatCust", "lblNamaSales", "lblDemografi" }.Select(n => head.FindByName<Label>(n).Text).ToArray()));
             Assert.Contains(Answers(phone, page), a => a.KodePertanyaan == "Pekerjaan" && a.Keterangan == "Wiraswasta");
 
