@@ -22,11 +22,11 @@ namespace TalsaVex.Tests
         public void DetailShowsHeaderAnswersPhotoAndUnits()
         {
             if (Fork.Child()) return;
-            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "talsavex-ftp-" + Guid.NewGuid().ToString("N"))).FullName;
+            var phone = new Phone();
+            var dir = Directory.CreateDirectory(Path.Combine(phone.Home, "ftp")).FullName;
             var photo = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
             File.WriteAllBytes(Path.Combine(dir, "CD001_PROFILE.jpg"), photo);
             using var ftp = Ftp(dir);
-            var phone = new Phone();
             phone.SignIn("sales");
             var page = OpenDetail(phone, "CD001");
             var head = Header(phone, page);
@@ -220,7 +220,7 @@ namespace TalsaVex.Tests
             var old = All<Entry>(edit.Content).Single(e => e.Placeholder == "Type Your Car");
             phone.Do(() => { old.Text = "Avanza Veloz"; old.SendCompleted(); });
             phone.Do(() => All<Button>(edit.Content).Single(b => b.Text == "Add Unit").SendClicked());
-            var card = phone.Get(() => ((StackLayout)edit.FindByName<StackLayout>("layoutLastUnit")).Children.Last());
+            var card = phone.Get(() => edit.FindByName<StackLayout>("layoutLastUnit").Children.Last());
             Focus(phone, All<Entry>(card).Single(e => e.Placeholder == "Select Model"));
             Pick(phone, "SUZUKI");
             Focus(phone, All<Entry>(card).Single(e => e.Placeholder == "Select Tahun"));
