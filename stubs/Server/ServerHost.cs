@@ -60,6 +60,14 @@ namespace TalsaVex.Server
                 await ctx.Response.WriteAsync("connected");
                 return;
             }
+            if (low.StartsWith("admin/assets/") && HttpMethods.IsGet(ctx.Request.Method))
+            {
+                // The pictures under admin/assets (PageMenu's banner): a blank placeholder.
+                Console.WriteLine("server: /" + path + " -> blank image");
+                ctx.Response.ContentType = "image/png";
+                await ctx.Response.Body.WriteAsync(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAQAAAC1HAwCAAAAC0lEQVR42mNkYAAAAAYAAjCB0C8AAAAASUVORK5CYII="));
+                return;
+            }
             if (!HttpMethods.IsPost(ctx.Request.Method))
             {
                 ctx.Response.StatusCode = 404;
