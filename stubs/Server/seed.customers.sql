@@ -14,31 +14,36 @@ INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan
 
 INSERT OR IGNORE INTO MasterStatusCust (Kode, Keterangan, NextProses, LinkedCode, Urutan) VALUES
     ('SUSPECT', 'SUSPECT', 'S0002', '1', 1),
-    ('PROSPECT', 'PROSPECT', 'S0002', '1', 2),
-    ('HOTPROSPECT HIGH', 'HOTPROSPECT HIGH', 'S0003', '1', 3),
-    ('HOTPROSPECT MEDIUM', 'HOTPROSPECT MEDIUM', 'S0003', '1', 4),
-    ('HOTPROSPECT LOW', 'HOTPROSPECT LOW', 'S0003', '1', 5);
+    ('PROSPECT', 'PROSPECT', 'S0003', '1', 2),
+    ('HOTPROSPECT HIGH', 'HOTPROSPECT HIGH', 'S0004', '1', 3),
+    ('HOTPROSPECT MEDIUM', 'HOTPROSPECT MEDIUM', 'S0007', '1', 4),
+    ('HOTPROSPECT LOW', 'HOTPROSPECT LOW', 'S0008', '1', 5);
 
--- S0002: model and job, then the payment, which branches to S0005 (cash) or S0006 (credit);
--- S0003 for the hot prospects.
+-- Each status starts its own questions (its NextProses): S0002 suspect, S0003 prospect, model
+-- and more, then the payment, which branches to S0005 (cash) or S0006 (credit); S0004, S0007,
+-- S0008 the hot prospects.
 INSERT OR IGNORE INTO MasterPertanyaan (Kode, Keterangan, Type, Proses, GroupPage, Urutan, NextProses) VALUES
     ('S0002_20200330182916', 'Model yang diminati', 'SEARCH', 'S0002', 1, 1, ''),
     ('S0002_01', 'Pekerjaan', 'FREETEXT', 'S0002', 1, 2, ''),
     ('S0002_02', 'Cara Bayar', 'RADIOBUTTON', 'S0002', 2, 1, ''),
+    ('S0003_20200205212437', 'Model yang diminati', 'SEARCH', 'S0003', 1, 1, ''),
+    ('S0003_01', 'Pekerjaan', 'FREETEXT', 'S0003', 1, 2, ''),
+    ('S0003_02', 'Cara Bayar', 'RADIOBUTTON', 'S0003', 2, 1, ''),
+    ('S0004_01', 'Rencana SPK', 'FREETEXT', 'S0004', 1, 1, ''),
     ('S0005_01', 'Rencana beli (bulan)', 'FREETEXT', 'S0005', 1, 1, ''),
     ('S0006_01', 'Leasing', 'RADIOBUTTON', 'S0006', 1, 1, ''),
-    ('S0003_20200205212437', 'Model yang diminati', 'SEARCH', 'S0003', 1, 1, ''),
-    ('S0003_01', 'Sumber info', 'RADIOBUTTON', 'S0003', 1, 2, '');
+    ('S0007_01', 'Rencana SPK', 'FREETEXT', 'S0007', 1, 1, ''),
+    ('S0008_01', 'Rencana SPK', 'FREETEXT', 'S0008', 1, 1, '');
 
 INSERT OR IGNORE INTO DetailPertanyaan (Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses) VALUES
     ('J0002_MODEL', 'SELECT DISTINCT Model FROM MasterUnit', 'S0002_20200330182916', '1', ''),
     ('J0003_MODEL', 'SELECT DISTINCT Model FROM MasterUnit', 'S0003_20200205212437', '1', ''),
     ('J0002_02_1', 'Tunai', 'S0002_02', '0', 'S0005'),
     ('J0002_02_2', 'Kredit', 'S0002_02', '0', 'S0006'),
+    ('J0003_02_1', 'Tunai', 'S0003_02', '0', 'S0005'),
+    ('J0003_02_2', 'Kredit', 'S0003_02', '0', 'S0006'),
     ('J0006_01_1', 'Adira Finance', 'S0006_01', '0', ''),
-    ('J0006_01_2', 'BCA Finance', 'S0006_01', '0', ''),
-    ('J0003_01_1', 'Pameran', 'S0003_01', '0', ''),
-    ('J0003_01_2', 'Media Sosial', 'S0003_01', '0', '');
+    ('J0006_01_2', 'BCA Finance', 'S0006_01', '0', '');
 
 INSERT OR IGNORE INTO MasterWilayah (Kode, Keterangan, KodeMaster) VALUES
     ('3573', 'KOTA MALANG', '2'), ('3507', 'KAB. MALANG', '2'),

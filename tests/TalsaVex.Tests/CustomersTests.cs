@@ -1,7 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using MelsaFen.EvraRex;
+using TalsaVex.Dialog;
 using TalsaVex.MainHome;
 using TalsaVex.MainView;
 using TalsaVex.ReportData;
@@ -47,6 +53,151 @@ namespace TalsaVex.Tests
             Tap(phone, phone.Shown<PageMenu>(), "SBE");
             var sbe = phone.Shown<PageReminderSBE>();
             Assert.Equal(6, phone.Get(() => sbe.FindByName<Picker>("pickerSBEBulan").Items.Count));
+        }
+
+        [Fact]
+        public void AddCustomerWizardStoresCustomerAnswersUnitsAndPhoto()
+        {
+            if (Fork.Child()) return;
+            using var ftp = new FtpServer();
+            var photo = Path.Combine(ftp.Dir, "..", Guid.NewGuid().ToString("N") + ".jpg");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAQAAAC1HAwCAAAAC0lEQVR42mNkYAAAAAYAAjCB0C8AAAAASUVORK5CYII="));
+            Environment.SetEnvironmentVariable("TALSAVEX_PHOTO", photo);
+            var phone = new Phone();
+            var home = phone.SignIn("sales");
+            phone.Do(() => home.ShowPage(2));
+            var page = phone.Shown<Page_AddCust>();
+
+            phone.Answer("Camera");
+            phone.Do(() => Find<Image>(page, i => i.GestureRecognizers.Count > 0).GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(Find<Image>(page, i => i.GestureRecognizers.Count > 0)));
+            phone.Do(() =>
+            {
+                Find<Entry>(page, e => e.Placeholder == "Nama Pelanggan").Text = "Siti O'Hara";
+                Find<Entry>(page, e => e.Placeholder == "NoTelp").Text = "+62 857-1111-2222";
+                Find<Entry>(page, e => e.Placeholder == "Alamat Pelanggan").Text = "Jl. Semeru 9";
+            });
+            Search(phone, page, "Kota");
+            Pick(phone, "KOTA MALANG");
+            Search(phone, page, "Kecamatan");
+            Pick(phone, "KLOJEN");
+            Search(phone, page, "Kelurahan");
+            Pick(phone, "KAUMAN");
+            Assert.Equal(2, phone.Get(() => SQLiteDB.DBLite.Query<MasterWilayah>("SELECT * FROM MasterWilayah WHERE KodeMaster = ?", "2").Count));
+            Check(phone, page, "PROSPECT");
+            Check(phone, page, "Additional Customer (Customer yang mau menambah unit)");
+            Click(phone, page, "NEXT");
+
+            Search(phone, page, "Select Model");
+            Pick(phone, "TOYOTA");
+            Search(phone, page, "Select Tahun");
+            Pick(phone, "Tahun 2015");
+            phone.Do(() => Find<Entry>(page, e => e.Placeholder == "Type Your Car").Text = "Avanza Veloz");
+            Click(phone, page, "NEXT");
+
+            Search(phone, Question(phone, page, "Model yang diminati"), "Select Option");
+            Pick(phone, "AVANZA");
+            phone.Do(() => Find<Entry>(Question(phone, page, "Pekerjaan"), e => true).Text = "Guru, S.Pd");
+            Click(phone, page, "NEXT");
+            Check(phone, page, "Kredit");
+            Click(phone, page, "NEXT");
+            Check(phone, page, "BCA Finance");
+            Click(phone, page, "NEXT");
+            phone.Do(() => Find<Entry>(page, e => e.Placeholder == "Catatan Customer").Text = "Minta brosur");
+            phone.Answer("Yes");
+            Click(phone, page, "SUBMIT");
+            Until(phone, () => phone.Said("Success Add Customer!"));
+
+            var cust = phone.Rows("SELECT * FROM MasterCustomer WHERE Nama = 'Siti O''Hara'").Single();
+            var kode = (string)cust["Kode"];
+            Assert.Equal(new object[] { "STF003", "PROSPECT", "085711112222", "KAUMAN", "KLOJEN", "KOTA MALANG", "ADD", "sales" },
+                new[] { cust["KodeStaff"], cust["Status"], cust["NoTelpn"], cust["Kelurahan"], cust["Kecamatan"], cust["Kota"], cust["demografi"], cust["CreateBy"] });
+            Assert.Equal(new[] { "S0003_01=Guru, S.Pd", "S0003_02=Kredit", "S0003_20200205212437=AVANZA", "S0006_01=BCA Finance" },
+                phone.Rows("SELECT KodeSoal || '=' || Keterangan AS a FROM DetailCustomer WHERE KodeCust = @p0 ORDER BY KodeSoal", kode).Select(r => (string)r["a"]));
+            Assert.Equal("TOYOTA Avanza Veloz 2015", phone.Scalar("SELECT Model || ' ' || Keterangan || ' ' || TahunUnit FROM DetailCustLastUnit WHERE KodeCust = @p0", kode));
+            Assert.Equal("Minta brosur", phone.Scalar("SELECT Keterangan FROM DetailStatusCust WHERE KodeCust = @p0", kode));
+            Assert.Equal(kode + "_PROFILE.jpg", cust["Photo"]);
+            Assert.True(File.Exists(Path.Combine(ftp.Dir, kode + "_PROFILE.jpg")));
+            Assert.DoesNotContain(page, phone.Visible);
+        }
+
+        static IEnumerable<Element> All(Element root)
+        {
+            yield return root;
+            foreach (var child in root.LogicalChildren)
+                foreach (var e in All(child)) yield return e;
+        }
+
+        /// <summary>True when the element and every parent up to its page are visible.</summary>
+        static bool Shows(Element e)
+        {
+            for (; e != null && !(e is Page); e = e.Parent)
+                if (e is VisualElement v && !v.IsVisible) return false;
+            return true;
+        }
+
+        /// <summary>The topmost (last drawn) element on screen that matches.</summary>
+        static T Find<T>(Element root, Func<T, bool> match) where T : Element =>
+            All(root).OfType<T>().Where(Shows).Last(match);
+
+        /// <summary>The question on screen titled so (CustomPertanyaan.DisplayQuestion).</summary>
+        static Element Question(Phone phone, Element root, string title) =>
+            phone.Get(() => Find<CustomPertanyaan.DisplayQuestion>(root, q => All(q).OfType<Label>().First().Text == title));
+
+        static void Click(Phone phone, Element root, string text) =>
+            phone.Do(() => Find<Button>(root, b => b.Text == text).SendClicked());
+
+        static void Check(Phone phone, Element root, string text) =>
+            phone.Do(() => Find<RadioButton>(root, r => (r.Content as string) == text).IsChecked = true);
+
+        /// <summary>Taps a look-up field (RFSearchEntry) by its placeholder.</summary>
+        static void Search(Phone phone, Element root, string placeholder) => phone.Do(() =>
+        {
+            var view = All(Find<RFSearchEntry>(root, s => s.Placeholder == placeholder)).OfType<View>().First(v => v.GestureRecognizers.Count > 0);
+            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+        });
+
+        /// <summary>Picks the entry shown as value in the DialogSearchList on screen.</summary>
+        static void Pick(Phone phone, string value)
+        {
+            var popup = phone.Shown<DialogSearchList>();
+            phone.Do(() =>
+            {
+                var list = popup.FindByName<ListView>("listViewPopup");
+                list.SelectedItem = ((IEnumerable<DataPopup>)list.ItemsSource).First(d => d.Value == value);
+            });
+        }
+
+        static void Until(Phone phone, Func<bool> done, int timeoutMs = 30000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            while (!done() && DateTime.UtcNow < end) Thread.Sleep(50);
+            phone.Idle();
+            Assert.True(done());
+        }
+
+        /// <summary>Debian's pyftpdlib on a free loopback port, its folder, and TALSAVEX_FTP set.</summary>
+        sealed class FtpServer : IDisposable
+        {
+            public readonly string Dir = Path.Combine(Path.GetTempPath(), "talsavex-ftp-" + Guid.NewGuid().ToString("N"), "ftp");
+            readonly Process process;
+
+            public FtpServer()
+            {
+                Directory.CreateDirectory(Dir);
+                var l = new TcpListener(IPAddress.Loopback, 0);
+                l.Start();
+                int port = ((IPEndPoint)l.LocalEndpoint).Port;
+                l.Stop();
+                process = Process.Start("/usr/bin/python3", $"-m pyftpdlib -i 127.0.0.1 -p {port} -w -d {Dir} -u user -P pass");
+                for (int i = 0; i < 100; i++)
+                {
+                    try { using var c = new TcpClient("127.0.0.1", port); break; }
+                    catch (SocketException) { Thread.Sleep(100); }
+                }
+                Environment.SetEnvironmentVariable("TALSAVEX_FTP", $"ftp://user:pass@127.0.0.1:{port}/");
+            }
+
+            public void Dispose() => process.Kill();
         }
 
         static List<CustomIsi> Tiles(PageMenu menu) =>
