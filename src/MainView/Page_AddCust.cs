@@ -380,9 +380,10 @@ namespace TalsaVex.MainView
                  SQLiteDB.DBLite.Execute( "DELETE FROM DetailSoal" );
                  StaticItems.Items_soal.Clear();
                  this.customPertanyaan.ClearCache() ; 
-                 MelsaFen.App.pageutama.ShowPage( 2 ); 
-                 // PopAsync is not awaited; any error is swallowed by the empty catch.
+                 // PopAsync is not awaited; any error is swallowed by the empty catch. It comes
+                 // first, so the push of the new page waits for it and the pop takes this page.
                  Navigation.PopAsync()  ;
+                 MelsaFen.App.pageutama.ShowPage( 2 ); 
             }
              } catch {  
             }

@@ -120,6 +120,52 @@ namespace TalsaVex.Tests
             Assert.DoesNotContain(page, phone.Visible);
         }
 
+        [Fact]
+        public void AddCustomerRefusesEmptyFieldsAndReloadsQuestions()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("sales");
+            phone.Do(() => home.ShowPage(2));
+            var page = phone.Shown<Page_AddCust>();
+            Click(phone, page, "NEXT");
+            Assert.True(phone.Said("Please insert Cust Name Or Cust Type!"));
+            phone.Do(() =>
+            {
+                Find<Entry>(page, e => e.Placeholder == "Nama Pelanggan").Text = "Bayu";
+                Find<Entry>(page, e => e.Placeholder == "NoTelp").Text = "0857000111";
+            });
+            Search(phone, page, "Kota");
+            Pick(phone, "KAB. MALANG");
+            Search(phone, page, "Kecamatan");
+            Pick(phone, "SINGOSARI");
+            Click(phone, page, "NEXT");
+            Assert.True(phone.Said("Please insert Kelurahan first!"));
+            Search(phone, page, "Kelurahan");
+            Pick(phone, "ARDIMULYO");
+            Click(phone, page, "NEXT");
+
+            Search(phone, Question(phone, page, "Model yang diminati"), "Select Option");
+            Pick(phone, "RUSH");
+            Click(phone, page, "NEXT");
+            Assert.True(phone.Said("Please Select your Answer!"));
+            phone.Do(() => Find<Entry>(Question(phone, page, "Pekerjaan"), e => true).Text = "Petani");
+            Click(phone, page, "NEXT");
+            Click(phone, page, "NEXT");
+            phone.Do(() => Find<Entry>(Question(phone, page, "Rencana beli (bulan)"), e => true).Text = "3");
+            Click(phone, page, "NEXT");
+            Click(phone, page, "SUBMIT");
+            Assert.True(phone.Said("Silahkan isi Catatan Customer yang anda tambahkan."));
+            Assert.Empty(phone.Rows("SELECT * FROM MasterCustomer WHERE Nama = 'Bayu'"));
+
+            phone.Rows("UPDATE MasterPertanyaan SET Keterangan = 'Pekerjaan sekarang' WHERE Kode = 'S0002_01'");
+            phone.Answer("Ya");
+            phone.Do(() => ((IMenuItemController)page.ToolbarItems.First(t => t.Text == "Reload Soal")).Activate());
+            var again = phone.Shown<Page_AddCust>();
+            Assert.NotSame(page, again);
+            Assert.Equal("Pekerjaan sekarang", phone.Get(() => SQLiteDB.DBLite.Query<MasterSoal>("SELECT * FROM MasterSoal WHERE Kode = ?", "S0002_01").Single().Keterangan));
+        }
+
         static IEnumerable<Element> All(Element root)
         {
             yield return root;
