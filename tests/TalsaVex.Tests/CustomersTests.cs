@@ -166,6 +166,43 @@ namespace TalsaVex.Tests
             Assert.Equal("Pekerjaan sekarang", phone.Get(() => SQLiteDB.DBLite.Query<MasterSoal>("SELECT * FROM MasterSoal WHERE Kode = ?", "S0002_01").Single().Keterangan));
         }
 
+        [Fact]
+        public void QuickAddStoresCustomerWithItsAnswers()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("admin");
+            phone.Do(() => home.ShowPage(10));
+            var page = phone.Shown<Page_AddCust_Staff>();
+            phone.Do(() =>
+            {
+                Find<Entry>(Question(phone, page, "Nama Cust"), e => true).Text = "Rudi Cepat";
+                Find<Entry>(Question(phone, page, "No Telpn Cust"), e => true).Text = "081399998888";
+                Find<Entry>(Question(phone, page, "Keterangan"), e => true).Text = "Tertarik warna silver";
+            });
+            Check(phone, page, "PROSPECT");
+            Search(phone, Question(phone, page, "Wilayah Cust"), "Select Option");
+            Pick(phone, "KOTA MALANG");
+            Search(phone, Question(phone, page, "Model Yang di minati"), "Select Option");
+            Pick(phone, "AVANZA");
+            Search(phone, Question(phone, page, "Type Yang di minati"), "Select Option");
+            Pick(phone, "AVANZA 1.5 G CVT");
+            Search(phone, Question(phone, page, "Warna Yang di minati"), "Select Option");
+            Pick(phone, "SILVER");
+            Check(phone, page, "Kredit");
+            Click(phone, page, "NEXT");
+            phone.Answer("Yes");
+            Click(phone, page, "SUBMIT");
+            Assert.True(phone.Said("Success Add Cust!"));
+
+            var cust = phone.Rows("SELECT * FROM MasterCustomer WHERE Nama = 'Rudi Cepat'").Single();
+            Assert.Equal(new object[] { "STF001", "PROSPECT", "081399998888", "KOTA MALANG", "admin" },
+                new[] { cust["KodeStaff"], cust["Status"], cust["NoTelpn"], cust["Kota"], cust["CreateBy"] });
+            Assert.Equal(new[] { "Keterangan=Tertarik warna silver", "ModelUnit=AVANZA", "Payment=Kredit", "TypeUnit=AVANZA 1.5 G CVT", "Warna=SILVER" },
+                phone.Rows("SELECT KodeSoal || '=' || Keterangan AS a FROM DetailCustomer WHERE KodeCust = @p0 ORDER BY KodeSoal", cust["Kode"]).Select(r => (string)r["a"]));
+            Assert.DoesNotContain(page, phone.Visible);
+        }
+
         static IEnumerable<Element> All(Element root)
         {
             yield return root;
