@@ -1135,7 +1135,7 @@ namespace TalsaVex.PageBooking
                     }
                     if (!ini) Items_GroupSoal.Add(new GroupPertanyaan(item));
                 }
-                customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan);
+                customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan, true);
                 adaErrorBookingType = await getTypeBooking();
             } catch { }
         }

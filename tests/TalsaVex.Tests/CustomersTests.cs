@@ -203,6 +203,30 @@ namespace TalsaVex.Tests
             Assert.DoesNotContain(page, phone.Visible);
         }
 
+        [Fact]
+        public void FollowUpListFiltersByStatusAndOpensRowPages()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("sales");
+            phone.Do(() => home.ShowPage(3));
+            var page = phone.Shown<PageFollowUPCustomerNew>();
+            Assert.Equal(new[] { "Rina Suspect", "Joko Suspect", "Dewi Prospect", "Agus Hotprospect" }, phone.Get(() => page.ListDataReport.Select(r => r.Column2).ToArray()));
+            phone.Do(() => page.FindByName<Picker>("pickerStatus").SelectedIndex = page.Items_Status.FindIndex(j => j.Keterangan == "PROSPECT"));
+            Assert.Equal(new[] { "Dewi Prospect" }, phone.Get(() => page.ListDataReport.Select(r => r.Column2).ToArray()));
+
+            Click(phone, page, b => b.Text == "Detail" && b.ClassId == "CST000003");
+            phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
+            phone.Do(() => home.Navigation.PopAsync());
+            Click(phone, page, b => b.Text == "FollowUp" && b.ClassId == "CST000003");
+            phone.Shown<TalsaVex.DetailView.PageAddFollowUp>();
+            phone.Do(() => home.Navigation.PopAsync());
+            Click(phone, page, b => b.Text == "Booking" && b.ClassId == "CST000003");
+            var booking = phone.Shown<TalsaVex.PageBooking.PageAddBooking>();
+            Assert.Contains("Dewi Prospect", phone.Get(() => All(booking).OfType<Entry>().Select(e => e.Text).ToList()));
+            Assert.Contains("081234500003", phone.Get(() => All(booking).OfType<Entry>().Select(e => e.Text).ToList()));
+        }
+
         static IEnumerable<Element> All(Element root)
         {
             yield return root;
@@ -226,8 +250,10 @@ namespace TalsaVex.Tests
         static Element Question(Phone phone, Element root, string title) =>
             phone.Get(() => Find<CustomPertanyaan.DisplayQuestion>(root, q => All(q).OfType<Label>().First().Text == title));
 
-        static void Click(Phone phone, Element root, string text) =>
-            phone.Do(() => Find<Button>(root, b => b.Text == text).SendClicked());
+        static void Click(Phone phone, Element root, string text) => Click(phone, root, b => b.Text == text);
+
+        static void Click(Phone phone, Element root, Func<Button, bool> match) =>
+            phone.Do(() => Find(root, match).SendClicked());
 
         static void Check(Phone phone, Element root, string text) =>
             phone.Do(() => Find<RadioButton>(root, r => (r.Content as string) == text).IsChecked = true);
