@@ -227,6 +227,21 @@ namespace TalsaVex.Tests
             Assert.Contains("081234500003", phone.Get(() => All(booking).OfType<Entry>().Select(e => e.Text).ToList()));
         }
 
+        [Fact]
+        public void BillingListShowsOwnCustomersNewestFirst()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("sales");
+            phone.Do(() => home.ShowPage(4));
+            var page = phone.Shown<PageJanjiTagih>();
+            var grid = page.FindByName<Grid>("dataGrid");
+            Assert.Equal(new[] { "Dewi Prospect", "Joko Suspect", "Rina Suspect", "Agus Hotprospect" },
+                phone.Get(() => grid.Children.OfType<Label>().Where(l => Grid.GetColumn(l) == 0).OrderBy(Grid.GetRow).Select(l => l.Text).ToArray()));
+            Click(phone, grid, b => b.Text == "Detail" && Grid.GetRow(b) == 1);
+            phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
+        }
+
         static IEnumerable<Element> All(Element root)
         {
             yield return root;
