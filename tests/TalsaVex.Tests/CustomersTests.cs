@@ -242,6 +242,38 @@ namespace TalsaVex.Tests
             phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
         }
 
+        [Fact]
+        public void CustomerFilterByDateAndTextWithRowButtons()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("admin");
+            phone.Do(() => home.ShowPage(9));
+            var page = phone.Shown<PageUtamaDetail>();
+            var grid = page.FindByName<TalsaVex.Utils.DataGrid>("dataGridCust");
+            Assert.Equal(new[] { "Agus Hotprospect", "Hendra Admin" }, phone.Get(() => Rows(grid).Select(r => r.Column2).OrderBy(n => n).ToArray()));
+
+            Click(phone, grid, b => b.Text == "Ajukan Diskon" && b.ClassId == "CST000004");
+            Assert.True(phone.Said("Pemilik Pelanggan belum mengajuakan Diskon."));
+            Click(phone, grid, b => b.Text == "Ajukan Diskon" && b.ClassId == "CST000005");
+            phone.Shown<TalsaVex.Unit.PagePengajuanDiskon>();
+            phone.Do(() => home.Navigation.PopAsync());
+            Click(phone, grid, b => b.Text == "Booking" && b.ClassId == "CST000004");
+            var booking = phone.Shown<TalsaVex.PageBooking.PageAddBooking>();
+            Assert.Contains("Agus Hotprospect", phone.Get(() => All(booking).OfType<Entry>().Select(e => e.Text).ToList()));
+            phone.Do(() => home.Navigation.PopAsync());
+
+            phone.Do(() =>
+            {
+                page.FindByName<Entry>("entrySearch").Text = "suspect";
+                var search = Find<Image>(page, i => (i.Source as FileImageSource)?.File == "icon_search_black.png");
+                search.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(search);
+            });
+            Assert.Equal(new[] { "Joko Suspect", "Rina Suspect" }, phone.Get(() => Rows(grid).Select(r => r.Column2).ToArray()));
+            Click(phone, grid, b => b.Text == "Detail" && b.ClassId == "CST000001");
+            phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
+        }
+
         static IEnumerable<Element> All(Element root)
         {
             yield return root;
@@ -323,6 +355,9 @@ namespace TalsaVex.Tests
 
             public void Dispose() => process.Kill();
         }
+
+        static IEnumerable<TalsaVex.Service.Respons.ReportList> Rows(TalsaVex.Utils.DataGrid grid) =>
+            ((IEnumerable<TalsaVex.Service.Respons.ReportList>)grid.ItemsSource).ToList();
 
         static List<CustomIsi> Tiles(PageMenu menu) =>
             menu.FindByName<CustomPageMenu>("customPageMenu").gridOutliner.Children.OfType<CustomIsi>().ToList();
