@@ -274,6 +274,23 @@ namespace TalsaVex.Tests
             phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
         }
 
+        [Fact]
+        public void CallingFromAListLogsTheCallAndOpensPhoneOrWhatsApp()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("sales");
+            phone.Do(() => home.ShowPage(3));
+            var page = phone.Shown<PageFollowUPCustomerNew>();
+            phone.Answer("Phone");
+            Click(phone, page, b => b.ClassId == "081234500001" && b.Text == "081234500001");
+            phone.Answer("WhatsApp");
+            Click(phone, page, b => b.ClassId == "081234500001" && b.Text == "081234500001");
+            Assert.Equal(new[] { "tel:081234500001", "whatsapp://send?phone=6281234500001" }, Android.Host.Settings.OpenedUris);
+            Assert.Equal(new[] { "081234500001 FOLLOWUPCUST Phone STF003", "081234500001 FOLLOWUPCUST WhatsApp STF003" },
+                phone.Rows("SELECT NoTelpn || ' ' || Sumber || ' ' || Media || ' ' || KodeStaff AS a FROM LogCall ORDER BY Id").Select(r => (string)r["a"]));
+        }
+
         static IEnumerable<Element> All(Element root)
         {
             yield return root;
