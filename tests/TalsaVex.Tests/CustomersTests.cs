@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using MelsaFen.EvraRex;
 using TalsaVex.Dialog;
@@ -291,6 +292,50 @@ namespace TalsaVex.Tests
                 phone.Rows("SELECT NoTelpn || ' ' || Sumber || ' ' || Media || ' ' || KodeStaff AS a FROM LogCall ORDER BY Id").Select(r => (string)r["a"]));
         }
 
+        [Fact]
+        public void SparepartSolvenoFormStoresAnswersAndParts()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("admin");
+            phone.Do(() => home.ShowPage(11));
+            var page = phone.Shown<FormSparepartSOLVENO>();
+            phone.Do(() =>
+            {
+                Find<Entry>(Question(phone, page, "NoPol"), e => true).Text = "N 1234 AB";
+                Find<Entry>(Question(phone, page, "Nama Pelanggan"), e => true).Text = "Hendra Admin";
+                Find<Entry>(Question(phone, page, "Alamat"), e => true).Text = "Jl. Merdeka 5";
+                Find<Entry>(Question(phone, page, "Keluhan"), e => true).Text = "Rem bunyi";
+                Find<Entry>(Question(phone, page, "Kilometer"), e => true).Text = "25000";
+            });
+            Search(phone, Question(phone, page, "Model Unit"), "Select Option");
+            Pick(phone, "INNOVA");
+            Search(phone, Question(phone, page, "Jenis Service"), "Select Option");
+            Pick(phone, "SBE 20.000 KM");
+            Check(phone, page, "Transfer");
+            foreach (var (part, jml) in new[] { ("Oli Mesin 4L", "2"), ("Filter Oli", "1"), ("Kampas Rem Depan", "1") })
+            {
+                Focus(phone, page.FindByName<Entry>("EntrySparepart"));
+                Pick(phone, part);
+                phone.Do(() => page.FindByName<Entry>("JmlSparepart").Text = jml);
+                Click(phone, page, "ADD");
+            }
+            phone.Do(() =>
+            {
+                var cell = (ViewCell)page.FindByName<ListView>("listViewSparepart").TemplatedItems[2];
+                All(cell.View).OfType<Button>().Single(b => b.Text == "Delete").SendClicked();
+            });
+            phone.Answer("Yes");
+            Click(phone, page, "SUBMIT");
+            phone.Shown<PageMenu>();
+
+            var form = phone.Rows("SELECT * FROM SparepartSOLVENO").Single();
+            Assert.Equal(new object[] { "admin", "N 1234 AB", "Hendra Admin", "INNOVA", "SBE 20.000 KM", "Rem bunyi", "25000", "Transfer" },
+                new[] { form["Staff"], form["NoPol"], form["NamaCust"], form["ModelUnit"], form["JenisService"], form["Keluhan"], form["Kilometer"], form["Payment"] });
+            Assert.Equal(new[] { "BRG-001 Oli Mesin 4L 2", "BRG-002 Filter Oli 1" },
+                phone.Rows("SELECT Brg || ' ' || NamaBarang || ' ' || Jml AS a FROM SparepartSOLVENODetail WHERE IdSOLVENO = @p0 ORDER BY Brg", form["Id"]).Select(r => (string)r["a"]));
+        }
+
         static IEnumerable<Element> All(Element root)
         {
             yield return root;
@@ -327,6 +372,14 @@ namespace TalsaVex.Tests
         {
             var view = All(Find<RFSearchEntry>(root, s => s.Placeholder == placeholder)).OfType<View>().First(v => v.GestureRecognizers.Count > 0);
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+        });
+
+        /// <summary>Focuses an entry as its renderer does when the user touches it.</summary>
+        static void Focus(Phone phone, Entry entry) => phone.Do(() =>
+        {
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+            ((IElementController)entry).SetValueFromRenderer(key, false);
+            ((IElementController)entry).SetValueFromRenderer(key, true);
         });
 
         /// <summary>Picks the entry shown as value in the DialogSearchList on screen.</summary>
