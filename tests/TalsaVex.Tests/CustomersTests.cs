@@ -126,8 +126,9 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var home = phone.SignIn("sales");
-            phone.Do(() => home.ShowPage(2));
+            phone.SignIn("sales");
+            var menu = phone.Shown<PageMenu>();
+            phone.Do(() => menu.FindByName<Frame>("frameAddUser").GestureRecognizers.OfType<TapGestureRecognizer>().First().Command.Execute(null));
             var page = phone.Shown<Page_AddCust>();
             Click(phone, page, "NEXT");
             Assert.True(phone.Said("Please insert Cust Name Or Cust Type!"));
@@ -334,6 +335,28 @@ namespace TalsaVex.Tests
                 new[] { form["Staff"], form["NoPol"], form["NamaCust"], form["ModelUnit"], form["JenisService"], form["Keluhan"], form["Kilometer"], form["Payment"] });
             Assert.Equal(new[] { "BRG-001 Oli Mesin 4L 2", "BRG-002 Filter Oli 1" },
                 phone.Rows("SELECT Brg || ' ' || NamaBarang || ' ' || Jml AS a FROM SparepartSOLVENODetail WHERE IdSOLVENO = @p0 ORDER BY Brg", form["Id"]).Select(r => (string)r["a"]));
+        }
+
+        [Fact]
+        public void SparepartSolvenoFormRefusesEmptyPartsAndAnswers()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("admin");
+            phone.Do(() => home.ShowPage(11));
+            var page = phone.Shown<FormSparepartSOLVENO>();
+            Click(phone, page, "ADD");
+            Assert.True(phone.Said("Spareart Atau Jml Masih Kosong"));
+            Focus(phone, page.FindByName<Entry>("EntrySparepart"));
+            Pick(phone, "Filter Oli");
+            phone.Do(() => page.FindByName<Entry>("JmlSparepart").Text = "0");
+            Click(phone, page, "ADD");
+            Assert.True(phone.Said("Jumlah Masih Kosong"));
+            Assert.Null(phone.Get(() => page.FindByName<ListView>("listViewSparepart").ItemsSource));
+            Click(phone, page, "SUBMIT");
+            Assert.True(phone.Said("Please Select your Answer!"));
+            Assert.Empty(phone.Rows("SELECT * FROM SparepartSOLVENO"));
+            Assert.Same(page, phone.Top);
         }
 
         static IEnumerable<Element> All(Element root)
