@@ -70,7 +70,7 @@ namespace TalsaVex.Tests
             var page = phone.Shown<Page_AddCust>();
 
             phone.Answer("Camera");
-            phone.Do(() => Find<Image>(page, i => i.GestureRecognizers.Count > 0).GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(Find<Image>(page, i => i.GestureRecognizers.Count > 0)));
+            phone.Do(() => Touch(Find<Image>(page, i => i.GestureRecognizers.Count > 0)));
             phone.Do(() =>
             {
                 Find<Entry>(page, e => e.Placeholder == "Nama Pelanggan").Text = "Siti O'Hara";
@@ -268,8 +268,7 @@ namespace TalsaVex.Tests
             phone.Do(() =>
             {
                 page.FindByName<Entry>("entrySearch").Text = "suspect";
-                var search = Find<Image>(page, i => (i.Source as FileImageSource)?.File == "icon_search_black.png");
-                search.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(search);
+                Touch(Find<Image>(page, i => (i.Source as FileImageSource)?.File == "icon_search_black.png"));
             });
             Assert.Equal(new[] { "Joko Suspect", "Rina Suspect" }, phone.Get(() => Rows(grid).Select(r => r.Column2).ToArray()));
             Click(phone, grid, b => b.Text == "Detail" && b.ClassId == "CST000001");
@@ -391,11 +390,10 @@ namespace TalsaVex.Tests
             phone.Do(() => Find<RadioButton>(root, r => (r.Content as string) == text).IsChecked = true);
 
         /// <summary>Taps a look-up field (RFSearchEntry) by its placeholder.</summary>
-        static void Search(Phone phone, Element root, string placeholder) => phone.Do(() =>
-        {
-            var view = All(Find<RFSearchEntry>(root, s => s.Placeholder == placeholder)).OfType<View>().First(v => v.GestureRecognizers.Count > 0);
-            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-        });
+        static void Search(Phone phone, Element root, string placeholder) =>
+            phone.Do(() => Touch(All(Find<RFSearchEntry>(root, s => s.Placeholder == placeholder)).OfType<View>().First(v => v.GestureRecognizers.Count > 0)));
+
+        static void Touch(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
 
         /// <summary>Focuses an entry as its renderer does when the user touches it.</summary>
         static void Focus(Phone phone, Entry entry) => phone.Do(() =>
