@@ -37,10 +37,6 @@ SELECT Kode, Keterangan, KodePertanyaan FROM (
 -- kode: DATACABANG
 SELECT Kode, KodeKategori, NamaCabang FROM Cabang ORDER BY Kode;
 
--- kode: WILAYAH
--- p0 the parent region ('050000' for the booking form's cities) -> its regions.
-SELECT Kode, Keterangan FROM MasterWilayah WHERE KodeMaster = @p0 ORDER BY Keterangan;
-
 -- kode: CEKJMLBOOKINGPERJAM
 -- p0 'yyyy-MM-dd HH:mm' -> CountData, the open bookings in that hour.
 SELECT COUNT(*) AS CountData FROM Booking

@@ -1,14 +1,6 @@
 -- Kode table, customer detail part (issue 5): the detail page and its tabs, follow-ups, SPK,
 -- plan SPK, units and billing promises. Notes (p2) come with their quotes doubled by the app.
 
--- kode: PELANGGAN
--- p0 a customer's Kode -> the customer; UmurCust its age in days (as the customers part has it).
-SELECT m.Kode, m.KodeStaff, m.Nama, m.Status, m.Photo, m.TanggalStatus, m.TanggalLastFollowUP, m.StatusAwal, m.NoTelpn,
-       m.Alamat, m.Kecamatan, m.Kota, m.Propinsi, m.Kelurahan, s.NamaLengkap AS NamaSales, m.NotaSPK, m.demografi,
-       m.CreateBy, m.CreateDate, m.Operator, CAST(julianday('now', 'localtime') - julianday(m.CreateDate) AS INTEGER) AS UmurCust,
-       m.NamaCustAltius, m.SudahPengajuanDiskon, m.BolehPengajuanDiskon
-  FROM MasterCustomer m LEFT JOIN MasterStaff s ON s.KodeStaff = m.KodeStaff WHERE m.Kode = @p0;
-
 -- kode: DETAILCUSTDATA
 -- p0 KodeCust -> Jawaban: each answer (Kode its row, KodePertanyaan the question's text,
 -- NextProses the question's code), and a row Kode 'planning' with KodePertanyaan 'on' while a
@@ -24,21 +16,6 @@ SELECT 'planning', '', CASE WHEN x.Aksi = 'start' THEN 'on' ELSE 'off' END, ''
 -- kode: LASTUNITCUST
 -- p0 KodeCust -> Jawaban: Kode the unit's row, KodePertanyaan the brand, Keterangan the car, Tahun.
 SELECT Kode, Model AS KodePertanyaan, Keterangan, TahunUnit AS Tahun FROM DetailCustLastUnit WHERE KodeCust = @p0 ORDER BY Kode;
-
--- kode: MEREKMOBIL
-SELECT Kode, Keterangan FROM MerekMobil ORDER BY Keterangan;
-
--- kode: WILAYAH
--- p0 the parent region ('2' for the cities) -> its regions.
-SELECT Kode, Keterangan FROM MasterWilayah WHERE KodeMaster = @p0 ORDER BY Keterangan;
-
--- kode: ADDCUSTGETSOAL
-SELECT Kode, Keterangan, Type, Proses, GroupPage, Urutan, KodeLink, NextProses
-  FROM MasterPertanyaan WHERE aktif = 1 ORDER BY Proses, GroupPage, Urutan;
-
--- kode: ADDCUSTGETJAWABAN
-SELECT Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses, KodeOtherProses
-  FROM DetailPertanyaan ORDER BY KodePertanyaan, Kode;
 
 -- kode: GETDATABELUMLENGKAP
 -- p0 KodeCust, p1 the status' code -> ModelUmum: the questions that status needs and the

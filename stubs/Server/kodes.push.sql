@@ -6,11 +6,3 @@
 SELECT Kode, QuoteIndo, QuoteIngris, Aktif, Quoters, TglEntry FROM MasterQuote
  WHERE Aktif = '1' AND TglEntry > COALESCE(@p0, '') ORDER BY TglEntry, Kode
  LIMIT 50 OFFSET (CAST(COALESCE(NULLIF(@p1, ''), '1') AS INTEGER) - 1) * 50;
-
--- kode: ADDCUSTGETSOAL
--- -> Pertanyaan: the questions asked about a customer.
-SELECT Kode, Keterangan, Type, Proses, NextProses, GroupPage, Urutan, TglEntry FROM SoalCustomer ORDER BY GroupPage, Urutan;
-
--- kode: ADDCUSTGETJAWABAN
--- -> Jawaban: the answers of those questions.
-SELECT Kode, Keterangan, KodePertanyaan, NextProses, LoadQuery, TglEntry FROM JawabanSoalCustomer ORDER BY KodePertanyaan, Kode;

@@ -99,7 +99,3 @@ CREATE TRIGGER IF NOT EXISTS BookingAddSimpan AFTER INSERT ON BookingAdd BEGIN
     INSERT INTO BookingStatus (KodeBooking, Keterangan, CreateBy, CreateDate)
     SELECT Kode, 'CREATE', UserName, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime') FROM BookingAdd WHERE Id = NEW.Id;
 END;
-
--- Regions (WILAYAH), as the customer parts keep them: the booking form asks the cities under
--- '050000', then their kecamatan.
-CREATE TABLE IF NOT EXISTS MasterWilayah (Kode TEXT PRIMARY KEY, Keterangan TEXT, KodeMaster TEXT);

@@ -36,8 +36,8 @@ INSERT OR IGNORE INTO MasterPertanyaan (Kode, Keterangan, Type, Proses, GroupPag
     ('S0008_01', 'Rencana SPK', 'FREETEXT', 'S0008', 1, 1, '');
 
 INSERT OR IGNORE INTO DetailPertanyaan (Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses) VALUES
-    ('J0002_MODEL', 'SELECT DISTINCT Model FROM MasterUnit', 'S0002_20200330182916', '1', ''),
-    ('J0003_MODEL', 'SELECT DISTINCT Model FROM MasterUnit', 'S0003_20200205212437', '1', ''),
+    ('J0002_MODEL', 'SELECT DISTINCT Model AS Kode, Model AS Keterangan FROM MasterUnit', 'S0002_20200330182916', '1', ''),
+    ('J0003_MODEL', 'SELECT DISTINCT Model AS Kode, Model AS Keterangan FROM MasterUnit', 'S0003_20200205212437', '1', ''),
     ('J0002_02_1', 'Tunai', 'S0002_02', '0', 'S0005'),
     ('J0002_02_2', 'Kredit', 'S0002_02', '0', 'S0006'),
     ('J0003_02_1', 'Tunai', 'S0003_02', '0', 'S0005'),

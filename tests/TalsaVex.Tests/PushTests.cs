@@ -249,10 +249,14 @@ namespace TalsaVex.Tests
                 SQLiteDB.DBLite.Insert(new DetailSoal { Kode = "JWBLAMA", Keterangan = "Jawaban lama", KodePertanyaan = "SOALLAMA" });
                 SQLiteDB.DBLite.Insert(new MasterWilayah { Kode = "35", Keterangan = "Jawa Timur" });
             });
+            var soal = phone.Rows("SELECT Kode FROM MasterPertanyaan WHERE aktif = 1 ORDER BY Kode").Select(r => (string)r["Kode"]).ToList();
+            var jawaban = phone.Rows("SELECT Kode FROM DetailPertanyaan WHERE LoadQuery = '0' ORDER BY Kode").Select(r => (string)r["Kode"]).ToList();
             Deliver(phone, "torlevex#refreshsoalcust");
-            Until(() => Local<DetailSoal>(phone, "SELECT * FROM DetailSoal").Count == 3);
-            Assert.Equal(new[] { "SOAL01", "SOAL02" }, Local<MasterSoal>(phone, "SELECT * FROM MasterSoal ORDER BY Kode").Select(s => s.Kode));
-            Assert.Equal(new[] { "JWB01", "JWB02", "JWB03" }, Local<DetailSoal>(phone, "SELECT * FROM DetailSoal ORDER BY Kode").Select(s => s.Kode));
+            Until(() => Local<MasterSoal>(phone, "SELECT * FROM MasterSoal WHERE Kode = 'SOALLAMA'").Count == 0 && Local<MasterSoal>(phone, "SELECT * FROM MasterSoal").Count == soal.Count);
+            Assert.Equal(soal, Local<MasterSoal>(phone, "SELECT * FROM MasterSoal ORDER BY Kode").Select(s => s.Kode));
+            var stored = Local<DetailSoal>(phone, "SELECT * FROM DetailSoal").Select(s => s.Kode).ToList();
+            Assert.Subset(stored.ToHashSet(), jawaban.ToHashSet());
+            Assert.DoesNotContain("JWBLAMA", stored);
             Assert.Empty(Local<MasterWilayah>(phone, "SELECT * FROM MasterWilayah"));
         }
 
