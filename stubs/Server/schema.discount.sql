@@ -1,0 +1,89 @@
+-- Discount requests (PagePengajuanDiskon) and unit matching (PageDetailMachingUnit,
+-- PageMatchingUnitStok, PageMatchingUnitSPK).
+
+-- Customers, shared with the customer parts; the fields of Service/Respons/Customer.cs and the
+-- columns the app's SQL names.
+CREATE TABLE IF NOT EXISTS MasterCustomer (
+    Kode TEXT NOT NULL PRIMARY KEY, KodeStaff TEXT NOT NULL DEFAULT '', Nama TEXT NOT NULL DEFAULT '',
+    Status TEXT NOT NULL DEFAULT '', Photo TEXT NOT NULL DEFAULT '', TanggalStatus TEXT, TanggalLastFollowUP TEXT,
+    StatusAwal TEXT NOT NULL DEFAULT '', NoTelpn TEXT NOT NULL DEFAULT '', Alamat TEXT NOT NULL DEFAULT '',
+    Kecamatan TEXT NOT NULL DEFAULT '', Kota TEXT NOT NULL DEFAULT '', Propinsi TEXT NOT NULL DEFAULT '',
+    Kelurahan TEXT NOT NULL DEFAULT '', NotaSPK TEXT NOT NULL DEFAULT '', demografi TEXT NOT NULL DEFAULT '',
+    CreateBy TEXT NOT NULL DEFAULT '', CreateDate TEXT, Operator TEXT NOT NULL DEFAULT '', TglEntry TEXT,
+    NamaCustAltius TEXT NOT NULL DEFAULT ''
+);
+
+-- The plan SPK of a customer (CUSTPLANINGSPK start / stop); Aktif 1 lets its owner ask a discount.
+CREATE TABLE IF NOT EXISTS CustPlaningSPK (
+    KodeCust TEXT NOT NULL PRIMARY KEY, UserName TEXT, Keterangan TEXT, TglPlan TEXT, Aktif INTEGER NOT NULL DEFAULT 1
+);
+
+-- The units a customer owns (GETLASTUNITCUST); KodePertanyaan of the app is 'U' || Id.
+CREATE TABLE IF NOT EXISTS UnitCustomer (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT, KodeCust TEXT NOT NULL, Model TEXT, Unit TEXT, Tahun TEXT
+);
+
+-- The unit list a request sends ("KODE.Model.Unit.Tahun,…", its dots, commas and quotes written
+-- <titik>, <koma>, <petiksatu>; KODE NEW_n for a new unit), kept while the request is stored;
+-- KirimanUnitData reads it as rows.
+CREATE TABLE IF NOT EXISTS KirimanUnit (KodeCust TEXT NOT NULL, Data TEXT NOT NULL);
+CREATE VIEW IF NOT EXISTS KirimanUnitData AS
+SELECT k.KodeCust, json_extract(j.value, '$[0]') AS Kode,
+       replace(replace(replace(json_extract(j.value, '$[1]'), '<titik>', '.'), '<koma>', ','), '<petiksatu>', '''') AS Model,
+       replace(replace(replace(json_extract(j.value, '$[2]'), '<titik>', '.'), '<koma>', ','), '<petiksatu>', '''') AS Unit,
+       replace(replace(replace(json_extract(j.value, '$[3]'), '<titik>', '.'), '<koma>', ','), '<petiksatu>', '''') AS Tahun
+  FROM KirimanUnit k,
+       json_each('[["' || replace(replace(replace(replace(k.Data, '\', '\\'), '"', '\"'), ',', '"],["'), '.', '","') || '"]]') j
+ WHERE json_array_length(j.value) = 4;
+
+CREATE TABLE IF NOT EXISTS WilayahSTNK (Kode TEXT NOT NULL PRIMARY KEY, Keterangan TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS MasterLeasing (Kode TEXT NOT NULL PRIMARY KEY, Keterangan TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS MerekMobil (Kode TEXT NOT NULL PRIMARY KEY, Keterangan TEXT NOT NULL);
+
+-- One discount request per customer; the fields of Service/Respons/PengajuanDiskon.cs.
+-- StatusPengajuan 'Pengajuan' while open, 'Approve' once approved; Diajukan 2 forwarded to SM,
+-- 3 to Kacab.
+CREATE TABLE IF NOT EXISTS PengajuanDiskon (
+    KodeCust TEXT NOT NULL PRIMARY KEY, KodeStaff TEXT NOT NULL,
+    NominalDiskon TEXT, NominalTandaJadi TEXT, TandaJadiMethod TEXT, Keterangan TEXT, Wilayah TEXT,
+    Bonus TEXT, NominalKomisi TEXT, KomisiName TEXT, TglJanjiBayar TEXT, DownPaymentCustomer TEXT,
+    Demografi TEXT, PaymentMethod TEXT, NamaLeasing TEXT, TDP TEXT, JmlAngsuran TEXT, AdaKTP TEXT,
+    AdaKK TEXT, AdaNPWP TEXT, AdaRek TEXT, AdaKepemilikanRumah TEXT, JadwalSurvey TEXT,
+    TglPelunasan TEXT, NoSPK TEXT, StatusPengajuan TEXT NOT NULL DEFAULT 'Pengajuan',
+    Diajukan INTEGER NOT NULL DEFAULT 0, ConfirmBy TEXT, TglConfirm TEXT, Special INTEGER NOT NULL DEFAULT 0,
+    TglEntry TEXT
+);
+
+-- The discussion of a request and its events (GETDETAILPENGAJUANDISKON).
+CREATE TABLE IF NOT EXISTS DetailPengajuanDiskon (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT, KodeCust TEXT NOT NULL, KodeStaff TEXT NOT NULL, Pesan TEXT NOT NULL,
+    TglEntry TEXT NOT NULL DEFAULT (strftime('%Y-%m-%d %H:%M:%S','now','localtime'))
+);
+
+-- Each version of a request as it was asked, updated or approved (REPORTHISTORYDISKON).
+CREATE TABLE IF NOT EXISTS HistoryPengajuanDiskon (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT, KodeCust TEXT NOT NULL, Aksi TEXT NOT NULL, NominalDiskon TEXT,
+    NominalKomisi TEXT, Bonus TEXT, KodeStaff TEXT, TglEntry TEXT NOT NULL DEFAULT (strftime('%Y-%m-%d %H:%M:%S','now','localtime'))
+);
+
+-- The largest discount a role may approve (CEKAPPROVEDISKON).
+CREATE TABLE IF NOT EXISTS LimitDiskon (Jabatan TEXT NOT NULL PRIMARY KEY COLLATE NOCASE, MaxDiskon INTEGER NOT NULL);
+
+-- Stock units by chassis number; NoSPK the SPK it is matched to ('' none).
+CREATE TABLE IF NOT EXISTS MasterUnit (
+    NoRangka TEXT NOT NULL PRIMARY KEY, RRN TEXT NOT NULL DEFAULT '', Katashiki TEXT, Suffix TEXT, Tahun TEXT,
+    Warna TEXT, StatusUnit TEXT, PosisiUnit TEXT, TglWS TEXT, NoSPK TEXT NOT NULL DEFAULT ''
+);
+
+-- SPKs; NoRangka the unit matched to it ('' none), TglJanjiBayar the payment promise ('' none).
+CREATE TABLE IF NOT EXISTS MasterSPK (
+    KodeNota TEXT NOT NULL PRIMARY KEY, NamaDebitur TEXT, NamaSales TEXT, JenisPembayaran TEXT, Katashiki TEXT,
+    TglSPK TEXT, TglJanjiBayar TEXT NOT NULL DEFAULT '', KetJanjiBayar TEXT NOT NULL DEFAULT '',
+    NoRangka TEXT NOT NULL DEFAULT ''
+);
+
+-- Every match and clear of a unit (UNITDETAILMACHINGHISTORY).
+CREATE TABLE IF NOT EXISTS HistoryMatchingUnit (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT, NoRangka TEXT NOT NULL, KodeNota TEXT NOT NULL, Keterangan TEXT,
+    Operator TEXT, TglEntry TEXT NOT NULL DEFAULT (strftime('%Y-%m-%d %H:%M:%S','now','localtime'))
+);

@@ -1,0 +1,78 @@
+-- Discount requests: the sales's customers Pak Hendra (plan SPK on, no request yet), Bu Rina (no
+-- plan), Pak Wahyu (a request within the supervisor's limit, discussed) and Bu Sari (a request
+-- over it); a sales manager and a branch head (Kacab) who get the forwarded requests.
+-- Unit matching: Avanza stock (one matched, one without RRN, one free) and their SPKs, a Rush
+-- SPK with its unit and a Sienta SPK whose only unit has no RRN.
+
+INSERT OR IGNORE INTO MasterStaff (KodeStaff, UserName, Password, NamaLengkap, Alamat, Telp, Jabatan, NamaJabatan, SubJabatan, kodesales, kodesupervisior, Agama, TglLahir, NIP, TglMasuk) VALUES
+    ('STF061', 'salesmanager', 'sm123', 'Maria Sales Manager', 'Jl. Bromo 6, Malang', '6281200000061', 'sm', 'Sales Manager', '', '', '', 'Islam', '1980-03-03', 'NIP061', '2012-01-02'),
+    ('STF062', 'kacab', 'kacab123', 'Kurnia Kacab', 'Jl. Arjuno 7, Malang', '6281200000062', 'kacab', 'Kepala Cabang', '', '', '', 'Islam', '1975-06-06', 'NIP062', '2010-01-04');
+
+INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan) VALUES
+    ('PENGAJUANDISKONBARU', 'Form pengajuan diskon baru', 'sales', 'Sales', 30),
+    ('APPROVEPENGAJUANDISKON', 'Approve pengajuan diskon', 'supervisor', 'Supervisor', 30),
+    ('UPDATEPENGAJUANDISKON', 'Update pengajuan diskon', 'supervisor', 'Supervisor', 31),
+    ('PENGAJUANKESM', 'Ajukan diskon ke SM', 'supervisor', 'Supervisor', 32),
+    ('PENGAJUANKEKACAB', 'Ajukan diskon ke Kacab', 'supervisor', 'Supervisor', 33),
+    ('SHOWHISTORYDISKON', 'History diskon', 'supervisor', 'Supervisor', 34),
+    ('APPROVEPENGAJUANDISKON', 'Approve pengajuan diskon', 'administrator', 'Administrator', 30),
+    ('SPECIALAPPROVEDISC', 'Special approve diskon', 'administrator', 'Administrator', 31),
+    ('SHOWHISTORYDISKON', 'History diskon', 'administrator', 'Administrator', 32),
+    ('ADDJANJIBAYARMACHING', 'Tambah janji bayar', 'administrator', 'Administrator', 33),
+    ('ADDMACHINGUNIT', 'Matching unit', 'administrator', 'Administrator', 34);
+
+INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, TanggalStatus, StatusAwal, NoTelpn, Alamat, Kecamatan, Kota, Propinsi, Kelurahan, demografi, CreateBy, CreateDate, Operator, TglEntry) VALUES
+    ('CD001', 'STF003', 'Pak Hendra', 'HOT', datetime('now', 'localtime', '-3 days'), 'PROSPEK', '081300000001', 'Jl. Tidar 10', 'Sukun', 'Malang', 'Jawa Timur', 'Pisang Candi', 'ADD', 'sales', datetime('now', 'localtime', '-20 days'), 'sales', datetime('now', 'localtime', '-3 days')),
+    ('CD002', 'STF003', 'Bu Rina', 'WARM', datetime('now', 'localtime', '-5 days'), 'PROSPEK', '081300000002', 'Jl. Dieng 20', 'Klojen', 'Malang', 'Jawa Timur', 'Gading Kasri', 'FIRST', 'sales', datetime('now', 'localtime', '-12 days'), 'sales', datetime('now', 'localtime', '-5 days')),
+    ('CD003', 'STF003', 'Pak Wahyu', 'HOT', datetime('now', 'localtime', '-1 days'), 'PROSPEK', '081300000003', 'Jl. Kawi 30', 'Klojen', 'Malang', 'Jawa Timur', 'Bareng', 'REPLACE', 'sales', datetime('now', 'localtime', '-30 days'), 'sales', datetime('now', 'localtime', '-1 days')),
+    ('CD004', 'STF003', 'Bu Sari', 'HOT', datetime('now', 'localtime', '-2 days'), 'PROSPEK', '081300000004', 'Jl. Ijen 40', 'Klojen', 'Malang', 'Jawa Timur', 'Oro-oro Dowo', 'ADD', 'sales', datetime('now', 'localtime', '-15 days'), 'sales', datetime('now', 'localtime', '-2 days'));
+
+INSERT OR IGNORE INTO CustPlaningSPK (KodeCust, UserName, Keterangan, TglPlan, Aktif) VALUES
+    ('CD001', 'sales', 'SPK minggu ini', date('now', 'localtime', '+3 days'), 1),
+    ('CD003', 'sales', 'SPK minggu ini', date('now', 'localtime', '+2 days'), 1),
+    ('CD004', 'sales', 'SPK bulan ini', date('now', 'localtime', '+9 days'), 1);
+
+INSERT INTO UnitCustomer (KodeCust, Model, Unit, Tahun) VALUES
+    ('CD001', 'Honda', 'Jazz RS', '2016'),
+    ('CD003', 'Toyota', 'Avanza G', '2015');
+
+INSERT OR IGNORE INTO WilayahSTNK (Kode, Keterangan) VALUES ('MLG', 'Kota Malang'), ('BTU', 'Kota Batu'), ('KBM', 'Kabupaten Malang');
+INSERT OR IGNORE INTO MasterLeasing (Kode, Keterangan) VALUES ('ACC', 'Astra Credit Companies'), ('TAF', 'Toyota Astra Finance'), ('BCAF', 'BCA Finance');
+INSERT OR IGNORE INTO MerekMobil (Kode, Keterangan) VALUES ('TOYOTA', 'Toyota'), ('HONDA', 'Honda'), ('DAIHATSU', 'Daihatsu');
+INSERT OR IGNORE INTO LimitDiskon (Jabatan, MaxDiskon) VALUES ('supervisor', 5000000), ('administrator', 7500000);
+
+INSERT INTO PengajuanDiskon (KodeCust, KodeStaff, NominalDiskon, NominalTandaJadi, TandaJadiMethod, Keterangan, Wilayah, Bonus, NominalKomisi, KomisiName, TglJanjiBayar, DownPaymentCustomer, Demografi, PaymentMethod, NamaLeasing, TDP, JmlAngsuran, AdaKTP, AdaKK, AdaNPWP, AdaRek, AdaKepemilikanRumah, JadwalSurvey, TglPelunasan, NoSPK, TglEntry) VALUES
+    ('CD003', 'STF003', '3000000', '1000000', 'TRANSFER', 'Tukar tambah Avanza lama', 'Kota Malang', 'Kaca film', '500000', 'Pak Joko', date('now', 'localtime', '+5 days'), '20', 'REPLACE', 'KREDIT', 'Toyota Astra Finance', '60000000', '4500000', 'ADA', 'ADA', 'ADA', 'TIDAK', 'ADA', date('now', 'localtime', '+2 days'), date('now', 'localtime', '+6 days'), 'SPK-0303', datetime('now', 'localtime', '-1 days')),
+    ('CD004', 'STF003', '8000000', '2000000', 'TUNAI', 'Minta diskon besar', 'Kota Batu', '', '0', '', date('now', 'localtime', '+4 days'), '30', 'ADD', 'TUNAI', '', '', '', '', '', '', '', '', '', '', 'SPK-0404', datetime('now', 'localtime', '-2 days'));
+
+INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan, TglEntry) VALUES
+    ('CD003', 'STF003', 'Pengajuan diskon Rp 3000000: Tukar tambah Avanza lama', datetime('now', 'localtime', '-1 days')),
+    ('CD003', 'STF002', 'Bonus kaca film boleh, komisi dicek dulu', datetime('now', 'localtime', '-20 hours')),
+    ('CD004', 'STF003', 'Pengajuan diskon Rp 8000000: Minta diskon besar', datetime('now', 'localtime', '-2 days'));
+
+INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi, Bonus, KodeStaff, TglEntry) VALUES
+    ('CD003', 'Pengajuan', '3500000', '500000', '', 'STF003', datetime('now', 'localtime', '-2 days')),
+    ('CD003', 'Update', '3000000', '500000', 'Kaca film', 'STF003', datetime('now', 'localtime', '-1 days')),
+    ('CD004', 'Pengajuan', '8000000', '0', '', 'STF003', datetime('now', 'localtime', '-2 days'));
+
+INSERT OR IGNORE INTO MasterUnit (NoRangka, RRN, Katashiki, Suffix, Tahun, Warna, StatusUnit, PosisiUnit, TglWS, NoSPK) VALUES
+    ('MHKA1BA1JFK000111', 'RRN0111', 'F653RM-GMDFJ', 'OM', '2024', 'Hitam', 'READY', 'Gudang Malang', date('now', 'localtime', '-40 days'), '00001/01/SPK009'),
+    ('MHKA1BA1JFK000222', '', 'F653RM-GMDFJ', 'OM', '2024', 'Putih', 'INTRANSIT', 'Kapal', date('now', 'localtime', '-5 days'), ''),
+    ('MHKA1BA1JFK000333', 'RRN0333', 'F653RM-GMDFJ', 'OM', '2024', 'Silver', 'READY', 'Showroom', date('now', 'localtime', '-20 days'), ''),
+    ('MHKE8FB3JNK000444', 'RRN0444', 'B401RA-GQVFJ', 'OM', '2024', 'Merah', 'READY', 'Gudang Malang', date('now', 'localtime', '-15 days'), ''),
+    ('MHKM1BA3JNK000555', '', 'NSP170R-MWXNJ', 'OM', '2024', 'Abu-abu', 'INTRANSIT', 'Kapal', date('now', 'localtime', '-3 days'), '');
+
+INSERT OR IGNORE INTO MasterSPK (KodeNota, NamaDebitur, NamaSales, JenisPembayaran, Katashiki, TglSPK, TglJanjiBayar, KetJanjiBayar, NoRangka) VALUES
+    ('00001/01/SPK001', 'Pak Hendra', 'Budi Sales', 'KREDIT', 'F653RM-GMDFJ', date('now', 'localtime', '-10 days'), '', '', ''),
+    ('00001/01/SPK002', 'Bu Rina', 'Budi Sales', 'TUNAI', 'F653RM-GMDFJ', date('now', 'localtime', '-8 days'), date('now', 'localtime', '+7 days'), 'Transfer minggu depan', ''),
+    ('00001/01/SPK009', 'Pak Budi', 'Budi Sales', 'TUNAI', 'F653RM-GMDFJ', date('now', 'localtime', '-30 days'), date('now', 'localtime', '+2 days'), 'Lunas', 'MHKA1BA1JFK000111'),
+    ('00001/01/SPK003', 'Pak Wahyu', 'Budi Sales', 'KREDIT', 'B401RA-GQVFJ', date('now', 'localtime', '-6 days'), '', '', ''),
+    ('00001/01/SPK004', 'Bu Sari', 'Budi Sales', 'TUNAI', 'NSP170R-MWXNJ', date('now', 'localtime', '-4 days'), date('now', 'localtime', '+5 days'), 'DP minggu ini', '');
+
+-- Twelve past matchings of the matched Avanza, latest the SPK it is on now.
+WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 12)
+INSERT INTO HistoryMatchingUnit (NoRangka, KodeNota, Keterangan, Operator, TglEntry)
+SELECT 'MHKA1BA1JFK000111', CASE WHEN i = 12 THEN '00001/01/SPK009' WHEN i % 2 = 1 THEN '00001/01/SPK00' || (i % 7) ELSE '' END,
+       CASE WHEN i = 12 THEN 'MATCHING FROM SUGGEST UNIT' WHEN i % 2 = 1 THEN 'MATCHING UNIT' ELSE 'CLEAR MATCHING UNIT' END,
+       'admin', datetime('now', 'localtime', '-' || (13 - i) || ' days')
+  FROM n;
