@@ -205,7 +205,7 @@ namespace TalsaVex.Unit
 				if (counterSOal + 1 < Items_GroupSoal.Count)
 				{
 					counterSOal++;
-					customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan);
+					customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan, true);
 				}
 				else
 				{
@@ -483,7 +483,7 @@ namespace TalsaVex.Unit
 				// Master_GroupSoal[0] must exist here. The list of questions above is never empty,
 				// so at least one group is created.
 				Items_GroupSoal.Add(Master_GroupSoal[0]);
-				customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan);
+				customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan, true);
 
 			}
 			catch (Exception)
@@ -634,7 +634,7 @@ namespace TalsaVex.Unit
 
 						}
 						Items_GroupSoal.Add(Master_GroupSoal[0]);
-						customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan);
+						customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan, true);
 					}
 					else
 					{

@@ -45,12 +45,13 @@ CREATE TABLE IF NOT EXISTS MerekMobil (Kode TEXT NOT NULL PRIMARY KEY, Keteranga
 -- 3 to Kacab.
 CREATE TABLE IF NOT EXISTS PengajuanDiskon (
     KodeCust TEXT NOT NULL PRIMARY KEY, KodeStaff TEXT NOT NULL,
-    NominalDiskon TEXT, NominalTandaJadi TEXT, TandaJadiMethod TEXT, Keterangan TEXT, Wilayah TEXT,
-    Bonus TEXT, NominalKomisi TEXT, KomisiName TEXT, TglJanjiBayar TEXT, DownPaymentCustomer TEXT,
-    Demografi TEXT, PaymentMethod TEXT, NamaLeasing TEXT, TDP TEXT, JmlAngsuran TEXT, AdaKTP TEXT,
-    AdaKK TEXT, AdaNPWP TEXT, AdaRek TEXT, AdaKepemilikanRumah TEXT, JadwalSurvey TEXT,
-    TglPelunasan TEXT, NoSPK TEXT, StatusPengajuan TEXT NOT NULL DEFAULT 'Pengajuan',
-    Diajukan INTEGER NOT NULL DEFAULT 0, ConfirmBy TEXT, TglConfirm TEXT, Special INTEGER NOT NULL DEFAULT 0,
+    NominalDiskon TEXT DEFAULT '', NominalTandaJadi TEXT DEFAULT '', TandaJadiMethod TEXT DEFAULT '', Keterangan TEXT DEFAULT '',
+    Wilayah TEXT DEFAULT '', Bonus TEXT DEFAULT '', NominalKomisi TEXT DEFAULT '', KomisiName TEXT DEFAULT '',
+    TglJanjiBayar TEXT DEFAULT '', DownPaymentCustomer TEXT DEFAULT '', Demografi TEXT DEFAULT '', PaymentMethod TEXT DEFAULT '',
+    NamaLeasing TEXT DEFAULT '', TDP TEXT DEFAULT '', JmlAngsuran TEXT DEFAULT '', AdaKTP TEXT DEFAULT '', AdaKK TEXT DEFAULT '',
+    AdaNPWP TEXT DEFAULT '', AdaRek TEXT DEFAULT '', AdaKepemilikanRumah TEXT DEFAULT '', JadwalSurvey TEXT DEFAULT '',
+    TglPelunasan TEXT DEFAULT '', NoSPK TEXT DEFAULT '', StatusPengajuan TEXT NOT NULL DEFAULT 'Pengajuan',
+    Diajukan INTEGER NOT NULL DEFAULT 0, ConfirmBy TEXT DEFAULT '', TglConfirm TEXT DEFAULT '', Special INTEGER NOT NULL DEFAULT 0,
     TglEntry TEXT
 );
 

@@ -16,6 +16,29 @@ namespace TalsaVex.Tests
             home.ShowPage(1001);
         });
 
+        /// <summary>Opens the request of kode and waits for its page.</summary>
+        static PagePengajuanDiskon Open(Phone phone, MainHome.PageUtama home, string kode)
+        {
+            Ask(phone, home, kode);
+            return phone.Shown<PagePengajuanDiskon>();
+        }
+
+        /// <summary>Opens the page's action menu and taps item.</summary>
+        static void Menu(Phone phone, Page page, string item)
+        {
+            phone.Do(() => Walk(page).OfType<ImageButton>().Last().SendClicked());
+            Click(phone, page, item);
+        }
+
+        /// <summary>The request's header rows as shown, "label: value".</summary>
+        static string[] Header(Phone phone, Page page) =>
+            phone.Get(() => ((IEnumerable<Service.Respons.ModelUmum>)Walk(page).OfType<ListView>().First().ItemsSource).Select(m => m.Kode + ": " + m.Keterangan).ToArray());
+
+        /// <summary>The rows of the page's data grid, each as its columns joined by " | ".</summary>
+        static string[] Grid(Phone phone, Page page, int columns) => phone.Get(() =>
+            ((IEnumerable<Service.Respons.ReportList>)Walk(page).OfType<Utils.DataGrid>().First().ItemsSource)
+                .Select(r => string.Join(" | ", r.toArray.Take(columns))).ToArray());
+
         static IEnumerable<Element> Walk(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Walk));
 
         static T Find<T>(Phone phone, Element root, Func<T, bool> match) where T : Element => phone.Get(() => Walk(root).OfType<T>().First(match));
@@ -127,6 +150,140 @@ namespace TalsaVex.Tests
             Assert.Equal(new object[] { "STF003", "2500000", "1000000", "TRANSFER", "Kota Batu", "ADD", "KREDIT", "Toyota Astra Finance", "ADA", "TIDAK", Day(5), "SPK-0101", "Pengajuan" },
                 new[] { "KodeStaff", "NominalDiskon", "NominalTandaJadi", "TandaJadiMethod", "Wilayah", "Demografi", "PaymentMethod", "NamaLeasing", "AdaKTP", "AdaNPWP", "TglPelunasan", "NoSPK", "StatusPengajuan" }.Select(c => row[c]));
             Assert.Equal(new[] { "Honda Jazz RS 2016", "Toyota Yaris GR 2020" }, phone.Rows("SELECT Model || ' ' || Unit || ' ' || Tahun AS U FROM UnitCustomer WHERE KodeCust = 'CD001' ORDER BY Id").Select(r => (string)r["U"]));
+        }
+
+        [Fact]
+        public void OldFormForFirstBuyerSkipsLastUnitsAndStoresIt()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone(start: false);
+            phone.Rows("DELETE FROM ModulAkses WHERE Kode = 'PENGAJUANDISKONBARU'");
+            phone.Launch();
+            var page = Open(phone, phone.SignIn("sales"), "CD001");
+            Answer(phone, page, "NominalDiskon", "1500000", "NominalTandaJadi", "500000", "Keterangan", "Cash keras", "Wilayah", "Kota Malang",
+                "DownPaymentCustomer", "100", "NoSPK", "SPK-0102", "Demografi", "FIRST");
+            Assert.Empty(phone.Get(() => Walk(page).OfType<CustomPertanyaan.DisplayQuestion>().Where(q => q.KodeSoal == "PaymentMethod")));
+            Click(phone, page, "SUBMIT");
+            Assert.True(phone.Said("Success Create!"));
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD001'").Single();
+            Assert.Equal(new object[] { "1500000", "TUNAI", "FIRST", "", "Pengajuan" }, new[] { "NominalDiskon", "TandaJadiMethod", "Demografi", "NoSPK", "StatusPengajuan" }.Select(c => row[c]));
+            Assert.Single(phone.Rows("SELECT * FROM UnitCustomer WHERE KodeCust = 'CD001'"));
+        }
+
+        [Fact]
+        public void OtherOwnersCustomerIsRefusedUntilAskedThenRequestShowsAndReloads()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("admin");
+            Ask(phone, home, "CD001");
+            phone.Idle(2500);
+            Assert.True(phone.Said("Pemilik Pelanggan belum mengajuakan Diskon"));
+            var page = Open(phone, home, "CD003");
+            Assert.Equal("Pak Wahyu", phone.Get(() => Find<Label>(phone, page, l => l.Text == "Pak Wahyu").Text));
+            Assert.Equal(new[] { "Nominal: 3000000", "Wilayah: Kota Malang", "Keterangan: Tukar tambah Avanza lama", "Bonus: Kaca film",
+                "Komisi: Pak Joko 500.000", "Janji Bayar: " + Day(5), "Status: Pengajuan", "Unit: Toyota Avanza G 2015" }, Header(phone, page));
+            Assert.False(phone.Get(() => Find<Button>(phone, page, b => b.Text == "Update Diskon").IsVisible));
+            Assert.Equal(new[] { "Budi Sales | Pengajuan diskon Rp 3000000: Tukar tambah Avanza lama", "Siti Supervisor | Bonus kaca film boleh, komisi dicek dulu" },
+                Grid(phone, page, 3).Select(r => r.Substring(r.IndexOf('|') + 2)));
+            Tap(phone, Find<Image>(phone, page, i => i.Margin == new Thickness(10)));
+            Assert.Contains("Leasing: Toyota Astra Finance", Header(phone, page));
+            phone.Rows("INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) VALUES ('CD003', 'STF003', 'Customer setuju')");
+            phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == "Reload")).Activate());
+            Assert.EndsWith("Budi Sales | Customer setuju", Grid(phone, page, 3).Last());
+        }
+
+        [Fact]
+        public void ApproveOverTheLimitIsRefusedWithinItIsStoredAndPushed()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.Rows("UPDATE MasterStaff SET TokenFireBase = 'token-sales' WHERE KodeStaff = 'STF003'");
+            var home = phone.SignIn("supervisor");
+            var page = Open(phone, home, "CD004");
+            phone.Answer("Ya");
+            Menu(phone, page, "Approve");
+            Assert.True(phone.Said("Anda tidak dapat mengapprove Pengajuan Diskon ini"));
+            Assert.Equal("Pengajuan", phone.Scalar("SELECT StatusPengajuan FROM PengajuanDiskon WHERE KodeCust = 'CD004'"));
+            phone.Do(() => page.Navigation.PopAsync());
+            page = Open(phone, home, "CD003");
+            phone.Answer("Ya");
+            Menu(phone, page, "Approve");
+            Assert.True(phone.Said("Success Approve!"));
+            Assert.Contains("Status: Approve", Header(phone, page));
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD003'").Single();
+            Assert.Equal(new object[] { "Approve", "STF002", 0L, "3000000" }, new[] { "StatusPengajuan", "ConfirmBy", "Special", "NominalDiskon" }.Select(c => row[c]));
+            Assert.Contains("torlevex#sendnotifdisc#CD003", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-sales'"));
+        }
+
+        [Fact]
+        public void SpecialApproveTakesARequestOverTheLimit()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Open(phone, phone.SignIn("admin"), "CD004");
+            phone.Answer("Ya", "Ya");
+            Menu(phone, page, "Approve");
+            Assert.True(phone.Said("special Approve"));
+            Assert.True(phone.Said("Success Approve!"));
+            Assert.Equal(new object[] { "Approve", 1L }, phone.Rows("SELECT StatusPengajuan, Special FROM PengajuanDiskon WHERE KodeCust = 'CD004'").Single().Values);
+            Assert.Equal("Special Approve", phone.Scalar("SELECT Aksi FROM HistoryPengajuanDiskon WHERE KodeCust = 'CD004' ORDER BY Id DESC"));
+        }
+
+        [Fact]
+        public void EscalateToSmAndKacabPushesAndByWaOpensWhatsApp()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.Rows("UPDATE MasterStaff SET TokenFireBase = 'token-' || UserName WHERE KodeStaff IN ('STF061', 'STF062')");
+            var page = Open(phone, phone.SignIn("supervisor"), "CD003");
+            phone.Answer("Ya");
+            Menu(phone, page, "Ajukan ke SM");
+            Assert.Equal(2L, phone.Scalar("SELECT Diajukan FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
+            Assert.Contains("Siti Supervisor Mengajuakan Diskon untuk Sales Budi Sales", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-salesmanager'"));
+            phone.Answer("By APPS", "Ya");
+            Menu(phone, page, "Ajukan ke Kacab");
+            Assert.Equal(3L, phone.Scalar("SELECT Diajukan FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
+            Assert.Contains("torlevex#sendnotifdisc#CD003", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-kacab'"));
+            phone.Answer("By WA");
+            Menu(phone, page, "Ajukan ke Kacab");
+            Assert.Contains("whatsapp://send?phone=6281200000062&text=Mohon approve diskon Pak Wahyu (Sales Budi Sales) Rp 3000000, Tukar tambah Avanza lama", Android.Host.Settings.OpenedUris);
+            Assert.Equal(2, phone.Rows("SELECT * FROM FcmPush WHERE Data LIKE '%sendnotifdisc%'").Count);
+        }
+
+        [Fact]
+        public void DiscussionMessageIsStoredAndAPushReloadsThePage()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.Rows("UPDATE MasterStaff SET TokenFireBase = 'token-spv' WHERE KodeStaff = 'STF002'");
+            var page = Open(phone, phone.SignIn("sales"), "CD003");
+            phone.Do(() => Find<Entry>(phone, page, e => e.Placeholder == "Type Message").Text = "Komisi untuk Pak Joko ya");
+            phone.Do(() => Walk(page).OfType<ImageButton>().First().SendClicked());
+            Assert.True(phone.Said("Success Create!"));
+            Assert.EndsWith("Budi Sales | Komisi untuk Pak Joko ya", Grid(phone, page, 3).Last());
+            Assert.Contains("Komisi untuk Pak Joko ya", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-spv'"));
+            var http = new System.Net.Http.HttpClient();
+            http.PostAsync(phone.ServerUrl + "/Api/api2Load", new System.Net.Http.StringContent("kode=ADDDETAILPENGAJUANDISKON&params[0]=CD003&params[1]=Oke, komisi disetujui&staff=STF002")).Wait();
+            http.PostAsync(phone.ServerUrl + "/Api/SendNotifDisc", new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string>
+                { ["token"] = "x", ["kodecust"] = "CD003", ["kodestaff"] = "STF002", ["judul"] = "Pengajuan Diskon", ["pesan"] = "Oke, komisi disetujui" })).Wait();
+            var push = (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = @p0 ORDER BY Id DESC", Android.Host.Push.Token);
+            Android.Host.Push.Deliver("{\"data\":" + push + "}");
+            phone.Idle();
+            Assert.EndsWith("Siti Supervisor | Oke, komisi disetujui", Grid(phone, page, 3).Last());
+        }
+
+        [Fact]
+        public void HistoryShowsEveryVersionOfTheRequest()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Open(phone, phone.SignIn("supervisor"), "CD003");
+            Menu(phone, page, "History Diskon");
+            var history = phone.Shown<ReportData.PageHistoryService>();
+            Assert.Equal("History Diskon", history.Title);
+            Assert.Equal(new[] { "Pengajuan | 3500000 | 500000 |  | Budi Sales", "Update | 3000000 | 500000 | Kaca film | Budi Sales" },
+                Grid(phone, history, 6).Select(r => r.Substring(r.IndexOf('|') + 2)));
         }
     }
 }
