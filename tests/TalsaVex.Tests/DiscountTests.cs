@@ -285,5 +285,57 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Pengajuan | 3500000 | 500000 |  | Budi Sales", "Update | 3000000 | 500000 | Kaca film | Budi Sales" },
                 Grid(phone, history, 6).Select(r => r.Substring(r.IndexOf('|') + 2)));
         }
+
+        /// <summary>Presses SUBMIT through the groups and the last units, as far as the page goes.</summary>
+        static void Submit(Phone phone, Page page, int times)
+        {
+            for (int i = 0; i < times; i++) Click(phone, page, "SUBMIT");
+        }
+
+        [Fact]
+        public void UpdateShowsTheRequestAndStoresTheChange()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Open(phone, phone.SignIn("sales"), "CD003");
+            Menu(phone, page, "Update Diskon");
+            Assert.Equal("3000000", phone.Get(() => Walk(Find<CustomPertanyaan.DisplayQuestion>(phone, page, q => q.KodeSoal == "NominalDiskon")).OfType<Entry>().First().Text));
+            Answer(phone, page, "NominalDiskon", "2750000", "Keterangan", "Tukar tambah, diskon turun");
+            Submit(phone, page, 4);
+            Assert.True(phone.Said("Success Update"));
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD003'").Single();
+            Assert.Equal(new object[] { "2750000", "1000000", "Tukar tambah, diskon turun", "REPLACE", "Toyota Astra Finance", Day(6), "TRANSFER", "Pengajuan" },
+                new[] { "NominalDiskon", "NominalTandaJadi", "Keterangan", "Demografi", "NamaLeasing", "TglPelunasan", "TandaJadiMethod", "StatusPengajuan" }.Select(c => row[c]));
+            Assert.Equal("Update 2750000", phone.Scalar("SELECT Aksi || ' ' || NominalDiskon FROM HistoryPengajuanDiskon WHERE KodeCust = 'CD003' ORDER BY Id DESC"));
+            Assert.Contains("Nominal: 2750000", Header(phone, page));
+        }
+
+        [Fact]
+        public void UpdateByStaffWithAccessSendsTheOlderForm()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Open(phone, phone.SignIn("supervisor"), "CD003");
+            Menu(phone, page, "Update Diskon");
+            Answer(phone, page, "NominalDiskon", "2000000", "TandaJadiMethod", "TUNAI");
+            Submit(phone, page, 2);
+            Assert.True(phone.Said("Success Update"));
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD003'").Single();
+            Assert.Equal(new object[] { "2000000", "TUNAI", "Kaca film", "Toyota Astra Finance" }, new[] { "NominalDiskon", "TandaJadiMethod", "Bonus", "NamaLeasing" }.Select(c => row[c]));
+        }
+
+        [Fact]
+        public void UpdateIsRefusedOnceTheRequestIsNoLongerAsked()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Open(phone, phone.SignIn("sales"), "CD003");
+            Menu(phone, page, "Update Diskon");
+            Answer(phone, page, "NominalDiskon", "2000000");
+            phone.Rows("UPDATE PengajuanDiskon SET StatusPengajuan = 'Approve' WHERE KodeCust = 'CD003'");
+            Submit(phone, page, 4);
+            Assert.True(phone.Said("Anda tidak dapat mengupdate Pengajuan Diskon, Karena Status sudah berubah menjadi Approve"));
+            Assert.Equal("3000000", phone.Scalar("SELECT NominalDiskon FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
+        }
     }
 }
