@@ -337,5 +337,109 @@ namespace TalsaVex.Tests
             Assert.True(phone.Said("Anda tidak dapat mengupdate Pengajuan Diskon, Karena Status sudah berubah menjadi Approve"));
             Assert.Equal("3000000", phone.Scalar("SELECT NominalDiskon FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
         }
+
+        /// <summary>Opens a unit's matching detail as the report action does.</summary>
+        static PageDetailMachingUnit Unit(Phone phone, MainHome.PageUtama home, string noRangka)
+        {
+            phone.Do(() => home.Detail.Navigation.PushAsync(new PageDetailMachingUnit(noRangka)));
+            return phone.Shown<PageDetailMachingUnit>();
+        }
+
+        static Page Tab(Phone phone, TabbedPage tabs, int i)
+        {
+            phone.Do(() => tabs.CurrentPage = tabs.Children[i]);
+            return phone.Get(() => ((NavigationPage)tabs.Children[i]).RootPage);
+        }
+
+        static void Toolbar(Phone phone, Page page, string text) => phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
+
+        static string[] Details(Phone phone, Page page) => phone.Get(() =>
+            ((IEnumerable<Service.Respons.ModelUmum>)Walk(page).OfType<ListView>().First().ItemsSource).Select(m => m.Kode + ": " + m.Keterangan).ToArray());
+
+        [Fact]
+        public void MatchingDetailShowsTheUnitAndItsPagedHistoryAndClears()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var detail = Unit(phone, phone.SignIn("admin"), "MHKA1BA1JFK000111");
+            Assert.Equal(new[] { "Detail Unit", "Maching Unit" }, phone.Get(() => detail.Children.Select(c => c.Title).ToArray()));
+            var unit = Details(phone, phone.Get(() => ((NavigationPage)detail.Children[0]).RootPage));
+            Assert.Equal(new[] { "NoRangka: MHKA1BA1JFK000111", "RRN: RRN0111", "Katashiki: F653RM-GMDFJ" }, unit.Take(3));
+            Assert.Equal(new[] { "NoSPK: 00001/01/SPK009", "NamaDebitur: Pak Budi" }, unit.TakeLast(2));
+            Assert.Equal("RRN0111", PageDetailMachingUnit.RRN);
+            var matching = Tab(phone, detail, 1);
+            Assert.Equal(10, Grid(phone, matching, 1).Length);
+            Assert.EndsWith(" | 00001/01/SPK009 | MATCHING FROM SUGGEST UNIT", Grid(phone, matching, 4)[0]);
+            Click(phone, matching, "Next");
+            Assert.Equal(2, Grid(phone, matching, 1).Length);
+            Toolbar(phone, matching, "CLEAR");
+            Assert.True(phone.Said("Success Simpan"));
+            Click(phone, matching, "Back");
+            Assert.EndsWith(" |  | CLEAR MATCHING UNIT", Grid(phone, matching, 4)[0]);
+            Assert.Equal("", phone.Scalar("SELECT NoSPK FROM MasterUnit WHERE NoRangka = 'MHKA1BA1JFK000111'"));
+            Assert.Equal("", phone.Scalar("SELECT NoRangka FROM MasterSPK WHERE KodeNota = '00001/01/SPK009'"));
+        }
+
+        [Fact]
+        public void StockUnitIsMatchedFromTheSuggestionAfterItsPromiseAndFromAGridRowWithANote()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("admin");
+            var detail = Unit(phone, home, "MHKA1BA1JFK000222");
+            Toolbar(phone, Tab(phone, detail, 1), "ADD");
+            Assert.True(phone.Said("RRN pada Unit ini masih kosong"));
+            phone.Do(() => detail.Navigation.PopAsync());
+            detail = Unit(phone, home, "MHKA1BA1JFK000333");
+            Toolbar(phone, Tab(phone, detail, 1), "ADD");
+            var stok = phone.Shown<PageMatchingUnitStok>();
+            Assert.Equal("SPK001", phone.Find<Label>(stok, "lblNoKaSuggest").Text);
+            Click(phone, stok, "Matching From Suggest");
+            Assert.True(phone.Said("Silahkan isi Janji Bayar Terlebih dulu!"));
+            Answer(phone, stok, "TglJanjiBayar", Day(4), "Keterangan", "DP via transfer");
+            Click(phone, stok, "SUBMIT");
+            Assert.Equal(new object[] { Day(4), "DP via transfer" }, phone.Rows("SELECT TglJanjiBayar, KetJanjiBayar FROM MasterSPK WHERE KodeNota = '00001/01/SPK001'").Single().Values);
+            phone.Answer("Ya");
+            Click(phone, stok, "Matching From Suggest");
+            Assert.Contains("Suggest sesuai Maching", phone.Get(() => stok.FindByName<Label>("lblDetailUnit").Text));
+            Assert.Equal("00001/01/SPK001", phone.Scalar("SELECT NoSPK FROM MasterUnit WHERE NoRangka = 'MHKA1BA1JFK000333'"));
+            phone.Answer("Ya");
+            phone.Do(() => Walk(stok).OfType<Button>().First(b => b.Text == "MATCHING NOW" && b.ClassId == "00001/01/SPK002").SendClicked());
+            Answer(phone, stok, "Keterangan", "Pindah ke Bu Rina");
+            Click(phone, stok, "SUBMIT");
+            Assert.Equal("", phone.Scalar("SELECT NoRangka FROM MasterSPK WHERE KodeNota = '00001/01/SPK001'"));
+            phone.Do(() => stok.Navigation.PopAsync());
+            Assert.Contains("NamaDebitur: Bu Rina", Details(phone, phone.Get(() => ((NavigationPage)detail.Children[0]).RootPage)));
+            Assert.EndsWith(" | 00001/01/SPK002 | Pindah ke Bu Rina", Grid(phone, Tab(phone, detail, 1), 4)[0]);
+        }
+
+        [Fact]
+        public void SpkIsMatchedToTheSuggestedUnitAfterItsPromiseAndTheMatchRemoved()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("admin");
+            phone.Do(() => home.Detail.Navigation.PushAsync(new PageMatchingUnitSPK("00001/01/SPK004")));
+            var spk = phone.Shown<PageMatchingUnitSPK>();
+            phone.Answer("Ya");
+            Click(phone, spk, "Matching From Suggest");
+            Assert.True(phone.Said("RRN pada Unit ini masih kosong"));
+            phone.Do(() => spk.Navigation.PopAsync());
+            phone.Do(() => home.Detail.Navigation.PushAsync(new PageMatchingUnitSPK("00001/01/SPK003")));
+            spk = phone.Shown<PageMatchingUnitSPK>();
+            Assert.True(phone.Get(() => spk.FindByName<StackLayout>("layoutPertanyaan").IsVisible));
+            Answer(phone, spk, "TglJanjiBayar", Day(2), "Keterangan", "Pencairan leasing");
+            Click(phone, spk, "SUBMIT");
+            Assert.Equal("MHKE8FB3JNK000444", phone.Get(() => spk.FindByName<Label>("lblNoKaSuggest").Text));
+            phone.Answer("Ya");
+            Click(phone, spk, "Matching From Suggest");
+            Assert.Equal("00001/01/SPK003", phone.Scalar("SELECT NoSPK FROM MasterUnit WHERE NoRangka = 'MHKE8FB3JNK000444'"));
+            Assert.True(phone.Get(() => spk.FindByName<Button>("btnCancelMaching").IsVisible));
+            Assert.Contains("NoRangka: MHKE8FB3JNK000444", Details(phone, spk));
+            phone.Answer("Ya");
+            Click(phone, spk, "Remove Matching");
+            Assert.Equal("", phone.Scalar("SELECT NoRangka FROM MasterSPK WHERE KodeNota = '00001/01/SPK003'"));
+            Assert.False(phone.Get(() => spk.FindByName<Button>("btnCancelMaching").IsVisible));
+        }
     }
 }
