@@ -148,11 +148,12 @@ INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan)
 SELECT @p0, @staff, 'Pengajuan diskon diteruskan ke ' || CASE @p1 WHEN '2' THEN 'SM' ELSE 'Kacab' END WHERE changes() > 0;
 
 -- kode: GETMESSAGEDISKONLIST
--- p0 KodeCust -> the Kacab's WhatsApp number (as KodeCust) and the text asking him to approve.
+-- p0 KodeCust -> the Kacab's (the administrator's) WhatsApp number, as KodeCust, and the text
+-- asking him to approve.
 SELECT k.Telp AS KodeCust, 'Mohon approve diskon ' || c.Nama || ' (Sales ' || COALESCE(s.NamaLengkap, '') || ') Rp ' || p.NominalDiskon
        || ', ' || p.Keterangan AS Keterangan
   FROM PengajuanDiskon p JOIN MasterCustomer c ON c.Kode = p.KodeCust LEFT JOIN MasterStaff s ON s.KodeStaff = c.KodeStaff
-  JOIN MasterStaff k ON k.Jabatan = 'kacab' AND k.Aktif = 1
+  JOIN MasterStaff k ON k.Jabatan = 'administrator' AND k.Aktif = 1
  WHERE p.KodeCust = @p0 ORDER BY k.KodeStaff LIMIT 1;
 
 -- kode: REPORTHISTORYDISKON report
@@ -173,18 +174,19 @@ SELECT s.TokenFireBase, json_object('data', 'torlevex#sendnotifdisc#' || @kodecu
         OR s.KodeStaff IN (SELECT KodeStaff FROM DetailPengajuanDiskon WHERE KodeCust = @kodecust));
 
 -- kode: SendNotifDiscToSM
--- As SendNotifDisc, to the sales managers.
+-- As SendNotifDisc, to the SM: the supervisor of the customer's owner.
 INSERT INTO FcmPush (RegID, Data, Notification, TglEntry)
-SELECT TokenFireBase, json_object('data', 'torlevex#sendnotifdisc#' || @kodecust, 'title', @judul, 'message', @pesan),
+SELECT s.TokenFireBase, json_object('data', 'torlevex#sendnotifdisc#' || @kodecust, 'title', @judul, 'message', @pesan),
        json_object('title', @judul, 'body', @pesan), strftime('%Y-%m-%d %H:%M:%f', 'now', 'localtime')
-  FROM MasterStaff WHERE Jabatan = 'sm' AND Aktif = 1 AND TokenFireBase <> '';
+  FROM MasterCustomer c JOIN MasterStaff o ON o.KodeStaff = c.KodeStaff JOIN MasterStaff s ON s.KodeStaff = o.kodesupervisior
+ WHERE c.Kode = @kodecust AND s.Aktif = 1 AND s.TokenFireBase <> '';
 
 -- kode: SendNotifDiscToKacab
--- As SendNotifDisc, to the branch heads.
+-- As SendNotifDisc, to the Kacab (branch head): the administrators.
 INSERT INTO FcmPush (RegID, Data, Notification, TglEntry)
 SELECT TokenFireBase, json_object('data', 'torlevex#sendnotifdisc#' || @kodecust, 'title', @judul, 'message', @pesan),
        json_object('title', @judul, 'body', @pesan), strftime('%Y-%m-%d %H:%M:%f', 'now', 'localtime')
-  FROM MasterStaff WHERE Jabatan = 'kacab' AND Aktif = 1 AND TokenFireBase <> '';
+  FROM MasterStaff WHERE Jabatan = 'administrator' AND Aktif = 1 AND TokenFireBase <> '';
 
 -- kode: UNITDETAILMACHING report
 -- p0 NoRangka -> the unit: labels, then values.

@@ -1,19 +1,15 @@
 -- Discount requests: the sales's customers Pak Hendra (plan SPK on, no request yet), Bu Rina (no
 -- plan), Pak Wahyu (a request within the supervisor's limit, discussed) and Bu Sari (a request
--- over it); a sales manager and a branch head (Kacab) who get the forwarded requests.
+-- over it).
 -- Unit matching: Avanza stock (one matched, one without RRN, one free) and their SPKs, a Rush
 -- SPK with its unit and a Sienta SPK whose only unit has no RRN.
 
-INSERT OR IGNORE INTO MasterStaff (KodeStaff, UserName, Password, NamaLengkap, Alamat, Telp, Jabatan, NamaJabatan, SubJabatan, kodesales, kodesupervisior, Agama, TglLahir, NIP, TglMasuk) VALUES
-    ('STF061', 'salesmanager', 'sm123', 'Maria Sales Manager', 'Jl. Bromo 6, Malang', '6281200000061', 'sm', 'Sales Manager', '', '', '', 'Islam', '1980-03-03', 'NIP061', '2012-01-02'),
-    ('STF062', 'kacab', 'kacab123', 'Kurnia Kacab', 'Jl. Arjuno 7, Malang', '6281200000062', 'kacab', 'Kepala Cabang', '', '', '', 'Islam', '1975-06-06', 'NIP062', '2010-01-04');
-
 INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan) VALUES
     ('PENGAJUANDISKONBARU', 'Form pengajuan diskon baru', 'sales', 'Sales', 30),
+    ('PENGAJUANKESM', 'Ajukan diskon ke SM', 'sales', 'Sales', 31),
+    ('PENGAJUANKEKACAB', 'Ajukan diskon ke Kacab', 'sales', 'Sales', 32),
     ('APPROVEPENGAJUANDISKON', 'Approve pengajuan diskon', 'supervisor', 'Supervisor', 30),
     ('UPDATEPENGAJUANDISKON', 'Update pengajuan diskon', 'supervisor', 'Supervisor', 31),
-    ('PENGAJUANKESM', 'Ajukan diskon ke SM', 'supervisor', 'Supervisor', 32),
-    ('PENGAJUANKEKACAB', 'Ajukan diskon ke Kacab', 'supervisor', 'Supervisor', 33),
     ('SHOWHISTORYDISKON', 'History diskon', 'supervisor', 'Supervisor', 34),
     ('APPROVEPENGAJUANDISKON', 'Approve pengajuan diskon', 'administrator', 'Administrator', 30),
     ('SPECIALAPPROVEDISC', 'Special approve diskon', 'administrator', 'Administrator', 31),

@@ -235,19 +235,19 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            phone.Rows("UPDATE MasterStaff SET TokenFireBase = 'token-' || UserName WHERE KodeStaff IN ('STF061', 'STF062')");
-            var page = Open(phone, phone.SignIn("supervisor"), "CD003");
+            phone.Rows("UPDATE MasterStaff SET TokenFireBase = 'token-' || UserName WHERE KodeStaff IN ('STF001', 'STF002')");
+            var page = Open(phone, phone.SignIn("sales"), "CD003");
             phone.Answer("Ya");
             Menu(phone, page, "Ajukan ke SM");
             Assert.Equal(2L, phone.Scalar("SELECT Diajukan FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
-            Assert.Contains("Siti Supervisor Mengajuakan Diskon untuk Sales Budi Sales", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-salesmanager'"));
+            Assert.Contains("Budi Sales Mengajuakan Diskon untuk Sales Budi Sales", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-supervisor'"));
             phone.Answer("By APPS", "Ya");
             Menu(phone, page, "Ajukan ke Kacab");
             Assert.Equal(3L, phone.Scalar("SELECT Diajukan FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
-            Assert.Contains("torlevex#sendnotifdisc#CD003", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-kacab'"));
+            Assert.Contains("torlevex#sendnotifdisc#CD003", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-admin'"));
             phone.Answer("By WA");
             Menu(phone, page, "Ajukan ke Kacab");
-            Assert.Contains("whatsapp://send?phone=6281200000062&text=Mohon approve diskon Pak Wahyu (Sales Budi Sales) Rp 3000000, Tukar tambah Avanza lama", Android.Host.Settings.OpenedUris);
+            Assert.Contains("whatsapp://send?phone=081200000001&text=Mohon approve diskon Pak Wahyu (Sales Budi Sales) Rp 3000000, Tukar tambah Avanza lama", Android.Host.Settings.OpenedUris);
             Assert.Equal(2, phone.Rows("SELECT * FROM FcmPush WHERE Data LIKE '%sendnotifdisc%'").Count);
         }
 
