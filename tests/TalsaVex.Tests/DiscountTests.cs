@@ -9,7 +9,7 @@ namespace TalsaVex.Tests
 {
     public class DiscountTests
     {
-        /// <summary>Signs in and asks for the request of kode as a tapped notification does.</summary>
+        /// <summary>Asks for the request of customer kode as a tapped notification does.</summary>
         static void Ask(Phone phone, MainHome.PageUtama home, string kode) => phone.Do(() =>
         {
             StaticItems.kodeCustomerDiskon = kode;
@@ -105,7 +105,6 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             var home = phone.SignIn("sales");
             Ask(phone, home, "CD002");
-            phone.Idle(2500);
             Assert.True(phone.Said("Silahkan set PLANT SPK dahulu"));
             Android.Host.Push.Deliver("{\"data\":{\"data\":\"torlevex#sendnotifdisc#CD001\",\"title\":\"Pengajuan Diskon\",\"message\":\"Ajukan diskon Pak Hendra\"}}");
             phone.Idle();
@@ -119,9 +118,7 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var home = phone.SignIn("sales");
-            Ask(phone, home, "CD001");
-            var page = phone.Shown<PagePengajuanDiskon>();
+            var page = Open(phone, phone.SignIn("sales"), "CD001");
             Click(phone, page, "SUBMIT");
             Assert.True(phone.Said("Please Select your Answer!"));
             Answer(phone, page, "NominalDiskon", "2500000", "NominalTandaJadi", "1000000", "TandaJadiMethod", "TRANSFER",
@@ -177,7 +174,6 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             var home = phone.SignIn("admin");
             Ask(phone, home, "CD001");
-            phone.Idle(2500);
             Assert.True(phone.Said("Pemilik Pelanggan belum mengajuakan Diskon"));
             var page = Open(phone, home, "CD003");
             Assert.Equal("Pak Wahyu", phone.Get(() => Find<Label>(phone, page, l => l.Text == "Pak Wahyu").Text));
