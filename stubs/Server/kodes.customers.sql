@@ -144,7 +144,9 @@ SELECT m.Kode, m.Nama, m.Status, m.TanggalStatus AS TglStatus, COALESCE(m.Tangga
 SELECT m.Kode, m.KodeStaff, m.Nama, m.Status, m.Photo, m.TanggalStatus, m.TanggalLastFollowUP, m.StatusAwal, m.NoTelpn,
        m.Alamat, m.Kecamatan, m.Kota, m.Propinsi, m.Kelurahan, s.NamaLengkap AS NamaSales, m.NotaSPK, m.demografi,
        m.CreateBy, m.CreateDate, m.Operator, CAST(julianday('now', 'localtime') - julianday(m.CreateDate) AS INTEGER) AS UmurCust,
-       m.NamaCustAltius, m.SudahPengajuanDiskon, m.BolehPengajuanDiskon
+       m.NamaCustAltius,
+       CASE WHEN m.SudahPengajuanDiskon = '1' OR EXISTS (SELECT 1 FROM PengajuanDiskon WHERE KodeCust = m.Kode) THEN '1' ELSE '0' END AS SudahPengajuanDiskon,
+       m.BolehPengajuanDiskon
   FROM MasterCustomer m LEFT JOIN MasterStaff s ON s.KodeStaff = m.KodeStaff WHERE m.Kode = @p0;
 
 -- kode: DATEFILTER report

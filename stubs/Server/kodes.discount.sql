@@ -1,25 +1,8 @@
 -- Discount requests (PagePengajuanDiskon) and unit matching (PageDetailMachingUnit,
 -- PageMatchingUnitStok, PageMatchingUnitSPK).
 
--- kode: PELANGGAN
--- p0 Kode -> the customer (Customer); SudahPengajuanDiskon '1' once it has a request,
--- BolehPengajuanDiskon '1' while its plan SPK is on.
-SELECT c.Kode, c.KodeStaff, c.Nama, c.Status, c.Photo, c.TanggalStatus, c.TanggalLastFollowUP, c.StatusAwal,
-       c.NoTelpn, c.Alamat, c.Kecamatan, c.Kota, c.Propinsi, c.Kelurahan, COALESCE(s.NamaLengkap, '') AS NamaSales,
-       c.NotaSPK, c.demografi, c.CreateBy, c.CreateDate, c.Operator, c.NamaCustAltius,
-       CAST(CAST(julianday('now', 'localtime') - julianday(c.CreateDate) AS INTEGER) AS TEXT) AS UmurCust,
-       CASE WHEN EXISTS (SELECT 1 FROM PengajuanDiskon WHERE KodeCust = c.Kode) THEN '1' ELSE '0' END AS SudahPengajuanDiskon,
-       CASE WHEN EXISTS (SELECT 1 FROM CustPlaningSPK WHERE KodeCust = c.Kode AND Aktif = 1) THEN '1' ELSE '0' END AS BolehPengajuanDiskon
-  FROM MasterCustomer c LEFT JOIN MasterStaff s ON s.KodeStaff = c.KodeStaff WHERE c.Kode = @p0;
-
--- kode: GETWILAYAHSTNK
-SELECT Kode, Keterangan FROM WilayahSTNK ORDER BY Keterangan;
-
 -- kode: GETLEASINGAPPS
 SELECT Kode, Keterangan FROM MasterLeasing ORDER BY Keterangan;
-
--- kode: MEREKMOBIL
-SELECT Kode, Keterangan FROM MerekMobil ORDER BY Keterangan;
 
 -- kode: GETLASTUNITCUST
 -- p0 KodeCust -> the units he owns: KodePertanyaan the unit's code, Kode the make, Keterangan the car.
@@ -192,7 +175,7 @@ SELECT TokenFireBase, json_object('data', 'torlevex#sendnotifdisc#' || @kodecust
 -- p0 NoRangka -> the unit: labels, then values.
 SELECT u.NoRangka, u.RRN, u.Katashiki, u.Suffix, u.Tahun, u.Warna, u.StatusUnit, u.PosisiUnit, u.TglWS,
        u.NoSPK, COALESCE(p.NamaDebitur, '') AS NamaDebitur
-  FROM MasterUnit u LEFT JOIN MasterSPK p ON p.KodeNota = u.NoSPK WHERE u.NoRangka = @p0;
+  FROM StokUnit u LEFT JOIN MasterSPK p ON p.KodeNota = u.NoSPK WHERE u.NoRangka = @p0;
 
 -- kode: UNITDETAILMACHINGHISTORY report
 -- p0 NoRangka -> its matchings, latest first.
@@ -203,9 +186,9 @@ SELECT h.Id AS Kode, h.TglEntry AS Tanggal, h.KodeNota AS NoSPK, h.Keterangan, h
 -- p0 NoRangka, p1 the SPK ('CLEAR' unmatches the unit), p2 the note: each of unit and SPK is
 -- matched to one at most.
 UPDATE MasterSPK SET NoRangka = '' WHERE NoRangka = @p0 OR (KodeNota = @p1 AND @p1 <> 'CLEAR');
-UPDATE MasterUnit SET NoSPK = '' WHERE NoRangka = @p0 OR (NoSPK = @p1 AND @p1 <> 'CLEAR');
+UPDATE StokUnit SET NoSPK = '' WHERE NoRangka = @p0 OR (NoSPK = @p1 AND @p1 <> 'CLEAR');
 UPDATE MasterSPK SET NoRangka = @p0 WHERE KodeNota = @p1 AND @p1 <> 'CLEAR';
-UPDATE MasterUnit SET NoSPK = @p1 WHERE NoRangka = @p0 AND @p1 <> 'CLEAR';
+UPDATE StokUnit SET NoSPK = @p1 WHERE NoRangka = @p0 AND @p1 <> 'CLEAR';
 INSERT INTO HistoryMatchingUnit (NoRangka, KodeNota, Keterangan, Operator)
 VALUES (@p0, CASE WHEN @p1 = 'CLEAR' THEN '' ELSE @p1 END, @p2, @username);
 
@@ -214,11 +197,11 @@ VALUES (@p0, CASE WHEN @p1 = 'CLEAR' THEN '' ELSE @p1 END, @p2, @username);
 WITH a(r) AS (SELECT substr(@p0, instr(@p0, '.') + 1)), k(spk, noka) AS (SELECT substr(r, 1, instr(r, '.') - 1), substr(r, instr(r, '.') + 1) FROM a)
 UPDATE MasterSPK SET NoRangka = '' WHERE NoRangka = (SELECT noka FROM k) OR KodeNota = (SELECT spk FROM k);
 WITH a(r) AS (SELECT substr(@p0, instr(@p0, '.') + 1)), k(spk, noka) AS (SELECT substr(r, 1, instr(r, '.') - 1), substr(r, instr(r, '.') + 1) FROM a)
-UPDATE MasterUnit SET NoSPK = '' WHERE NoRangka = (SELECT noka FROM k) OR NoSPK = (SELECT spk FROM k);
+UPDATE StokUnit SET NoSPK = '' WHERE NoRangka = (SELECT noka FROM k) OR NoSPK = (SELECT spk FROM k);
 WITH a(r) AS (SELECT substr(@p0, instr(@p0, '.') + 1)), k(spk, noka) AS (SELECT substr(r, 1, instr(r, '.') - 1), substr(r, instr(r, '.') + 1) FROM a)
 UPDATE MasterSPK SET NoRangka = (SELECT noka FROM k) WHERE KodeNota = (SELECT spk FROM k);
 WITH a(r) AS (SELECT substr(@p0, instr(@p0, '.') + 1)), k(spk, noka) AS (SELECT substr(r, 1, instr(r, '.') - 1), substr(r, instr(r, '.') + 1) FROM a)
-UPDATE MasterUnit SET NoSPK = (SELECT spk FROM k) WHERE NoRangka = (SELECT noka FROM k);
+UPDATE StokUnit SET NoSPK = (SELECT spk FROM k) WHERE NoRangka = (SELECT noka FROM k);
 WITH a(r) AS (SELECT substr(@p0, instr(@p0, '.') + 1)), k(spk, noka) AS (SELECT substr(r, 1, instr(r, '.') - 1), substr(r, instr(r, '.') + 1) FROM a)
 INSERT INTO HistoryMatchingUnit (NoRangka, KodeNota, Keterangan, Operator) SELECT noka, spk, @p1, @username FROM k;
 
@@ -230,7 +213,7 @@ UPDATE MasterSPK SET TglJanjiBayar = @p1, KetJanjiBayar = @p2 WHERE KodeNota = @
 -- p0 NoRangka -> the SPKs of its type: the one it is matched to, then free ones, then those matched
 -- elsewhere, oldest SPK first.
 SELECT p.KodeNota, p.NamaDebitur, p.NamaSales, p.JenisPembayaran, p.TglJanjiBayar, p.NoRangka
-  FROM MasterSPK p JOIN MasterUnit u ON u.Katashiki = p.Katashiki
+  FROM MasterSPK p JOIN StokUnit u ON u.Katashiki = p.Katashiki
  WHERE u.NoRangka = @p0 ORDER BY p.NoRangka = @p0 DESC, p.NoRangka = '' DESC, p.TglSPK;
 
 -- kode: MACHINGUNITSPKDATA report
@@ -243,5 +226,5 @@ SELECT KodeNota, NamaDebitur, NamaSales, JenisPembayaran, Katashiki, TglJanjiBay
 -- p0 the SPK -> the units of its type: free ones first, oldest in stock first.
 SELECT u.NoRangka, u.RRN, u.Katashiki, u.Suffix, u.Tahun, u.StatusUnit, u.PosisiUnit, u.TglWS,
        CAST(CAST(julianday('now', 'localtime') - julianday(u.TglWS) AS INTEGER) AS TEXT) AS UmurWS, u.NoSPK
-  FROM MasterUnit u JOIN MasterSPK p ON p.Katashiki = u.Katashiki
+  FROM StokUnit u JOIN MasterSPK p ON p.Katashiki = u.Katashiki
  WHERE p.KodeNota = @p0 ORDER BY u.NoSPK = '' DESC, u.TglWS;

@@ -1,23 +1,6 @@
 -- Discount requests (PagePengajuanDiskon) and unit matching (PageDetailMachingUnit,
 -- PageMatchingUnitStok, PageMatchingUnitSPK).
 
--- Customers, shared with the customer parts; the fields of Service/Respons/Customer.cs and the
--- columns the app's SQL names.
-CREATE TABLE IF NOT EXISTS MasterCustomer (
-    Kode TEXT NOT NULL PRIMARY KEY, KodeStaff TEXT NOT NULL DEFAULT '', Nama TEXT NOT NULL DEFAULT '',
-    Status TEXT NOT NULL DEFAULT '', Photo TEXT NOT NULL DEFAULT '', TanggalStatus TEXT, TanggalLastFollowUP TEXT,
-    StatusAwal TEXT NOT NULL DEFAULT '', NoTelpn TEXT NOT NULL DEFAULT '', Alamat TEXT NOT NULL DEFAULT '',
-    Kecamatan TEXT NOT NULL DEFAULT '', Kota TEXT NOT NULL DEFAULT '', Propinsi TEXT NOT NULL DEFAULT '',
-    Kelurahan TEXT NOT NULL DEFAULT '', NotaSPK TEXT NOT NULL DEFAULT '', demografi TEXT NOT NULL DEFAULT '',
-    CreateBy TEXT NOT NULL DEFAULT '', CreateDate TEXT, Operator TEXT NOT NULL DEFAULT '', TglEntry TEXT,
-    NamaCustAltius TEXT NOT NULL DEFAULT ''
-);
-
--- The plan SPK of a customer (CUSTPLANINGSPK start / stop); Aktif 1 lets its owner ask a discount.
-CREATE TABLE IF NOT EXISTS CustPlaningSPK (
-    KodeCust TEXT NOT NULL PRIMARY KEY, UserName TEXT, Keterangan TEXT, TglPlan TEXT, Aktif INTEGER NOT NULL DEFAULT 1
-);
-
 -- The units a customer owns (GETLASTUNITCUST); KodePertanyaan of the app is 'U' || Id.
 CREATE TABLE IF NOT EXISTS UnitCustomer (
     Id INTEGER PRIMARY KEY AUTOINCREMENT, KodeCust TEXT NOT NULL, Model TEXT, Unit TEXT, Tahun TEXT
@@ -35,10 +18,6 @@ SELECT k.KodeCust, json_extract(j.value, '$[0]') AS Kode,
   FROM KirimanUnit k,
        json_each('[["' || replace(replace(replace(replace(k.Data, '\', '\\'), '"', '\"'), ',', '"],["'), '.', '","') || '"]]') j
  WHERE json_array_length(j.value) = 4;
-
-CREATE TABLE IF NOT EXISTS WilayahSTNK (Kode TEXT NOT NULL PRIMARY KEY, Keterangan TEXT NOT NULL);
-CREATE TABLE IF NOT EXISTS MasterLeasing (Kode TEXT NOT NULL PRIMARY KEY, Keterangan TEXT NOT NULL);
-CREATE TABLE IF NOT EXISTS MerekMobil (Kode TEXT NOT NULL PRIMARY KEY, Keterangan TEXT NOT NULL);
 
 -- One discount request per customer; the fields of Service/Respons/PengajuanDiskon.cs.
 -- StatusPengajuan 'Pengajuan' while open, 'Approve' once approved; Diajukan 2 forwarded to SM,
@@ -71,7 +50,7 @@ CREATE TABLE IF NOT EXISTS HistoryPengajuanDiskon (
 CREATE TABLE IF NOT EXISTS LimitDiskon (Jabatan TEXT NOT NULL PRIMARY KEY COLLATE NOCASE, MaxDiskon INTEGER NOT NULL);
 
 -- Stock units by chassis number; NoSPK the SPK it is matched to ('' none).
-CREATE TABLE IF NOT EXISTS MasterUnit (
+CREATE TABLE IF NOT EXISTS StokUnit (
     NoRangka TEXT NOT NULL PRIMARY KEY, RRN TEXT NOT NULL DEFAULT '', Katashiki TEXT, Suffix TEXT, Tahun TEXT,
     Warna TEXT, StatusUnit TEXT, PosisiUnit TEXT, TglWS TEXT, NoSPK TEXT NOT NULL DEFAULT ''
 );

@@ -18,40 +18,35 @@ INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan
     ('ADDMACHINGUNIT', 'Matching unit', 'administrator', 'Administrator', 34);
 
 INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, TanggalStatus, StatusAwal, NoTelpn, Alamat, Kecamatan, Kota, Propinsi, Kelurahan, demografi, CreateBy, CreateDate, Operator, TglEntry) VALUES
-    ('CD001', 'STF003', 'Pak Hendra', 'HOT', datetime('now', 'localtime', '-3 days'), 'PROSPEK', '081300000001', 'Jl. Tidar 10', 'Sukun', 'Malang', 'Jawa Timur', 'Pisang Candi', 'ADD', 'sales', datetime('now', 'localtime', '-20 days'), 'sales', datetime('now', 'localtime', '-3 days')),
-    ('CD002', 'STF003', 'Bu Rina', 'WARM', datetime('now', 'localtime', '-5 days'), 'PROSPEK', '081300000002', 'Jl. Dieng 20', 'Klojen', 'Malang', 'Jawa Timur', 'Gading Kasri', 'FIRST', 'sales', datetime('now', 'localtime', '-12 days'), 'sales', datetime('now', 'localtime', '-5 days')),
-    ('CD003', 'STF003', 'Pak Wahyu', 'HOT', datetime('now', 'localtime', '-1 days'), 'PROSPEK', '081300000003', 'Jl. Kawi 30', 'Klojen', 'Malang', 'Jawa Timur', 'Bareng', 'REPLACE', 'sales', datetime('now', 'localtime', '-30 days'), 'sales', datetime('now', 'localtime', '-1 days')),
-    ('CD004', 'STF003', 'Bu Sari', 'HOT', datetime('now', 'localtime', '-2 days'), 'PROSPEK', '081300000004', 'Jl. Ijen 40', 'Klojen', 'Malang', 'Jawa Timur', 'Oro-oro Dowo', 'ADD', 'sales', datetime('now', 'localtime', '-15 days'), 'sales', datetime('now', 'localtime', '-2 days'));
+    ('DK001', 'STF003', 'Pak Hendra', 'HOT', datetime('now', 'localtime', '-3 days'), 'PROSPEK', '081300000001', 'Jl. Tidar 10', 'Sukun', 'Malang', 'Jawa Timur', 'Pisang Candi', 'ADD', 'sales', datetime('now', 'localtime', '-20 days'), 'sales', datetime('now', 'localtime', '-3 days')),
+    ('DK002', 'STF003', 'Bu Rina', 'WARM', datetime('now', 'localtime', '-5 days'), 'PROSPEK', '081300000002', 'Jl. Dieng 20', 'Klojen', 'Malang', 'Jawa Timur', 'Gading Kasri', 'FIRST', 'sales', datetime('now', 'localtime', '-12 days'), 'sales', datetime('now', 'localtime', '-5 days')),
+    ('DK003', 'STF003', 'Pak Wahyu', 'HOT', datetime('now', 'localtime', '-1 days'), 'PROSPEK', '081300000003', 'Jl. Kawi 30', 'Klojen', 'Malang', 'Jawa Timur', 'Bareng', 'REPLACE', 'sales', datetime('now', 'localtime', '-30 days'), 'sales', datetime('now', 'localtime', '-1 days')),
+    ('DK004', 'STF003', 'Bu Sari', 'HOT', datetime('now', 'localtime', '-2 days'), 'PROSPEK', '081300000004', 'Jl. Ijen 40', 'Klojen', 'Malang', 'Jawa Timur', 'Oro-oro Dowo', 'ADD', 'sales', datetime('now', 'localtime', '-15 days'), 'sales', datetime('now', 'localtime', '-2 days'));
 
-INSERT OR IGNORE INTO CustPlaningSPK (KodeCust, UserName, Keterangan, TglPlan, Aktif) VALUES
-    ('CD001', 'sales', 'SPK minggu ini', date('now', 'localtime', '+3 days'), 1),
-    ('CD003', 'sales', 'SPK minggu ini', date('now', 'localtime', '+2 days'), 1),
-    ('CD004', 'sales', 'SPK bulan ini', date('now', 'localtime', '+9 days'), 1);
+UPDATE MasterCustomer SET BolehPengajuanDiskon = '1' WHERE Kode IN ('DK001', 'DK003', 'DK004');
 
 INSERT INTO UnitCustomer (KodeCust, Model, Unit, Tahun) VALUES
-    ('CD001', 'Honda', 'Jazz RS', '2016'),
-    ('CD003', 'Toyota', 'Avanza G', '2015');
+    ('DK001', 'Honda', 'Jazz RS', '2016'),
+    ('DK003', 'Toyota', 'Avanza G', '2015');
 
-INSERT OR IGNORE INTO WilayahSTNK (Kode, Keterangan) VALUES ('MLG', 'Kota Malang'), ('BTU', 'Kota Batu'), ('KBM', 'Kabupaten Malang');
 INSERT OR IGNORE INTO MasterLeasing (Kode, Keterangan) VALUES ('ACC', 'Astra Credit Companies'), ('TAF', 'Toyota Astra Finance'), ('BCAF', 'BCA Finance');
-INSERT OR IGNORE INTO MerekMobil (Kode, Keterangan) VALUES ('TOYOTA', 'Toyota'), ('HONDA', 'Honda'), ('DAIHATSU', 'Daihatsu');
 INSERT OR IGNORE INTO LimitDiskon (Jabatan, MaxDiskon) VALUES ('supervisor', 5000000), ('administrator', 7500000);
 
 INSERT INTO PengajuanDiskon (KodeCust, KodeStaff, NominalDiskon, NominalTandaJadi, TandaJadiMethod, Keterangan, Wilayah, Bonus, NominalKomisi, KomisiName, TglJanjiBayar, DownPaymentCustomer, Demografi, PaymentMethod, NamaLeasing, TDP, JmlAngsuran, AdaKTP, AdaKK, AdaNPWP, AdaRek, AdaKepemilikanRumah, JadwalSurvey, TglPelunasan, NoSPK, TglEntry) VALUES
-    ('CD003', 'STF003', '3000000', '1000000', 'TRANSFER', 'Tukar tambah Avanza lama', 'Kota Malang', 'Kaca film', '500000', 'Pak Joko', date('now', 'localtime', '+5 days'), '20', 'REPLACE', 'KREDIT', 'Toyota Astra Finance', '60000000', '4500000', 'ADA', 'ADA', 'ADA', 'TIDAK', 'ADA', date('now', 'localtime', '+2 days'), date('now', 'localtime', '+6 days'), 'SPK-0303', datetime('now', 'localtime', '-1 days')),
-    ('CD004', 'STF003', '8000000', '2000000', 'TUNAI', 'Minta diskon besar', 'Kota Batu', '', '0', '', date('now', 'localtime', '+4 days'), '30', 'ADD', 'TUNAI', '', '', '', '', '', '', '', '', '', '', 'SPK-0404', datetime('now', 'localtime', '-2 days'));
+    ('DK003', 'STF003', '3000000', '1000000', 'TRANSFER', 'Tukar tambah Avanza lama', 'KOTA MALANG', 'Kaca film', '500000', 'Pak Joko', date('now', 'localtime', '+5 days'), '20', 'REPLACE', 'KREDIT', 'Toyota Astra Finance', '60000000', '4500000', 'ADA', 'ADA', 'ADA', 'TIDAK', 'ADA', date('now', 'localtime', '+2 days'), date('now', 'localtime', '+6 days'), 'SPK-0303', datetime('now', 'localtime', '-1 days')),
+    ('DK004', 'STF003', '8000000', '2000000', 'TUNAI', 'Minta diskon besar', 'KAB. MALANG', '', '0', '', date('now', 'localtime', '+4 days'), '30', 'ADD', 'TUNAI', '', '', '', '', '', '', '', '', '', '', 'SPK-0404', datetime('now', 'localtime', '-2 days'));
 
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan, TglEntry) VALUES
-    ('CD003', 'STF003', 'Pengajuan diskon Rp 3000000: Tukar tambah Avanza lama', datetime('now', 'localtime', '-1 days')),
-    ('CD003', 'STF002', 'Bonus kaca film boleh, komisi dicek dulu', datetime('now', 'localtime', '-20 hours')),
-    ('CD004', 'STF003', 'Pengajuan diskon Rp 8000000: Minta diskon besar', datetime('now', 'localtime', '-2 days'));
+    ('DK003', 'STF003', 'Pengajuan diskon Rp 3000000: Tukar tambah Avanza lama', datetime('now', 'localtime', '-1 days')),
+    ('DK003', 'STF002', 'Bonus kaca film boleh, komisi dicek dulu', datetime('now', 'localtime', '-20 hours')),
+    ('DK004', 'STF003', 'Pengajuan diskon Rp 8000000: Minta diskon besar', datetime('now', 'localtime', '-2 days'));
 
 INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi, Bonus, KodeStaff, TglEntry) VALUES
-    ('CD003', 'Pengajuan', '3500000', '500000', '', 'STF003', datetime('now', 'localtime', '-2 days')),
-    ('CD003', 'Update', '3000000', '500000', 'Kaca film', 'STF003', datetime('now', 'localtime', '-1 days')),
-    ('CD004', 'Pengajuan', '8000000', '0', '', 'STF003', datetime('now', 'localtime', '-2 days'));
+    ('DK003', 'Pengajuan', '3500000', '500000', '', 'STF003', datetime('now', 'localtime', '-2 days')),
+    ('DK003', 'Update', '3000000', '500000', 'Kaca film', 'STF003', datetime('now', 'localtime', '-1 days')),
+    ('DK004', 'Pengajuan', '8000000', '0', '', 'STF003', datetime('now', 'localtime', '-2 days'));
 
-INSERT OR IGNORE INTO MasterUnit (NoRangka, RRN, Katashiki, Suffix, Tahun, Warna, StatusUnit, PosisiUnit, TglWS, NoSPK) VALUES
+INSERT OR IGNORE INTO StokUnit (NoRangka, RRN, Katashiki, Suffix, Tahun, Warna, StatusUnit, PosisiUnit, TglWS, NoSPK) VALUES
     ('MHKA1BA1JFK000111', 'RRN0111', 'F653RM-GMDFJ', 'OM', '2024', 'Hitam', 'READY', 'Gudang Malang', date('now', 'localtime', '-40 days'), '00001/01/SPK009'),
     ('MHKA1BA1JFK000222', '', 'F653RM-GMDFJ', 'OM', '2024', 'Putih', 'INTRANSIT', 'Kapal', date('now', 'localtime', '-5 days'), ''),
     ('MHKA1BA1JFK000333', 'RRN0333', 'F653RM-GMDFJ', 'OM', '2024', 'Silver', 'READY', 'Showroom', date('now', 'localtime', '-20 days'), ''),

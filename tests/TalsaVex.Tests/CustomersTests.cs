@@ -19,6 +19,9 @@ namespace TalsaVex.Tests
 {
     public class CustomersTests
     {
+        /// <summary>The sales user's customers of this part's seed (other parts seed more).</summary>
+        static readonly string[] Own = { "Rina Suspect", "Joko Suspect", "Dewi Prospect", "Agus Hotprospect" };
+
         [Fact]
         public void DashboardCountsTilesAndOpensTheirPages()
         {
@@ -30,7 +33,7 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "SBE", "SUSPECT", "PROSPECT", "HOTPRO HIGH", "HOTPRO MEDIUM", "HOTPRO LOW", "PENAGIHAN", "BOOKING", "ULANGTAHUN", "SPK REG" },
                 phone.Get(() => Tiles(menu).Select(t => t.labelChild.Text).ToArray()));
             Assert.Equal("2", Badge(phone, menu, "SUSPECT"));
-            Assert.Equal("4", Badge(phone, menu, "PENAGIHAN"));
+            Assert.Equal(phone.Scalar("SELECT COUNT(*) FROM MasterCustomer WHERE CreateBy = 'sales'").ToString(), Badge(phone, menu, "PENAGIHAN"));
             Assert.Null(Badge(phone, menu, "HOTPRO LOW"));
 
             phone.Rows("INSERT INTO MasterCustomer (Kode, KodeStaff, Nama, Status, CreateBy) VALUES ('CST000009', 'STF003', 'Tono Baru', 'SUSPECT', 'sales')");
@@ -213,9 +216,9 @@ namespace TalsaVex.Tests
             var home = phone.SignIn("sales");
             phone.Do(() => home.ShowPage(3));
             var page = phone.Shown<PageFollowUPCustomerNew>();
-            Assert.Equal(new[] { "Rina Suspect", "Joko Suspect", "Dewi Prospect", "Agus Hotprospect" }, phone.Get(() => page.ListDataReport.Select(r => r.Column2).ToArray()));
+            Assert.Equal(new[] { "Rina Suspect", "Joko Suspect", "Dewi Prospect", "Agus Hotprospect" }, phone.Get(() => page.ListDataReport.Select(r => r.Column2).Where(Own.Contains).ToArray()));
             phone.Do(() => page.FindByName<Picker>("pickerStatus").SelectedIndex = page.Items_Status.FindIndex(j => j.Keterangan == "PROSPECT"));
-            Assert.Equal(new[] { "Dewi Prospect" }, phone.Get(() => page.ListDataReport.Select(r => r.Column2).ToArray()));
+            Assert.Equal(new[] { "Dewi Prospect" }, phone.Get(() => page.ListDataReport.Select(r => r.Column2).Where(Own.Contains).ToArray()));
 
             Click(phone, page, b => b.Text == "Detail" && b.ClassId == "CST000003");
             phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
@@ -239,7 +242,7 @@ namespace TalsaVex.Tests
             var page = phone.Shown<PageJanjiTagih>();
             var grid = page.FindByName<Grid>("dataGrid");
             Assert.Equal(new[] { "Dewi Prospect", "Joko Suspect", "Rina Suspect", "Agus Hotprospect" },
-                phone.Get(() => grid.Children.OfType<Label>().Where(l => Grid.GetColumn(l) == 0).OrderBy(Grid.GetRow).Select(l => l.Text).ToArray()));
+                phone.Get(() => grid.Children.OfType<Label>().Where(l => Grid.GetColumn(l) == 0).OrderBy(Grid.GetRow).Select(l => l.Text).Where(Own.Contains).ToArray()));
             Click(phone, grid, b => b.Text == "Detail" && Grid.GetRow(b) == 1);
             phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
         }

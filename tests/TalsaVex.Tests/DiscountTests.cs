@@ -104,9 +104,9 @@ namespace TalsaVex.Tests
             if (Fork.Child()) return;
             var phone = new Phone();
             var home = phone.SignIn("sales");
-            Ask(phone, home, "CD002");
+            Ask(phone, home, "DK002");
             Assert.True(phone.Said("Silahkan set PLANT SPK dahulu"));
-            Android.Host.Push.Deliver("{\"data\":{\"data\":\"torlevex#sendnotifdisc#CD001\",\"title\":\"Pengajuan Diskon\",\"message\":\"Ajukan diskon Pak Hendra\"}}");
+            Android.Host.Push.Deliver("{\"data\":{\"data\":\"torlevex#sendnotifdisc#DK001\",\"title\":\"Pengajuan Diskon\",\"message\":\"Ajukan diskon Pak Hendra\"}}");
             phone.Idle();
             phone.Do(() => Android.Host.Notifications.Tap(Android.Host.Notifications.Shown.Last()));
             var page = phone.Shown<PagePengajuanDiskon>();
@@ -118,11 +118,11 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var page = Open(phone, phone.SignIn("sales"), "CD001");
+            var page = Open(phone, phone.SignIn("sales"), "DK001");
             Click(phone, page, "SUBMIT");
             Assert.True(phone.Said("Please Select your Answer!"));
             Answer(phone, page, "NominalDiskon", "2500000", "NominalTandaJadi", "1000000", "TandaJadiMethod", "TRANSFER",
-                "Keterangan", "Diskon akhir tahun", "Wilayah", "Kota Batu", "NominalKomisi", "250000", "NamaKomisi", "Pak Joko",
+                "Keterangan", "Diskon akhir tahun", "Wilayah", "KAB. MALANG", "NominalKomisi", "250000", "NamaKomisi", "Pak Joko",
                 "TglJanjiBayar", Day(3), "DownPaymentCustomer", "20", "NoSPK", "SPK-0101", "Demografi", "ADD", "PaymentMethod", "KREDIT");
             Click(phone, page, "SUBMIT");
             Answer(phone, page, "NamaLeasing", "Toyota Astra Finance", "TDP", "50000000", "JmlAngsuran", "4200000");
@@ -137,16 +137,16 @@ namespace TalsaVex.Tests
             var card = phone.Get(() => units.Children.Last());
             var pickers = phone.Get(() => Walk(card).OfType<MelsaFen.EvraRex.RFSearchEntry>().ToList());
             Tap(phone, pickers[0]);
-            Pick(phone, "Toyota");
+            Pick(phone, "TOYOTA");
             Tap(phone, pickers[1]);
             Pick(phone, "Tahun 2020");
             phone.Do(() => Walk(card).OfType<Entry>().First().Text = "Yaris GR");
             Click(phone, page, "SUBMIT");
             Assert.True(phone.Said("Success Create!"));
-            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD001'").Single();
-            Assert.Equal(new object[] { "STF003", "2500000", "1000000", "TRANSFER", "Kota Batu", "ADD", "KREDIT", "Toyota Astra Finance", "ADA", "TIDAK", Day(5), "SPK-0101", "Pengajuan" },
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'DK001'").Single();
+            Assert.Equal(new object[] { "STF003", "2500000", "1000000", "TRANSFER", "KAB. MALANG", "ADD", "KREDIT", "Toyota Astra Finance", "ADA", "TIDAK", Day(5), "SPK-0101", "Pengajuan" },
                 new[] { "KodeStaff", "NominalDiskon", "NominalTandaJadi", "TandaJadiMethod", "Wilayah", "Demografi", "PaymentMethod", "NamaLeasing", "AdaKTP", "AdaNPWP", "TglPelunasan", "NoSPK", "StatusPengajuan" }.Select(c => row[c]));
-            Assert.Equal(new[] { "Honda Jazz RS 2016", "Toyota Yaris GR 2020" }, phone.Rows("SELECT Model || ' ' || Unit || ' ' || Tahun AS U FROM UnitCustomer WHERE KodeCust = 'CD001' ORDER BY Id").Select(r => (string)r["U"]));
+            Assert.Equal(new[] { "Honda Jazz RS 2016", "TOYOTA Yaris GR 2020" }, phone.Rows("SELECT Model || ' ' || Unit || ' ' || Tahun AS U FROM UnitCustomer WHERE KodeCust = 'DK001' ORDER BY Id").Select(r => (string)r["U"]));
         }
 
         [Fact]
@@ -156,15 +156,15 @@ namespace TalsaVex.Tests
             var phone = new Phone(start: false);
             phone.Rows("DELETE FROM ModulAkses WHERE Kode = 'PENGAJUANDISKONBARU'");
             phone.Launch();
-            var page = Open(phone, phone.SignIn("sales"), "CD001");
-            Answer(phone, page, "NominalDiskon", "1500000", "NominalTandaJadi", "500000", "Keterangan", "Cash keras", "Wilayah", "Kota Malang",
+            var page = Open(phone, phone.SignIn("sales"), "DK001");
+            Answer(phone, page, "NominalDiskon", "1500000", "NominalTandaJadi", "500000", "Keterangan", "Cash keras", "Wilayah", "KOTA MALANG",
                 "DownPaymentCustomer", "100", "NoSPK", "SPK-0102", "Demografi", "FIRST");
             Assert.Empty(phone.Get(() => Walk(page).OfType<CustomPertanyaan.DisplayQuestion>().Where(q => q.KodeSoal == "PaymentMethod")));
             Click(phone, page, "SUBMIT");
             Assert.True(phone.Said("Success Create!"));
-            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD001'").Single();
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'DK001'").Single();
             Assert.Equal(new object[] { "1500000", "TUNAI", "FIRST", "", "Pengajuan" }, new[] { "NominalDiskon", "TandaJadiMethod", "Demografi", "NoSPK", "StatusPengajuan" }.Select(c => row[c]));
-            Assert.Single(phone.Rows("SELECT * FROM UnitCustomer WHERE KodeCust = 'CD001'"));
+            Assert.Single(phone.Rows("SELECT * FROM UnitCustomer WHERE KodeCust = 'DK001'"));
         }
 
         [Fact]
@@ -173,18 +173,18 @@ namespace TalsaVex.Tests
             if (Fork.Child()) return;
             var phone = new Phone();
             var home = phone.SignIn("admin");
-            Ask(phone, home, "CD001");
+            Ask(phone, home, "DK001");
             Assert.True(phone.Said("Pemilik Pelanggan belum mengajuakan Diskon"));
-            var page = Open(phone, home, "CD003");
+            var page = Open(phone, home, "DK003");
             Assert.Equal("Pak Wahyu", phone.Get(() => Find<Label>(phone, page, l => l.Text == "Pak Wahyu").Text));
-            Assert.Equal(new[] { "Nominal: 3000000", "Wilayah: Kota Malang", "Keterangan: Tukar tambah Avanza lama", "Bonus: Kaca film",
+            Assert.Equal(new[] { "Nominal: 3000000", "Wilayah: KOTA MALANG", "Keterangan: Tukar tambah Avanza lama", "Bonus: Kaca film",
                 "Komisi: Pak Joko 500.000", "Janji Bayar: " + Day(5), "Status: Pengajuan", "Unit: Toyota Avanza G 2015" }, Header(phone, page));
             Assert.False(phone.Get(() => Find<Button>(phone, page, b => b.Text == "Update Diskon").IsVisible));
             Assert.Equal(new[] { "Budi Sales | Pengajuan diskon Rp 3000000: Tukar tambah Avanza lama", "Siti Supervisor | Bonus kaca film boleh, komisi dicek dulu" },
                 Grid(phone, page, 3).Select(r => r.Substring(r.IndexOf('|') + 2)));
             Tap(phone, Find<Image>(phone, page, i => i.Margin == new Thickness(10)));
             Assert.Contains("Leasing: Toyota Astra Finance", Header(phone, page));
-            phone.Rows("INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) VALUES ('CD003', 'STF003', 'Customer setuju')");
+            phone.Rows("INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) VALUES ('DK003', 'STF003', 'Customer setuju')");
             phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == "Reload")).Activate());
             Assert.EndsWith("Budi Sales | Customer setuju", Grid(phone, page, 3).Last());
         }
@@ -196,20 +196,20 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.Rows("UPDATE MasterStaff SET TokenFireBase = 'token-sales' WHERE KodeStaff = 'STF003'");
             var home = phone.SignIn("supervisor");
-            var page = Open(phone, home, "CD004");
+            var page = Open(phone, home, "DK004");
             phone.Answer("Ya");
             Menu(phone, page, "Approve");
             Assert.True(phone.Said("Anda tidak dapat mengapprove Pengajuan Diskon ini"));
-            Assert.Equal("Pengajuan", phone.Scalar("SELECT StatusPengajuan FROM PengajuanDiskon WHERE KodeCust = 'CD004'"));
+            Assert.Equal("Pengajuan", phone.Scalar("SELECT StatusPengajuan FROM PengajuanDiskon WHERE KodeCust = 'DK004'"));
             phone.Do(() => page.Navigation.PopAsync());
-            page = Open(phone, home, "CD003");
+            page = Open(phone, home, "DK003");
             phone.Answer("Ya");
             Menu(phone, page, "Approve");
             Assert.True(phone.Said("Success Approve!"));
             Assert.Contains("Status: Approve", Header(phone, page));
-            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD003'").Single();
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'DK003'").Single();
             Assert.Equal(new object[] { "Approve", "STF002", 0L, "3000000" }, new[] { "StatusPengajuan", "ConfirmBy", "Special", "NominalDiskon" }.Select(c => row[c]));
-            Assert.Contains("torlevex#sendnotifdisc#CD003", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-sales'"));
+            Assert.Contains("torlevex#sendnotifdisc#DK003", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-sales'"));
         }
 
         [Fact]
@@ -217,13 +217,13 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var page = Open(phone, phone.SignIn("admin"), "CD004");
+            var page = Open(phone, phone.SignIn("admin"), "DK004");
             phone.Answer("Ya", "Ya");
             Menu(phone, page, "Approve");
             Assert.True(phone.Said("special Approve"));
             Assert.True(phone.Said("Success Approve!"));
-            Assert.Equal(new object[] { "Approve", 1L }, phone.Rows("SELECT StatusPengajuan, Special FROM PengajuanDiskon WHERE KodeCust = 'CD004'").Single().Values);
-            Assert.Equal("Special Approve", phone.Scalar("SELECT Aksi FROM HistoryPengajuanDiskon WHERE KodeCust = 'CD004' ORDER BY Id DESC"));
+            Assert.Equal(new object[] { "Approve", 1L }, phone.Rows("SELECT StatusPengajuan, Special FROM PengajuanDiskon WHERE KodeCust = 'DK004'").Single().Values);
+            Assert.Equal("Special Approve", phone.Scalar("SELECT Aksi FROM HistoryPengajuanDiskon WHERE KodeCust = 'DK004' ORDER BY Id DESC"));
         }
 
         [Fact]
@@ -232,15 +232,15 @@ namespace TalsaVex.Tests
             if (Fork.Child()) return;
             var phone = new Phone();
             phone.Rows("UPDATE MasterStaff SET TokenFireBase = 'token-' || UserName WHERE KodeStaff IN ('STF001', 'STF002')");
-            var page = Open(phone, phone.SignIn("sales"), "CD003");
+            var page = Open(phone, phone.SignIn("sales"), "DK003");
             phone.Answer("Ya");
             Menu(phone, page, "Ajukan ke SM");
-            Assert.Equal(2L, phone.Scalar("SELECT Diajukan FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
+            Assert.Equal(2L, phone.Scalar("SELECT Diajukan FROM PengajuanDiskon WHERE KodeCust = 'DK003'"));
             Assert.Contains("Budi Sales Mengajuakan Diskon untuk Sales Budi Sales", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-supervisor'"));
             phone.Answer("By APPS", "Ya");
             Menu(phone, page, "Ajukan ke Kacab");
-            Assert.Equal(3L, phone.Scalar("SELECT Diajukan FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
-            Assert.Contains("torlevex#sendnotifdisc#CD003", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-admin'"));
+            Assert.Equal(3L, phone.Scalar("SELECT Diajukan FROM PengajuanDiskon WHERE KodeCust = 'DK003'"));
+            Assert.Contains("torlevex#sendnotifdisc#DK003", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-admin'"));
             phone.Answer("By WA");
             Menu(phone, page, "Ajukan ke Kacab");
             Assert.Contains("whatsapp://send?phone=081200000001&text=Mohon approve diskon Pak Wahyu (Sales Budi Sales) Rp 3000000, Tukar tambah Avanza lama", Android.Host.Settings.OpenedUris);
@@ -253,16 +253,16 @@ namespace TalsaVex.Tests
             if (Fork.Child()) return;
             var phone = new Phone();
             phone.Rows("UPDATE MasterStaff SET TokenFireBase = 'token-spv' WHERE KodeStaff = 'STF002'");
-            var page = Open(phone, phone.SignIn("sales"), "CD003");
+            var page = Open(phone, phone.SignIn("sales"), "DK003");
             phone.Do(() => Find<Entry>(phone, page, e => e.Placeholder == "Type Message").Text = "Komisi untuk Pak Joko ya");
             phone.Do(() => Walk(page).OfType<ImageButton>().First().SendClicked());
             Assert.True(phone.Said("Success Create!"));
             Assert.EndsWith("Budi Sales | Komisi untuk Pak Joko ya", Grid(phone, page, 3).Last());
             Assert.Contains("Komisi untuk Pak Joko ya", (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = 'token-spv'"));
             var http = new System.Net.Http.HttpClient();
-            http.PostAsync(phone.ServerUrl + "/Api/api2Load", new System.Net.Http.StringContent("kode=ADDDETAILPENGAJUANDISKON&params[0]=CD003&params[1]=Oke, komisi disetujui&staff=STF002")).Wait();
+            http.PostAsync(phone.ServerUrl + "/Api/api2Load", new System.Net.Http.StringContent("kode=ADDDETAILPENGAJUANDISKON&params[0]=DK003&params[1]=Oke, komisi disetujui&staff=STF002")).Wait();
             http.PostAsync(phone.ServerUrl + "/Api/SendNotifDisc", new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string>
-                { ["token"] = "x", ["kodecust"] = "CD003", ["kodestaff"] = "STF002", ["judul"] = "Pengajuan Diskon", ["pesan"] = "Oke, komisi disetujui" })).Wait();
+                { ["token"] = "x", ["kodecust"] = "DK003", ["kodestaff"] = "STF002", ["judul"] = "Pengajuan Diskon", ["pesan"] = "Oke, komisi disetujui" })).Wait();
             var push = (string)phone.Scalar("SELECT Data FROM FcmPush WHERE RegID = @p0 ORDER BY Id DESC", Android.Host.Push.Token);
             Android.Host.Push.Deliver("{\"data\":" + push + "}");
             phone.Idle();
@@ -274,7 +274,7 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var page = Open(phone, phone.SignIn("supervisor"), "CD003");
+            var page = Open(phone, phone.SignIn("supervisor"), "DK003");
             Menu(phone, page, "History Diskon");
             var history = phone.Shown<ReportData.PageHistoryService>();
             Assert.Equal("History Diskon", history.Title);
@@ -293,16 +293,16 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var page = Open(phone, phone.SignIn("sales"), "CD003");
+            var page = Open(phone, phone.SignIn("sales"), "DK003");
             Menu(phone, page, "Update Diskon");
             Assert.Equal("3000000", phone.Get(() => Walk(Find<CustomPertanyaan.DisplayQuestion>(phone, page, q => q.KodeSoal == "NominalDiskon")).OfType<Entry>().First().Text));
             Answer(phone, page, "NominalDiskon", "2750000", "Keterangan", "Tukar tambah, diskon turun");
             Submit(phone, page, 4);
             Assert.True(phone.Said("Success Update"));
-            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD003'").Single();
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'DK003'").Single();
             Assert.Equal(new object[] { "2750000", "1000000", "Tukar tambah, diskon turun", "REPLACE", "Toyota Astra Finance", Day(6), "TRANSFER", "Pengajuan" },
                 new[] { "NominalDiskon", "NominalTandaJadi", "Keterangan", "Demografi", "NamaLeasing", "TglPelunasan", "TandaJadiMethod", "StatusPengajuan" }.Select(c => row[c]));
-            Assert.Equal("Update 2750000", phone.Scalar("SELECT Aksi || ' ' || NominalDiskon FROM HistoryPengajuanDiskon WHERE KodeCust = 'CD003' ORDER BY Id DESC"));
+            Assert.Equal("Update 2750000", phone.Scalar("SELECT Aksi || ' ' || NominalDiskon FROM HistoryPengajuanDiskon WHERE KodeCust = 'DK003' ORDER BY Id DESC"));
             Assert.Contains("Nominal: 2750000", Header(phone, page));
         }
 
@@ -311,12 +311,12 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var page = Open(phone, phone.SignIn("supervisor"), "CD003");
+            var page = Open(phone, phone.SignIn("supervisor"), "DK003");
             Menu(phone, page, "Update Diskon");
             Answer(phone, page, "NominalDiskon", "2000000", "TandaJadiMethod", "TUNAI");
             Submit(phone, page, 2);
             Assert.True(phone.Said("Success Update"));
-            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'CD003'").Single();
+            var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'DK003'").Single();
             Assert.Equal(new object[] { "2000000", "TUNAI", "Kaca film", "Toyota Astra Finance" }, new[] { "NominalDiskon", "TandaJadiMethod", "Bonus", "NamaLeasing" }.Select(c => row[c]));
         }
 
@@ -325,13 +325,13 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var page = Open(phone, phone.SignIn("sales"), "CD003");
+            var page = Open(phone, phone.SignIn("sales"), "DK003");
             Menu(phone, page, "Update Diskon");
             Answer(phone, page, "NominalDiskon", "2000000");
-            phone.Rows("UPDATE PengajuanDiskon SET StatusPengajuan = 'Approve' WHERE KodeCust = 'CD003'");
+            phone.Rows("UPDATE PengajuanDiskon SET StatusPengajuan = 'Approve' WHERE KodeCust = 'DK003'");
             Submit(phone, page, 4);
             Assert.True(phone.Said("Anda tidak dapat mengupdate Pengajuan Diskon, Karena Status sudah berubah menjadi Approve"));
-            Assert.Equal("3000000", phone.Scalar("SELECT NominalDiskon FROM PengajuanDiskon WHERE KodeCust = 'CD003'"));
+            Assert.Equal("3000000", phone.Scalar("SELECT NominalDiskon FROM PengajuanDiskon WHERE KodeCust = 'DK003'"));
         }
 
         /// <summary>Opens a unit's matching detail as the report action does.</summary>
@@ -372,7 +372,7 @@ namespace TalsaVex.Tests
             Assert.True(phone.Said("Success Simpan"));
             Click(phone, matching, "Back");
             Assert.EndsWith(" |  | CLEAR MATCHING UNIT", Grid(phone, matching, 4)[0]);
-            Assert.Equal("", phone.Scalar("SELECT NoSPK FROM MasterUnit WHERE NoRangka = 'MHKA1BA1JFK000111'"));
+            Assert.Equal("", phone.Scalar("SELECT NoSPK FROM StokUnit WHERE NoRangka = 'MHKA1BA1JFK000111'"));
             Assert.Equal("", phone.Scalar("SELECT NoRangka FROM MasterSPK WHERE KodeNota = '00001/01/SPK009'"));
         }
 
@@ -398,7 +398,7 @@ namespace TalsaVex.Tests
             phone.Answer("Ya");
             Click(phone, stok, "Matching From Suggest");
             Assert.Contains("Suggest sesuai Maching", phone.Get(() => stok.FindByName<Label>("lblDetailUnit").Text));
-            Assert.Equal("00001/01/SPK001", phone.Scalar("SELECT NoSPK FROM MasterUnit WHERE NoRangka = 'MHKA1BA1JFK000333'"));
+            Assert.Equal("00001/01/SPK001", phone.Scalar("SELECT NoSPK FROM StokUnit WHERE NoRangka = 'MHKA1BA1JFK000333'"));
             phone.Answer("Ya");
             phone.Do(() => Walk(stok).OfType<Button>().First(b => b.Text == "MATCHING NOW" && b.ClassId == "00001/01/SPK002").SendClicked());
             Answer(phone, stok, "Keterangan", "Pindah ke Bu Rina");
@@ -429,7 +429,7 @@ namespace TalsaVex.Tests
             Assert.Equal("MHKE8FB3JNK000444", phone.Get(() => spk.FindByName<Label>("lblNoKaSuggest").Text));
             phone.Answer("Ya");
             Click(phone, spk, "Matching From Suggest");
-            Assert.Equal("00001/01/SPK003", phone.Scalar("SELECT NoSPK FROM MasterUnit WHERE NoRangka = 'MHKE8FB3JNK000444'"));
+            Assert.Equal("00001/01/SPK003", phone.Scalar("SELECT NoSPK FROM StokUnit WHERE NoRangka = 'MHKE8FB3JNK000444'"));
             Assert.True(phone.Get(() => spk.FindByName<Button>("btnCancelMaching").IsVisible));
             Assert.Contains("NoRangka: MHKE8FB3JNK000444", Details(phone, spk));
             phone.Answer("Ya");
