@@ -139,11 +139,11 @@ namespace TalsaVex.ReportData {
             try {
                 if (report.Type.ToUpper().Equals("PAGE")) {
                     if (report.QueryReport.ToLower().Trim().Equals("salesreport")) {
-                        MessagingCenter.Send(new PageUtamaReport(0) {TitlePage = report.Keterangan}, "LoadPage");
+                        MessagingCenter.Send((ContentPage)new PageUtamaReport(0) {TitlePage = report.Keterangan}, "LoadPage");
                     }
                     else
                     if (report.QueryReport.ToLower().Trim().Equals("unitreport")) {
-                        MessagingCenter.Send(new PageUtamaReport(1) { TitlePage = report.Keterangan }, "LoadPage");
+                        MessagingCenter.Send((ContentPage)new PageUtamaReport(1) { TitlePage = report.Keterangan }, "LoadPage");
                     }
                     else
                     if (report.QueryReport.ToLower().Trim().Equals("remindersbe")) {
@@ -153,14 +153,14 @@ namespace TalsaVex.ReportData {
                             listAction = listSet;
                         }
 
-                        MessagingCenter.Send(new PageReminderSBE(listAction), "LoadPage");
+                        MessagingCenter.Send((ContentPage)new PageReminderSBE(listAction), "LoadPage");
                     }
                     else
                     if (report.QueryReport.ToLower().Trim().Equals("quotelist")) {
-                        MessagingCenter.Send(new PageHistoryQuotation(), "LoadPage");
+                        MessagingCenter.Send((ContentPage)new PageHistoryQuotation(), "LoadPage");
                     }else
                     if (report.QueryReport.ToLower().Trim().Equals("reportbooking")) {
-                        MessagingCenter.Send(new PageReportFilter(), "LoadPage");
+                        MessagingCenter.Send((ContentPage)new PageReportFilter(), "LoadPage");
                     }
                     else
                     if (report.QueryReport.ToLower().Trim().Contains("reportfilter")) {
@@ -186,7 +186,7 @@ namespace TalsaVex.ReportData {
                                 }
                             }
 
-                            MessagingCenter.Send(new PageReportFilter(pageLoad,pecah[2].Replace(" ", ""),listAction) { 
+                            MessagingCenter.Send((ContentPage)new PageReportFilter(pageLoad,pecah[2].Replace(" ", ""),listAction) { 
                                 Title = report.Keterangan,
                                 KodeApiDetail = pecah[3].Replace(" ", ""),
                                 KodeReport = report.Kode
@@ -202,7 +202,7 @@ namespace TalsaVex.ReportData {
                 }
                 else {
                     // Any Type other than "PAGE" (case-insensitive) opens the generic report list.
-                    MessagingCenter.Send(new PageReportList(report), "LoadPage");
+                    MessagingCenter.Send((ContentPage)new PageReportList(report), "LoadPage");
                 }
             }
             catch { }
