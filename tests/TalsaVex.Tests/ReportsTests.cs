@@ -57,6 +57,54 @@ namespace TalsaVex.Tests
             Assert.IsType<PageMasterReport>(phone.Top);
         }
 
+        [Fact]
+        public void ReportGridLoadsByDatesFilterSearchSortHeaderFilterAndCalls()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "admin", "Daftar Prospek");
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            Assert.Equal(new[] { "Kode", "Nama", "Telp", "Kota", "Status", "Sales", "Tanggal", "Detail" },
+                phone.Get(() => grid.Columns.Select(c => c.Text).Take(8).ToArray()));
+            Assert.Equal(new[] { "P001", "P002", "P003" }, Rows(phone, grid, "Column1"));
+            phone.Do(() => phone.Find<DatePicker>(page, "startDate").Date = DateTime.Today.AddDays(-30));
+            Assert.Equal(new[] { "P001", "P002", "P003", "P004" }, Rows(phone, grid, "Column1"));
+
+            var filter = phone.Find<Picker>(page, "pickerFilter");
+            Assert.Equal(new[] { "Semua", "Baru", "Proses", "Selesai" }, phone.Get(() => ((List<ModelUmum>)filter.ItemsSource).Select(f => f.Keterangan).ToArray()));
+            phone.Do(() => filter.SelectedIndex = 1);
+            Assert.Equal(new[] { "P001", "P004" }, Rows(phone, grid, "Column1"));
+            phone.Do(() =>
+            {
+                phone.Find<Entry>(page, "searchData").Text = "fajar";
+                Tap(phone.Find<Image>(page, "searchAction"));
+            });
+            Assert.Equal(new[] { "P004" }, Rows(phone, grid, "Column1"));
+            phone.Do(() =>
+            {
+                phone.Find<Entry>(page, "searchData").Text = "";
+                filter.SelectedIndex = 0;
+            });
+
+            phone.Do(() => Tap(Header(grid, "Nama", 0)));
+            phone.Do(() => Tap(Header(grid, "Nama", 0)));
+            Assert.Equal(new[] { "Fajar Nugroho", "Eka Putri", "Dedi Kurniawan", "Citra Lestari" }, Rows(phone, grid, "Column2"));
+            phone.Do(() => Tap(Header(grid, "Kota", 2)));
+            var popup = phone.Shown<TalsaVex.Dialog.DialogMultySearch>();
+            phone.Do(() =>
+            {
+                var options = (List<TalsaVex.Dialog.DataPopup>)popup.FindByName<ListView>("listViewPopup").ItemsSource;
+                Assert.Equal(new[] { "Batu", "Malang" }, options.Select(o => o.Kode).OrderBy(k => k));
+                options.First(o => o.Kode == "Batu").isCheck = true;
+                popup.FindByName<Button>("btnSubmit").SendClicked();
+            });
+            Assert.Equal(new[] { "P002" }, Rows(phone, grid, "Column1"));
+
+            phone.Answer("Phone");
+            phone.Do(() => Cell(grid, "081311110002").SendClicked());
+            Assert.Contains("tel:081311110002", Android.Host.Settings.OpenedUris);
+        }
+
         // ---- helpers: the user's touches on the report pages ----
 
         static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
@@ -87,6 +135,26 @@ namespace TalsaVex.Tests
                 list.SelectedItem = ((IEnumerable<MasterReport>)list.ItemsSource).First(r => r.Keterangan == report);
             });
         }
+
+        /// <summary>Opens the report list as user and taps the report named; returns its grid page.</summary>
+        static PageReportList OpenGrid(Phone phone, string user, string report)
+        {
+            var master = OpenReports(phone, user);
+            OpenReport(phone, master, report);
+            return phone.Shown<PageReportList>();
+        }
+
+        /// <summary>The values of one column in the rows the grid shows now.</summary>
+        static string[] Rows(Phone phone, DataGrid grid, string column) =>
+            phone.Get(() => ((IEnumerable<ReportList>)grid.ItemsSource ?? new List<ReportList>()).Select(r => r.toArray[int.Parse(column.Substring(6)) - 1]).ToArray());
+
+        /// <summary>A header's caption (part 0), sort icon (1) or filter icon (2).</summary>
+        static View Header(DataGrid grid, string column, int part) =>
+            grid.FindByName<Grid>("gridHeader").Children[grid.Columns.FindIndex(c => c.Text == column) * 4 + part];
+
+        /// <summary>The button of a row: a phone cell by its number, an action by its caption and row.</summary>
+        static Button Cell(DataGrid grid, string text, string row = null) =>
+            All(grid.FindByName<HorizontalListview>("listDataGrid")).OfType<Button>().First(b => b.Text == text && (row == null || b.ClassId == row));
 
         static void Tap(View view) => ((TapGestureRecognizer)view.GestureRecognizers[0]).SendTapped(view);
 
