@@ -100,7 +100,7 @@ namespace TalsaVex.ReportData
                         // Settings cached in StaticItems by report code are used first. The server
                         // is asked only when the cache has nothing, and each server item is cached
                         // for the next page.
-                        listAction = StaticItems.GetReportSetting(dataReport.Kode);
+                        listAction = StaticItems.GetReportSetting(dataReport.Kode, 0);
                         if (listAction.Count <= 0)
                         {
                             Dictionary<string, string> pars = new Dictionary<string, string>();

@@ -105,6 +105,61 @@ namespace TalsaVex.Tests
             Assert.Contains("tel:081311110002", Android.Host.Settings.OpenedUris);
         }
 
+        [Fact]
+        public void ReportExportWritesTheShownRowsToXlsx()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "admin", "Daftar Prospek");
+            phone.Do(() =>
+            {
+                page.FindByName<Entry>("searchData").Text = "malang";
+                Tap(page.FindByName<Image>("searchAction"));
+            });
+            phone.Answer("Ya");
+            phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single()).Activate());
+            var file = System.IO.Directory.GetFiles(System.IO.Path.Combine(phone.Home, "sdcard"), "RPT_PROSPEK_*.xlsx").Single();
+            using var doc = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(file, false);
+            var cells = doc.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Row>()
+                .Select(r => r.Elements<DocumentFormat.OpenXml.Spreadsheet.Cell>().Select(c => c.InnerText).ToArray()).ToList();
+            Assert.Equal(new[] { "Kode", "Nama", "Telp", "Kota", "Status", "Sales", "Tanggal" }, cells[0]);
+            Assert.Equal(new[] { "P001", "Citra Lestari", "081311110001", "Malang", "BARU", "Budi Sales", DateTime.Today.ToString("yyyy-MM-dd") }, cells[1]);
+            Assert.Equal(new[] { "P001", "P003" }, cells.Skip(1).Select(r => r[0]));
+        }
+
+        [Fact]
+        public void ReportDetailShowsTheRowsNotesAndItsDetailAction()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "admin", "Daftar Prospek");
+            phone.Do(() => Cell(page.FindByName<DataGrid>("dataGridReport"), "Detail", "P001").SendClicked());
+            var detail = phone.Shown<PageReportListDetail>();
+            var grid = phone.Find<DataGrid>(detail, "dataGridReport");
+            Assert.Equal("Detail Daftar Prospek", detail.Title);
+            Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan", "Oleh", "Telp", "Alamat" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
+            Assert.Equal(250, phone.Get(() => grid.Columns.Single(c => c.Text == "Catatan").width.Value));
+            Assert.Equal(new[] { "Minta brosur" }, Rows(phone, grid, "Column3"));
+
+            phone.Do(() => Nav().PopAsync());
+            phone.Do(() => Cell(page.FindByName<DataGrid>("dataGridReport"), "Riwayat", "P001").SendClicked());
+            var riwayat = phone.Shown<PageReminderListDetail>();
+            Assert.Equal("Riwayat", riwayat.Title);
+            Assert.Equal(new[] { "Dihubungi-Tertarik" }, Rows(phone, phone.Find<DataGrid>(riwayat, "dataGridReport"), "Column2"));
+        }
+
+        [Fact]
+        public void ReportHidesAdminActionsAndDetailPhoneAddressFromSupervisor()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "supervisor", "Daftar Prospek");
+            Assert.DoesNotContain("Hapus", phone.Get(() => page.FindByName<DataGrid>("dataGridReport").Columns.Select(c => c.Text).ToList()));
+            phone.Do(() => Cell(page.FindByName<DataGrid>("dataGridReport"), "Detail", "P001").SendClicked());
+            var detail = phone.Shown<PageReportListDetail>();
+            Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan", "Oleh" }, phone.Get(() => detail.FindByName<DataGrid>("dataGridReport").Columns.Select(c => c.Text).ToArray()));
+        }
+
         // ---- helpers: the user's touches on the report pages ----
 
         static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
