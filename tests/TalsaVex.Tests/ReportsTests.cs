@@ -160,6 +160,46 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan", "Oleh" }, phone.Get(() => detail.FindByName<DataGrid>("dataGridReport").Columns.Select(c => c.Text).ToArray()));
         }
 
+        [Fact]
+        public void ReportRowActionsChangeRowsShowInfoReviewSendWhatsAppAndOpenPages()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "admin", "Daftar Prospek");
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            phone.Do(() => Cell(grid, "Review", "P001").SendClicked());
+            var review = phone.Shown<PageActionReviewReport>();
+            Assert.Contains(phone.Get(() => (List<ModelUmum>)review.FindByName<ListView>("listReview").ItemsSource), r => r.Kode == "Nama" && r.Keterangan == "Citra Lestari");
+            phone.Do(() => ((IMenuItemController)review.ToolbarItems.Single(t => t.Text == "Accept")).Activate());
+            Assert.Same(page, phone.Shown<PageReportList>());
+            Assert.Equal("PROSES", phone.Scalar("SELECT Status FROM ReportProspek WHERE Kode = 'P001'"));
+            Assert.Equal(new[] { "PROSES", "PROSES", "SELESAI" }, Rows(phone, grid, "Column5"));
+            phone.Do(() => Cell(grid, "Lihat", "P001").SendClicked());
+            Assert.Empty(phone.Shown<PageActionReviewReport>().ToolbarItems);
+            phone.Do(() => Nav().PopAsync());
+
+            phone.Do(() => Cell(grid, "Selesai", "P002").SendClicked());
+            Assert.True(phone.Said("Success!"));
+            Assert.Equal(new[] { "PROSES", "SELESAI", "SELESAI" }, Rows(phone, grid, "Column5"));
+            phone.Do(() => Cell(grid, "Info", "P001").SendClicked());
+            Assert.True(phone.Said("Prospek Citra Lestari (PROSES): 1 catatan"));
+            phone.Do(() => Cell(grid, "WA", "P003").SendClicked());
+            Assert.Contains("whatsapp://send?phone=6281311110003&text=Halo Eka Putri, terima kasih atas kunjungannya", Android.Host.Settings.OpenedUris);
+            phone.Do(() => Cell(grid, "Hapus", "P003").SendClicked());
+            Assert.Empty(phone.Rows("SELECT * FROM ReportProspek WHERE Kode = 'P003'"));
+
+            phone.Do(() => Cell(grid, "Servis", "P001").SendClicked());
+            Assert.Equal("History Service", phone.Shown<PageHistoryService>().Title);
+            phone.Do(() => Nav().PopAsync());
+            phone.Do(() => Cell(grid, "Booking", "P001").SendClicked());
+            phone.Shown<TalsaVex.PageBooking.PageBookingDetail>();
+            phone.Do(() => Nav().PopAsync());
+            int versi = VersionChecks();
+            phone.Do(() => Cell(grid, "Baru", "P001").SendClicked());
+            Assert.Equal(versi + 1, VersionChecks());
+            Assert.Same(page, phone.Top);
+        }
+
         // ---- helpers: the user's touches on the report pages ----
 
         static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
@@ -210,6 +250,12 @@ namespace TalsaVex.Tests
         /// <summary>The button of a row: a phone cell by its number, an action by its caption and row.</summary>
         static Button Cell(DataGrid grid, string text, string row = null) =>
             All(grid.FindByName<HorizontalListview>("listDataGrid")).OfType<Button>().First(b => b.Text == text && (row == null || b.ClassId == row));
+
+        /// <summary>How often the app has asked the server for the released version.</summary>
+        static int VersionChecks()
+        {
+            lock (Android.Host.Log.Lines) return Android.Host.Log.Lines.Count(l => l.Contains("Kode:APPSVERSI"));
+        }
 
         static void Tap(View view) => ((TapGestureRecognizer)view.GestureRecognizers[0]).SendTapped(view);
 
