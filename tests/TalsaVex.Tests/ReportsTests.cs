@@ -200,6 +200,52 @@ namespace TalsaVex.Tests
             Assert.Same(page, phone.Top);
         }
 
+        [Fact]
+        public void ReportInputStoresTheAnswersAndUpdateStartsFromTheRow()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "admin", "Daftar Prospek");
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            phone.Do(() => Cell(grid, "Catat", "P002").SendClicked());
+            var input = phone.Shown<PageInputDataReport>();
+            var form = phone.Find<CustomPertanyaan>(input, "customPertanyaan");
+            Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan Prospek" }, phone.Get(() => All(form).OfType<Label>().Where(l => l.FontSize == 18).Select(l => l.Text).ToArray()));
+            var next = phone.Find<Button>(input, "buttonNextSoal");
+            phone.Do(() => next.SendClicked());
+            Assert.True(phone.Said("Please Select your Answer!"));
+
+            phone.Do(() => Tap(All(form).OfType<MelsaFen.EvraRex.RFSearchEntry>().Where(e => e.IsVisible).Select(e => (View)((Frame)e.Content).Content).Single()));
+            var options = phone.Shown<TalsaVex.Dialog.DialogSearchList>();
+            phone.Do(() =>
+            {
+                var list = options.FindByName<ListView>("listViewPopup");
+                Assert.Equal(new[] { "Tertarik", "Belum tertarik", "Minta dihubungi lagi" }, ((IEnumerable<TalsaVex.Dialog.DataPopup>)list.ItemsSource).Select(o => o.Value));
+                list.SelectedItem = ((IEnumerable<TalsaVex.Dialog.DataPopup>)list.ItemsSource).ElementAt(1);
+            });
+            phone.Do(() =>
+            {
+                All(form).OfType<Entry>().Last(e => e.IsVisible).Text = "Masih membandingkan harga";
+                next.SendClicked();
+            });
+            Assert.Same(page, phone.Shown<PageReportList>());
+            var note = phone.Rows("SELECT * FROM ReportProspekCatatan WHERE KodeProspek = 'P002'").Single();
+            Assert.Equal((DateTime.Today.ToString("yyyy-MM-dd"), "Belum tertarik", "H2", "Masih membandingkan harga", "admin"),
+                ((string)note["Tanggal"], (string)note["Hasil"], (string)note["KodeHasil"], (string)note["Catatan"], (string)note["UserName"]));
+
+            phone.Do(() => Cell(grid, "Ubah", "P002").SendClicked());
+            var update = phone.Shown<PageInputDataReport>();
+            var entries = phone.Get(() => All(update.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Where(e => e.IsVisible).ToList());
+            Assert.Equal(new[] { "Dedi Kurniawan", "Batu" }, phone.Get(() => entries.Select(e => e.Text).ToArray()));
+            phone.Do(() =>
+            {
+                entries[1].Text = "Malang";
+                update.FindByName<Button>("buttonNextSoal").SendClicked();
+            });
+            Assert.Equal("Malang", phone.Scalar("SELECT Kota FROM ReportProspek WHERE Kode = 'P002'"));
+            Assert.Equal("Malang", Rows(phone, grid, "Column4")[1]);
+        }
+
         // ---- helpers: the user's touches on the report pages ----
 
         static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
