@@ -246,6 +246,37 @@ namespace TalsaVex.Tests
             Assert.Equal("Malang", Rows(phone, grid, "Column4")[1]);
         }
 
+        [Fact]
+        public void ReportFollowUpNeedsStatusAndNoteAndStoresStatusWithDetail()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "admin", "Daftar Prospek");
+            phone.Do(() => Cell(phone.Find<DataGrid>(page, "dataGridReport"), "FollowUp", "P002").SendClicked());
+            var fu = phone.Shown<PageReportFollowUP>();
+            var radio = phone.Find<MelsaFen.EvraRex.RFRadioButton>(fu, "radioAction");
+            var submit = phone.Find<Button>(fu, "buttonSubmit");
+            Assert.Equal(new[] { "Dihubungi", "Tidak Diangkat" }, phone.Get(() => radio.Items.Select(i => i.Keterangan).ToArray()));
+            phone.Do(() => radio.SetChecked("Dihubungi"));
+            var detail = phone.Find<Picker>(fu, "pickerDetail");
+            Assert.True(phone.Find<StackLayout>(fu, "layoutDetailOpsi").IsVisible);
+            Assert.Equal(new[] { "Tertarik", "Belum Tertarik" }, phone.Get(() => detail.Items.ToArray()));
+            phone.Do(() => detail.SelectedIndex = 1);
+            phone.Do(() => submit.SendClicked());
+            Assert.True(phone.Said("Please fill data!"));
+            Assert.Single(phone.Rows("SELECT * FROM ReportFollowUp"));
+
+            phone.Do(() =>
+            {
+                fu.FindByName<SuaveControls.MaterialForms.MaterialEntry>("entryKeterangan").Text = "Datang lagi minggu depan";
+                submit.SendClicked();
+            });
+            Assert.Same(page, phone.Shown<PageReportList>());
+            var row = phone.Rows("SELECT * FROM ReportFollowUp WHERE KodeData = 'P002'").Single();
+            Assert.Equal(("RPT_PROSPEK", "Dihubungi-Belum Tertarik", "Datang lagi minggu depan", "admin"),
+                ((string)row["KodeReport"], (string)row["Status"], (string)row["Keterangan"], (string)row["UserName"]));
+        }
+
         // ---- helpers: the user's touches on the report pages ----
 
         static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
