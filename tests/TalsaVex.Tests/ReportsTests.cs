@@ -149,15 +149,26 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
-        public void ReportHidesAdminActionsAndDetailPhoneAddressFromSupervisor()
+        public void SupervisorGetsNoAdminActionsPhoneAddressOrDocumentEdits()
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var page = OpenGrid(phone, "supervisor", "Daftar Prospek");
+            var master = OpenReports(phone, "supervisor");
+            OpenReport(phone, master, "Daftar Prospek");
+            var page = phone.Shown<PageReportList>();
             Assert.DoesNotContain("Hapus", phone.Get(() => page.FindByName<DataGrid>("dataGridReport").Columns.Select(c => c.Text).ToList()));
             phone.Do(() => Cell(page.FindByName<DataGrid>("dataGridReport"), "Detail", "P001").SendClicked());
             var detail = phone.Shown<PageReportListDetail>();
             Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan", "Oleh" }, phone.Get(() => detail.FindByName<DataGrid>("dataGridReport").Columns.Select(c => c.Text).ToArray()));
+
+            phone.Do(() => Nav().PopToRootAsync());
+            OpenReport(phone, master, "Kendala Dokumen Unit");
+            page = phone.Shown<PageReportList>();
+            phone.Do(() => Cell(page.FindByName<DataGrid>("dataGridReport"), "Kendala", "SPK001_AVANZA").SendClicked());
+            var doc = phone.Shown<PageDetailDokumenUnit>();
+            Assert.Equal("BPKB belum terbit", phone.Find<Editor>(doc, "editKendala").Text);
+            Assert.False(phone.Find<StackLayout>(doc, "layoutBtnAction").IsVisible);
+            Assert.False(phone.Find<Editor>(doc, "editKendala").IsEnabled);
         }
 
         [Fact]
@@ -275,6 +286,41 @@ namespace TalsaVex.Tests
             var row = phone.Rows("SELECT * FROM ReportFollowUp WHERE KodeData = 'P002'").Single();
             Assert.Equal(("RPT_PROSPEK", "Dihubungi-Belum Tertarik", "Datang lagi minggu depan", "admin"),
                 ((string)row["KodeReport"], (string)row["Status"], (string)row["Keterangan"], (string)row["UserName"]));
+        }
+
+        [Fact]
+        public void DocumentNoteShowsTheLastNoteAndSavesOrClosesIt()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "admin", "Kendala Dokumen Unit");
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            Assert.Equal(new[] { "SPK", "Unit", "Customer", "Kendala", "Status", "Kendala" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
+            phone.Do(() => Cell(grid, "Kendala", "SPK001_AVANZA").SendClicked());
+            var doc = phone.Shown<PageDetailDokumenUnit>();
+            var note = phone.Find<Editor>(doc, "editKendala");
+            Assert.Equal("BPKB belum terbit", note.Text);
+            phone.Do(() =>
+            {
+                note.Text = "";
+                doc.FindByName<Button>("btnSaveDokument").SendClicked();
+            });
+            Assert.True(phone.Said("Silahkan isi keterangan dahulu"));
+            phone.Do(() =>
+            {
+                note.Text = "BPKB jadi 10 hari lagi, kata Pak O'Neil";
+                doc.FindByName<Button>("btnSaveDokument").SendClicked();
+            });
+            Assert.Same(page, phone.Shown<PageReportList>());
+            Assert.Equal(new[] { "BPKB jadi 10 hari lagi, kata Pak O'Neil", "" }, Rows(phone, grid, "Column5"));
+            Assert.Equal("0", phone.Scalar("SELECT IsClose FROM ReportDokumenUnit WHERE KodeSPK = 'SPK001'"));
+
+            phone.Do(() => Cell(grid, "Kendala", "SPK001_AVANZA").SendClicked());
+            doc = phone.Shown<PageDetailDokumenUnit>();
+            Assert.Equal("BPKB jadi 10 hari lagi, kata Pak O'Neil", phone.Find<Editor>(doc, "editKendala").Text);
+            phone.Do(() => doc.FindByName<Button>("btnCloseDokument").SendClicked());
+            phone.Shown<PageReportList>();
+            Assert.Equal(new[] { "CLOSE", "OPEN" }, Rows(phone, grid, "Column6"));
         }
 
         // ---- helpers: the user's touches on the report pages ----
