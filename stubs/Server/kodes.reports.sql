@@ -101,3 +101,22 @@ ON CONFLICT (KodeSPK, TypeUnit) DO UPDATE SET Kendala = excluded.Kendala, IsClos
 
 -- kode: getReportList/RPT_STAFF report
 SELECT KodeStaff AS Kode, NamaLengkap AS Nama, NamaJabatan AS Jabatan, Telp FROM MasterStaff WHERE Aktif = 1 ORDER BY KodeStaff;
+
+-- kode: RPTF_MASTER report
+-- Prospects per sales and status: p0 a supervisor's code, a sales code or '%' (all), p1 the city
+-- ('%' all), p2 and p3 the dates. KodeStaff is the row's id for the count buttons.
+SELECT s.KodeStaff, s.NamaLengkap AS Sales, COUNT(CASE p.Status WHEN 'BARU' THEN 1 END) AS BARU,
+       COUNT(CASE p.Status WHEN 'PROSES' THEN 1 END) AS PROSES, COUNT(CASE p.Status WHEN 'SELESAI' THEN 1 END) AS SELESAI,
+       COUNT(p.Kode) AS TOTAL
+  FROM MasterStaff s LEFT JOIN ReportProspek p ON p.KodeStaff = s.KodeStaff AND p.TglEntry BETWEEN @p2 AND @p3
+       AND (COALESCE(@p1, '%') IN ('', '%') OR p.Kota = @p1)
+ WHERE s.Jabatan = 'sales' AND s.Aktif = 1 AND (@p0 = '%' OR s.kodesupervisior = @p0 OR s.KodeStaff = @p0)
+ GROUP BY s.KodeStaff ORDER BY s.NamaLengkap;
+
+-- kode: RPTF_DETAIL report
+-- p0 the sales, p1 the status counted (TOTAL every status), p2 and p3 the dates, p4 the city.
+SELECT Kode, Nama, Telp, Kota, Status, TglEntry AS Tanggal
+  FROM ReportProspek
+ WHERE KodeStaff = @p0 AND (@p1 = 'TOTAL' OR Status = @p1) AND TglEntry BETWEEN @p2 AND @p3
+   AND (COALESCE(@p4, '%') IN ('', '%') OR Kota = @p4)
+ ORDER BY Kode;

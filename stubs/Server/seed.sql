@@ -4,7 +4,7 @@
 
 INSERT INTO MasterStaff (KodeStaff, UserName, Password, NamaLengkap, Alamat, Telp, Jabatan, NamaJabatan, SubJabatan, kodesales, kodesupervisior, Agama, TglLahir, NIP, TglMasuk, Aktif, LogedIn, DeviceID, DeviceName, DeviceOS) VALUES
     ('STF001', 'admin', 'admin123', 'Andi Administrator', 'Jl. Merdeka 1, Malang', '081200000001', 'administrator', 'Administrator', '', '', '', 'Islam', '1985-01-10', 'NIP001', '2015-03-01', 1, 0, '', '', ''),
-    ('STF002', 'supervisor', 'spv123', 'Siti Supervisor', 'Jl. Ijen 2, Malang', '081200000002', 'supervisor', 'Supervisor', '', '', '', 'Islam', '1988-05-20', 'NIP002', '2016-07-01', 1, 0, '', '', ''),
+    ('STF002', 'supervisor', 'spv123', 'Siti Supervisor', 'Jl. Ijen 2, Malang', '081200000002', 'supervisor', 'Supervisor', '', 'STF002', '', 'Islam', '1988-05-20', 'NIP002', '2016-07-01', 1, 0, '', '', ''),
     ('STF003', 'sales', 'sales123', 'Budi Sales', 'Jl. Soekarno Hatta 3, Malang', '081200000003', 'sales', 'Sales', '', 'STF003', 'STF002', 'Kristen', '1992-11-02', 'NIP003', '2019-01-15', 1, 0, '', '', ''),
     ('STF004', 'nonaktif', 'nonaktif123', 'Nina Nonaktif', 'Jl. Kawi 4, Malang', '081200000004', 'sales', 'Sales', '', 'STF004', 'STF002', 'Islam', '1990-02-14', 'NIP004', '2018-04-01', 0, 0, '', '', ''),
     ('STF005', 'terkunci', 'terkunci123', 'Toni Terkunci', 'Jl. Semeru 5, Malang', '081200000005', 'sales', 'Sales', '', 'STF005', 'STF002', 'Islam', '1993-08-17', 'NIP005', '2020-09-01', 1, 1, 'device-lain', 'Samsung SM-A515F', 'Android');

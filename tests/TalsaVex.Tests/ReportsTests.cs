@@ -323,6 +323,54 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "CLOSE", "OPEN" }, Rows(phone, grid, "Column6"));
         }
 
+        [Fact]
+        public void FilterReportCountsPerSupervisorAndOpensTheCountedRows()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var master = OpenReports(phone, "admin");
+            OpenReport(phone, master, "Rekap Prospek");
+            var page = phone.Shown<PageReportFilter>();
+            var spv = phone.Find<ListView>(page, "listviewSPV");
+            Assert.Equal(new[] { "ALL SALES", "Siti Supervisor", "OTHER (Staff Lain)" }, phone.Get(() => ((IEnumerable<Sales>)spv.ItemsSource).Select(s => s.NamaLengkap).ToArray()));
+            phone.Do(() => spv.SelectedItem = ((IEnumerable<Sales>)spv.ItemsSource).ElementAt(1));
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            Assert.Equal(new[] { "Sales", "BARU", "PROSES", "SELESAI", "TOTAL", "Matching" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
+            Assert.Equal(new[] { "Budi Sales|1|1|0|2", "Toni Terkunci|0|0|1|1" }, Rows(phone, grid, "Column2", "Column3", "Column4", "Column5", "Column6"));
+            phone.Do(() => phone.Find<DatePicker>(page, "startDate").Date = DateTime.Today.AddDays(-30));
+            Assert.Equal(new[] { "Budi Sales|1|1|0|2", "Toni Terkunci|1|0|1|2" }, Rows(phone, grid, "Column2", "Column3", "Column4", "Column5", "Column6"));
+            Assert.Equal("4", phone.Get(() => ((List<ReportList>)grid.ItemsFooter)[0].Column6));
+            var city = phone.Find<Picker>(page, "pickerStatus");
+            Assert.Equal(new[] { "Semua Kota", "Malang", "Batu" }, phone.Get(() => ((List<ModelUmum>)city.ItemsSource).Select(c => c.Keterangan).ToArray()));
+            phone.Do(() => city.SelectedIndex = 2);
+            Assert.Equal(new[] { "Budi Sales|1", "Toni Terkunci|0" }, Rows(phone, grid, "Column2", "Column6"));
+            phone.Do(() => city.SelectedIndex = 0);
+
+            phone.Do(() => All(grid).OfType<Button>().Single(b => b.ClassId == "TOTAL#STF003").SendClicked());
+            var detail = phone.Shown<PageReportFilterDetail>();
+            var rows = phone.Find<DataGrid>(detail, "dataGridReport");
+            Assert.Equal(new[] { "P001|BARU", "P002|PROSES" }, Rows(phone, rows, "Column1", "Column5"));
+            phone.Do(() => Tap(Header(rows, "Kode", 0)));
+            phone.Do(() => Tap(Header(rows, "Kode", 0)));
+            Assert.Equal(new[] { "P002", "P001" }, Rows(phone, rows, "Column1"));
+            phone.Do(() =>
+            {
+                detail.FindByName<Entry>("searchData").Text = "citra";
+                Tap(detail.FindByName<Image>("searchAction"));
+            });
+            Assert.Equal(new[] { "P001" }, Rows(phone, rows, "Column1"));
+            phone.Answer("Ya");
+            phone.Do(() => ((IMenuItemController)detail.ToolbarItems.Single()).Activate());
+            Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(phone.Home, "sdcard"), "RPT_FILTER_*.xlsx"));
+            phone.Do(() => Cell(rows, "Selesai", "P001").SendClicked());
+            Assert.True(phone.Said("Success!"));
+            Assert.Equal("SELESAI", phone.Scalar("SELECT Status FROM ReportProspek WHERE Kode = 'P001'"));
+
+            phone.Do(() => Nav().PopAsync());
+            phone.Do(() => Cell(grid, "Matching", "STF003").SendClicked());
+            phone.Shown<TalsaVex.Unit.PageMatchingUnitSPK>();
+        }
+
         // ---- helpers: the user's touches on the report pages ----
 
         static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
@@ -362,9 +410,10 @@ namespace TalsaVex.Tests
             return phone.Shown<PageReportList>();
         }
 
-        /// <summary>The values of one column in the rows the grid shows now.</summary>
-        static string[] Rows(Phone phone, DataGrid grid, string column) =>
-            phone.Get(() => ((IEnumerable<ReportList>)grid.ItemsSource ?? new List<ReportList>()).Select(r => r.toArray[int.Parse(column.Substring(6)) - 1]).ToArray());
+        /// <summary>The rows the grid shows now: the columns named, joined by "|".</summary>
+        static string[] Rows(Phone phone, DataGrid grid, params string[] columns) =>
+            phone.Get(() => ((IEnumerable<ReportList>)grid.ItemsSource ?? new List<ReportList>())
+                .Select(r => string.Join("|", columns.Select(c => r.toArray[int.Parse(c.Substring(6)) - 1]))).ToArray());
 
         /// <summary>A header's caption (part 0), sort icon (1) or filter icon (2).</summary>
         static View Header(DataGrid grid, string column, int part) =>
