@@ -120,3 +120,63 @@ SELECT Kode, Nama, Telp, Kota, Status, TglEntry AS Tanggal
  WHERE KodeStaff = @p0 AND (@p1 = 'TOTAL' OR Status = @p1) AND TglEntry BETWEEN @p2 AND @p3
    AND (COALESCE(@p4, '%') IN ('', '%') OR Kota = @p4)
  ORDER BY Kode;
+
+-- kode: GETDATAKOTACUST
+-- p0 a supervisor's or sales code, or '%' -> the cities of their customers.
+SELECT DISTINCT p.Kota AS Kode, p.Kota AS Keterangan
+  FROM ReportPelanggan p JOIN MasterStaff s ON s.KodeStaff = p.KodeStaff
+ WHERE @p0 = '%' OR s.kodesupervisior = @p0 OR s.KodeStaff = @p0 ORDER BY p.Kota;
+
+-- kode: reportNew
+-- staff a supervisor's or sales code ('%' all), startdate, enddate, kota ('%' all) -> per sales the
+-- customers that reached each status in the range; with unit (the sales scope, '%' all) the same
+-- per unit type.
+SELECT s.UserName, s.NamaLengkap, s.kodesales, s.kodesupervisior, upper(s.Jabatan) AS Jabatan,
+       COUNT(CASE p.Status WHEN 'SUSPECT' THEN 1 END) AS LEADS, COUNT(CASE p.Status WHEN 'PROSPECT' THEN 1 END) AS PROSPECT,
+       COUNT(CASE p.Status WHEN 'HOTPROSPECT LOW' THEN 1 END) AS HOTPROSPECTLOW, COUNT(CASE p.Status WHEN 'HOTPROSPECT MEDIUM' THEN 1 END) AS HOTPROSPECTMED,
+       COUNT(CASE p.Status WHEN 'HOTPROSPECT HIGH' THEN 1 END) AS HOTPROSPECTHIGH, COUNT(CASE p.Status WHEN 'SPK' THEN 1 END) AS SPK,
+       0 AS EDITSPK, COUNT(CASE p.Status WHEN 'PEMBATALAN SPK' THEN 1 END) AS BATALSPK, COUNT(CASE p.Status WHEN 'LUNAS' THEN 1 END) AS LUNAS,
+       COUNT(CASE p.Status WHEN 'FOLLOW UP' THEN 1 END) AS FOLLOWUP, COUNT(CASE p.Status WHEN 'PLANTSPK' THEN 1 END) AS PLANTSPK,
+       COUNT(CASE p.Status WHEN 'SUSPEND' THEN 1 END) AS SUSPEND, COUNT(CASE p.Status WHEN 'STOP FOLLOWUP' THEN 1 END) AS STOPFU
+  FROM MasterStaff s LEFT JOIN ReportPelanggan p ON p.KodeStaff = s.KodeStaff AND p.TglStatus BETWEEN @startdate AND @enddate
+       AND (@kota = '%' OR p.Kota = @kota)
+ WHERE @unit IS NULL AND s.Jabatan = 'sales' AND s.Aktif = 1 AND (@staff = '%' OR s.kodesupervisior = @staff OR s.KodeStaff = @staff)
+ GROUP BY s.KodeStaff
+UNION ALL
+SELECT p.TypeUnit, p.TypeUnit, '', '', '',
+       COUNT(CASE p.Status WHEN 'SUSPECT' THEN 1 END), COUNT(CASE p.Status WHEN 'PROSPECT' THEN 1 END),
+       COUNT(CASE p.Status WHEN 'HOTPROSPECT LOW' THEN 1 END), COUNT(CASE p.Status WHEN 'HOTPROSPECT MEDIUM' THEN 1 END),
+       COUNT(CASE p.Status WHEN 'HOTPROSPECT HIGH' THEN 1 END), COUNT(CASE p.Status WHEN 'SPK' THEN 1 END),
+       0, COUNT(CASE p.Status WHEN 'PEMBATALAN SPK' THEN 1 END), COUNT(CASE p.Status WHEN 'LUNAS' THEN 1 END),
+       COUNT(CASE p.Status WHEN 'FOLLOW UP' THEN 1 END), COUNT(CASE p.Status WHEN 'PLANTSPK' THEN 1 END),
+       COUNT(CASE p.Status WHEN 'SUSPEND' THEN 1 END), COUNT(CASE p.Status WHEN 'STOP FOLLOWUP' THEN 1 END)
+  FROM ReportPelanggan p JOIN MasterStaff s ON s.KodeStaff = p.KodeStaff
+ WHERE @unit IS NOT NULL AND p.TglStatus BETWEEN @startdate AND @enddate AND (@kota = '%' OR p.Kota = @kota)
+   AND (@unit = '%' OR s.kodesupervisior = @unit OR s.KodeStaff = @unit)
+ GROUP BY p.TypeUnit
+ ORDER BY 2;
+
+-- kode: reportdetailnew
+-- The customers behind one count: staff the sales' user name (or, with kodesales set, the unit
+-- type within the sales scope kodesales), statuscust ('%' all), startdate, enddate, kota, search;
+-- page (from 1) of rows.
+SELECT p.Kode, p.KodeStaff, p.Nama, p.Status, p.TglStatus AS TanggalStatus, p.TglFU AS TanggalLastFollowUP,
+       p.NoTelpn, p.Kota, s.NamaLengkap AS NamaSales, p.Nama AS NamaCustAltius
+  FROM ReportPelanggan p JOIN MasterStaff s ON s.KodeStaff = p.KodeStaff
+ WHERE p.TglStatus BETWEEN @startdate AND @enddate AND (COALESCE(@kota, '') IN ('', '%') OR p.Kota = @kota)
+   AND (@statuscust = '%' OR p.Status = @statuscust)
+   AND (COALESCE(@kodesales, '') = '' AND s.UserName = @staff
+        OR COALESCE(@kodesales, '') <> '' AND p.TypeUnit = @staff AND (@kodesales = '%' OR s.kodesupervisior = @kodesales OR s.KodeStaff = @kodesales))
+   AND (@search IS NULL OR p.Nama LIKE '%' || @search || '%')
+ ORDER BY p.Nama
+ LIMIT CAST(@rows AS INTEGER) OFFSET (CAST(@page AS INTEGER) - 1) * CAST(@rows AS INTEGER);
+
+-- kode: detailReportAction/ACTIONREPORT_20200924115750
+-- The sales report's note on a sales person: p0 the user name, p1 the note.
+INSERT INTO ReportCatatanSales (KodeAction, Kode, Catatan, UserName, TglEntry)
+VALUES (@kode, @p0, @p1, @username, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'));
+
+-- kode: detailReportAction/ACTIONREPORT_20200924133443
+-- The sales report detail's note on a customer: p0 the customer, p1 the note.
+INSERT INTO ReportCatatanSales (KodeAction, Kode, Catatan, UserName, TglEntry)
+VALUES (@kode, @p0, @p1, @username, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'));

@@ -149,7 +149,7 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
-        public void SupervisorGetsNoAdminActionsPhoneAddressOrDocumentEdits()
+        public void SupervisorGetsNoAdminActionsPhoneAddressDocumentEditsOrSupervisorChoice()
         {
             if (Fork.Child()) return;
             var phone = new Phone();
@@ -169,6 +169,13 @@ namespace TalsaVex.Tests
             Assert.Equal("BPKB belum terbit", phone.Find<Editor>(doc, "editKendala").Text);
             Assert.False(phone.Find<StackLayout>(doc, "layoutBtnAction").IsVisible);
             Assert.False(phone.Find<Editor>(doc, "editKendala").IsEnabled);
+
+            // Without LOADALLDATA the filter report offers no supervisor choice: his own sales load.
+            phone.Do(() => Nav().PopToRootAsync());
+            OpenReport(phone, master, "Rekap Prospek");
+            var filter = phone.Shown<PageReportFilter>();
+            Assert.False(phone.Find<StackLayout>(filter, "layoutHeader").IsVisible);
+            Assert.Equal(new[] { "Budi Sales", "Toni Terkunci" }, Rows(phone, phone.Find<DataGrid>(filter, "dataGridReport"), "Column2"));
         }
 
         [Fact]
@@ -369,6 +376,57 @@ namespace TalsaVex.Tests
             phone.Do(() => Nav().PopAsync());
             phone.Do(() => Cell(grid, "Matching", "STF003").SendClicked());
             phone.Shown<TalsaVex.Unit.PageMatchingUnitSPK>();
+        }
+
+        [Fact]
+        public void SalesAndUnitReportsCountPerStatusAndOpenTheCustomersBehindACount()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var master = OpenReports(phone, "admin");
+            OpenReport(phone, master, "Report Sales");
+            var page = phone.Shown<PageUtamaReport>();
+            var spv = phone.Find<ListView>(page, "listviewSPV");
+            phone.Do(() => spv.SelectedItem = ((IEnumerable<Sales>)spv.ItemsSource).Single(s => s.NamaLengkap == "Siti Supervisor"));
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            Func<string[]> counts = () => phone.Get(() => ((IEnumerable<Report>)grid.ItemsSource).Select(r => $"{r.NamaLengkap}|{r.LEADS}|{r.PROSPECT}|{r.SPK}|{r.LUNAS}").ToArray());
+            Assert.Equal(new[] { "Budi Sales|1|1|1|0", "Toni Terkunci|2|0|0|0" }, counts());
+            Assert.Equal("3", phone.Get(() => ((List<Report>)grid.ItemsFooter)[0].LEADS));
+            var city = phone.Find<Picker>(page, "pickerKota");
+            Assert.Equal(new[] { "All Kota", "Batu", "Malang" }, phone.Get(() => ((List<ModelUmum>)city.ItemsSource).Select(c => c.Keterangan).ToArray()));
+            phone.Do(() => city.SelectedIndex = 1);
+            Assert.Equal(new[] { "Budi Sales|0|0|1|0", "Toni Terkunci|1|0|0|0" }, counts());
+            phone.Do(() => city.SelectedIndex = 0);
+
+            phone.Do(() => Cell(grid, "2", "terkunci").SendClicked());
+            var detail = phone.Shown<PageUtamaReportDetail>();
+            var customers = phone.Find<DataGrid>(detail, "dataGridCust");
+            Func<string[]> names = () => phone.Get(() => ((IEnumerable<Customer>)customers.ItemsSource).Select(c => c.Nama + "|" + c.Status).ToArray());
+            Assert.Equal(new[] { "Joko Susilo|SUSPECT", "Kiki Amalia|SUSPECT" }, names());
+            phone.Do(() =>
+            {
+                detail.FindByName<Entry>("searchData").Text = "kiki";
+                Tap(detail.FindByName<Image>("searchAction"));
+            });
+            Assert.Equal(new[] { "Kiki Amalia|SUSPECT" }, names());
+            phone.Do(() => Nav().PopAsync());
+
+            phone.Do(() => Cell(grid, "Note", "terkunci").SendClicked());
+            var note = phone.Shown<PageInputDataReport>();
+            phone.Do(() =>
+            {
+                All(note.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Single(e => e.IsVisible).Text = "Rajin kunjungan";
+                note.FindByName<Button>("buttonNextSoal").SendClicked();
+            });
+            Assert.Same(page, phone.Shown<PageUtamaReport>());
+            var row = phone.Rows("SELECT * FROM ReportCatatanSales").Single();
+            Assert.Equal(("terkunci", "Rajin kunjungan", "admin"), ((string)row["Kode"], (string)row["Catatan"], (string)row["UserName"]));
+
+            phone.Do(() => Nav().PopAsync());
+            OpenReport(phone, master, "Report Unit");
+            var unit = phone.Shown<PageUtamaReport>();
+            grid = phone.Find<DataGrid>(unit, "dataGridReport");
+            Assert.Equal(new[] { "AVANZA|2|1|0|0", "XENIA|1|0|1|0" }, counts());
         }
 
         // ---- helpers: the user's touches on the report pages ----
