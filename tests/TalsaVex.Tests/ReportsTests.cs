@@ -429,6 +429,38 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "AVANZA|2|1|0|0", "XENIA|1|0|1|0" }, counts());
         }
 
+        [Fact]
+        public void QuotationHistoryShowsShownQuotesInTheSavedLanguage()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var master = OpenReports(phone, "admin");
+            phone.Do(() =>
+            {
+                SQLiteDB.DBLite.Insert(new MasterQuote { Kode = "Q1", QuoteIndo = "Jangan menyerah", QuoteIngris = "Never give up", TglShow = "2024-05-01 08:00:00" });
+                SQLiteDB.DBLite.Insert(new MasterQuote { Kode = "Q2", QuoteIndo = "Belum tampil", QuoteIngris = "Not shown yet", TglShow = "" });
+            });
+            OpenReport(phone, master, "Riwayat Quotation");
+            var page = phone.Shown<TalsaVex.PageUmum.PageHistoryQuotation>();
+            var list = phone.Find<ListView>(page, "listviewQuotation");
+            Func<string[]> quotes = () => phone.Get(() => ((List<ModelUmum>)list.ItemsSource).Select(q => q.Keterangan + "|" + q.KodeLinked).ToArray());
+            Assert.Equal(new[] { "Jangan menyerah|2024-05-01 08:00" }, quotes());
+            phone.Do(() =>
+            {
+                page.FindByName<Picker>("pickLanguage").SelectedIndex = 1;
+                All(page).OfType<Button>().Single(b => b.Text == "Set").SendClicked();
+            });
+            Assert.Equal(new[] { "Never give up|2024-05-01 08:00" }, quotes());
+            Assert.Equal("1", phone.Get(() => SQLiteDB.GetSetting("BAHASA0001")));
+
+            phone.Do(() => Nav().PopAsync());
+            OpenReport(phone, master, "Riwayat Quotation");
+            page = phone.Shown<TalsaVex.PageUmum.PageHistoryQuotation>();
+            Assert.Equal(1, phone.Get(() => page.FindByName<Picker>("pickLanguage").SelectedIndex));
+            list = phone.Find<ListView>(page, "listviewQuotation");
+            Assert.Equal(new[] { "Never give up|2024-05-01 08:00" }, quotes());
+        }
+
         // ---- helpers: the user's touches on the report pages ----
 
         static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
