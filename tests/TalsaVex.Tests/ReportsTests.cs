@@ -206,12 +206,18 @@ namespace TalsaVex.Tests
             phone.Do(() => Cell(grid, "Hapus", "P003").SendClicked());
             Assert.Empty(phone.Rows("SELECT * FROM ReportProspek WHERE Kode = 'P003'"));
 
-            phone.Do(() => Cell(grid, "Servis", "P001").SendClicked());
-            Assert.Equal("History Service", phone.Shown<PageHistoryService>().Title);
-            phone.Do(() => Nav().PopAsync());
-            phone.Do(() => Cell(grid, "Booking", "P001").SendClicked());
-            phone.Shown<TalsaVex.PageBooking.PageBookingDetail>();
-            phone.Do(() => Nav().PopAsync());
+            var pages = new (string Action, Type Page)[]
+            {
+                ("Servis", typeof(PageHistoryService)), ("Booking", typeof(TalsaVex.PageBooking.PageBookingDetail)),
+                ("Jadwal", typeof(TalsaVex.PageBooking.PageBookingDetail)), ("Unit", typeof(TalsaVex.Unit.PageDetailMachingUnit)),
+                ("Cleansing", typeof(PageFUCleansingUnit)),
+            };
+            foreach (var (action, type) in pages)
+            {
+                phone.Do(() => Cell(grid, action, "P001").SendClicked());
+                Assert.Contains(phone.Visible, p => p.GetType() == type);
+                phone.Do(() => Nav().PopAsync());
+            }
             int versi = VersionChecks();
             phone.Do(() => Cell(grid, "Baru", "P001").SendClicked());
             Assert.Equal(versi + 1, VersionChecks());
