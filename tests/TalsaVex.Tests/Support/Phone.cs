@@ -20,7 +20,7 @@ namespace TalsaVex.Tests
     public sealed class Phone : IDisposable
     {
         public readonly string Home, ServerDb, ServerUrl;
-        readonly WebApplication server;
+        public readonly WebApplication Server;
 
         public Phone(bool start = true)
         {
@@ -28,8 +28,8 @@ namespace TalsaVex.Tests
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", Home);
             ServerDb = Path.Combine(Home, "server.db");
-            server = ServerHost.Start("http://127.0.0.1:0", ServerDb);
-            ServerUrl = server.Urls.First();
+            Server = ServerHost.Start("http://127.0.0.1:0", ServerDb);
+            ServerUrl = Server.Urls.First();
             Environment.SetEnvironmentVariable("TALSAVEX_SERVER", ServerUrl);
             if (start) Launch();
         }
