@@ -1,20 +1,17 @@
 -- Reports (issue 7). The report grid's kodes are generic: getReportList, getDetailReportList,
 -- detailReportAction, detailReportActionInfo and getDetailReportAction run "METHOD/KODE", KODE
--- being the form's kode (the report, or the action of a ReportSetting row); a report of another
--- part adds its own METHOD/KODE entries. Dates come as yyyy-MM-dd.
+-- being the form's kode (the report, or the action of a ReportAction row); a report of another
+-- part adds its own METHOD/KODE entries. REPORTACTIONDATANEW is kodes.customers.sql's. Dates come
+-- as yyyy-MM-dd.
 
 -- kode: REPORTMASTERLIST
--- p0 the role, upper-case -> the active reports that role sees.
+-- p0 the role, upper-case -> the active reports that role sees (the reminders are REMINDERLIST's).
 SELECT Kode, Keterangan, QueryReport, Type, LinkDetail, DetailReport, Urutan, QueryDetail, useRangeDate, FilterText,
        MessageNotif, GroupReport, KeteranganGroup, KodeWarna, CreateBy, CreateDate, Aktif
   FROM MasterReport
- WHERE Aktif = 1 AND (Jabatan = '%' OR instr('#' || Jabatan || '#', '#' || @p0 || '#') > 0)
+ WHERE Aktif = '1' AND Type <> 'REMINDER'
+   AND (Jabatan = '%' OR instr('#' || upper(Jabatan) || '#', '#' || upper(@p0) || '#') > 0)
  ORDER BY GroupReport, Urutan;
-
--- kode: REPORTACTIONDATANEW
--- p0 the report, p1 '1' its list or '0' its detail pages -> its settings and row actions.
-SELECT Kode, KodeLinked, Keterangan, Type, Data, LinkDetail, Urutan, SettingColumn, IsSetting, HakAkses, IsMaster
-  FROM ReportSetting WHERE KodeLinked = @p0 AND IsMaster = @p1 ORDER BY rowid;
 
 -- kode: getReportSetting
 -- kode a FILTERDATA or DATACOLUMNACTION setting -> its options.
@@ -123,52 +120,60 @@ SELECT Kode, Nama, Telp, Kota, Status, TglEntry AS Tanggal
 
 -- kode: GETDATAKOTACUST
 -- p0 a supervisor's or sales code, or '%' -> the cities of their customers.
-SELECT DISTINCT p.Kota AS Kode, p.Kota AS Keterangan
-  FROM ReportPelanggan p JOIN MasterStaff s ON s.KodeStaff = p.KodeStaff
- WHERE @p0 = '%' OR s.kodesupervisior = @p0 OR s.KodeStaff = @p0 ORDER BY p.Kota;
+SELECT DISTINCT c.Kota AS Kode, c.Kota AS Keterangan
+  FROM MasterCustomer c JOIN MasterStaff s ON s.KodeStaff = c.KodeStaff
+ WHERE COALESCE(c.Kota, '') <> '' AND (@p0 = '%' OR s.kodesupervisior = @p0 OR s.KodeStaff = @p0) ORDER BY c.Kota;
 
 -- kode: reportNew
--- staff a supervisor's or sales code ('%' all), startdate, enddate, kota ('%' all) -> per sales the
--- customers that reached each status in the range; with unit (the sales scope, '%' all) the same
--- per unit type.
+-- staff a supervisor's or sales code ('%' all), startdate, enddate, kota ('%' all) -> per active
+-- sales the customers whose status dates from the range, counted by status; with unit (the sales
+-- scope, '%' all) the same per model of interest (the answer to a "Model yang diminati" question).
+WITH c AS (
+    SELECT c.*, s.UserName, s.NamaLengkap, s.kodesales, s.kodesupervisior, s.Aktif AS StaffAktif,
+           (SELECT d.Keterangan FROM DetailCustomer d JOIN MasterPertanyaan q ON q.Kode = d.KodeSoal
+             WHERE d.KodeCust = c.Kode AND q.Keterangan = 'Model yang diminati') AS Model
+      FROM MasterCustomer c JOIN MasterStaff s ON s.KodeStaff = c.KodeStaff
+     WHERE substr(c.TanggalStatus, 1, 10) BETWEEN @startdate AND @enddate AND (@kota = '%' OR c.Kota = @kota)
+)
 SELECT s.UserName, s.NamaLengkap, s.kodesales, s.kodesupervisior, upper(s.Jabatan) AS Jabatan,
-       COUNT(CASE p.Status WHEN 'SUSPECT' THEN 1 END) AS LEADS, COUNT(CASE p.Status WHEN 'PROSPECT' THEN 1 END) AS PROSPECT,
-       COUNT(CASE p.Status WHEN 'HOTPROSPECT LOW' THEN 1 END) AS HOTPROSPECTLOW, COUNT(CASE p.Status WHEN 'HOTPROSPECT MEDIUM' THEN 1 END) AS HOTPROSPECTMED,
-       COUNT(CASE p.Status WHEN 'HOTPROSPECT HIGH' THEN 1 END) AS HOTPROSPECTHIGH, COUNT(CASE p.Status WHEN 'SPK' THEN 1 END) AS SPK,
-       0 AS EDITSPK, COUNT(CASE p.Status WHEN 'PEMBATALAN SPK' THEN 1 END) AS BATALSPK, COUNT(CASE p.Status WHEN 'LUNAS' THEN 1 END) AS LUNAS,
-       COUNT(CASE p.Status WHEN 'FOLLOW UP' THEN 1 END) AS FOLLOWUP, COUNT(CASE p.Status WHEN 'PLANTSPK' THEN 1 END) AS PLANTSPK,
-       COUNT(CASE p.Status WHEN 'SUSPEND' THEN 1 END) AS SUSPEND, COUNT(CASE p.Status WHEN 'STOP FOLLOWUP' THEN 1 END) AS STOPFU
-  FROM MasterStaff s LEFT JOIN ReportPelanggan p ON p.KodeStaff = s.KodeStaff AND p.TglStatus BETWEEN @startdate AND @enddate
-       AND (@kota = '%' OR p.Kota = @kota)
+       COUNT(CASE c.Status WHEN 'SUSPECT' THEN 1 END) AS LEADS, COUNT(CASE c.Status WHEN 'PROSPECT' THEN 1 END) AS PROSPECT,
+       COUNT(CASE c.Status WHEN 'HOTPROSPECT LOW' THEN 1 END) AS HOTPROSPECTLOW, COUNT(CASE c.Status WHEN 'HOTPROSPECT MEDIUM' THEN 1 END) AS HOTPROSPECTMED,
+       COUNT(CASE c.Status WHEN 'HOTPROSPECT HIGH' THEN 1 END) AS HOTPROSPECTHIGH, COUNT(CASE c.Status WHEN 'SPK' THEN 1 END) AS SPK,
+       0 AS EDITSPK, COUNT(CASE c.Status WHEN 'PEMBATALAN SPK' THEN 1 END) AS BATALSPK, COUNT(CASE c.Status WHEN 'LUNAS' THEN 1 END) AS LUNAS,
+       COUNT(CASE c.Status WHEN 'FOLLOW UP' THEN 1 END) AS FOLLOWUP, COUNT(CASE c.Status WHEN 'PLANTSPK' THEN 1 END) AS PLANTSPK,
+       COUNT(CASE c.Status WHEN 'SUSPEND' THEN 1 END) AS SUSPEND, COUNT(CASE c.Status WHEN 'STOP FOLLOWUP' THEN 1 END) AS STOPFU
+  FROM MasterStaff s LEFT JOIN c ON c.KodeStaff = s.KodeStaff
  WHERE @unit IS NULL AND s.Jabatan = 'sales' AND s.Aktif = 1 AND (@staff = '%' OR s.kodesupervisior = @staff OR s.KodeStaff = @staff)
  GROUP BY s.KodeStaff
 UNION ALL
-SELECT p.TypeUnit, p.TypeUnit, '', '', '',
-       COUNT(CASE p.Status WHEN 'SUSPECT' THEN 1 END), COUNT(CASE p.Status WHEN 'PROSPECT' THEN 1 END),
-       COUNT(CASE p.Status WHEN 'HOTPROSPECT LOW' THEN 1 END), COUNT(CASE p.Status WHEN 'HOTPROSPECT MEDIUM' THEN 1 END),
-       COUNT(CASE p.Status WHEN 'HOTPROSPECT HIGH' THEN 1 END), COUNT(CASE p.Status WHEN 'SPK' THEN 1 END),
-       0, COUNT(CASE p.Status WHEN 'PEMBATALAN SPK' THEN 1 END), COUNT(CASE p.Status WHEN 'LUNAS' THEN 1 END),
-       COUNT(CASE p.Status WHEN 'FOLLOW UP' THEN 1 END), COUNT(CASE p.Status WHEN 'PLANTSPK' THEN 1 END),
-       COUNT(CASE p.Status WHEN 'SUSPEND' THEN 1 END), COUNT(CASE p.Status WHEN 'STOP FOLLOWUP' THEN 1 END)
-  FROM ReportPelanggan p JOIN MasterStaff s ON s.KodeStaff = p.KodeStaff
- WHERE @unit IS NOT NULL AND p.TglStatus BETWEEN @startdate AND @enddate AND (@kota = '%' OR p.Kota = @kota)
-   AND (@unit = '%' OR s.kodesupervisior = @unit OR s.KodeStaff = @unit)
- GROUP BY p.TypeUnit
+SELECT c.Model, c.Model, '', '', '',
+       COUNT(CASE c.Status WHEN 'SUSPECT' THEN 1 END), COUNT(CASE c.Status WHEN 'PROSPECT' THEN 1 END),
+       COUNT(CASE c.Status WHEN 'HOTPROSPECT LOW' THEN 1 END), COUNT(CASE c.Status WHEN 'HOTPROSPECT MEDIUM' THEN 1 END),
+       COUNT(CASE c.Status WHEN 'HOTPROSPECT HIGH' THEN 1 END), COUNT(CASE c.Status WHEN 'SPK' THEN 1 END),
+       0, COUNT(CASE c.Status WHEN 'PEMBATALAN SPK' THEN 1 END), COUNT(CASE c.Status WHEN 'LUNAS' THEN 1 END),
+       COUNT(CASE c.Status WHEN 'FOLLOW UP' THEN 1 END), COUNT(CASE c.Status WHEN 'PLANTSPK' THEN 1 END),
+       COUNT(CASE c.Status WHEN 'SUSPEND' THEN 1 END), COUNT(CASE c.Status WHEN 'STOP FOLLOWUP' THEN 1 END)
+  FROM c
+ WHERE @unit IS NOT NULL AND c.Model IS NOT NULL AND c.StaffAktif = 1
+   AND (@unit = '%' OR c.kodesupervisior = @unit OR c.KodeStaff = @unit)
+ GROUP BY c.Model
  ORDER BY 2;
 
 -- kode: reportdetailnew
--- The customers behind one count: staff the sales' user name (or, with kodesales set, the unit
--- type within the sales scope kodesales), statuscust ('%' all), startdate, enddate, kota, search;
--- page (from 1) of rows.
-SELECT p.Kode, p.KodeStaff, p.Nama, p.Status, p.TglStatus AS TanggalStatus, p.TglFU AS TanggalLastFollowUP,
-       p.NoTelpn, p.Kota, s.NamaLengkap AS NamaSales, p.Nama AS NamaCustAltius
-  FROM ReportPelanggan p JOIN MasterStaff s ON s.KodeStaff = p.KodeStaff
- WHERE p.TglStatus BETWEEN @startdate AND @enddate AND (COALESCE(@kota, '') IN ('', '%') OR p.Kota = @kota)
-   AND (@statuscust = '%' OR p.Status = @statuscust)
+-- The customers behind one count: staff the sales' user name (or, with kodesales set, the model
+-- within the sales scope kodesales), statuscust ('%' all), startdate, enddate, kota, search; page
+-- (from 1) of rows.
+SELECT c.Kode, c.KodeStaff, c.Nama, c.Status, c.TanggalStatus, c.TanggalLastFollowUP, c.StatusAwal, c.NoTelpn,
+       c.Alamat, c.Kota, c.NotaSPK, c.NamaCustAltius, c.CreateDate, s.NamaLengkap AS NamaSales
+  FROM MasterCustomer c JOIN MasterStaff s ON s.KodeStaff = c.KodeStaff
+ WHERE substr(c.TanggalStatus, 1, 10) BETWEEN @startdate AND @enddate AND (COALESCE(@kota, '') IN ('', '%') OR c.Kota = @kota)
+   AND (@statuscust = '%' OR c.Status = @statuscust)
    AND (COALESCE(@kodesales, '') = '' AND s.UserName = @staff
-        OR COALESCE(@kodesales, '') <> '' AND p.TypeUnit = @staff AND (@kodesales = '%' OR s.kodesupervisior = @kodesales OR s.KodeStaff = @kodesales))
-   AND (@search IS NULL OR p.Nama LIKE '%' || @search || '%')
- ORDER BY p.Nama
+        OR COALESCE(@kodesales, '') <> '' AND s.Aktif = 1 AND (@kodesales = '%' OR s.kodesupervisior = @kodesales OR s.KodeStaff = @kodesales)
+           AND EXISTS (SELECT 1 FROM DetailCustomer d JOIN MasterPertanyaan q ON q.Kode = d.KodeSoal
+                        WHERE d.KodeCust = c.Kode AND q.Keterangan = 'Model yang diminati' AND d.Keterangan = @staff))
+   AND (@search IS NULL OR c.Nama LIKE '%' || @search || '%')
+ ORDER BY c.Nama
  LIMIT CAST(@rows AS INTEGER) OFFSET (CAST(@page AS INTEGER) - 1) * CAST(@rows AS INTEGER);
 
 -- kode: detailReportAction/ACTIONREPORT_20200924115750

@@ -395,29 +395,31 @@ namespace TalsaVex.Tests
             var spv = phone.Find<ListView>(page, "listviewSPV");
             phone.Do(() => spv.SelectedItem = ((IEnumerable<Sales>)spv.ItemsSource).Single(s => s.NamaLengkap == "Siti Supervisor"));
             var grid = phone.Find<DataGrid>(page, "dataGridReport");
-            Func<string[]> counts = () => phone.Get(() => ((IEnumerable<Report>)grid.ItemsSource).Select(r => $"{r.NamaLengkap}|{r.LEADS}|{r.PROSPECT}|{r.SPK}|{r.LUNAS}").ToArray());
-            Assert.Equal(new[] { "Budi Sales|1|1|1|0", "Toni Terkunci|2|0|0|0" }, counts());
-            Assert.Equal("3", phone.Get(() => ((List<Report>)grid.ItemsFooter)[0].LEADS));
+            Func<string[]> counts = () => phone.Get(() => ((IEnumerable<Report>)grid.ItemsSource).Select(r => $"{r.NamaLengkap}|{r.LEADS}|{r.PROSPECT}|{r.HOTPROSPECTHIGH}").ToArray());
+            Assert.Equal(new[] { "Budi Sales|0|0|1", "Toni Terkunci|0|0|0" }, counts());
+            phone.Do(() => page.FindByName<DatePicker>("startDate").Date = new DateTime(2024, 1, 1));
+            Assert.Equal(new[] { "Budi Sales|2|1|1", "Toni Terkunci|0|0|0" }, counts());
+            Assert.Equal("2", phone.Get(() => ((List<Report>)grid.ItemsFooter)[0].LEADS));
             var city = phone.Find<Picker>(page, "pickerKota");
-            Assert.Equal(new[] { "All Kota", "Batu", "Malang" }, phone.Get(() => ((List<ModelUmum>)city.ItemsSource).Select(c => c.Keterangan).ToArray()));
+            Assert.Equal(new[] { "All Kota", "KAB. MALANG", "KOTA MALANG" }, phone.Get(() => ((List<ModelUmum>)city.ItemsSource).Select(c => c.Keterangan).ToArray()));
             phone.Do(() => city.SelectedIndex = 1);
-            Assert.Equal(new[] { "Budi Sales|0|0|1|0", "Toni Terkunci|1|0|0|0" }, counts());
+            Assert.Equal(new[] { "Budi Sales|0|0|1", "Toni Terkunci|0|0|0" }, counts());
             phone.Do(() => city.SelectedIndex = 0);
 
-            phone.Do(() => Cell(grid, "2", "terkunci").SendClicked());
+            phone.Do(() => Cell(grid, "2", "sales").SendClicked());
             var detail = phone.Shown<PageUtamaReportDetail>();
             var customers = phone.Find<DataGrid>(detail, "dataGridCust");
             Func<string[]> names = () => phone.Get(() => ((IEnumerable<Customer>)customers.ItemsSource).Select(c => c.Nama + "|" + c.Status).ToArray());
-            Assert.Equal(new[] { "Joko Susilo|SUSPECT", "Kiki Amalia|SUSPECT" }, names());
+            Assert.Equal(new[] { "Joko Suspect|SUSPECT", "Rina Suspect|SUSPECT" }, names());
             phone.Do(() =>
             {
-                detail.FindByName<Entry>("searchData").Text = "kiki";
+                detail.FindByName<Entry>("searchData").Text = "rina";
                 Tap(detail.FindByName<Image>("searchAction"));
             });
-            Assert.Equal(new[] { "Kiki Amalia|SUSPECT" }, names());
+            Assert.Equal(new[] { "Rina Suspect|SUSPECT" }, names());
             phone.Do(() => Nav().PopAsync());
 
-            phone.Do(() => Cell(grid, "Note", "terkunci").SendClicked());
+            phone.Do(() => Cell(grid, "Note", "sales").SendClicked());
             var note = phone.Shown<PageInputDataReport>();
             phone.Do(() =>
             {
@@ -426,13 +428,17 @@ namespace TalsaVex.Tests
             });
             Assert.Same(page, phone.Shown<PageUtamaReport>());
             var row = phone.Rows("SELECT * FROM ReportCatatanSales").Single();
-            Assert.Equal(("terkunci", "Rajin kunjungan", "admin"), ((string)row["Kode"], (string)row["Catatan"], (string)row["UserName"]));
+            Assert.Equal(("sales", "Rajin kunjungan", "admin"), ((string)row["Kode"], (string)row["Catatan"], (string)row["UserName"]));
 
             phone.Do(() => Nav().PopAsync());
             OpenReport(phone, master, "Report Unit");
             var unit = phone.Shown<PageUtamaReport>();
             grid = phone.Find<DataGrid>(unit, "dataGridReport");
-            Assert.Equal(new[] { "AVANZA|2|1|0|0", "XENIA|1|0|1|0" }, counts());
+            Assert.Equal(new[] { "RUSH|0|0|1" }, counts());
+            phone.Do(() => unit.FindByName<DatePicker>("startDate").Date = new DateTime(2024, 1, 1));
+            Assert.Equal(new[] { "AVANZA|1|1|0", "RUSH|1|0|1" }, counts());
+            phone.Do(() => Cell(grid, "1", "AVANZA").SendClicked());
+            Assert.Equal(new[] { "Rina Suspect|SUSPECT" }, phone.Get(() => ((IEnumerable<Customer>)phone.Shown<PageUtamaReportDetail>().FindByName<DataGrid>("dataGridCust").ItemsSource).Select(c => c.Nama + "|" + c.Status).ToArray()));
         }
 
         [Fact]
