@@ -26,14 +26,14 @@ namespace TalsaVex.Tests
             Assert.True(phone.Find<StackLayout>(master, "layoutGroup").IsVisible);
             phone.Do(() =>
             {
-                phone.Find<Entry>(master, "searchData").Text = "umum";
-                Tap(phone.Find<Image>(master, "searchAction"));
+                master.FindByName<Entry>("searchData").Text = "umum";
+                Tap(master.FindByName<Image>("searchAction"));
             });
             Assert.Empty(Reports(phone, master));
             phone.Do(() =>
             {
-                phone.Find<Entry>(master, "searchData").Text = "";
-                Tap(phone.Find<Image>(master, "searchAction"));
+                master.FindByName<Entry>("searchData").Text = "";
+                Tap(master.FindByName<Image>("searchAction"));
             });
             // The role sees its own reports only: Staff Aktif is the administrator's.
             Assert.DoesNotContain("Staff Aktif", Reports(phone, master));
@@ -67,7 +67,7 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Kode", "Nama", "Telp", "Kota", "Status", "Sales", "Tanggal", "Detail" },
                 phone.Get(() => grid.Columns.Select(c => c.Text).Take(8).ToArray()));
             Assert.Equal(new[] { "P001", "P002", "P003" }, Rows(phone, grid, "Column1"));
-            phone.Do(() => phone.Find<DatePicker>(page, "startDate").Date = DateTime.Today.AddDays(-30));
+            phone.Do(() => page.FindByName<DatePicker>("startDate").Date = DateTime.Today.AddDays(-30));
             Assert.Equal(new[] { "P001", "P002", "P003", "P004" }, Rows(phone, grid, "Column1"));
 
             var filter = phone.Find<Picker>(page, "pickerFilter");
@@ -76,13 +76,13 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "P001", "P004" }, Rows(phone, grid, "Column1"));
             phone.Do(() =>
             {
-                phone.Find<Entry>(page, "searchData").Text = "fajar";
-                Tap(phone.Find<Image>(page, "searchAction"));
+                page.FindByName<Entry>("searchData").Text = "fajar";
+                Tap(page.FindByName<Image>("searchAction"));
             });
             Assert.Equal(new[] { "P004" }, Rows(phone, grid, "Column1"));
             phone.Do(() =>
             {
-                phone.Find<Entry>(page, "searchData").Text = "";
+                page.FindByName<Entry>("searchData").Text = "";
                 filter.SelectedIndex = 0;
             });
 
@@ -350,7 +350,7 @@ namespace TalsaVex.Tests
             var grid = phone.Find<DataGrid>(page, "dataGridReport");
             Assert.Equal(new[] { "Sales", "BARU", "PROSES", "SELESAI", "TOTAL", "Matching" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
             Assert.Equal(new[] { "Budi Sales|1|1|0|2", "Toni Terkunci|0|0|1|1" }, Rows(phone, grid, "Column2", "Column3", "Column4", "Column5", "Column6"));
-            phone.Do(() => phone.Find<DatePicker>(page, "startDate").Date = DateTime.Today.AddDays(-30));
+            phone.Do(() => page.FindByName<DatePicker>("startDate").Date = DateTime.Today.AddDays(-30));
             Assert.Equal(new[] { "Budi Sales|1|1|0|2", "Toni Terkunci|1|0|1|2" }, Rows(phone, grid, "Column2", "Column3", "Column4", "Column5", "Column6"));
             Assert.Equal("4", phone.Get(() => ((List<ReportList>)grid.ItemsFooter)[0].Column6));
             var city = phone.Find<Picker>(page, "pickerStatus");
