@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using TalsaVex.MainView;
 using Xamarin.Forms;
@@ -65,6 +66,93 @@ namespace TalsaVex.Tests
             Assert.Equal("1.494m", phone.Get(() => page.FindByName<Label>("lblJarak").Text));
         }
 
+        [Fact]
+        public void CheckLogPointsListOffices()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenCheckLog(phone, "Tidak");
+            phone.Do(() => page.FindByName<Button>("btnShowOffice").SendClicked());
+            var poin = phone.Shown<PageAbsenCheckLogPoin>();
+            var offices = phone.Get(() => poin.FindByName<ListView>("listviewCheckLogPoin").ItemsSource.Cast<TalsaVex.Models.ModelLokasi>().Select(l => l.JudulLokasi).ToList());
+            Assert.Equal(new[] { "Malang (100m)", "Surabaya (150m)" }, offices);
+            Assert.Equal(2, phone.Get(() => poin.FindByName<Xamarin.Forms.Maps.Map>("mapOurBranch").Pins.Count));
+        }
+
+        [Fact]
+        public void LeaveRequestAddsStaffAndDatesAndIsSaved()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.SignIn("sales");
+            Tap(phone, phone.Find<View>(phone.Shown<PageMenu>(), "stackIzin"));
+            var page = phone.Shown<PageAbsenPengajuanIzin>();
+            Assert.Contains("IZN00001", Texts(phone, page));
+            var pic = phone.Get(() => page.Descendants().OfType<TalsaVex.CustomView.ItemlistSingle>().First(i => i.Kode == "STF003"));
+            Assert.False(phone.Get(() => pic.Descendants().OfType<Image>().Single().IsVisible));
+            AddStaff(phone, page, "STF005");
+            AddDate(phone, page, DateTime.Today.AddDays(-3), "Acara keluarga, di Kota Batu.");
+            phone.Answer("Ya");
+            phone.Do(() => Button(page, "SIMPAN").SendClicked());
+            Assert.True(phone.Said("Berhasil Simpan!"));
+            Assert.DoesNotContain(phone.Visible, p => p is PageAbsenPengajuanIzin);
+            Assert.Equal("NEEDAPPROVE", phone.Scalar("SELECT Status FROM FormIzin WHERE Kode = 'IZN00001'"));
+            Assert.Equal(2L, phone.Scalar("SELECT COUNT(*) FROM FormIzinStaff WHERE KodeForm = 'IZN00001' AND KodeStaff IN ('STF003', 'STF005')"));
+            var tgl = Assert.Single(phone.Rows("SELECT * FROM FormIzinTanggal WHERE KodeForm = 'IZN00001'"));
+            Assert.Equal((DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"), "Acara keluarga, di Kota Batu."), ((string)tgl["TglAwal"], (string)tgl["Keterangan"]));
+        }
+
+        [Fact]
+        public void LeaveRequestWithoutFormSendsToHrdAndNeedsNote()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.SignIn("supervisor");
+            Tap(phone, phone.Find<View>(phone.Shown<PageMenu>(), "stackIzin"));
+            var page = phone.Shown<PageAbsenPengajuanIzin>();
+            Assert.Contains("Pengajuan FormIzin masih belum ada. \n\nSilahkan Ke Bagian HRD untuk Pengajuan Izin!", Texts(phone, page));
+            phone.Do(() => Button(page, "Simpan").SendClicked());
+            Assert.True(phone.Said("Keterangan tidak Boleh kosong"));
+        }
+
+        [Fact]
+        public void LeaveFormIsCreatedWithCascadedPickers()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.SignIn("admin");
+            Tap(phone, phone.Find<View>(phone.Shown<PageMenu>(), "stackApproved"));
+            var master = phone.Shown<PageAbsenMasterIzin>();
+            phone.Do(() => ((IMenuItemController)master.ToolbarItems.Single()).Activate());
+            var page = phone.Shown<PageAbsenPengajuanIzin>();
+            foreach (var (title, kode, next) in new[] { ("Pilih Keperluan", "CUTI", "Pilih Tipe Izin"), ("Pilih Tipe Izin", "TAHUNAN", "Pilih Jumlah"), ("Pilih Jumlah", "1", "Pilih Next Tipe"), ("Pilih Next Tipe", "BERSAMA", null) })
+            {
+                phone.Do(() => { var p = Picker(page, title); p.SelectedItem = p.ItemsSource.Cast<TalsaVex.Service.Respons.Jawaban>().First(j => j.Kode == kode); });
+                if (next != null) Assert.True(phone.Get(() => ((View)Picker(page, next).Parent).IsVisible));
+            }
+            AddStaff(phone, page, "STF003");
+            AddDate(phone, page, DateTime.Today.AddDays(-7), "Cuti bersama");
+            phone.Answer("Ya");
+            phone.Do(() => Button(page, "SIMPAN").SendClicked());
+            var form = Assert.Single(phone.Rows("SELECT * FROM FormIzin WHERE Kode = 'IZN00004'"));
+            Assert.Equal(("STF003", "CUTI", "TAHUNAN", "1", "BERSAMA", "HRD", "OPEN"), ((string)form["KodeStaff"], (string)form["Jenis"], (string)form["Tipe"], (string)form["JumlahTipe"], (string)form["NextTipe"], (string)form["DBLoad"], (string)form["Status"]));
+            Assert.Equal(1L, phone.Scalar("SELECT COUNT(*) FROM FormIzinTanggal WHERE KodeForm = 'IZN00004'"));
+        }
+
+        [Fact]
+        public void LocationReportIsStoredWithFixOrReason()
+        {
+            if (Fork.Child()) return;
+            Environment.SetEnvironmentVariable("TALSAVEX_GPS", Kantor);
+            var phone = new Phone();
+            var home = phone.SignIn("sales");
+            phone.Do(() => home.ShowPage(1002));
+            Environment.SetEnvironmentVariable("TALSAVEX_GPS", null);
+            phone.Do(() => home.ShowPage(1002));
+            var rows = phone.Rows("SELECT KodeStaff, Latitude, Longitude, Pesan FROM LokasiStaff ORDER BY Id");
+            Assert.Equal(new[] { "STF003|-7.9366|112.6265|", "STF003|0|0|Gagal Ambil Lokasi : Data Kosong" }, rows.Select(r => string.Join("|", r.Values)));
+        }
+
         /// <summary>Signs in as sales and taps the dashboard's CHECK LOG tile, answering the WIFI question.</summary>
         static PageAbsenWithMaps OpenCheckLog(Phone phone, string wifi)
         {
@@ -80,6 +168,33 @@ namespace TalsaVex.Tests
             phone.Answer(answers);
             Tap(phone, phone.Get(() => page.FindByName<Grid>("gridMenuAbsen").Children.OfType<PageAbsenWithMaps.frameIsiNew>().First(f => f.myTitle == kind)));
         }
+
+        static void AddStaff(Phone phone, PageAbsenPengajuanIzin page, string kode)
+        {
+            phone.Do(() => Button(page, "Tambah Staff").SendClicked());
+            var popup = phone.Shown<TalsaVex.Dialog.DialogSearchList>();
+            phone.Do(() => { var l = popup.FindByName<ListView>("listViewPopup"); l.SelectedItem = l.ItemsSource.Cast<TalsaVex.Dialog.DataPopup>().First(d => d.Kode == kode); });
+        }
+
+        static void AddDate(Phone phone, PageAbsenPengajuanIzin page, DateTime awal, string keterangan)
+        {
+            phone.Do(() => Button(page, "Tambah Tanggal").SendClicked());
+            phone.Do(() =>
+            {
+                var dates = page.Descendants().OfType<DatePicker>().ToList();
+                Assert.Equal(awal, dates[0].MinimumDate);
+                dates[0].Date = awal;
+                dates[1].Date = awal.AddDays(1);
+                page.Descendants().OfType<Entry>().Single().Text = keterangan;
+                Button(page, "Simpan").SendClicked();
+            });
+        }
+
+        static Button Button(Page page, string text) => page.Descendants().OfType<Button>().First(b => b.Text == text);
+
+        static Picker Picker(Page page, string title) => page.Descendants().OfType<Picker>().First(p => p.Title == title);
+
+        static List<string> Texts(Phone phone, Page page) => phone.Get(() => page.Descendants().OfType<Label>().Where(l => l.IsVisible).Select(l => l.Text).ToList());
 
         static void Tap(Phone phone, View view) =>
             phone.Do(() => ((TapGestureRecognizer)view.GestureRecognizers[0]).Command.Execute(null));
