@@ -572,6 +572,13 @@ namespace TalsaVex.Utils
                         this.runAction(action, id);
                     }
                 }
+                else if (action.Type.ToUpper().Equals("ACTIONINFO"))
+                {
+                    if (await ShowConfirm("Confirm", "Are you sure with this action?"))
+                    {
+                        this.runActionInfo(action, id);
+                    }
+                }
                 else if (action.Type.ToUpper().Equals("ACTIONREVIEW"))
                 {
                     bool autosubmit = true;

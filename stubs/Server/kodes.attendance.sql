@@ -97,3 +97,45 @@ SELECT k.Kode, r.No, substr(t, 1, 10), substr(t, 12, 10), replace(replace(substr
 -- p0 KodeStaff, p1 lat, p2 lon (0 without a fix), p3 why there is no fix.
 INSERT INTO LokasiStaff (KodeStaff, Latitude, Longitude, Pesan, TglEntry)
 VALUES (@p0, @p1, @p2, @p3, strftime('%Y-%m-%d %H:%M:%f','now','localtime'));
+
+-- kode: FORMIZINMASTERDATA report
+-- p0 filter (Staff: the forms of @staff, NEEDAPPROVE, or '%' every form), p1 the month (yyyyMM)
+-- the form was made, p2 the database.
+SELECT f.Kode AS Kode, m.NamaLengkap AS Staff, j.Keterangan AS Keperluan,
+       (SELECT group_concat(t.TglAwal || ' s/d ' || t.TglAkhir, ', ') FROM FormIzinTanggal t WHERE t.KodeForm = f.Kode) AS Tanggal,
+       f.Status AS Status
+  FROM FormIzin f LEFT JOIN MasterStaff m ON m.KodeStaff = f.KodeStaff
+  LEFT JOIN FormIzinFilter j ON j.KodeAPI = 'Jenis' AND j.Kode = f.Jenis
+ WHERE strftime('%Y%m', f.TglEntry) = @p1
+   AND (@p0 = '%' OR (@p0 = 'NEEDAPPROVE' AND f.Status = 'NEEDAPPROVE')
+        OR (@p0 = 'Staff' AND EXISTS (SELECT 1 FROM FormIzinStaff s WHERE s.KodeForm = f.Kode AND s.KodeStaff = @staff)))
+ ORDER BY f.Kode;
+
+-- kode: REPORTMASTERLIST
+-- p0 the role (upper case) -> the reports it may open.
+SELECT Kode, Keterangan, QueryReport, Type, CreateBy, CreateDate, Operator, TglEntry, Aktif, LinkDetail, DetailReport,
+       Urutan, QueryDetail, useRangeDate, FilterText, MessageNotif, GroupReport, KeteranganGroup, KodeWarna
+  FROM MasterReport WHERE Aktif = '1' AND (Jabatan = '%' OR upper(Jabatan) = upper(@p0)) ORDER BY Urutan;
+
+-- kode: REPORTACTIONDATANEW
+-- p0 the report, p1 IsMaster -> its grid settings and row actions.
+SELECT Kode, Keterangan, KodeLinked, Type, Data, LinkDetail, Urutan, SettingColumn, IsSetting, HakAkses, IsMaster
+  FROM ReportAction WHERE KodeReport = @p0 AND IsMaster = @p1 ORDER BY CAST(Urutan AS INTEGER);
+
+-- kode: getReportList report
+-- kode the report, kodestaff, startdate, enddate (yyyy-MM-dd), filter -> its rows. The log
+-- absensi report: the staff's check-ins in the range.
+SELECT date(TglAbsen) AS Tanggal, substr(TglAbsen, 12, 8) AS Jam, Keterangan, Status, Lokasi
+  FROM KaryawanAbsen WHERE @kode = 'REPORT_LOGABSENSI' AND KodeStaff = @kodestaff
+   AND date(TglAbsen) BETWEEN @startdate AND @enddate ORDER BY TglAbsen;
+
+-- kode: detailReportAction
+-- kode the row action, params[0] the row, kodestaff: APPROVEFORMIZIN / REVIEWFORMIZIN approve
+-- a leave form waiting for it.
+UPDATE FormIzin SET Status = 'APPROVED', ApproveBy = @kodestaff, TglApprove = strftime('%Y-%m-%d %H:%M:%f','now','localtime')
+ WHERE Kode = @p0 AND Status = 'NEEDAPPROVE' AND @kode IN ('APPROVEFORMIZIN', 'REVIEWFORMIZIN');
+
+-- kode: detailReportActionInfo
+-- kode the row action, params[0] the row -> Keterangan: INFOFORMIZIN, the leave form's dates.
+SELECT group_concat(No || '. ' || TglAwal || ' s/d ' || TglAkhir || ' ' || Keterangan, char(10)) AS Keterangan
+  FROM FormIzinTanggal WHERE KodeForm = @p0 AND @kode = 'INFOFORMIZIN' HAVING COUNT(*) > 0;

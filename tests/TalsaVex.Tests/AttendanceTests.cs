@@ -80,6 +80,23 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void AttendanceReportListsCheckIns()
+        {
+            if (Fork.Child()) return;
+            Environment.SetEnvironmentVariable("TALSAVEX_GPS", Kantor);
+            var phone = new Phone();
+            var page = OpenCheckLog(phone, "Tidak");
+            CheckLog(phone, page, "MULAI ISTIRAHAT", "Ya");
+            phone.Do(() => page.FindByName<Button>("btnToReport").SendClicked());
+            var report = phone.Shown<TalsaVex.ReportData.PageReportList>();
+            Assert.Equal("Log Absensi", phone.Get(() => report.Title));
+            var texts = Texts(phone, report);
+            Assert.Contains("Keterangan", texts);
+            Assert.Contains("MULAI ISTIRAHAT", texts);
+            Assert.Contains(DateTime.Today.ToString("yyyy-MM-dd"), texts);
+        }
+
+        [Fact]
         public void LeaveRequestAddsStaffAndDatesAndIsSaved()
         {
             if (Fork.Child()) return;
@@ -140,6 +157,40 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void LeaveFormsAreApprovedFromTheGrid()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("supervisor");
+            phone.Do(() => home.ShowPage(1003));
+            var page = phone.Shown<PageAbsenMasterIzin>();
+            Assert.Equal(new[] { "Staff", "NEEDAPPROVE" }, phone.Get(() => page.ItemsFilter.Select(f => f.Kode)));
+            Assert.Equal("NEEDAPPROVE", phone.Get(() => page.filterLoad));
+            Assert.Equal(new[] { "IZN00002", "IZN00003" }, phone.Get(() => page.ListDataReport.Select(r => r.Column1)));
+
+            phone.Answer("Yes");
+            phone.Do(() => RowButton(page, "Tanggal", "IZN00002").SendClicked());
+            Assert.True(phone.Said("Success | 1. " + DateTime.Today.ToString("yyyy-MM-dd") + " s/d " + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") + " Demam, surat dokter menyusul"));
+
+            phone.Answer("Yes");
+            phone.Do(() => RowButton(page, "Approve", "IZN00003").SendClicked());
+            Assert.Equal("STF002", phone.Scalar("SELECT ApproveBy FROM FormIzin WHERE Kode = 'IZN00003' AND Status = 'APPROVED'"));
+
+            phone.Do(() => page.Navigation.PopAsync());
+            Tap(phone, phone.Find<View>(phone.Shown<PageMenu>(), "stackApproved"));
+            page = phone.Shown<PageAbsenMasterIzin>();
+            phone.Do(() => page.FindByName<Picker>("pickerStatus").SelectedIndex = 1);
+            phone.Do(() => RowButton(page, "Review", "IZN00002").SendClicked());
+            var review = phone.Shown<TalsaVex.ReportData.PageActionReviewReport>();
+            Assert.Contains("Toni Terkunci", phone.Get(() => review.FindByName<ListView>("listReview").ItemsSource.Cast<TalsaVex.Service.Respons.ModelUmum>().Select(m => m.Keterangan)));
+            phone.Answer("Yes");
+            phone.Do(() => ((IMenuItemController)review.ToolbarItems.Single(t => t.Text == "Review")).Activate());
+            phone.Shown<PageAbsenMasterIzin>();
+            Assert.Empty(phone.Get(() => page.ListDataReport));
+            Assert.Equal("APPROVED", phone.Scalar("SELECT Status FROM FormIzin WHERE Kode = 'IZN00002'"));
+        }
+
+        [Fact]
         public void LocationReportIsStoredWithFixOrReason()
         {
             if (Fork.Child()) return;
@@ -191,6 +242,8 @@ namespace TalsaVex.Tests
         }
 
         static Button Button(Page page, string text) => page.Descendants().OfType<Button>().First(b => b.Text == text);
+
+        static Button RowButton(Page page, string text, string row) => page.Descendants().OfType<Button>().First(b => b.Text == text && b.ClassId == row);
 
         static Picker Picker(Page page, string title) => page.Descendants().OfType<Picker>().First(p => p.Title == title);
 
