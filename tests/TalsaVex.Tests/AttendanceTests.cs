@@ -200,8 +200,13 @@ namespace TalsaVex.Tests
             phone.Do(() => home.ShowPage(1002));
             Environment.SetEnvironmentVariable("TALSAVEX_GPS", null);
             phone.Do(() => home.ShowPage(1002));
+            phone.Answer("Yes");
+            phone.Do(() => home.ShowPage(0));
+            phone.Shown<TalsaVex.MainView.Page_Login_Awal>();
+            Android.Host.Launcher.Deliver(new Android.Content.Intent(Android.App.Application.Context, typeof(TalsaVex.Droid.MainActivity)).PutExtra("data", "torlevex#requestlocation"));
+            phone.Idle();
             var rows = phone.Rows("SELECT KodeStaff, Latitude, Longitude, Pesan FROM LokasiStaff ORDER BY Id");
-            Assert.Equal(new[] { "STF003|-7.9366|112.6265|", "STF003|0|0|Gagal Ambil Lokasi : Data Kosong" }, rows.Select(r => string.Join("|", r.Values)));
+            Assert.Equal(new[] { "STF003|-7.9366|112.6265|", "STF003|0|0|Gagal Ambil Lokasi : Data Kosong", "STF003|0|0|Gagal Ambil Lokasi : Data Kosong" }, rows.Select(r => string.Join("|", r.Values)));
         }
 
         /// <summary>Signs in as sales and taps the dashboard's CHECK LOG tile, answering the WIFI question.</summary>
