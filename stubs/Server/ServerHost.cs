@@ -127,9 +127,11 @@ namespace TalsaVex.Server
         }
 
         /// <summary>Runs the kode's SQL with @p0…@pN from params[i] and every other field by its
-        /// name (missing ones are NULL).</summary>
+        /// name (missing ones are NULL). An Api method whose form names a kode (getReportList,
+        /// detailReportAction …) runs "METHOD/KODE" when the table has it.</summary>
         public string Kode(string kode, Dictionary<string, string> form)
         {
+            if (form.TryGetValue("kode", out var sub) && kodes.ContainsKey(kode + "/" + sub)) kode += "/" + sub;
             if (!kodes.TryGetValue(kode, out var k))
                 return Answer("false", "Kode " + kode + " tidak ada di server", new List<Dictionary<string, object>>());
             return Run(k.Report, (c, tx, res) =>

@@ -111,31 +111,37 @@ SELECT f.Kode AS Kode, m.NamaLengkap AS Staff, j.Keterangan AS Keperluan,
         OR (@p0 = 'Staff' AND EXISTS (SELECT 1 FROM FormIzinStaff s WHERE s.KodeForm = f.Kode AND s.KodeStaff = @staff)))
  ORDER BY f.Kode;
 
+-- kode: getReportList/REPORT_LOGABSENSI report
+-- kodestaff, startdate, enddate (yyyy-MM-dd) -> the staff's check-ins in the range.
+SELECT date(TglAbsen) AS Tanggal, substr(TglAbsen, 12, 8) AS Jam, Keterangan, Status, Lokasi
+  FROM KaryawanAbsen WHERE KodeStaff = @kodestaff AND date(TglAbsen) BETWEEN @startdate AND @enddate ORDER BY TglAbsen;
+
+-- kode: detailReportAction/APPROVEFORMIZIN
+-- params[0] a leave form waiting for approval, kodestaff the approver.
+UPDATE FormIzin SET Status = 'APPROVED', ApproveBy = @kodestaff, TglApprove = strftime('%Y-%m-%d %H:%M:%f','now','localtime')
+ WHERE Kode = @p0 AND Status = 'NEEDAPPROVE';
+
+-- kode: detailReportAction/REVIEWFORMIZIN
+UPDATE FormIzin SET Status = 'APPROVED', ApproveBy = @kodestaff, TglApprove = strftime('%Y-%m-%d %H:%M:%f','now','localtime')
+ WHERE Kode = @p0 AND Status = 'NEEDAPPROVE';
+
+-- kode: detailReportActionInfo/INFOFORMIZIN
+-- params[0] a leave form -> Keterangan: its dates.
+SELECT group_concat(No || '. ' || TglAwal || ' s/d ' || TglAkhir || ' ' || Keterangan, char(10)) AS Keterangan
+  FROM FormIzinTanggal WHERE KodeForm = @p0 HAVING COUNT(*) > 0;
+
+-- The report list and report settings as issue 7's reports part (kodes.reports.sql) answers
+-- them, so that this part also runs without it (kept the same; drop these once both are merged).
+
 -- kode: REPORTMASTERLIST
--- p0 the role (upper case) -> the reports it may open.
-SELECT Kode, Keterangan, QueryReport, Type, CreateBy, CreateDate, Operator, TglEntry, Aktif, LinkDetail, DetailReport,
-       Urutan, QueryDetail, useRangeDate, FilterText, MessageNotif, GroupReport, KeteranganGroup, KodeWarna
-  FROM MasterReport WHERE Aktif = '1' AND (Jabatan = '%' OR upper(Jabatan) = upper(@p0)) ORDER BY Urutan;
+-- p0 the role, upper-case -> the active reports that role sees.
+SELECT Kode, Keterangan, QueryReport, Type, LinkDetail, DetailReport, Urutan, QueryDetail, useRangeDate, FilterText,
+       MessageNotif, GroupReport, KeteranganGroup, KodeWarna, CreateBy, CreateDate, Aktif
+  FROM MasterReport
+ WHERE Aktif = 1 AND (Jabatan = '%' OR instr('#' || Jabatan || '#', '#' || @p0 || '#') > 0)
+ ORDER BY GroupReport, Urutan;
 
 -- kode: REPORTACTIONDATANEW
--- p0 the report, p1 IsMaster -> its grid settings and row actions.
-SELECT Kode, Keterangan, KodeLinked, Type, Data, LinkDetail, Urutan, SettingColumn, IsSetting, HakAkses, IsMaster
-  FROM ReportAction WHERE KodeReport = @p0 AND IsMaster = @p1 ORDER BY CAST(Urutan AS INTEGER);
-
--- kode: getReportList report
--- kode the report, kodestaff, startdate, enddate (yyyy-MM-dd), filter -> its rows. The log
--- absensi report: the staff's check-ins in the range.
-SELECT date(TglAbsen) AS Tanggal, substr(TglAbsen, 12, 8) AS Jam, Keterangan, Status, Lokasi
-  FROM KaryawanAbsen WHERE @kode = 'REPORT_LOGABSENSI' AND KodeStaff = @kodestaff
-   AND date(TglAbsen) BETWEEN @startdate AND @enddate ORDER BY TglAbsen;
-
--- kode: detailReportAction
--- kode the row action, params[0] the row, kodestaff: APPROVEFORMIZIN / REVIEWFORMIZIN approve
--- a leave form waiting for it.
-UPDATE FormIzin SET Status = 'APPROVED', ApproveBy = @kodestaff, TglApprove = strftime('%Y-%m-%d %H:%M:%f','now','localtime')
- WHERE Kode = @p0 AND Status = 'NEEDAPPROVE' AND @kode IN ('APPROVEFORMIZIN', 'REVIEWFORMIZIN');
-
--- kode: detailReportActionInfo
--- kode the row action, params[0] the row -> Keterangan: INFOFORMIZIN, the leave form's dates.
-SELECT group_concat(No || '. ' || TglAwal || ' s/d ' || TglAkhir || ' ' || Keterangan, char(10)) AS Keterangan
-  FROM FormIzinTanggal WHERE KodeForm = @p0 AND @kode = 'INFOFORMIZIN' HAVING COUNT(*) > 0;
+-- p0 the report, p1 '1' its list or '0' its detail pages -> its settings and row actions.
+SELECT Kode, KodeLinked, Keterangan, Type, Data, LinkDetail, Urutan, SettingColumn, IsSetting, HakAkses, IsMaster
+  FROM ReportSetting WHERE KodeLinked = @p0 AND IsMaster = @p1 ORDER BY rowid;

@@ -41,12 +41,12 @@ INSERT INTO FormIzinTanggal (KodeForm, No, TglAwal, TglAkhir, Keterangan) VALUES
     ('IZN00003', 1, date('now','localtime','+3 day'), date('now','localtime','+3 day'), 'Pameran di Batu');
 
 -- The attendance report ("Lihat Report Absensi" opens the report named "log absensi").
-INSERT OR IGNORE INTO MasterReport (Kode, Keterangan, QueryReport, Type, Urutan, useRangeDate, GroupReport, KeteranganGroup, Jabatan) VALUES
-    ('REPORT_LOGABSENSI', 'Log Absensi', 'logabsensi', 'REPORT', 20, '1', 'ABSENSI', 'Absensi', '%');
+INSERT INTO MasterReport (Kode, Keterangan, QueryReport, Type, Urutan, useRangeDate, GroupReport, KeteranganGroup, Jabatan) VALUES
+    ('REPORT_LOGABSENSI', 'Log Absensi', 'logabsensi', 'GRID', 20, '1', 'ABSENSI', 'Absensi', '%');
 
--- The row buttons of the leave form grid (PageAbsenMasterIzin): approve, the dates, a review
--- that approves on Accept; for the approvers only.
-INSERT OR IGNORE INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, KodeLinked, Type, Data, LinkDetail, Urutan, IsSetting, HakAkses) VALUES
-    ('FORMIZINMASTERDATA', '1', 'APPROVEFORMIZIN', 'Approve', 'FORMIZINMASTERDATA', 'ACTION', '', 'Column1', '1', '0', 'supervisor#administrator'),
-    ('FORMIZINMASTERDATA', '1', 'INFOFORMIZIN', 'Tanggal', 'FORMIZINMASTERDATA', 'ACTIONINFO', '', 'Column1', '2', '0', 'supervisor#administrator'),
-    ('FORMIZINMASTERDATA', '1', 'REVIEWFORMIZIN', 'Review', 'FORMIZINMASTERDATA', 'ACTIONREVIEW', '1', 'Column1', '3', '0', 'supervisor#administrator');
+-- The row buttons of the leave form grid (PageAbsenMasterIzin), for the approvers: approve, the
+-- dates, a review that approves on Accept.
+INSERT INTO ReportSetting (Kode, KodeLinked, Keterangan, Type, Data, LinkDetail, Urutan, IsSetting, HakAkses, IsMaster) VALUES
+    ('APPROVEFORMIZIN', 'FORMIZINMASTERDATA', 'Approve', 'ACTION', '', 'Column1', '1', '0', 'supervisor#administrator', '1'),
+    ('INFOFORMIZIN', 'FORMIZINMASTERDATA', 'Tanggal', 'ACTIONINFO', '', 'Column1', '2', '0', 'supervisor#administrator', '1'),
+    ('REVIEWFORMIZIN', 'FORMIZINMASTERDATA', 'Review', 'ACTIONREVIEW', '1', 'Column1', '3', '0', 'supervisor#administrator', '1');
