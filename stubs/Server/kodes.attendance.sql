@@ -129,19 +129,3 @@ UPDATE FormIzin SET Status = 'APPROVED', ApproveBy = @kodestaff, TglApprove = st
 -- params[0] a leave form -> Keterangan: its dates.
 SELECT group_concat(No || '. ' || TglAwal || ' s/d ' || TglAkhir || ' ' || Keterangan, char(10)) AS Keterangan
   FROM FormIzinTanggal WHERE KodeForm = @p0 HAVING COUNT(*) > 0;
-
--- The report list and report settings as issue 7's reports part (kodes.reports.sql) answers
--- them, so that this part also runs without it (kept the same; drop these once both are merged).
-
--- kode: REPORTMASTERLIST
--- p0 the role, upper-case -> the active reports that role sees.
-SELECT Kode, Keterangan, QueryReport, Type, LinkDetail, DetailReport, Urutan, QueryDetail, useRangeDate, FilterText,
-       MessageNotif, GroupReport, KeteranganGroup, KodeWarna, CreateBy, CreateDate, Aktif
-  FROM MasterReport
- WHERE Aktif = 1 AND (Jabatan = '%' OR instr('#' || Jabatan || '#', '#' || @p0 || '#') > 0)
- ORDER BY GroupReport, Urutan;
-
--- kode: REPORTACTIONDATANEW
--- p0 the report, p1 '1' its list or '0' its detail pages -> its settings and row actions.
-SELECT Kode, KodeLinked, Keterangan, Type, Data, LinkDetail, Urutan, SettingColumn, IsSetting, HakAkses, IsMaster
-  FROM ReportSetting WHERE KodeLinked = @p0 AND IsMaster = @p1 ORDER BY rowid;

@@ -38,20 +38,3 @@ CREATE TABLE IF NOT EXISTS FormIzinFilter (
 CREATE TABLE IF NOT EXISTS LokasiStaff (
     Id INTEGER PRIMARY KEY AUTOINCREMENT, KodeStaff TEXT, Latitude TEXT, Longitude TEXT, Pesan TEXT, TglEntry TEXT
 );
-
--- The report list and report settings, as issue 7's reports part (schema.reports.sql) makes them,
--- so that this part also runs without it (kept the same; drop these two once both are merged).
-CREATE TABLE IF NOT EXISTS MasterReport (
-    Kode TEXT PRIMARY KEY, Keterangan TEXT NOT NULL, QueryReport TEXT NOT NULL DEFAULT '', Type TEXT NOT NULL DEFAULT 'GRID',
-    LinkDetail INTEGER NOT NULL DEFAULT 0, DetailReport TEXT NOT NULL DEFAULT '', Urutan INTEGER NOT NULL DEFAULT 1,
-    QueryDetail TEXT NOT NULL DEFAULT '', useRangeDate TEXT NOT NULL DEFAULT '0', FilterText TEXT NOT NULL DEFAULT '',
-    MessageNotif TEXT NOT NULL DEFAULT '', GroupReport TEXT NOT NULL DEFAULT '', KeteranganGroup TEXT NOT NULL DEFAULT '',
-    KodeWarna TEXT NOT NULL DEFAULT '#ffffff', Jabatan TEXT NOT NULL DEFAULT '%', Aktif INTEGER NOT NULL DEFAULT 1,
-    CreateBy TEXT NOT NULL DEFAULT '', CreateDate TEXT
-);
-CREATE TABLE IF NOT EXISTS ReportSetting (
-    Kode TEXT PRIMARY KEY, KodeLinked TEXT NOT NULL, Keterangan TEXT NOT NULL DEFAULT '', Type TEXT NOT NULL,
-    Data TEXT NOT NULL DEFAULT '', LinkDetail TEXT NOT NULL DEFAULT '', Urutan TEXT NOT NULL DEFAULT '1',
-    SettingColumn TEXT NOT NULL DEFAULT '', IsSetting TEXT NOT NULL DEFAULT '1', HakAkses TEXT NOT NULL DEFAULT '%',
-    IsMaster TEXT NOT NULL DEFAULT '1'
-);

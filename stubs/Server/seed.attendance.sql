@@ -46,7 +46,7 @@ INSERT INTO MasterReport (Kode, Keterangan, QueryReport, Type, Urutan, useRangeD
 
 -- The row buttons of the leave form grid (PageAbsenMasterIzin), for the approvers: approve, the
 -- dates, a review that approves on Accept.
-INSERT INTO ReportSetting (Kode, KodeLinked, Keterangan, Type, Data, LinkDetail, Urutan, IsSetting, HakAkses, IsMaster) VALUES
-    ('APPROVEFORMIZIN', 'FORMIZINMASTERDATA', 'Approve', 'ACTION', '', 'Column1', '1', '0', 'supervisor#administrator', '1'),
-    ('INFOFORMIZIN', 'FORMIZINMASTERDATA', 'Tanggal', 'ACTIONINFO', '', 'Column1', '2', '0', 'supervisor#administrator', '1'),
-    ('REVIEWFORMIZIN', 'FORMIZINMASTERDATA', 'Review', 'ACTIONREVIEW', '1', 'Column1', '3', '0', 'supervisor#administrator', '1');
+INSERT INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, KodeLinked, Type, Data, LinkDetail, Urutan, IsSetting, HakAkses) VALUES
+    ('FORMIZINMASTERDATA', '1', 'APPROVEFORMIZIN', 'Approve', 'FORMIZINMASTERDATA', 'ACTION', '', 'Column1', '1', '0', 'supervisor#administrator'),
+    ('FORMIZINMASTERDATA', '1', 'INFOFORMIZIN', 'Tanggal', 'FORMIZINMASTERDATA', 'ACTIONINFO', '', 'Column1', '2', '0', 'supervisor#administrator'),
+    ('FORMIZINMASTERDATA', '1', 'REVIEWFORMIZIN', 'Review', 'FORMIZINMASTERDATA', 'ACTIONREVIEW', '1', 'Column1', '3', '0', 'supervisor#administrator');

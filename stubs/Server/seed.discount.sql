@@ -18,10 +18,10 @@ INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan
     ('ADDMACHINGUNIT', 'Matching unit', 'administrator', 'Administrator', 34);
 
 INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, TanggalStatus, StatusAwal, NoTelpn, Alamat, Kecamatan, Kota, Propinsi, Kelurahan, demografi, CreateBy, CreateDate, Operator, TglEntry) VALUES
-    ('DK001', 'STF003', 'Pak Hendra', 'HOT', datetime('now', 'localtime', '-3 days'), 'PROSPEK', '081300000001', 'Jl. Tidar 10', 'Sukun', 'Malang', 'Jawa Timur', 'Pisang Candi', 'ADD', 'sales', datetime('now', 'localtime', '-20 days'), 'sales', datetime('now', 'localtime', '-3 days')),
-    ('DK002', 'STF003', 'Bu Rina', 'WARM', datetime('now', 'localtime', '-5 days'), 'PROSPEK', '081300000002', 'Jl. Dieng 20', 'Klojen', 'Malang', 'Jawa Timur', 'Gading Kasri', 'FIRST', 'sales', datetime('now', 'localtime', '-12 days'), 'sales', datetime('now', 'localtime', '-5 days')),
-    ('DK003', 'STF003', 'Pak Wahyu', 'HOT', datetime('now', 'localtime', '-1 days'), 'PROSPEK', '081300000003', 'Jl. Kawi 30', 'Klojen', 'Malang', 'Jawa Timur', 'Bareng', 'REPLACE', 'sales', datetime('now', 'localtime', '-30 days'), 'sales', datetime('now', 'localtime', '-1 days')),
-    ('DK004', 'STF003', 'Bu Sari', 'HOT', datetime('now', 'localtime', '-2 days'), 'PROSPEK', '081300000004', 'Jl. Ijen 40', 'Klojen', 'Malang', 'Jawa Timur', 'Oro-oro Dowo', 'ADD', 'sales', datetime('now', 'localtime', '-15 days'), 'sales', datetime('now', 'localtime', '-2 days'));
+    ('DK001', 'STF003', 'Pak Hendra', 'HOT', datetime('now', 'localtime', '-3 days'), 'PROSPEK', '081300000001', 'Jl. Tidar 10', 'Sukun', 'KOTA MALANG', 'Jawa Timur', 'Pisang Candi', 'ADD', 'sales', datetime('now', 'localtime', '-20 days'), 'sales', datetime('now', 'localtime', '-3 days')),
+    ('DK002', 'STF003', 'Bu Rina', 'WARM', datetime('now', 'localtime', '-5 days'), 'PROSPEK', '081300000002', 'Jl. Dieng 20', 'Klojen', 'KOTA MALANG', 'Jawa Timur', 'Gading Kasri', 'FIRST', 'sales', datetime('now', 'localtime', '-12 days'), 'sales', datetime('now', 'localtime', '-5 days')),
+    ('DK003', 'STF003', 'Pak Wahyu', 'HOT', datetime('now', 'localtime', '-1 days'), 'PROSPEK', '081300000003', 'Jl. Kawi 30', 'Klojen', 'KOTA MALANG', 'Jawa Timur', 'Bareng', 'REPLACE', 'sales', datetime('now', 'localtime', '-30 days'), 'sales', datetime('now', 'localtime', '-1 days')),
+    ('DK004', 'STF003', 'Bu Sari', 'HOT', datetime('now', 'localtime', '-2 days'), 'PROSPEK', '081300000004', 'Jl. Ijen 40', 'Klojen', 'KOTA MALANG', 'Jawa Timur', 'Oro-oro Dowo', 'ADD', 'sales', datetime('now', 'localtime', '-15 days'), 'sales', datetime('now', 'localtime', '-2 days'));
 
 UPDATE MasterCustomer SET BolehPengajuanDiskon = '1' WHERE Kode IN ('DK001', 'DK003', 'DK004');
 

@@ -19,7 +19,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             var master = OpenReports(phone, "supervisor");
             var groups = phone.Get(() => ((List<ModelUmum>)phone.Find<ListView>(master, "listviewGroup").ItemsSource).Select(g => g.Keterangan).ToList());
-            Assert.Equal(new[] { "ALL", "Dokumen", "Penjualan", "Umum" }, groups);
+            Assert.Equal(new[] { "ALL", "Absensi", "Dokumen", "Penjualan", "Umum" }, groups);
             PickGroup(phone, master, "Penjualan");
             Assert.Equal(new[] { "Daftar Prospek", "Report Sales", "Report Unit", "Rekap Prospek" }, Reports(phone, master));
             Assert.True(phone.Get(() => master.SendBackButtonPressed()));
