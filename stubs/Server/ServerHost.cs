@@ -144,17 +144,30 @@ namespace TalsaVex.Server
                 return Answer("false", "Kode " + kode + " tidak ada di server", new List<Dictionary<string, object>>());
             return Run(k.Report, (c, tx, res) =>
             {
-                var cmd = Command(c, tx, k.Sql);
-                foreach (Match m in Regex.Matches(k.Sql, @"@(\w+)"))
+                var sql = k.Sql;
+                // "{lookup}": the first statement reads look-up SQL stored in the server's own rows
+                // (a question's answer list), which runs in its place in the rest.
+                if (sql.Contains("{lookup}"))
                 {
-                    var name = m.Groups[1].Value;
-                    if (cmd.Parameters.Contains("@" + name)) continue;
-                    var p = Regex.Match(name, @"^p(\d+)$");
-                    var value = form.GetValueOrDefault(p.Success ? "params[" + p.Groups[1].Value + "]" : name);
-                    cmd.Parameters.AddWithValue("@" + name, (object)value ?? DBNull.Value);
+                    int end = sql.IndexOf(';');
+                    var lookup = Convert.ToString(Bind(Command(c, tx, sql.Substring(0, end)), form).ExecuteScalar()) ?? "";
+                    sql = sql.Substring(end + 1).Replace("{lookup}", lookup.Replace("<petiksatu>", "'").Trim().TrimEnd(';'));
                 }
-                Read(cmd, res);
+                Read(Bind(Command(c, tx, sql), form), res);
             });
+        }
+
+        static SqliteCommand Bind(SqliteCommand cmd, Dictionary<string, string> form)
+        {
+            foreach (Match m in Regex.Matches(cmd.CommandText, @"@(\w+)"))
+            {
+                var name = m.Groups[1].Value;
+                if (cmd.Parameters.Contains("@" + name)) continue;
+                var p = Regex.Match(name, @"^p(\d+)$");
+                var value = form.GetValueOrDefault(p.Success ? "params[" + p.Groups[1].Value + "]" : name);
+                cmd.Parameters.AddWithValue("@" + name, (object)value ?? DBNull.Value);
+            }
+            return cmd;
         }
 
         public string Sql(string query, bool report) => Run(report, (c, tx, res) => TSql.Run(c, tx, query, res));

@@ -51,11 +51,10 @@ SELECT Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses, KodeOtherProses
   FROM DetailPertanyaan ORDER BY KodePertanyaan, Kode;
 
 -- kode: getJawabanQuery2
--- kode a look-up answer (LoadQuery '1'), page (100 a page) -> its choices: the unit models.
-SELECT DISTINCT u.Model AS Kode, u.Model AS Keterangan, u.Model AS LinkedCode
-  FROM MasterUnit u
- WHERE EXISTS (SELECT 1 FROM DetailPertanyaan d WHERE d.Kode = @kode AND d.LoadQuery = '1')
- ORDER BY u.Model LIMIT 100 OFFSET (CAST(@page AS INTEGER) - 1) * 100;
+-- kode a look-up answer (LoadQuery '1'), page (100 a page) -> its choices: the rows of the
+-- look-up SQL the answer holds.
+SELECT Keterangan FROM DetailPertanyaan WHERE Kode = @kode AND LoadQuery = '1';
+SELECT Kode, Keterangan, Kode AS LinkedCode FROM ({lookup}) LIMIT 100 OFFSET (CAST(@page AS INTEGER) - 1) * 100;
 
 -- kode: MEREKMOBIL
 SELECT Kode, Keterangan FROM MerekMobil ORDER BY Keterangan;

@@ -5,7 +5,8 @@
 -- form field (or JSON field) by its name; a missing one is NULL. The rows of the last statement
 -- that answers rows are the result, their column names the fields of the app's response class;
 -- without rows the answer is status "true". "-- kode: NAME report" answers as ReportList:
--- row 0 the captions, then the rows, as Column1…N.
+-- row 0 the captions, then the rows, as Column1…N. In a kode whose SQL names {lookup}, the first
+-- statement reads look-up SQL kept in the store's own rows, which stands for {lookup} in the rest.
 
 -- kode: ACTIVITYLOGIN
 -- p0 user, p1 password -> Sales; the app itself checks Aktif, LogedIn and DeviceID.
