@@ -6,7 +6,7 @@ SELECT Kode, Keterangan FROM MasterLeasing ORDER BY Keterangan;
 
 -- kode: GETLASTUNITCUST
 -- p0 KodeCust -> the units he owns: KodePertanyaan the unit's code, Kode the make, Keterangan the car.
-SELECT 'U' || Id AS KodePertanyaan, Model AS Kode, Unit AS Keterangan, Tahun FROM UnitCustomer WHERE KodeCust = @p0 ORDER BY Id;
+SELECT Kode AS KodePertanyaan, Model AS Kode, Keterangan, TahunUnit AS Tahun FROM DetailCustLastUnit WHERE KodeCust = @p0 ORDER BY rowid;
 
 -- kode: PENGAJUANDISKONNEWJW
 -- p0 KodeCust, p1…p24 the answers in PagePengajuanDiskon.lsParamsNew order, p25 the unit list.
@@ -16,9 +16,11 @@ INSERT INTO PengajuanDiskon (KodeCust, KodeStaff, NominalDiskon, NominalTandaJad
 VALUES (@p0, @staff, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, @p17, @p18, @p19,
         @p20, @p21, @p23, @p24, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'));
 INSERT INTO KirimanUnit (KodeCust, Data) VALUES (@p0, @p25);
-UPDATE UnitCustomer SET Model = d.Model, Unit = d.Unit, Tahun = d.Tahun FROM KirimanUnitData d
- WHERE d.KodeCust = UnitCustomer.KodeCust AND d.Kode = 'U' || UnitCustomer.Id;
-INSERT INTO UnitCustomer (KodeCust, Model, Unit, Tahun) SELECT KodeCust, Model, Unit, Tahun FROM KirimanUnitData WHERE Kode LIKE 'NEW%';
+UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
+ WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
+INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
+SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
+       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
 DELETE FROM KirimanUnit;
 INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi, Bonus, KodeStaff) VALUES (@p0, 'Pengajuan', @p1, @p6, @p5, @staff);
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) VALUES (@p0, @staff, 'Pengajuan diskon Rp ' || @p1 || ': ' || @p3);
@@ -29,9 +31,11 @@ INSERT INTO PengajuanDiskon (KodeCust, KodeStaff, NominalDiskon, NominalTandaJad
        KomisiName, TglJanjiBayar, DownPaymentCustomer, Demografi, TandaJadiMethod, TglEntry)
 VALUES (@p0, @staff, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p14, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'));
 INSERT INTO KirimanUnit (KodeCust, Data) VALUES (@p0, @p12);
-UPDATE UnitCustomer SET Model = d.Model, Unit = d.Unit, Tahun = d.Tahun FROM KirimanUnitData d
- WHERE d.KodeCust = UnitCustomer.KodeCust AND d.Kode = 'U' || UnitCustomer.Id;
-INSERT INTO UnitCustomer (KodeCust, Model, Unit, Tahun) SELECT KodeCust, Model, Unit, Tahun FROM KirimanUnitData WHERE Kode LIKE 'NEW%';
+UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
+ WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
+INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
+SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
+       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
 DELETE FROM KirimanUnit;
 INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi, Bonus, KodeStaff) VALUES (@p0, 'Pengajuan', @p1, @p6, @p5, @staff);
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) VALUES (@p0, @staff, 'Pengajuan diskon Rp ' || @p1 || ': ' || @p3);
@@ -48,9 +52,11 @@ INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi
 SELECT @p0, 'Update', @p1, @p5, @p4, @staff WHERE changes() > 0;
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) SELECT @p0, @staff, 'Pengajuan diskon diupdate Rp ' || @p1 || ': ' || @p3 WHERE changes() > 0;
 INSERT INTO KirimanUnit (KodeCust, Data) SELECT @p0, @p24 WHERE changes() > 0;
-UPDATE UnitCustomer SET Model = d.Model, Unit = d.Unit, Tahun = d.Tahun FROM KirimanUnitData d
- WHERE d.KodeCust = UnitCustomer.KodeCust AND d.Kode = 'U' || UnitCustomer.Id;
-INSERT INTO UnitCustomer (KodeCust, Model, Unit, Tahun) SELECT KodeCust, Model, Unit, Tahun FROM KirimanUnitData WHERE Kode LIKE 'NEW%';
+UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
+ WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
+INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
+SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
+       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
 DELETE FROM KirimanUnit;
 
 -- kode: UPADTEPENGAJUANDISKONJW
@@ -62,9 +68,11 @@ INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi
 SELECT @p0, 'Update', @p1, @p5, @p4, @staff WHERE changes() > 0;
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) SELECT @p0, @staff, 'Pengajuan diskon diupdate Rp ' || @p1 || ': ' || @p3 WHERE changes() > 0;
 INSERT INTO KirimanUnit (KodeCust, Data) SELECT @p0, @p11 WHERE changes() > 0;
-UPDATE UnitCustomer SET Model = d.Model, Unit = d.Unit, Tahun = d.Tahun FROM KirimanUnitData d
- WHERE d.KodeCust = UnitCustomer.KodeCust AND d.Kode = 'U' || UnitCustomer.Id;
-INSERT INTO UnitCustomer (KodeCust, Model, Unit, Tahun) SELECT KodeCust, Model, Unit, Tahun FROM KirimanUnitData WHERE Kode LIKE 'NEW%';
+UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
+ WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
+INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
+SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
+       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
 DELETE FROM KirimanUnit;
 
 -- kode: GETMASTERPENGAJUANDISKON
@@ -93,7 +101,7 @@ SELECT json_extract(j.value, '$[0]') AS Kode, COALESCE(json_extract(j.value, '$[
            json_array('AdaKK', p.AdaKK, 'KK'), json_array('AdaNPWP', p.AdaNPWP, 'NPWP'), json_array('AdaRek', p.AdaRek, 'Rekening'),
            json_array('AdaKepemilikanRumah', p.AdaKepemilikanRumah, 'Bukti Rumah'), json_array('JadwalSurvey', p.JadwalSurvey, 'Jadwal Survey'),
            json_array('TglPelunasan', p.TglPelunasan, 'Pelunasan'), json_array('NamaSales', s.NamaLengkap, 'Sales'),
-           json_array('Unit', (SELECT group_concat(Model || ' ' || Unit || ' ' || Tahun, ', ') FROM UnitCustomer WHERE KodeCust = p.KodeCust), 'Unit'),
+           json_array('Unit', (SELECT group_concat(Model || ' ' || Keterangan || ' ' || TahunUnit, ', ') FROM DetailCustLastUnit WHERE KodeCust = p.KodeCust), 'Unit'),
            json_array('StatusPengajuan', p.StatusPengajuan, 'Status'))) j
  WHERE p.KodeCust = @p0 ORDER BY j.key;
 

@@ -1,11 +1,6 @@
 -- Discount requests (PagePengajuanDiskon) and unit matching (PageDetailMachingUnit,
 -- PageMatchingUnitStok, PageMatchingUnitSPK).
 
--- The units a customer owns (GETLASTUNITCUST); KodePertanyaan of the app is 'U' || Id.
-CREATE TABLE IF NOT EXISTS UnitCustomer (
-    Id INTEGER PRIMARY KEY AUTOINCREMENT, KodeCust TEXT NOT NULL, Model TEXT, Unit TEXT, Tahun TEXT
-);
-
 -- The unit list a request sends ("KODE.Model.Unit.Tahun,…", its dots, commas and quotes written
 -- <titik>, <koma>, <petiksatu>; KODE NEW_n for a new unit), kept while the request is stored;
 -- KirimanUnitData reads it as rows.

@@ -25,9 +25,9 @@ INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, TanggalStat
 
 UPDATE MasterCustomer SET BolehPengajuanDiskon = '1' WHERE Kode IN ('DK001', 'DK003', 'DK004');
 
-INSERT INTO UnitCustomer (KodeCust, Model, Unit, Tahun) VALUES
-    ('DK001', 'Honda', 'Jazz RS', '2016'),
-    ('DK003', 'Toyota', 'Avanza G', '2015');
+INSERT OR IGNORE INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit) VALUES
+    ('DK001_1', 'DK001', 'Honda', 'Jazz RS', '2016'),
+    ('DK003_1', 'DK003', 'Toyota', 'Avanza G', '2015');
 
 INSERT OR IGNORE INTO MasterLeasing (Kode, Keterangan) VALUES ('ACC', 'Astra Credit Companies'), ('TAF', 'Toyota Astra Finance'), ('BCAF', 'BCA Finance');
 INSERT OR IGNORE INTO LimitDiskon (Jabatan, MaxDiskon) VALUES ('supervisor', 5000000), ('administrator', 7500000);

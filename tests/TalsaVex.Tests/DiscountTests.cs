@@ -146,7 +146,7 @@ namespace TalsaVex.Tests
             var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'DK001'").Single();
             Assert.Equal(new object[] { "STF003", "2500000", "1000000", "TRANSFER", "KAB. MALANG", "ADD", "KREDIT", "Toyota Astra Finance", "ADA", "TIDAK", Day(5), "SPK-0101", "Pengajuan" },
                 new[] { "KodeStaff", "NominalDiskon", "NominalTandaJadi", "TandaJadiMethod", "Wilayah", "Demografi", "PaymentMethod", "NamaLeasing", "AdaKTP", "AdaNPWP", "TglPelunasan", "NoSPK", "StatusPengajuan" }.Select(c => row[c]));
-            Assert.Equal(new[] { "Honda Jazz RS 2016", "TOYOTA Yaris GR 2020" }, phone.Rows("SELECT Model || ' ' || Unit || ' ' || Tahun AS U FROM UnitCustomer WHERE KodeCust = 'DK001' ORDER BY Id").Select(r => (string)r["U"]));
+            Assert.Equal(new[] { "Honda Jazz RS 2016", "TOYOTA Yaris GR 2020" }, phone.Rows("SELECT Model || ' ' || Keterangan || ' ' || TahunUnit AS U FROM DetailCustLastUnit WHERE KodeCust = 'DK001' ORDER BY rowid").Select(r => (string)r["U"]));
         }
 
         [Fact]
@@ -164,7 +164,7 @@ namespace TalsaVex.Tests
             Assert.True(phone.Said("Success Create!"));
             var row = phone.Rows("SELECT * FROM PengajuanDiskon WHERE KodeCust = 'DK001'").Single();
             Assert.Equal(new object[] { "1500000", "TUNAI", "FIRST", "", "Pengajuan" }, new[] { "NominalDiskon", "TandaJadiMethod", "Demografi", "NoSPK", "StatusPengajuan" }.Select(c => row[c]));
-            Assert.Single(phone.Rows("SELECT * FROM UnitCustomer WHERE KodeCust = 'DK001'"));
+            Assert.Single(phone.Rows("SELECT * FROM DetailCustLastUnit WHERE KodeCust = 'DK001'"));
         }
 
         [Fact]
