@@ -17,11 +17,11 @@ UNION ALL
 SELECT column1, '0' FROM (VALUES ('SBE'), ('BOOKING'), ('ULANGTAHUN'), ('PELAPORAN-SPK'), ('FORMIZINAKTIF'));
 
 -- kode: REMINDERLIST
--- p0 the role -> its reminder reports.
+-- p0 the role -> its reminder reports (GroupReport 'REMINDER').
 SELECT Kode, Keterangan, QueryReport, Type, CreateBy, CreateDate, Operator, TglEntry, Aktif, LinkDetail,
        DetailReport, Urutan, QueryDetail, useRangeDate, FilterText, MessageNotif, GroupReport, KeteranganGroup, KodeWarna
   FROM MasterReport
- WHERE Type = 'REMINDER' AND Aktif = '1' AND (Jabatan = '%' OR Jabatan = @p0 COLLATE NOCASE)
+ WHERE GroupReport = 'REMINDER' AND Aktif = '1' AND (Jabatan = '%' OR Jabatan = @p0 COLLATE NOCASE)
  ORDER BY Urutan;
 
 -- kode: REPORTACTIONDATANEW

@@ -9,7 +9,7 @@
 SELECT Kode, Keterangan, QueryReport, Type, LinkDetail, DetailReport, Urutan, QueryDetail, useRangeDate, FilterText,
        MessageNotif, GroupReport, KeteranganGroup, KodeWarna, CreateBy, CreateDate, Aktif
   FROM MasterReport
- WHERE Aktif = '1' AND Type <> 'REMINDER'
+ WHERE Aktif = '1' AND GroupReport <> 'REMINDER'
    AND (Jabatan = '%' OR instr('#' || upper(Jabatan) || '#', '#' || upper(@p0) || '#') > 0)
  ORDER BY GroupReport, Urutan;
 

@@ -66,11 +66,11 @@ INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, TanggalStat
     ('CST000004', 'STF003', 'Agus Hotprospect', 'HOTPROSPECT HIGH', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'PROSPECT', '081234500004', 'Jl. Tumapel 4', 'SINGOSARI', 'KAB. MALANG', 'JAWA TIMUR', 'ARDIMULYO', 'FIRST', 'sales', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'sales', '2024-01-10 08:00:00.000', '0', '1'),
     ('CST000005', 'STF001', 'Hendra Admin', 'PROSPECT', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'PROSPECT', '081234500005', 'Jl. Merdeka 5', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'KAUMAN', 'FIRST', 'admin', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'admin', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), '0', '1');
 
-INSERT OR IGNORE INTO MasterReport (Kode, Keterangan, QueryReport, Type, Urutan, Jabatan) VALUES
-    ('RPT-SBE', 'Reminder SBE', 'remindersbe', 'REMINDER', 1, '%'),
-    ('RPT-BOOKINGH1', 'Booking Konfirmasi H-1', 'bookingkonfirmasih1', 'REMINDER', 2, '%'),
-    ('RPT-ULTAH', 'Reminder Ultah', 'reminderultah', 'REMINDER', 3, '%'),
-    ('RPT-SPK', 'Report Pelaporan SPK', 'pelaporanspk', 'REMINDER', 4, '%');
+INSERT OR IGNORE INTO MasterReport (Kode, Keterangan, QueryReport, Type, Urutan, Jabatan, GroupReport) VALUES
+    ('RPT-SBE', 'Reminder SBE', 'remindersbe', 'PAGE', 1, '%', 'REMINDER'),
+    ('RPT-BOOKINGH1', 'Booking Konfirmasi H-1', 'bookingkonfirmasih1', 'REMINDER', 2, '%', 'REMINDER'),
+    ('RPT-ULTAH', 'Reminder Ultah', 'reminderultah', 'REMINDER', 3, '%', 'REMINDER'),
+    ('RPT-SPK', 'Report Pelaporan SPK', 'pelaporanspk', 'REMINDER', 4, '%', 'REMINDER');
 
 -- The SBE reminder grid offers six months of range.
 INSERT OR IGNORE INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, Type, Data, IsSetting) VALUES
