@@ -42,7 +42,81 @@ namespace TalsaVex.Tests
             Assert.Equal("", StaticItems.kodeMasterReport);
         }
 
+        [Fact]
+        public void SbeRemindersFilterSearchAndActOnAUnit()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var list = Reminders(phone, "sales");
+            Open(phone, list, "Reminder SBE");
+            var page = phone.Shown<PageReminderSBE>();
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            Assert.Equal(new[] { "NoRangka", "Nama", "NoTelp", "Nopol", "Unit", "JatuhTempo", "Sales", "Action" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
+            // The first kind ("1000 km saja") lists the units that have not had it yet, due within a month.
+            Assert.Equal(new[] { "MHRM0000000000003" }, Rows(phone, grid));
+            phone.Do(() => page.FindByName<Picker>("pickerSBE").SelectedIndex = 1);
+            Assert.Equal(new[] { "MHRM0000000000001" }, Rows(phone, grid));
+            phone.Do(() => page.FindByName<Picker>("pickerSBEBulan").SelectedIndex = 1);
+            Assert.Equal(new[] { "MHRM0000000000001", "MHRM0000000000002" }, Rows(phone, grid));
+            phone.Do(() => page.FindByName<Picker>("pickerSBE").SelectedIndex = 12);
+            Assert.Equal(new[] { "MHRM0000000000003", "MHRM0000000000001", "MHRM0000000000002" }, Rows(phone, grid));
+            Search(phone, page, "sari");
+            Assert.Equal(new[] { "MHRM0000000000002" }, Rows(phone, grid));
+            phone.Do(() => page.FindByName<Picker>("pickerSBE").SelectedIndex = 1);
+
+            // The Action sheet of a sales user with NEWREASON: Booking starts a booking of the unit's SBE.
+            Act(phone, grid, "MHRM0000000000001", "Booking");
+            Assert.Contains(Log.Lines.ToList(), l => l.Contains("Action SBE (Rudi Hartono-N1001RM)") && l.Contains("[Booking, Non Booking, History NoKa, History FollowUP, WhatsApp,"));
+            var booking = phone.Shown<PageBooking.PageAddBooking>();
+            Assert.Equal(("SBE10K", 1, false), phone.Get(() => (booking.sbetype, booking.isFromReminderSBE, booking.praSbe)));
+            phone.Do(() => Nav().PopAsync());
+
+            Act(phone, grid, "MHRM0000000000001", "Non Booking");
+            var input = phone.Shown<PageInputDataReport>();
+            phone.Do(() =>
+            {
+                var entries = Views<Entry>(phone, input).Where(e => e.IsVisible).ToList();
+                entries[0].Text = "Sudah servis di bengkel lain";
+                entries[1].Text = "Dekat rumah";
+                input.FindByName<Button>("buttonNextSoal").SendClicked();
+            });
+            Assert.Same(page, phone.Shown<PageReminderSBE>());
+            Act(phone, grid, "MHRM0000000000001", "History FollowUP");
+            var history = phone.Shown<PageHistoryService>();
+            Assert.Equal("History Follow UP", history.Title);
+            Assert.Equal(new[] { "NON BOOKING Sudah servis di bengkel lain|Dekat rumah|sales" }, Rows(phone, phone.Find<DataGrid>(history, "dataGridReport"), 2, 3, 4));
+            phone.Do(() => Nav().PopAsync());
+            Act(phone, grid, "MHRM0000000000001", "History NoKa");
+            history = phone.Shown<PageHistoryService>();
+            Assert.Equal(new[] { "GANTI BAN|6200", "SBE 1.000 KM|1000" }, Rows(phone, phone.Find<DataGrid>(history, "dataGridReport"), 2, 3));
+            phone.Do(() => Nav().PopAsync());
+
+            Act(phone, grid, "MHRM0000000000001", "WhatsApp");
+            Assert.Contains("whatsapp://send?phone=6281355500001&text=Halo Rudi Hartono, N1001RM sudah waktunya servis berkala", Android.Host.Settings.OpenedUris);
+        }
+
         // ---- helpers: the user's touches on the reminder pages ----
+
+        /// <summary>The grid's rows: the columns named by number (Column1 by default), joined by "|".</summary>
+        static string[] Rows(Phone phone, DataGrid grid, params int[] columns) =>
+            phone.Get(() => ((IEnumerable<ReportList>)grid.ItemsSource ?? new List<ReportList>())
+                .Select(r => string.Join("|", (columns.Length == 0 ? new[] { 1 } : columns).Select(c => r.toArray[c - 1]))).ToArray());
+
+        static void Search(Phone phone, Page page, string text) => phone.Do(() =>
+        {
+            page.FindByName<Entry>("searchData").Text = text;
+            var image = page.FindByName<Image>("searchAction");
+            ((TapGestureRecognizer)image.GestureRecognizers[0]).SendTapped(image);
+        });
+
+        /// <summary>Taps a row's button (Action, Batal Booking, a report action) and answers its sheet.</summary>
+        static void Press(Phone phone, DataGrid grid, string row, string button, params string[] answers)
+        {
+            phone.Answer(answers);
+            phone.Do(() => Views<Button>(phone, grid).First(b => b.ClassId == row && b.Text == button).SendClicked());
+        }
+
+        static void Act(Phone phone, DataGrid grid, string row, string choice) => Press(phone, grid, row, "Action", choice);
 
         static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
 
