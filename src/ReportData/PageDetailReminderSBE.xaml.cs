@@ -277,7 +277,7 @@ namespace TalsaVex.ReportData
         {
             // The selected action label decides the route: labels containing "dijual" post a sale,
             // labels containing "follow" post a follow-up, and any other label goes to SimpanData.
-            status_SBE = radioAction.ValueSelected;
+            status_SBE = radioAction.IndexSelected < 0 ? "" : radioAction.ValueSelected;
             
             try
             {

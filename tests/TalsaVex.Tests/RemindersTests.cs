@@ -6,6 +6,7 @@ using Android.Host;
 using TalsaVex.Droid;
 using TalsaVex.ReportData;
 using TalsaVex.Service.Respons;
+using SuaveControls.MaterialForms;
 using TalsaVex.Utils;
 using Xamarin.Forms;
 using Xunit;
@@ -95,7 +96,116 @@ namespace TalsaVex.Tests
             Assert.Contains("whatsapp://send?phone=6281355500001&text=Halo Rudi Hartono, N1001RM sudah waktunya servis berkala", Android.Host.Settings.OpenedUris);
         }
 
+        [Fact]
+        public void SbeFollowUpRecordsACallANumberAndASale()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var (sbe, grid, page) = FollowUp(phone);
+            Assert.Equal(new[] { "Minta dihubungi lagi", "Masih di luar kota", "Sedang sibuk" }, phone.Get(() => page.FindByName<MaterialPicker>("pickerStatus2").Items.ToArray()));
+            Assert.Equal(new[] { "HOT", "MEDIUM", "LOW" }, phone.Get(() => page.FindByName<Picker>("pickerKeterangan").Items.ToArray()));
+            Choose(phone, page, "FOLLOW UP");
+            Assert.True(phone.Get(() => page.FindByName<StackLayout>("layoutFollowUp").IsVisible));
+            var day = DateTime.Today.AddDays(3);
+            phone.Do(() =>
+            {
+                page.FindByName<DatePicker>("tglNextFollow").Date = day;
+                ((Picker)page.FindByName<MaterialPicker>("pickerStatus2").Content).SelectedIndex = 0;
+                page.FindByName<Picker>("pickerKeterangan").SelectedIndex = 0;
+                page.FindByName<MaterialEntry>("entryKeterangan").Text = "Minta ditelepon sore";
+            });
+            Time(phone, page, "15:30");
+            Submit(phone, page);
+            Assert.True(phone.Said("Success!"));
+            var row = phone.Rows("SELECT * FROM UnitSBEFollowUp").Single();
+            Assert.Equal(new object[] { "N1001RM", "MHRM0000000000001", "0", "Minta dihubungi lagi", "HOT", day.ToString("yyyy-MM-dd") + " 15:30:00", "Minta ditelepon sore", "admin" },
+                new[] { row["NOPOL"], row["NoRangka"], row["IsJual"], row["Status"], row["Minat"], row["TglNextFU"], row["Keterangan"], row["UserName"] });
+
+            page = Detail(phone, grid);
+            Choose(phone, page, "NOMOR TIDAK AKTIF");
+            phone.Do(() => page.FindByName<MaterialEntry>("entryKeterangan").Text = "Nomor tidak bisa dihubungi");
+            Submit(phone, page);
+            var fu = phone.Rows("SELECT * FROM ReportFollowUp WHERE KodeData = 'MHRM0000000000001'").Single();
+            Assert.Equal(("ReportSBE_MHRM0000000000001", "NOMOR TIDAK AKTIF NOPOL:N1001RM", "Nomor tidak bisa dihubungi"), ((string)fu["KodeReport"], (string)fu["Status"], (string)fu["Keterangan"]));
+
+            page = Detail(phone, grid);
+            Choose(phone, page, "MOBIL DIJUAL");
+            Assert.True(phone.Get(() => page.FindByName<StackLayout>("layoutJualMobil").IsVisible));
+            phone.Do(() =>
+            {
+                page.FindByName<MaterialEntry>("entryNamaPembeli").Text = "Pak Joko";
+                page.FindByName<MaterialEntry>("entryPhonePembeli").Text = "081399900001";
+                page.FindByName<MaterialEntry>("entryAddressPembeli").Text = "Jl. Kawi 7";
+                page.FindByName<MaterialEntry>("entryMerekMobilGanti").Text = "HONDA";
+                page.FindByName<MaterialEntry>("entryTypeMobilGanti").Text = "HR-V";
+                page.FindByName<MaterialEntry>("entryKeterangan").Text = "Unit sudah dijual";
+            });
+            Submit(phone, page);
+            row = phone.Rows("SELECT * FROM UnitSBEFollowUp WHERE IsJual = '1'").Single();
+            Assert.Equal(new object[] { "Pak Joko", "081399900001", "Jl. Kawi 7", "HONDA", "HR-V" },
+                new[] { row["NamaPembeli"], row["TelpPembeli"], row["AlamatPembeli"], row["MerekGanti"], row["TypeGanti"] });
+            // The list reloads on return and the sold unit has left it.
+            Assert.Same(sbe, phone.Shown<PageReminderSBE>());
+            Assert.Empty(Rows(phone, grid));
+        }
+
+        [Fact]
+        public void SbeFollowUpRefusesMissingOutcomeNoteTimeOrStatus()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var (_, _, page) = FollowUp(phone);
+            phone.Do(() => page.FindByName<MaterialEntry>("entryKeterangan").Text = "Catatan");
+            Submit(phone, page);
+            Assert.True(phone.Said("Please fill data!"));
+            Choose(phone, page, "FOLLOW UP");
+            Submit(phone, page);
+            Assert.True(phone.Said("Silahkan isi jam terlebih dahulu"));
+            Time(phone, page, "09:00");
+            Submit(phone, page);
+            Assert.True(phone.Said("Silahkan isi status Follow UP"));
+            Assert.Same(page, phone.Top);
+            Assert.Empty(phone.Rows("SELECT * FROM UnitSBEFollowUp"));
+        }
+
         // ---- helpers: the user's touches on the reminder pages ----
+
+        /// <summary>As the administrator, opens the SBE reminders of units that had their first SBE
+        /// and the follow-up page of the first one (MHRM0000000000001).</summary>
+        static (PageReminderSBE, DataGrid, PageDetailReminderSBE) FollowUp(Phone phone)
+        {
+            Open(phone, Reminders(phone, "admin"), "Reminder SBE");
+            var sbe = phone.Shown<PageReminderSBE>();
+            phone.Do(() => sbe.FindByName<Picker>("pickerSBE").SelectedIndex = 1);
+            var grid = phone.Find<DataGrid>(sbe, "dataGridReport");
+            Assert.Equal(new[] { "MHRM0000000000001" }, Rows(phone, grid));
+            return (sbe, grid, Detail(phone, grid));
+        }
+
+        static PageDetailReminderSBE Detail(Phone phone, DataGrid grid)
+        {
+            Act(phone, grid, "MHRM0000000000001", "FOLLOW UP");
+            return phone.Shown<PageDetailReminderSBE>();
+        }
+
+        static void Choose(Phone phone, PageDetailReminderSBE page, string outcome) =>
+            phone.Do(() => Views<RadioButton>(phone, page).First(r => (string)r.Content == outcome).IsChecked = true);
+
+        static void Submit(Phone phone, PageDetailReminderSBE page) => phone.Do(() => page.FindByName<MaterialButton>("buttonSubmit").SendClicked());
+
+        /// <summary>A tap on the time entry opens the time slots; picks one.</summary>
+        static void Time(Phone phone, PageDetailReminderSBE page, string slot)
+        {
+            phone.Do(() => ((IElementController)page.FindByName<Entry>("jamNextFollowUp")).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
+            Pick(phone, slot);
+        }
+
+        /// <summary>Picks the row of the list popup (DialogSearchList) that reads value.</summary>
+        static void Pick(Phone phone, string value)
+        {
+            var list = phone.Find<ListView>(phone.Shown<Dialog.DialogSearchList>(), "listViewPopup");
+            phone.Do(() => list.SelectedItem = list.ItemsSource.Cast<Dialog.DataPopup>().First(d => d.Value == value));
+        }
 
         /// <summary>The grid's rows: the columns named by number (Column1 by default), joined by "|".</summary>
         static string[] Rows(Phone phone, DataGrid grid, params int[] columns) =>
