@@ -168,7 +168,65 @@ namespace TalsaVex.Tests
             Assert.Empty(phone.Rows("SELECT * FROM UnitSBEFollowUp"));
         }
 
+        [Fact]
+        public void PraSbeRemindersBookOrCancelAPraBooking()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            PraBooking(phone);
+            var (page, grid) = PraSbe(phone, "admin");
+            Assert.Equal(new[] { "MHRM0000000000001|RM-PRA01|Rudi Hartono|N1001RM|SERVICE, SBE|Budi Sales" }, Rows(phone, grid, 1, 2, 3, 5, 7, 8));
+            Assert.Equal(new[] { "Action", "Batal Booking" }, phone.Get(() => grid.Columns.Select(c => c.Text).TakeLast(2).ToArray()));
+
+            Act(phone, grid, "MHRM0000000000001", "Booking");
+            var booking = phone.Shown<PageBooking.PageAddBooking>();
+            Assert.Equal(("SBE10K", true), phone.Get(() => (booking.sbetype, booking.praSbe)));
+            Assert.Equal(new[] { "SBE", "SERVICE" }, phone.Get(() => booking.Items_ServiceType.Distinct().OrderBy(x => x).ToArray()));
+            phone.Do(() => Nav().PopAsync());
+
+            // An empty reason is refused by the server; the pra-booking stays.
+            Press(phone, grid, "RM-PRA01", "Batal Booking", "OK", "Yes");
+            Assert.Equal("CREATE", phone.Scalar("SELECT StatusBooking FROM Booking WHERE Kode = 'RM-PRA01'"));
+            Assert.Single(Rows(phone, grid));
+            Press(phone, grid, "RM-PRA01", "Batal Booking", "Customer sudah servis di bengkel lain", "Yes");
+            Assert.Equal("BATAL", phone.Scalar("SELECT StatusBooking FROM Booking WHERE Kode = 'RM-PRA01'"));
+            Assert.Equal("Customer sudah servis di bengkel lain", phone.Scalar("SELECT Alasan FROM PraBookingBatal WHERE KodeBooking = 'RM-PRA01'"));
+            Assert.Empty(Rows(phone, grid));
+        }
+
+        [Fact]
+        public void PraSbeSalesSeeTheirOwnWithoutBookingOrCancel()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            PraBooking(phone);
+            var (_, grid) = PraSbe(phone, "sales");
+            Assert.Equal(new[] { "MHRM0000000000001" }, Rows(phone, grid));
+            Assert.DoesNotContain("Batal Booking", phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
+            Act(phone, grid, "MHRM0000000000001", "History NoKa");
+            Assert.Contains(Log.Lines.ToList(), l => l.Contains("Action PRA-SBE (Rudi Hartono-N1001RM)") && l.Contains("[Non Booking, History NoKa, History FollowUP,"));
+            Assert.Equal("History Service", phone.Shown<PageHistoryService>().Title);
+        }
+
         // ---- helpers: the user's touches on the reminder pages ----
+
+        /// <summary>The sales user's pra-booking (as PRABOOKINGADD stores it) of the first unit.</summary>
+        static void PraBooking(Phone phone)
+        {
+            phone.Rows("INSERT INTO Booking (Kode, KodeStaff, NamaBooking, TglBooking, NOPOL, TypeUnit, CreateBy, CreateDate, NoTelpn, KodeCabang, Pra) " +
+                "VALUES ('RM-PRA01', 'STF003', 'Rudi Hartono', @p0, 'N1001RM', 'AVANZA 1.3 E MT', 'sales', @p0, '081355500001', '00001/02', 1)",
+                DateTime.Today.AddDays(2).ToString("yyyy-MM-dd") + " 09:00:00");
+            phone.Rows("INSERT INTO BookingService (KodeBooking, Keterangan, CreateBy, CreateDate) VALUES ('RM-PRA01', 'SERVICE', 'sales', '2024-01-01'), ('RM-PRA01', 'SBE', 'sales', '2024-01-01')");
+        }
+
+        /// <summary>Opens the pra-SBE reminders as user, on the units that had their first SBE.</summary>
+        static (PageReminderPraSbe, DataGrid) PraSbe(Phone phone, string user)
+        {
+            Open(phone, Reminders(phone, user), "Reminder PRA-SBE");
+            var page = phone.Shown<PageReminderPraSbe>();
+            phone.Do(() => page.FindByName<Picker>("pickerSBE").SelectedIndex = 1);
+            return (page, phone.Find<DataGrid>(page, "dataGridReport"));
+        }
 
         /// <summary>As the administrator, opens the SBE reminders of units that had their first SBE
         /// and the follow-up page of the first one (MHRM0000000000001).</summary>
