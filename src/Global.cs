@@ -779,6 +779,7 @@ namespace TalsaVex
                     itemModel.Add(new ItemModel("Tidak") { IsChecked = true });
                     itemModel.Add(new ItemModel("Ya"));
                     radioJawab.Items = itemModel;
+                    radioJawab.ReloadView();
                 }
                 else
                 {

@@ -208,7 +208,106 @@ namespace TalsaVex.Tests
             Assert.Equal("History Service", phone.Shown<PageHistoryService>().Title);
         }
 
+        [Fact]
+        public void CleansingFollowUpWizardStoresTheCallAndStartsItsActions()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            Open(phone, Reminders(phone, "sales"), "Reminder Cleansing Unit");
+            var grid = phone.Find<DataGrid>(phone.Shown<PageReportList>(), "dataGridReport");
+            Assert.Equal(new[] { "MHRM0000000000001", "MHRM0000000000002", "MHRM0000000000003" }, Rows(phone, grid));
+            Press(phone, grid, "MHRM0000000000001", "Cleansing");
+            var page = phone.Shown<PageFUCleansingUnit>();
+            Assert.Equal("create", Panel(phone, page));
+            Assert.Equal(new[] { "Debitur", "STNK" }, Views<MelsaFen.EvraRex.RFCheckBox>(phone, page).Select(c => phone.Get(() => c.Title)));
+            Next(phone, page, "NEXT");
+            Assert.True(phone.Said("Please Select your Answer!"));
+            Select(phone, page, "Status Telpn", "Terhubung");
+            Select(phone, page, "Status Customer", "Masih Dipakai");
+            Next(phone, page, "NEXT");
+            Assert.True(phone.Said("Please Select Phone Valid From!"));
+            phone.Do(() => Views<MelsaFen.EvraRex.RFCheckBox>(phone, page).First(c => c.Title == "STNK").IsChecked = true);
+            Next(phone, page, "NEXT");
+            Assert.Equal("terhubung", Panel(phone, page));
+            foreach (var form in Views<CustomForm>(phone, page).Where(f => phone.Get(() => f.IsVisible && f.KodeForm.StartsWith("St") && f.KodeForm != "StFUCust" && f.KodeForm != "StKendaraan")))
+                phone.Do(() => Views<RadioButton>(phone, form).First(r => (string)r.Content == "Ya").IsChecked = true);
+            Next(phone, page, "NEXT");
+            Assert.Equal("review", Panel(phone, page));
+            Next(phone, page, "BACK");
+            Assert.Equal("terhubung", Panel(phone, page));
+            Next(phone, page, "NEXT");
+            Assert.Equal(8, Cells(phone, page, 0).Count);
+            Next(phone, page, "SUBMIT");
+            Assert.True(phone.Said("Success Add FollowUP Cleansing!"));
+            var row = phone.Rows("SELECT * FROM FUCleansing").Single();
+            Assert.Equal(new object[] { "MHRM0000000000001", "STF003", "StFUCust,StKendaraan,StBooking,StTradeIn,StBeliUnit,StTestDrive,StBookingOther",
+                    "Terhubung#BTS#Masih Dipakai#BTS#1#BTS#1#BTS#1#BTS#1#BTS#1", "STNK.RM-CUST01.Pemilik.Rudi Hartono#titik#081355500001" },
+                new[] { row["NoRangka"], row["KodeStaff"], row["Kolom"], row["Hasil"], row["CheckList"] });
+
+            // The unit was reached: the page reloads on its result, each "Ya" with its action.
+            Assert.Equal("data", Panel(phone, page));
+            Assert.Contains("Status Telpn: Terhubung", Cells(phone, page, 1).Select(c => phone.Get(() => c.BindingContext is ModelUmum m ? m.Keterangan + ": " + m.Data : "")));
+            var pages = new (string Kode, Type Page)[]
+            {
+                ("StBooking", typeof(PageBooking.PageAddBooking)), ("StTradeIn", typeof(MainView.Page_AddCust)), ("StBeliUnit", typeof(MainView.Page_AddCust)),
+                ("StTestDrive", typeof(PageInputDataReport)), ("StBookingOther", typeof(PageBooking.PageAddBooking)),
+            };
+            foreach (var (kode, type) in pages)
+            {
+                StartAction(phone, page, kode);
+                Assert.IsType(type, phone.Top);
+                if (kode == "StBooking") Assert.Equal("Rudi Hartono", phone.Get(() => ((PageBooking.PageAddBooking)phone.Top).Items_soal.First(s => s.Kode == "NamaBooking").JawabanUser));
+                phone.Do(() => Nav().PopAsync());
+            }
+        }
+
+        [Fact]
+        public void CleansingOpensOnAnEarlierCallAndAdministratorsTradeInAsStaff()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.Rows("INSERT INTO FUCleansing (NoRangka, Kolom, Hasil, UserName, TglEntry) VALUES ('MHRM0000000000004', 'StFUCust,StKendaraan,StTradeIn', 'Terhubung#BTS#Masih Dipakai#BTS#1', 'sales', '2024-05-01 10:00:00')");
+            Open(phone, Reminders(phone, "admin"), "Reminder Cleansing Unit");
+            var grid = phone.Find<DataGrid>(phone.Shown<PageReportList>(), "dataGridReport");
+            Assert.Equal("MHRM0000000000004|Terhubung", Rows(phone, grid, 1, 6).Last());
+            Press(phone, grid, "MHRM0000000000004", "Cleansing");
+            var page = phone.Shown<PageFUCleansingUnit>();
+            Assert.Equal("data", Panel(phone, page));
+            StartAction(phone, page, "StTradeIn");
+            phone.Shown<MainView.Page_AddCust_Staff>();
+        }
+
         // ---- helpers: the user's touches on the reminder pages ----
+
+        /// <summary>The panel on screen: loading, create, terhubung, review or data.</summary>
+        static string Panel(Phone phone, PageFUCleansingUnit page) => phone.Get(() =>
+            new[] { "loading", "create", "terhubung", "review", "data" }[((Grid)page.Content).Children.ToList().FindIndex(v => v.IsVisible)]);
+
+        /// <summary>Presses a button of the panel on screen (NEXT, BACK, SUBMIT).</summary>
+        static void Next(Phone phone, PageFUCleansingUnit page, string text)
+        {
+            var panel = phone.Get(() => ((Grid)page.Content).Children.First(v => v.IsVisible));
+            phone.Do(() => Views<MaterialButton>(phone, panel).First(b => b.Text == text).SendClicked());
+        }
+
+        /// <summary>A tap on a select form's entry opens its choices; picks one.</summary>
+        static void Select(Phone phone, PageFUCleansingUnit page, string title, string value)
+        {
+            var entry = Views<Entry>(phone, Views<CustomForm>(phone, page).First(f => phone.Get(() => f.Title) == title)).First();
+            phone.Do(() => ((IElementController)entry).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
+            Pick(phone, value);
+        }
+
+        /// <summary>The rows of the review (list 0) or the earlier result (list 1).</summary>
+        static List<Cell> Cells(Phone phone, PageFUCleansingUnit page, int list) =>
+            phone.Get(() => ((ITemplatedItemsView<Cell>)Views<ListView>(phone, page)[list]).TemplatedItems.ToList());
+
+        /// <summary>Presses "Start Action" on the earlier result's row of that answer.</summary>
+        static void StartAction(Phone phone, PageFUCleansingUnit page, string kode)
+        {
+            var button = Cells(phone, page, 1).Select(c => Views<Button>(phone, ((ViewCell)c).View).Single()).First(b => phone.Get(() => b.ClassId == kode && b.IsVisible));
+            phone.Do(() => button.SendClicked());
+        }
 
         /// <summary>The sales user's pra-booking (as PRABOOKINGADD stores it) of the first unit.</summary>
         static void PraBooking(Phone phone)
