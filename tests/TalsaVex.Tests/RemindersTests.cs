@@ -82,18 +82,40 @@ namespace TalsaVex.Tests
                 input.FindByName<Button>("buttonNextSoal").SendClicked();
             });
             Assert.Same(page, phone.Shown<PageReminderSBE>());
-            Act(phone, grid, "MHRM0000000000001", "History FollowUP");
-            var history = phone.Shown<PageHistoryService>();
-            Assert.Equal("History Follow UP", history.Title);
-            Assert.Equal(new[] { "NON BOOKING Sudah servis di bengkel lain|Dekat rumah|sales" }, Rows(phone, phone.Find<DataGrid>(history, "dataGridReport"), 2, 3, 4));
-            phone.Do(() => Nav().PopAsync());
-            Act(phone, grid, "MHRM0000000000001", "History NoKa");
-            history = phone.Shown<PageHistoryService>();
-            Assert.Equal(new[] { "GANTI BAN|6200", "SBE 1.000 KM|1000" }, Rows(phone, phone.Find<DataGrid>(history, "dataGridReport"), 2, 3));
-            phone.Do(() => Nav().PopAsync());
+            var fu = phone.Rows("SELECT * FROM ReportFollowUp WHERE KodeData = 'MHRM0000000000001'").Single();
+            Assert.Equal(("REMINDERSBE", "NON BOOKING Sudah servis di bengkel lain", "Dekat rumah", "sales"),
+                ((string)fu["KodeReport"], (string)fu["Status"], (string)fu["Keterangan"], (string)fu["UserName"]));
 
             Act(phone, grid, "MHRM0000000000001", "WhatsApp");
             Assert.Contains("whatsapp://send?phone=6281355500001&text=Halo Rudi Hartono, N1001RM sudah waktunya servis berkala", Android.Host.Settings.OpenedUris);
+        }
+
+        [Fact]
+        public void ServiceHistoryShowsTheUnitsServicesAndFollowUps()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.Rows("INSERT INTO ReportFollowUp (KodeReport, KodeData, Status, Keterangan, UserName, TglEntry) VALUES " +
+                "('ReportSBE_MHRM0000000000001', 'MHRM0000000000001', 'NOMOR TIDAK AKTIF NOPOL:N1001RM', 'Tidak aktif', 'sales', '2024-05-01 09:00:00'), " +
+                "('ReportSBE_MHRM0000000000002', 'MHRM0000000000002', 'NOMOR TIDAK AKTIF NOPOL:N1002RM', 'Unit lain', 'sales', '2024-05-01 09:00:00')");
+            phone.Rows("INSERT INTO UnitSBEFollowUp (NoRangka, Keterangan, IsJual, Status, Minat, TglNextFU, UserName, TglEntry) " +
+                "VALUES ('MHRM0000000000001', 'Telepon lagi', '0', 'Sedang sibuk', 'LOW', '2024-05-03 10:00:00', 'supervisor', '2024-05-02 09:00:00')");
+            Open(phone, Reminders(phone, "sales"), "Reminder SBE");
+            var page = phone.Shown<PageReminderSBE>();
+            phone.Do(() => page.FindByName<Picker>("pickerSBE").SelectedIndex = 1);
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            Act(phone, grid, "MHRM0000000000001", "History NoKa");
+            var history = phone.Shown<PageHistoryService>();
+            Assert.Equal("History Service", history.Title);
+            var rows = phone.Find<DataGrid>(history, "dataGridReport");
+            Assert.Equal(new[] { "Tanggal", "Servis", "KM", "Bengkel" }, phone.Get(() => rows.Columns.Select(c => c.Text).ToArray()));
+            Assert.Equal(new[] { "GANTI BAN|6200", "SBE 1.000 KM|1000" }, Rows(phone, rows, 2, 3));
+            phone.Do(() => Nav().PopAsync());
+            Act(phone, grid, "MHRM0000000000001", "History FollowUP");
+            history = phone.Shown<PageHistoryService>();
+            Assert.Equal("History Follow UP", history.Title);
+            Assert.Equal(new[] { "NOMOR TIDAK AKTIF NOPOL:N1001RM|Tidak aktif|sales", "FOLLOW UP Sedang sibuk (LOW) 2024-05-03 10:00:00|Telepon lagi|supervisor" },
+                Rows(phone, phone.Find<DataGrid>(history, "dataGridReport"), 2, 3, 4));
         }
 
         [Fact]
