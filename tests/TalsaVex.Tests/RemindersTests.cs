@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.Host;
+using SuaveControls.MaterialForms;
 using TalsaVex.Droid;
 using TalsaVex.ReportData;
 using TalsaVex.Service.Respons;
-using SuaveControls.MaterialForms;
 using TalsaVex.Utils;
 using Xamarin.Forms;
 using Xunit;
@@ -53,7 +53,9 @@ namespace TalsaVex.Tests
             var page = phone.Shown<PageReminderSBE>();
             var grid = phone.Find<DataGrid>(page, "dataGridReport");
             Assert.Equal(new[] { "NoRangka", "Nama", "NoTelp", "Nopol", "Unit", "JatuhTempo", "Sales", "Action" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
-            // The first kind ("1000 km saja") lists the units that have not had it yet, due within a month.
+            // The range picker offers the report's FILTERDATA months; the first kind ("1000 km saja")
+            // lists the units that have not had it yet, due within a month.
+            Assert.Equal(6, phone.Get(() => page.FindByName<Picker>("pickerSBEBulan").Items.Count));
             Assert.Equal(new[] { "MHRM0000000000003" }, Rows(phone, grid));
             phone.Do(() => page.FindByName<Picker>("pickerSBE").SelectedIndex = 1);
             Assert.Equal(new[] { "MHRM0000000000001" }, Rows(phone, grid));
@@ -67,7 +69,7 @@ namespace TalsaVex.Tests
 
             // The Action sheet of a sales user with NEWREASON: Booking starts a booking of the unit's SBE.
             Act(phone, grid, "MHRM0000000000001", "Booking");
-            Assert.Contains(Log.Lines.ToList(), l => l.Contains("Action SBE (Rudi Hartono-N1001RM)") && l.Contains("[Booking, Non Booking, History NoKa, History FollowUP, WhatsApp,"));
+            Assert.True(Logged("Action SBE (Rudi Hartono-N1001RM)", "[Booking, Non Booking, History NoKa, History FollowUP, WhatsApp,"));
             var booking = phone.Shown<PageBooking.PageAddBooking>();
             Assert.Equal(("SBE10K", 1, false), phone.Get(() => (booking.sbetype, booking.isFromReminderSBE, booking.praSbe)));
             phone.Do(() => Nav().PopAsync());
@@ -226,7 +228,7 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "MHRM0000000000001" }, Rows(phone, grid));
             Assert.DoesNotContain("Batal Booking", phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
             Act(phone, grid, "MHRM0000000000001", "History NoKa");
-            Assert.Contains(Log.Lines.ToList(), l => l.Contains("Action PRA-SBE (Rudi Hartono-N1001RM)") && l.Contains("[Non Booking, History NoKa, History FollowUP,"));
+            Assert.True(Logged("Action PRA-SBE (Rudi Hartono-N1001RM)", "[Non Booking, History NoKa, History FollowUP,"));
             Assert.Equal("History Service", phone.Shown<PageHistoryService>().Title);
         }
 
@@ -421,6 +423,11 @@ namespace TalsaVex.Tests
 
         static void Open(Phone phone, PageMasterReminder list, string reminder) =>
             phone.Do(() => list.FindByName<ListView>("listviewReport").SelectedItem = Items(list).First(r => r.Keterangan == reminder));
+
+        static bool Logged(params string[] parts)
+        {
+            lock (Log.Lines) return Log.Lines.Any(l => parts.All(l.Contains));
+        }
 
         // The views under root (pages built in code have no x:Name to look them up by).
         static List<T> Views<T>(Phone phone, Element root) => phone.Get(() =>
