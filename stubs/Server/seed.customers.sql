@@ -73,8 +73,8 @@ INSERT OR IGNORE INTO MasterReport (Kode, Keterangan, QueryReport, Type, Urutan,
     ('RPT-SPK', 'Report Pelaporan SPK', 'pelaporanspk', 'REMINDER', 4, '%', 'REMINDER');
 
 -- The SBE reminder grid offers six months of range.
-INSERT OR IGNORE INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, Type, Data, IsSetting) VALUES
-    ('RPT-SBE', '1', 'SBE-RANGE', 'Range bulan', 'FILTERDATA', '6', '1');
+INSERT OR IGNORE INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, KodeLinked, Type, Data, IsSetting) VALUES
+    ('RPT-SBE', '1', 'SBE-RANGE', 'Range bulan', 'RPT-SBE', 'FILTERDATA', '6', '1');
 
 INSERT OR IGNORE INTO JenisSBE (Kode, Keterangan) VALUES
     ('SBE1000', 'SBE 1.000 KM'), ('SBE10000', 'SBE 10.000 KM'), ('SBE20000', 'SBE 20.000 KM');
