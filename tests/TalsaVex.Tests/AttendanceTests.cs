@@ -4,6 +4,7 @@ using System.Linq;
 using TalsaVex.MainView;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -228,8 +229,7 @@ namespace TalsaVex.Tests
         static void AddStaff(Phone phone, PageAbsenPengajuanIzin page, string kode)
         {
             phone.Do(() => Button(page, "Tambah Staff").SendClicked());
-            var popup = phone.Shown<TalsaVex.Dialog.DialogSearchList>();
-            phone.Do(() => { var l = popup.FindByName<ListView>("listViewPopup"); l.SelectedItem = l.ItemsSource.Cast<TalsaVex.Dialog.DataPopup>().First(d => d.Kode == kode); });
+            Pick(phone, d => d.Kode == kode);
         }
 
         static void AddDate(Phone phone, PageAbsenPengajuanIzin page, DateTime awal, string keterangan)
@@ -253,8 +253,5 @@ namespace TalsaVex.Tests
         static Picker Picker(Page page, string title) => page.Descendants().OfType<Picker>().First(p => p.Title == title);
 
         static List<string> Texts(Phone phone, Page page) => phone.Get(() => page.Descendants().OfType<Label>().Where(l => l.IsVisible).Select(l => l.Text).ToList());
-
-        static void Tap(Phone phone, View view) =>
-            phone.Do(() => ((TapGestureRecognizer)view.GestureRecognizers[0]).Command.Execute(null));
     }
 }

@@ -5,24 +5,12 @@ using TalsaVex.PageBooking;
 using TalsaVex.Service.Respons;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
     public class BookingsTests
     {
-        // The views under root (pages built in code have no x:Name to look them up by).
-        static List<T> Views<T>(Phone phone, Element root) => phone.Get(() =>
-        {
-            var found = new List<T>();
-            void Walk(Element e)
-            {
-                if (e is T t) found.Add(t);
-                foreach (var c in ((IElementController)e).LogicalChildren) Walk(c);
-            }
-            Walk(root);
-            return found;
-        });
-
         static PageMasterBooking List(Phone phone, string user)
         {
             var home = phone.SignIn(user);
@@ -36,8 +24,7 @@ namespace TalsaVex.Tests
         // Taps the Detail cell of the booking's row and waits for its detail page.
         static PageBookingDetail Open(Phone phone, PageMasterBooking list, string kode)
         {
-            var detail = Views<Button>(phone, list).First(b => b.Text == "Detail" && b.ClassId == kode);
-            phone.Do(() => detail.SendClicked());
+            Touch.Click(phone, list, b => b.Text == "Detail" && b.ClassId == kode);
             return phone.Shown<PageBookingDetail>();
         }
 
@@ -54,21 +41,6 @@ namespace TalsaVex.Tests
 
         static List<string> Buttons(Phone phone, PageBookingDetail page) =>
             Views<Button>(phone, page).Where(b => b.IsVisible && b.ClassId != null).Select(b => b.ClassId).ToList();
-
-        // Sends a tap to the first tap recognizer on or under the view.
-        static void Tap(Phone phone, View view)
-        {
-            var v = Views<View>(phone, view).First(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
-            phone.Do(() => v.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(v));
-        }
-
-        // Picks the row of the list popup (DialogSearchList) that reads value.
-        static void Pick(Phone phone, string value)
-        {
-            var popup = phone.Shown<TalsaVex.Dialog.DialogSearchList>();
-            var list = phone.Find<ListView>(popup, "listViewPopup");
-            phone.Do(() => list.SelectedItem = list.ItemsSource.Cast<TalsaVex.Dialog.DataPopup>().First(d => d.Value == value));
-        }
 
         static void Check(Phone phone, Element root, string title) =>
             phone.Do(() => Views<MelsaFen.EvraRex.RFCheckBox>(phone, root).First(c => c.Title == title).IsChecked = true);
@@ -104,16 +76,9 @@ namespace TalsaVex.Tests
 
         static void Next(Phone phone, PageAddBooking page) => phone.Do(() => page.FindByName<Button>("buttonNextSoal").SendClicked());
 
-        // A tap on an entry: its renderer marks it focused (no renderer runs here).
-        static void Focus(Phone phone, VisualElement view)
-        {
-            phone.Do(() => ((IElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
-        }
-
         static PageBookingDetail Detail(Phone phone, string user, string kode) => Open(phone, List(phone, user), kode);
 
-        static void Click(Phone phone, PageBookingDetail page, string classId) =>
-            phone.Do(() => Views<Button>(phone, page).First(b => b.ClassId == classId).SendClicked());
+        static void Click(Phone phone, PageBookingDetail page, string classId) => Touch.Click(phone, page, b => b.ClassId == classId);
 
         static void Save(Phone phone, Element panel) =>
             phone.Do(() => Views<Button>(phone, panel).Single(b => b.Text == "Save").SendClicked());
@@ -136,7 +101,7 @@ namespace TalsaVex.Tests
             phone.Do(() =>
             {
                 list.FindByName<Entry>("searchData").Text = "innova";
-                ((TapGestureRecognizer)list.FindByName<Image>("searchAction").GestureRecognizers[0]).SendTapped(null);
+                Tap(list.FindByName<Image>("searchAction"));
             });
             Assert.Equal(new[] { "BK-S02" }, Rows(phone, list));
         }

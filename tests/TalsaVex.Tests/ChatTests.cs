@@ -5,6 +5,7 @@ using TalsaVex.Chatting;
 using TalsaVex.Service.Respons;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -209,12 +210,9 @@ namespace TalsaVex.Tests
             phone.Do(() =>
             {
                 var cell = (ViewCell)chat.FindByName<ListView>("listViewChat").TemplatedItems[1];
-                var label = Walk(cell.View).OfType<Label>().First(l => l.GestureRecognizers.Count > 0);
-                ((TapGestureRecognizer)label.GestureRecognizers[0]).SendTapped(label);
+                Touch.Tap(Walk(cell.View).OfType<Label>().First(l => l.GestureRecognizers.Count > 0));
             });
             Assert.Equal("Ready pak, mau test drive?", Xamarin.Essentials.Clipboard.GetTextAsync().Result);
         }
-
-        static IEnumerable<Element> Walk(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Walk));
     }
 }

@@ -13,6 +13,7 @@ using TalsaVex.PageUmum;
 using TalsaVex.Service.Respons;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -35,9 +36,10 @@ namespace TalsaVex.Tests
             Assert.Contains(Answers(phone, page), a => a.KodePertanyaan == "Pekerjaan" && a.Keterangan == "Wiraswasta");
 
             var img = head.FindByName<Image>("imgCust");
-            var file = Until(phone, () => (img.Source as FileImageSource)?.File, f => f != null && File.Exists(f));
+            string file = null;
+            Until(() => (file = phone.Get(() => (img.Source as FileImageSource)?.File)) != null && File.Exists(file), "the photo");
             Assert.Equal(photo, File.ReadAllBytes(file));
-            phone.Do(() => ((TapGestureRecognizer)img.GestureRecognizers[0]).SendTapped(img));
+            Tap(phone, img);
             Assert.Equal(file, ((FileImageSource)phone.Shown<PageZoomingImage>().Source).File);
 
             phone.Do(() => head.FindByName<Button>("btnShowUnit").SendClicked());
@@ -67,8 +69,7 @@ namespace TalsaVex.Tests
             {
                 var list = page.FindByName<ListView>("listviewDetail");
                 var cell = (ViewCell)list.TemplatedItems[Answers(phone, page).IndexOf(row)];
-                var pencil = All<Image>(cell.View).Single(i => i.GestureRecognizers.Count > 0);
-                ((TapGestureRecognizer)pencil.GestureRecognizers[0]).SendTapped(pencil);
+                Tap(Walk(cell.View).OfType<Image>().Single(i => i.GestureRecognizers.Count > 0));
             });
             var edit = phone.Shown<PageEditJawaban>();
             var soal = edit.FindByName<CustomPertanyaan>("customPertanyaan");
@@ -186,8 +187,8 @@ namespace TalsaVex.Tests
             Assert.True(phone.Said("Silahkan isi Keterangan dahulu"));
             phone.Do(() =>
             {
-                All<Entry>(dialog.Content).First(e => e.IsVisible).Text = "Harga sudah cocok";
-                All<DatePicker>(dialog.Content).First(d => d.IsVisible).Date = tgl;
+                Walk(dialog.Content).OfType<Entry>().First(e => e.IsVisible).Text = "Harga sudah cocok";
+                Walk(dialog.Content).OfType<DatePicker>().First(d => d.IsVisible).Date = tgl;
                 dialog.FindByName<Button>("buttonNext").SendClicked();
             });
             Assert.Equal("Batal Plan SPK|True", phone.Get(() => plan.Text + "|" + diskon.IsVisible));
@@ -195,7 +196,7 @@ namespace TalsaVex.Tests
             dialog = OpenPlan(phone, plan);
             phone.Do(() =>
             {
-                All<Entry>(dialog.Content).First(e => e.IsVisible).Text = "Tunda";
+                Walk(dialog.Content).OfType<Entry>().First(e => e.IsVisible).Text = "Tunda";
                 dialog.FindByName<Button>("buttonNext").SendClicked();
             });
             Assert.Equal("Set Plan SPK|False", phone.Get(() => plan.Text + "|" + diskon.IsVisible));
@@ -215,17 +216,17 @@ namespace TalsaVex.Tests
             var head = Header(phone, OpenDetail(phone, "CD001"));
             phone.Do(() => head.FindByName<Button>("btnShowUnit").SendClicked());
             var pencil = head.FindByName<Image>("btnEditUnitCust");
-            phone.Do(() => ((TapGestureRecognizer)pencil.GestureRecognizers[0]).SendTapped(pencil));
+            Tap(phone, pencil);
             var edit = phone.Shown<PageEditCustUnit>();
-            var old = All<Entry>(edit.Content).Single(e => e.Placeholder == "Type Your Car");
+            var old = Walk(edit.Content).OfType<Entry>().Single(e => e.Placeholder == "Type Your Car");
             phone.Do(() => { old.Text = "Avanza Veloz"; old.SendCompleted(); });
-            phone.Do(() => All<Button>(edit.Content).Single(b => b.Text == "Add Unit").SendClicked());
+            phone.Do(() => Walk(edit.Content).OfType<Button>().Single(b => b.Text == "Add Unit").SendClicked());
             var card = phone.Get(() => edit.FindByName<StackLayout>("layoutLastUnit").Children.Last());
-            Focus(phone, All<Entry>(card).Single(e => e.Placeholder == "Select Model"));
+            Focus(phone, Walk(card).OfType<Entry>().Single(e => e.Placeholder == "Select Model"));
             Pick(phone, "SUZUKI");
-            Focus(phone, All<Entry>(card).Single(e => e.Placeholder == "Select Tahun"));
+            Focus(phone, Walk(card).OfType<Entry>().Single(e => e.Placeholder == "Select Tahun"));
             Pick(phone, "Tahun 2020");
-            phone.Do(() => All<Entry>(card).Single(e => e.Placeholder == "Type Your Car").Text = "Ertiga GX");
+            phone.Do(() => Walk(card).OfType<Entry>().Single(e => e.Placeholder == "Type Your Car").Text = "Ertiga GX");
             phone.Do(() => edit.FindByName<Button>("buttonSubmit").SendClicked());
             Assert.True(phone.Said("Success Update Data!"));
             phone.Shown<PageDetailCust>();
@@ -337,7 +338,7 @@ namespace TalsaVex.Tests
             phone.SignIn("sales");
             var tagih = Tab<PageDetailPenagihan>(phone, OpenDetail(phone, "CD002"), 2);
             Assert.Equal(new[] { "15-02-2024 00:00|SEBAGIAN PEMBAYARAN DP|DP pertama" }, History(phone, tagih, "dataGridPenagihan"));
-            Until(phone, () => Android.Host.Log.Lines.Any(l => l.Contains("00001/01/000101") && l.Contains("BELUM LUNAS")), x => x);
+            Until(() => phone.Get(() => Android.Host.Log.Lines.Any(l => l.Contains("00001/01/000101") && l.Contains("BELUM LUNAS"))), "the BELUM LUNAS check");
         }
 
         [Fact]
@@ -349,7 +350,7 @@ namespace TalsaVex.Tests
             var tagih = Tab<PageDetailPenagihan>(phone, OpenDetail(phone, "CD002"), 2);
             Tool(phone, tagih, "Add");
             var add = phone.Shown<PageAddPenagihan>();
-            Assert.Equal(new[] { "SEBAGIAN PEMBAYARAN DP", "PELUNASAN DP" }, phone.Get(() => All<RadioButton>(add.Content).Select(r => r.Content.ToString()).ToArray()));
+            Assert.Equal(new[] { "SEBAGIAN PEMBAYARAN DP", "PELUNASAN DP" }, phone.Get(() => Walk(add.Content).OfType<RadioButton>().Select(r => r.Content.ToString()).ToArray()));
             Radio(phone, add, "PELUNASAN DP");
             phone.Do(() => add.FindByName<MaterialEntry>("entryKeterangan").Text = "Pelunasan DP via transfer");
             phone.Do(() => add.FindByName<Button>("buttonSubmit").SendClicked());
@@ -371,7 +372,7 @@ namespace TalsaVex.Tests
             var tagih = Tab<PageDetailPenagihan>(phone, OpenDetail(phone, "CD003"), 2);
             Tool(phone, tagih, "Add");
             var add = phone.Shown<PageAddPenagihan>();
-            Assert.Equal(new[] { "SEBAGIAN PEMBAYARAN", "PELUNASAN" }, phone.Get(() => All<RadioButton>(add.Content).Select(r => r.Content.ToString()).ToArray()));
+            Assert.Equal(new[] { "SEBAGIAN PEMBAYARAN", "PELUNASAN" }, phone.Get(() => Walk(add.Content).OfType<RadioButton>().Select(r => r.Content.ToString()).ToArray()));
         }
 
         /// <summary>Opens a customer's detail as the follow-up list's Detail button does: PELANGGAN,
@@ -392,7 +393,7 @@ namespace TalsaVex.Tests
         static List<Jawaban> Answers(Phone phone, PageDetailCust page) => phone.Get(() => ((IEnumerable<Jawaban>)page.FindByName<ListView>("listviewDetail").ItemsSource).ToList());
 
         static string[] Units(Phone phone, ViewDetailCust head) => phone.Get(() => head.FindByName<StackLayout>("layoutUnitCust").Children.OfType<Frame>()
-            .Select(f => string.Join(" ", All<Label>(f).Select(l => l.Text))).ToArray());
+            .Select(f => string.Join(" ", Walk(f).OfType<Label>().Select(l => l.Text))).ToArray());
 
         static T Tab<T>(Phone phone, PageDetailCust detail, int index) where T : Page
         {
@@ -425,54 +426,16 @@ namespace TalsaVex.Tests
         static void Tool(Phone phone, Page page, string text) => phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
 
         /// <summary>Touches the radio button showing text (an RFRadioButton's item).</summary>
-        static void Radio(Phone phone, Element root, string text) => phone.Do(() => All<RadioButton>(root).First(r => r.IsVisible && text.Equals(r.Content)).IsChecked = true);
-
-        /// <summary>Gives focus to an entry as its renderer does when it is touched.</summary>
-        static void Focus(Phone phone, VisualElement entry) => phone.Do(() => ((IVisualElementController)entry).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
-
-        /// <summary>Picks the row showing value in the DialogSearchList on top.</summary>
-        static void Pick(Phone phone, string value)
-        {
-            var popup = phone.Shown<DialogSearchList>();
-            phone.Do(() =>
-            {
-                var list = popup.FindByName<ListView>("listViewPopup");
-                list.SelectedItem = ((IEnumerable<DataPopup>)list.ItemsSource).First(d => d.Value == value);
-            });
-        }
+        static void Radio(Phone phone, Element root, string text) => phone.Do(() => Walk(root).OfType<RadioButton>().First(r => r.IsVisible && text.Equals(r.Content)).IsChecked = true);
 
         /// <summary>Answers the shown question titled question: its radio button answer, else its entry.</summary>
         static void AnswerQuestion(Phone phone, CustomPertanyaan form, string question, string answer) => phone.Do(() =>
         {
-            var view = All<CustomPertanyaan.DisplayQuestion>(form).Single(q => q.IsVisible && All<Label>(q).First().Text == question);
-            var radio = All<RadioButton>(view).FirstOrDefault(r => answer.Equals(r.Content));
+            var view = Walk(form).OfType<CustomPertanyaan.DisplayQuestion>().Single(q => q.IsVisible && Walk(q).OfType<Label>().First().Text == question);
+            var radio = Walk(view).OfType<RadioButton>().FirstOrDefault(r => answer.Equals(r.Content));
             if (radio != null) radio.IsChecked = true;
-            else All<Entry>(view).Single(e => e.IsVisible).Text = answer;
+            else Walk(view).OfType<Entry>().Single(e => e.IsVisible).Text = answer;
         });
-
-        static List<T> All<T>(Element root) where T : Element
-        {
-            var found = new List<T>();
-            void Walk(Element e)
-            {
-                if (e is T t) found.Add(t);
-                foreach (var c in ((IElementController)e).LogicalChildren) Walk(c);
-            }
-            Walk(root);
-            return found;
-        }
-
-        static T Until<T>(Phone phone, Func<T> read, Func<T, bool> done)
-        {
-            var end = DateTime.UtcNow.AddSeconds(20);
-            T value;
-            while (!done(value = phone.Get(read)))
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out waiting");
-                Thread.Sleep(100);
-            }
-            return value;
-        }
 
         /// <summary>Debian's pyftpdlib on a free loopback port serving dir; TALSAVEX_FTP points at it.</summary>
         static IDisposable Ftp(string dir)

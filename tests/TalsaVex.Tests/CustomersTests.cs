@@ -5,15 +5,14 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using MelsaFen.EvraRex;
-using TalsaVex.Dialog;
 using TalsaVex.MainHome;
 using TalsaVex.MainView;
 using TalsaVex.ReportData;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -73,7 +72,7 @@ namespace TalsaVex.Tests
             var page = phone.Shown<Page_AddCust>();
 
             phone.Answer("Camera");
-            phone.Do(() => Touch(Find<Image>(page, i => i.GestureRecognizers.Count > 0)));
+            phone.Do(() => Touch.Tap(Find<Image>(page, i => i.GestureRecognizers.Count > 0)));
             phone.Do(() =>
             {
                 Find<Entry>(page, e => e.Placeholder == "Nama Pelanggan").Text = "Siti O'Hara";
@@ -109,7 +108,8 @@ namespace TalsaVex.Tests
             phone.Do(() => Find<Entry>(page, e => e.Placeholder == "Catatan Customer").Text = "Minta brosur");
             phone.Answer("Yes");
             Click(phone, page, "SUBMIT");
-            Until(phone, () => phone.Said("Success Add Customer!"));
+            Until(() => phone.Said("Success Add Customer!"), timeoutMs: 30000);
+            phone.Idle();
 
             var cust = phone.Rows("SELECT * FROM MasterCustomer WHERE Nama = 'Siti O''Hara'").Single();
             var kode = (string)cust["Kode"];
@@ -131,7 +131,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.SignIn("sales");
             var menu = phone.Shown<PageMenu>();
-            phone.Do(() => menu.FindByName<Frame>("frameAddUser").GestureRecognizers.OfType<TapGestureRecognizer>().First().Command.Execute(null));
+            Touch.Tap(phone, menu.FindByName<Frame>("frameAddUser"));
             var page = phone.Shown<Page_AddCust>();
             Click(phone, page, "NEXT");
             Assert.True(phone.Said("Please insert Cust Name Or Cust Type!"));
@@ -228,8 +228,8 @@ namespace TalsaVex.Tests
             phone.Do(() => home.Navigation.PopAsync());
             Click(phone, page, b => b.Text == "Booking" && b.ClassId == "CST000003");
             var booking = phone.Shown<TalsaVex.PageBooking.PageAddBooking>();
-            Assert.Contains("Dewi Prospect", phone.Get(() => All(booking).OfType<Entry>().Select(e => e.Text).ToList()));
-            Assert.Contains("081234500003", phone.Get(() => All(booking).OfType<Entry>().Select(e => e.Text).ToList()));
+            Assert.Contains("Dewi Prospect", phone.Get(() => Walk(booking).OfType<Entry>().Select(e => e.Text).ToList()));
+            Assert.Contains("081234500003", phone.Get(() => Walk(booking).OfType<Entry>().Select(e => e.Text).ToList()));
         }
 
         [Fact]
@@ -265,13 +265,13 @@ namespace TalsaVex.Tests
             phone.Do(() => home.Navigation.PopAsync());
             Click(phone, grid, b => b.Text == "Booking" && b.ClassId == "CST000004");
             var booking = phone.Shown<TalsaVex.PageBooking.PageAddBooking>();
-            Assert.Contains("Agus Hotprospect", phone.Get(() => All(booking).OfType<Entry>().Select(e => e.Text).ToList()));
+            Assert.Contains("Agus Hotprospect", phone.Get(() => Walk(booking).OfType<Entry>().Select(e => e.Text).ToList()));
             phone.Do(() => home.Navigation.PopAsync());
 
             phone.Do(() =>
             {
                 page.FindByName<Entry>("entrySearch").Text = "suspect";
-                Touch(Find<Image>(page, i => (i.Source as FileImageSource)?.File == "icon_search_black.png"));
+                Touch.Tap(Find<Image>(page, i => (i.Source as FileImageSource)?.File == "icon_search_black.png"));
             });
             Assert.Equal(new[] { "Joko Suspect", "Rina Suspect" }, phone.Get(() => Rows(grid).Select(r => r.Column2).ToArray()));
             Click(phone, grid, b => b.Text == "Detail" && b.ClassId == "CST000001");
@@ -326,7 +326,7 @@ namespace TalsaVex.Tests
             phone.Do(() =>
             {
                 var cell = (ViewCell)page.FindByName<ListView>("listViewSparepart").TemplatedItems[2];
-                All(cell.View).OfType<Button>().Single(b => b.Text == "Delete").SendClicked();
+                Walk(cell.View).OfType<Button>().Single(b => b.Text == "Delete").SendClicked();
             });
             phone.Answer("Yes");
             Click(phone, page, "SUBMIT");
@@ -361,13 +361,6 @@ namespace TalsaVex.Tests
             Assert.Same(page, phone.Top);
         }
 
-        static IEnumerable<Element> All(Element root)
-        {
-            yield return root;
-            foreach (var child in root.LogicalChildren)
-                foreach (var e in All(child)) yield return e;
-        }
-
         /// <summary>True when the element and every parent up to its page are visible.</summary>
         static bool Shows(Element e)
         {
@@ -378,11 +371,11 @@ namespace TalsaVex.Tests
 
         /// <summary>The topmost (last drawn) element on screen that matches.</summary>
         static T Find<T>(Element root, Func<T, bool> match) where T : Element =>
-            All(root).OfType<T>().Where(Shows).Last(match);
+            Walk(root).OfType<T>().Where(Shows).Last(match);
 
         /// <summary>The question on screen titled so (CustomPertanyaan.DisplayQuestion).</summary>
         static Element Question(Phone phone, Element root, string title) =>
-            phone.Get(() => Find<CustomPertanyaan.DisplayQuestion>(root, q => All(q).OfType<Label>().First().Text == title));
+            phone.Get(() => Find<CustomPertanyaan.DisplayQuestion>(root, q => Walk(q).OfType<Label>().First().Text == title));
 
         static void Click(Phone phone, Element root, string text) => Click(phone, root, b => b.Text == text);
 
@@ -394,36 +387,7 @@ namespace TalsaVex.Tests
 
         /// <summary>Taps a look-up field (RFSearchEntry) by its placeholder.</summary>
         static void Search(Phone phone, Element root, string placeholder) =>
-            phone.Do(() => Touch(All(Find<RFSearchEntry>(root, s => s.Placeholder == placeholder)).OfType<View>().First(v => v.GestureRecognizers.Count > 0)));
-
-        static void Touch(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-
-        /// <summary>Focuses an entry as its renderer does when the user touches it.</summary>
-        static void Focus(Phone phone, Entry entry) => phone.Do(() =>
-        {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
-            ((IElementController)entry).SetValueFromRenderer(key, false);
-            ((IElementController)entry).SetValueFromRenderer(key, true);
-        });
-
-        /// <summary>Picks the entry shown as value in the DialogSearchList on screen.</summary>
-        static void Pick(Phone phone, string value)
-        {
-            var popup = phone.Shown<DialogSearchList>();
-            phone.Do(() =>
-            {
-                var list = popup.FindByName<ListView>("listViewPopup");
-                list.SelectedItem = ((IEnumerable<DataPopup>)list.ItemsSource).First(d => d.Value == value);
-            });
-        }
-
-        static void Until(Phone phone, Func<bool> done, int timeoutMs = 30000)
-        {
-            var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
-            while (!done() && DateTime.UtcNow < end) Thread.Sleep(50);
-            phone.Idle();
-            Assert.True(done());
-        }
+            phone.Do(() => Touch.Tap(Find<RFSearchEntry>(root, s => s.Placeholder == placeholder)));
 
         /// <summary>Debian's pyftpdlib on a free loopback port, its folder, and TALSAVEX_FTP set.</summary>
         sealed class FtpServer : IDisposable
@@ -465,7 +429,7 @@ namespace TalsaVex.Tests
 
         static void Tap(Phone phone, PageMenu menu, string title)
         {
-            phone.Do(() => Tiles(menu).First(t => t.labelChild.Text == title).frameOutliner.GestureRecognizers.OfType<TapGestureRecognizer>().First().Command.Execute(null));
+            phone.Do(() => Touch.Tap(Tiles(menu).First(t => t.labelChild.Text == title).frameOutliner));
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using TalsaVex.Unit;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -30,7 +31,7 @@ namespace TalsaVex.Tests
             Click(phone, page, item);
         }
 
-        /// <summary>The request's header rows as shown, "label: value".</summary>
+        /// <summary>The page's first list as shown, "label: value" (a request's header, a unit's details).</summary>
         static string[] Header(Phone phone, Page page) =>
             phone.Get(() => ((IEnumerable<Service.Respons.ModelUmum>)Walk(page).OfType<ListView>().First().ItemsSource).Select(m => m.Kode + ": " + m.Keterangan).ToArray());
 
@@ -38,30 +39,6 @@ namespace TalsaVex.Tests
         static string[] Grid(Phone phone, Page page, int columns) => phone.Get(() =>
             ((IEnumerable<Service.Respons.ReportList>)Walk(page).OfType<Utils.DataGrid>().First().ItemsSource)
                 .Select(r => string.Join(" | ", r.toArray.Take(columns))).ToArray());
-
-        static IEnumerable<Element> Walk(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Walk));
-
-        static T Find<T>(Phone phone, Element root, Func<T, bool> match) where T : Element => phone.Get(() => Walk(root).OfType<T>().First(match));
-
-        static void Click(Phone phone, Page page, string text) => phone.Do(() => Find<Button>(phone, page, b => b.Text == text).SendClicked());
-
-        /// <summary>Taps a view the way a finger does: its first tap gesture.</summary>
-        static void Tap(Phone phone, View view) => phone.Do(() =>
-        {
-            var target = Walk(view).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
-            target.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(target);
-        });
-
-        /// <summary>Picks value in the search list that is on screen.</summary>
-        static void Pick(Phone phone, string value)
-        {
-            var dialog = phone.Shown<Dialog.DialogSearchList>();
-            phone.Do(() =>
-            {
-                var list = dialog.FindByName<ListView>("listViewPopup");
-                list.SelectedItem = ((IEnumerable<Dialog.DataPopup>)list.ItemsSource).First(d => d.Value == value);
-            });
-        }
 
         /// <summary>Answers the questions on screen: pairs of question code and answer (the text
         /// typed, the date, the radio's code or the search list's entry).</summary>
@@ -349,9 +326,6 @@ namespace TalsaVex.Tests
 
         static void Toolbar(Phone phone, Page page, string text) => phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
 
-        static string[] Details(Phone phone, Page page) => phone.Get(() =>
-            ((IEnumerable<Service.Respons.ModelUmum>)Walk(page).OfType<ListView>().First().ItemsSource).Select(m => m.Kode + ": " + m.Keterangan).ToArray());
-
         [Fact]
         public void MatchingDetailShowsTheUnitAndItsPagedHistoryAndClears()
         {
@@ -359,7 +333,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             var detail = Unit(phone, phone.SignIn("admin"), "MHKA1BA1JFK000111");
             Assert.Equal(new[] { "Detail Unit", "Maching Unit" }, phone.Get(() => detail.Children.Select(c => c.Title).ToArray()));
-            var unit = Details(phone, phone.Get(() => ((NavigationPage)detail.Children[0]).RootPage));
+            var unit = Header(phone, phone.Get(() => ((NavigationPage)detail.Children[0]).RootPage));
             Assert.Equal(new[] { "NoRangka: MHKA1BA1JFK000111", "RRN: RRN0111", "Katashiki: F653RM-GMDFJ" }, unit.Take(3));
             Assert.Equal(new[] { "NoSPK: 00001/01/SPK009", "NamaDebitur: Pak Budi" }, unit.TakeLast(2));
             Assert.Equal("RRN0111", PageDetailMachingUnit.RRN);
@@ -400,12 +374,12 @@ namespace TalsaVex.Tests
             Assert.Contains("Suggest sesuai Maching", phone.Get(() => stok.FindByName<Label>("lblDetailUnit").Text));
             Assert.Equal("00001/01/SPK001", phone.Scalar("SELECT NoSPK FROM StokUnit WHERE NoRangka = 'MHKA1BA1JFK000333'"));
             phone.Answer("Ya");
-            phone.Do(() => Walk(stok).OfType<Button>().First(b => b.Text == "MATCHING NOW" && b.ClassId == "00001/01/SPK002").SendClicked());
+            Click(phone, stok, b => b.Text == "MATCHING NOW" && b.ClassId == "00001/01/SPK002");
             Answer(phone, stok, "Keterangan", "Pindah ke Bu Rina");
             Click(phone, stok, "SUBMIT");
             Assert.Equal("", phone.Scalar("SELECT NoRangka FROM MasterSPK WHERE KodeNota = '00001/01/SPK001'"));
             phone.Do(() => stok.Navigation.PopAsync());
-            Assert.Contains("NamaDebitur: Bu Rina", Details(phone, phone.Get(() => ((NavigationPage)detail.Children[0]).RootPage)));
+            Assert.Contains("NamaDebitur: Bu Rina", Header(phone, phone.Get(() => ((NavigationPage)detail.Children[0]).RootPage)));
             Assert.EndsWith(" | 00001/01/SPK002 | Pindah ke Bu Rina", Grid(phone, Tab(phone, detail, 1), 4)[0]);
         }
 
@@ -431,7 +405,7 @@ namespace TalsaVex.Tests
             Click(phone, spk, "Matching From Suggest");
             Assert.Equal("00001/01/SPK003", phone.Scalar("SELECT NoSPK FROM StokUnit WHERE NoRangka = 'MHKE8FB3JNK000444'"));
             Assert.True(phone.Get(() => spk.FindByName<Button>("btnCancelMaching").IsVisible));
-            Assert.Contains("NoRangka: MHKE8FB3JNK000444", Details(phone, spk));
+            Assert.Contains("NoRangka: MHKE8FB3JNK000444", Header(phone, spk));
             phone.Answer("Ya");
             Click(phone, spk, "Remove Matching");
             Assert.Equal("", phone.Scalar("SELECT NoRangka FROM MasterSPK WHERE KodeNota = '00001/01/SPK003'"));

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Gms.Extensions;
@@ -18,6 +17,7 @@ using TalsaVex.MainView;
 using TalsaVex.ReportData;
 using TalsaVex.Service;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -297,17 +297,6 @@ namespace TalsaVex.Tests
         static string Text(Activity activity, int id) => ((TextView)activity.FindViewById(id)).Text;
 
         static List<T> Local<T>(Phone phone, string sql) where T : new() => phone.Get(() => SQLiteDB.DBLite.Query<T>(sql));
-
-        /// <summary>Waits for work the app does off the main loop.</summary>
-        static void Until(Func<bool> done, int timeoutMs = 15000)
-        {
-            var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out");
-                Thread.Sleep(100);
-            }
-        }
 
         /// <summary>The phone as a signed-in staff member left it: their MasterStaff row stored.</summary>
         static void StoreStaff(Phone phone, string user)

@@ -10,6 +10,7 @@ using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -318,7 +319,7 @@ namespace TalsaVex.Tests
         static void Select(Phone phone, PageFUCleansingUnit page, string title, string value)
         {
             var entry = Views<Entry>(phone, Views<CustomForm>(phone, page).First(f => phone.Get(() => f.Title) == title)).First();
-            phone.Do(() => ((IElementController)entry).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
+            Focus(phone, entry);
             Pick(phone, value);
         }
 
@@ -377,15 +378,8 @@ namespace TalsaVex.Tests
         /// <summary>A tap on the time entry opens the time slots; picks one.</summary>
         static void Time(Phone phone, PageDetailReminderSBE page, string slot)
         {
-            phone.Do(() => ((IElementController)page.FindByName<Entry>("jamNextFollowUp")).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
+            Focus(phone, page.FindByName<Entry>("jamNextFollowUp"));
             Pick(phone, slot);
-        }
-
-        /// <summary>Picks the row of the list popup (DialogSearchList) that reads value.</summary>
-        static void Pick(Phone phone, string value)
-        {
-            var list = phone.Find<ListView>(phone.Shown<Dialog.DialogSearchList>(), "listViewPopup");
-            phone.Do(() => list.SelectedItem = list.ItemsSource.Cast<Dialog.DataPopup>().First(d => d.Value == value));
         }
 
         /// <summary>The grid's rows: the columns named by number (Column1 by default), joined by "|".</summary>
@@ -396,15 +390,14 @@ namespace TalsaVex.Tests
         static void Search(Phone phone, Page page, string text) => phone.Do(() =>
         {
             page.FindByName<Entry>("searchData").Text = text;
-            var image = page.FindByName<Image>("searchAction");
-            ((TapGestureRecognizer)image.GestureRecognizers[0]).SendTapped(image);
+            Tap(page.FindByName<Image>("searchAction"));
         });
 
         /// <summary>Taps a row's button (Action, Batal Booking, a report action) and answers its sheet.</summary>
         static void Press(Phone phone, DataGrid grid, string row, string button, params string[] answers)
         {
             phone.Answer(answers);
-            phone.Do(() => Views<Button>(phone, grid).First(b => b.ClassId == row && b.Text == button).SendClicked());
+            Click(phone, grid, b => b.ClassId == row && b.Text == button);
         }
 
         static void Act(Phone phone, DataGrid grid, string row, string choice) => Press(phone, grid, row, "Action", choice);
@@ -428,18 +421,5 @@ namespace TalsaVex.Tests
         {
             lock (Log.Lines) return Log.Lines.Any(l => parts.All(l.Contains));
         }
-
-        // The views under root (pages built in code have no x:Name to look them up by).
-        static List<T> Views<T>(Phone phone, Element root) => phone.Get(() =>
-        {
-            var found = new List<T>();
-            void Walk(Element e)
-            {
-                if (e is T t) found.Add(t);
-                foreach (var c in ((IElementController)e).LogicalChildren) Walk(c);
-            }
-            Walk(root);
-            return found;
-        });
     }
 }

@@ -7,6 +7,7 @@ using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -234,12 +235,12 @@ namespace TalsaVex.Tests
             phone.Do(() => Cell(grid, "Catat", "P002").SendClicked());
             var input = phone.Shown<PageInputDataReport>();
             var form = phone.Find<CustomPertanyaan>(input, "customPertanyaan");
-            Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan Prospek" }, phone.Get(() => All(form).OfType<Label>().Where(l => l.FontSize == 18).Select(l => l.Text).ToArray()));
+            Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan Prospek" }, phone.Get(() => Walk(form).OfType<Label>().Where(l => l.FontSize == 18).Select(l => l.Text).ToArray()));
             var next = phone.Find<Button>(input, "buttonNextSoal");
             phone.Do(() => next.SendClicked());
             Assert.True(phone.Said("Please Select your Answer!"));
 
-            phone.Do(() => Tap(All(form).OfType<MelsaFen.EvraRex.RFSearchEntry>().Where(e => e.IsVisible).Select(e => (View)((Frame)e.Content).Content).Single()));
+            phone.Do(() => Tap(Walk(form).OfType<MelsaFen.EvraRex.RFSearchEntry>().Where(e => e.IsVisible).Select(e => (View)((Frame)e.Content).Content).Single()));
             var options = phone.Shown<TalsaVex.Dialog.DialogSearchList>();
             phone.Do(() =>
             {
@@ -249,7 +250,7 @@ namespace TalsaVex.Tests
             });
             phone.Do(() =>
             {
-                All(form).OfType<Entry>().Last(e => e.IsVisible).Text = "Masih membandingkan harga";
+                Walk(form).OfType<Entry>().Last(e => e.IsVisible).Text = "Masih membandingkan harga";
                 next.SendClicked();
             });
             Assert.Same(page, phone.Shown<PageReportList>());
@@ -259,7 +260,7 @@ namespace TalsaVex.Tests
 
             phone.Do(() => Cell(grid, "Ubah", "P002").SendClicked());
             var update = phone.Shown<PageInputDataReport>();
-            var entries = phone.Get(() => All(update.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Where(e => e.IsVisible).ToList());
+            var entries = phone.Get(() => Walk(update.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Where(e => e.IsVisible).ToList());
             Assert.Equal(new[] { "Dedi Kurniawan", "Batu" }, phone.Get(() => entries.Select(e => e.Text).ToArray()));
             phone.Do(() =>
             {
@@ -359,7 +360,7 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Budi Sales|1", "Toni Terkunci|0" }, Rows(phone, grid, "Column2", "Column6"));
             phone.Do(() => city.SelectedIndex = 0);
 
-            phone.Do(() => All(grid).OfType<Button>().Single(b => b.ClassId == "TOTAL#STF003").SendClicked());
+            phone.Do(() => Walk(grid).OfType<Button>().Single(b => b.ClassId == "TOTAL#STF003").SendClicked());
             var detail = phone.Shown<PageReportFilterDetail>();
             var rows = phone.Find<DataGrid>(detail, "dataGridReport");
             Assert.Equal(new[] { "P001|BARU", "P002|PROSES" }, Rows(phone, rows, "Column1", "Column5"));
@@ -423,7 +424,7 @@ namespace TalsaVex.Tests
             var note = phone.Shown<PageInputDataReport>();
             phone.Do(() =>
             {
-                All(note.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Single(e => e.IsVisible).Text = "Rajin kunjungan";
+                Walk(note.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Single(e => e.IsVisible).Text = "Rajin kunjungan";
                 note.FindByName<Button>("buttonNextSoal").SendClicked();
             });
             Assert.Same(page, phone.Shown<PageUtamaReport>());
@@ -460,7 +461,7 @@ namespace TalsaVex.Tests
             phone.Do(() =>
             {
                 page.FindByName<Picker>("pickLanguage").SelectedIndex = 1;
-                All(page).OfType<Button>().Single(b => b.Text == "Set").SendClicked();
+                Walk(page).OfType<Button>().Single(b => b.Text == "Set").SendClicked();
             });
             Assert.Equal(new[] { "Never give up|2024-05-01 08:00" }, quotes());
             Assert.Equal("1", phone.Get(() => SQLiteDB.GetSetting("BAHASA0001")));
@@ -523,30 +524,12 @@ namespace TalsaVex.Tests
 
         /// <summary>The button of a row: a phone cell by its number, an action by its caption and row.</summary>
         static Button Cell(DataGrid grid, string text, string row = null) =>
-            All(grid.FindByName<HorizontalListview>("listDataGrid")).OfType<Button>().First(b => b.Text == text && (row == null || b.ClassId == row));
+            Walk(grid.FindByName<HorizontalListview>("listDataGrid")).OfType<Button>().First(b => b.Text == text && (row == null || b.ClassId == row));
 
         /// <summary>How often the app has asked the server for the released version.</summary>
         static int VersionChecks()
         {
             lock (Android.Host.Log.Lines) return Android.Host.Log.Lines.Count(l => l.Contains("Kode:APPSVERSI"));
-        }
-
-        static void Tap(View view) => ((TapGestureRecognizer)view.GestureRecognizers[0]).SendTapped(view);
-
-        /// <summary>The element and everything inside it.</summary>
-        static IEnumerable<Element> All(Element e)
-        {
-            yield return e;
-            IEnumerable<Element> inner = e switch
-            {
-                Layout<View> l => l.Children,
-                ContentView c => new[] { c.Content },
-                ScrollView s => new[] { s.Content },
-                ContentPage p => new[] { p.Content },
-                _ => Array.Empty<Element>(),
-            };
-            foreach (var i in inner.Where(i => i != null))
-                foreach (var d in All(i)) yield return d;
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Android.Host;
 using MelsaFen;
 using TalsaVex.MainHome;
@@ -11,6 +10,7 @@ using TalsaVex.PageUmum;
 using TalsaVex.Server;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -166,7 +166,7 @@ namespace TalsaVex.Tests
             if (Fork.Child()) return;
             var phone = new Phone();
             var home = phone.SignIn("sales");
-            phone.Do(() => ((TapGestureRecognizer)home.Flyout.FindByName<Label>("namaUser").GestureRecognizers[0]).SendTapped(home.Flyout.FindByName<Label>("namaUser")));
+            Tap(phone, home.Flyout.FindByName<Label>("namaUser"));
             var profile = phone.Shown<PageProfileStaff>();
             Assert.Equal("Budi Sales", phone.Find<Entry>(profile, "edt_Nama").Text);
             Assert.Equal("STF002", phone.Find<Entry>(profile, "edt_spv").Text);
@@ -211,16 +211,6 @@ namespace TalsaVex.Tests
 
         static List<PageUtamaMasterMenuItem> Menu(Phone phone, PageUtama home) =>
             phone.Get(() => home.Flyout.FindByName<ListView>("MenuItemsListView").ItemsSource.Cast<PageUtamaMasterMenuItem>().ToList());
-
-        static void Until(Func<bool> done, string what)
-        {
-            var end = DateTime.UtcNow.AddSeconds(20);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < end, "waited in vain for " + what);
-                Thread.Sleep(50);
-            }
-        }
 
         /// <summary>Starts the app again in this process, as Android does after the activity was
         /// closed (finish MainActivity, then launch it again).</summary>
