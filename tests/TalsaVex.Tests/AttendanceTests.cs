@@ -185,7 +185,7 @@ namespace TalsaVex.Tests
             var review = phone.Shown<TalsaVex.ReportData.PageActionReviewReport>();
             Assert.Contains("Toni Terkunci", phone.Get(() => review.FindByName<ListView>("listReview").ItemsSource.Cast<TalsaVex.Service.Respons.ModelUmum>().Select(m => m.Keterangan)));
             phone.Answer("Yes");
-            phone.Do(() => ((IMenuItemController)review.ToolbarItems.Single(t => t.Text == "Review")).Activate());
+            Toolbar(phone, review, "Review");
             phone.Shown<PageAbsenMasterIzin>();
             Assert.Empty(phone.Get(() => page.ListDataReport));
             Assert.Equal("APPROVED", phone.Scalar("SELECT Status FROM FormIzin WHERE Kode = 'IZN00002'"));

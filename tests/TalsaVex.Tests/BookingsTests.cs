@@ -61,7 +61,7 @@ namespace TalsaVex.Tests
         // from the Time List of TglBooking (tomorrow, the form's default day).
         static PageAddBooking NewBooking(Phone phone, PageMasterBooking list, string nama, string nopol, string time)
         {
-            phone.Do(() => ((IMenuItemController)list.ToolbarItems.Single(t => t.Text == "Add")).Activate());
+            Toolbar(phone, list, "Add");
             var page = phone.Shown<PageAddBooking>();
             phone.Answer("Time List");
             Tap(phone, Views<MelsaFen.EvraRex.RFSearchEntry>(phone, Soal(phone, page, "TglBooking")).Single());
@@ -98,11 +98,7 @@ namespace TalsaVex.Tests
             phone.Do(() => list.FindByName<Picker>("pickerStatus").SelectedIndex = 2);
             Assert.Equal(new[] { "BK-S03" }, Rows(phone, list));
             phone.Do(() => list.FindByName<Picker>("pickerStatus").SelectedIndex = 0);
-            phone.Do(() =>
-            {
-                list.FindByName<Entry>("searchData").Text = "innova";
-                Tap(list.FindByName<Image>("searchAction"));
-            });
+            Search(phone, list, "innova");
             Assert.Equal(new[] { "BK-S02" }, Rows(phone, list));
         }
 

@@ -92,7 +92,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.SignIn("sales");
             var page = OpenDetail(phone, "CD001");
-            Tool(phone, page, "Edit_Cust");
+            Toolbar(phone, page, "Edit_Cust");
             var edit = phone.Shown<PageUpdatePhoneAndAddress>();
             phone.Do(() =>
             {
@@ -251,7 +251,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.SignIn("sales");
             var fu = Tab<PageDetailFollowUp>(phone, OpenDetail(phone, "CD001"), 1);
-            Tool(phone, fu, "Add");
+            Toolbar(phone, fu, "Add");
             var add = phone.Shown<PageAddFollowUp>();
             Radio(phone, add, "HOTPROSPECT HIGH");
             phone.Do(() => add.FindByName<MaterialEntry>("entryKeterangan").Text = "Test drive hari Sabtu");
@@ -272,7 +272,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.SignIn("sales");
             var fu = Tab<PageDetailFollowUp>(phone, OpenDetail(phone, "CD001"), 1);
-            Tool(phone, fu, "Add");
+            Toolbar(phone, fu, "Add");
             var add = phone.Shown<PageAddFollowUp>();
             void Submit(string said)
             {
@@ -306,7 +306,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.SignIn("sales");
             var fu = Tab<PageDetailFollowUp>(phone, OpenDetail(phone, "CD001"), 1);
-            Tool(phone, fu, "Suspend");
+            Toolbar(phone, fu, "Suspend");
             var page = phone.Shown<PageAddSuspendAndStopFU>();
             Radio(phone, page, "SUSPEND");
             phone.Do(() => page.FindByName<MaterialEntry>("entryKeterangan").Text = "Ke luar kota");
@@ -321,7 +321,7 @@ namespace TalsaVex.Tests
             Assert.EndsWith("|SUSPEND|Ke luar kota Next:" + next, History(phone, fu, "dataGridFollowUp")[0]);
             Assert.Equal("SUSPEND|" + next, phone.Scalar("SELECT m.Status || '|' || d.NextFUSUSPEND FROM MasterCustomer m JOIN DetailStatusCust d ON d.KodeCust = m.Kode AND d.Status = m.Status WHERE m.Kode = 'CD001'"));
 
-            Tool(phone, fu, "Suspend");
+            Toolbar(phone, fu, "Suspend");
             page = phone.Shown<PageAddSuspendAndStopFU>();
             Radio(phone, page, "STOP FOLLOWUP");
             phone.Do(() => page.FindByName<MaterialEntry>("entryKeterangan").Text = "Sudah beli di tempat lain");
@@ -348,7 +348,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.SignIn("sales");
             var tagih = Tab<PageDetailPenagihan>(phone, OpenDetail(phone, "CD002"), 2);
-            Tool(phone, tagih, "Add");
+            Toolbar(phone, tagih, "Add");
             var add = phone.Shown<PageAddPenagihan>();
             Assert.Equal(new[] { "SEBAGIAN PEMBAYARAN DP", "PELUNASAN DP" }, phone.Get(() => Walk(add.Content).OfType<RadioButton>().Select(r => r.Content.ToString()).ToArray()));
             Radio(phone, add, "PELUNASAN DP");
@@ -370,7 +370,7 @@ namespace TalsaVex.Tests
             var phone = new Phone();
             phone.SignIn("sales");
             var tagih = Tab<PageDetailPenagihan>(phone, OpenDetail(phone, "CD003"), 2);
-            Tool(phone, tagih, "Add");
+            Toolbar(phone, tagih, "Add");
             var add = phone.Shown<PageAddPenagihan>();
             Assert.Equal(new[] { "SEBAGIAN PEMBAYARAN", "PELUNASAN" }, phone.Get(() => Walk(add.Content).OfType<RadioButton>().Select(r => r.Content.ToString()).ToArray()));
         }
@@ -406,7 +406,7 @@ namespace TalsaVex.Tests
 
         static PageEditStatusSPK OpenSpkEdit(Phone phone, PageDetailCust page, string action, string nota, string note)
         {
-            Tool(phone, page, "Edit_SPK");
+            Toolbar(phone, page, "Edit_SPK");
             var edit = phone.Shown<PageEditStatusSPK>();
             Radio(phone, edit, action);
             phone.Do(() =>
@@ -422,8 +422,6 @@ namespace TalsaVex.Tests
             phone.Do(() => plan.SendClicked());
             return phone.Shown<DialogSetPlanSPK>();
         }
-
-        static void Tool(Phone phone, Page page, string text) => phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
 
         /// <summary>Touches the radio button showing text (an RFRadioButton's item).</summary>
         static void Radio(Phone phone, Element root, string text) => phone.Do(() => Walk(root).OfType<RadioButton>().First(r => r.IsVisible && text.Equals(r.Content)).IsChecked = true);

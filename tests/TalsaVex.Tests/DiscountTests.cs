@@ -162,7 +162,7 @@ namespace TalsaVex.Tests
             Tap(phone, Find<Image>(phone, page, i => i.Margin == new Thickness(10)));
             Assert.Contains("Leasing: Toyota Astra Finance", Header(phone, page));
             phone.Rows("INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) VALUES ('DK003', 'STF003', 'Customer setuju')");
-            phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == "Reload")).Activate());
+            Toolbar(phone, page, "Reload");
             Assert.EndsWith("Budi Sales | Customer setuju", Grid(phone, page, 3).Last());
         }
 
@@ -323,8 +323,6 @@ namespace TalsaVex.Tests
             phone.Do(() => tabs.CurrentPage = tabs.Children[i]);
             return phone.Get(() => ((NavigationPage)tabs.Children[i]).RootPage);
         }
-
-        static void Toolbar(Phone phone, Page page, string text) => phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
 
         [Fact]
         public void MatchingDetailShowsTheUnitAndItsPagedHistoryAndClears()

@@ -387,12 +387,6 @@ namespace TalsaVex.Tests
             phone.Get(() => ((IEnumerable<ReportList>)grid.ItemsSource ?? new List<ReportList>())
                 .Select(r => string.Join("|", (columns.Length == 0 ? new[] { 1 } : columns).Select(c => r.toArray[c - 1]))).ToArray());
 
-        static void Search(Phone phone, Page page, string text) => phone.Do(() =>
-        {
-            page.FindByName<Entry>("searchData").Text = text;
-            Tap(page.FindByName<Image>("searchAction"));
-        });
-
         /// <summary>Taps a row's button (Action, Batal Booking, a report action) and answers its sheet.</summary>
         static void Press(Phone phone, DataGrid grid, string row, string button, params string[] answers)
         {

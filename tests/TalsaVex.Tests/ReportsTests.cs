@@ -25,17 +25,9 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Daftar Prospek", "Report Sales", "Report Unit", "Rekap Prospek" }, Reports(phone, master));
             Assert.True(phone.Get(() => master.SendBackButtonPressed()));
             Assert.True(phone.Find<StackLayout>(master, "layoutGroup").IsVisible);
-            phone.Do(() =>
-            {
-                master.FindByName<Entry>("searchData").Text = "umum";
-                Tap(master.FindByName<Image>("searchAction"));
-            });
+            Search(phone, master, "umum");
             Assert.Empty(Reports(phone, master));
-            phone.Do(() =>
-            {
-                master.FindByName<Entry>("searchData").Text = "";
-                Tap(master.FindByName<Image>("searchAction"));
-            });
+            Search(phone, master, "");
             // The role sees its own reports only: Staff Aktif is the administrator's.
             Assert.DoesNotContain("Staff Aktif", Reports(phone, master));
 
@@ -75,11 +67,7 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Semua", "Baru", "Proses", "Selesai" }, phone.Get(() => ((List<ModelUmum>)filter.ItemsSource).Select(f => f.Keterangan).ToArray()));
             phone.Do(() => filter.SelectedIndex = 1);
             Assert.Equal(new[] { "P001", "P004" }, Rows(phone, grid, "Column1"));
-            phone.Do(() =>
-            {
-                page.FindByName<Entry>("searchData").Text = "fajar";
-                Tap(page.FindByName<Image>("searchAction"));
-            });
+            Search(phone, page, "fajar");
             Assert.Equal(new[] { "P004" }, Rows(phone, grid, "Column1"));
             phone.Do(() =>
             {
@@ -112,11 +100,7 @@ namespace TalsaVex.Tests
             if (Fork.Child()) return;
             var phone = new Phone();
             var page = OpenGrid(phone, "admin", "Daftar Prospek");
-            phone.Do(() =>
-            {
-                page.FindByName<Entry>("searchData").Text = "malang";
-                Tap(page.FindByName<Image>("searchAction"));
-            });
+            Search(phone, page, "malang");
             phone.Answer("Ya");
             phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single()).Activate());
             var file = System.IO.Directory.GetFiles(System.IO.Path.Combine(phone.Home, "sdcard"), "RPT_PROSPEK_*.xlsx").Single();
@@ -189,7 +173,7 @@ namespace TalsaVex.Tests
             phone.Do(() => Cell(grid, "Review", "P001").SendClicked());
             var review = phone.Shown<PageActionReviewReport>();
             Assert.Contains(phone.Get(() => (List<ModelUmum>)review.FindByName<ListView>("listReview").ItemsSource), r => r.Kode == "Nama" && r.Keterangan == "Citra Lestari");
-            phone.Do(() => ((IMenuItemController)review.ToolbarItems.Single(t => t.Text == "Accept")).Activate());
+            Toolbar(phone, review, "Accept");
             Assert.Same(page, phone.Shown<PageReportList>());
             Assert.Equal("PROSES", phone.Scalar("SELECT Status FROM ReportProspek WHERE Kode = 'P001'"));
             Assert.Equal(new[] { "PROSES", "PROSES", "SELESAI" }, Rows(phone, grid, "Column5"));
@@ -367,11 +351,7 @@ namespace TalsaVex.Tests
             phone.Do(() => Tap(Header(rows, "Kode", 0)));
             phone.Do(() => Tap(Header(rows, "Kode", 0)));
             Assert.Equal(new[] { "P002", "P001" }, Rows(phone, rows, "Column1"));
-            phone.Do(() =>
-            {
-                detail.FindByName<Entry>("searchData").Text = "citra";
-                Tap(detail.FindByName<Image>("searchAction"));
-            });
+            Search(phone, detail, "citra");
             Assert.Equal(new[] { "P001" }, Rows(phone, rows, "Column1"));
             phone.Answer("Ya");
             phone.Do(() => ((IMenuItemController)detail.ToolbarItems.Single()).Activate());
@@ -412,11 +392,7 @@ namespace TalsaVex.Tests
             var customers = phone.Find<DataGrid>(detail, "dataGridCust");
             Func<string[]> names = () => phone.Get(() => ((IEnumerable<Customer>)customers.ItemsSource).Select(c => c.Nama + "|" + c.Status).ToArray());
             Assert.Equal(new[] { "Joko Suspect|SUSPECT", "Rina Suspect|SUSPECT" }, names());
-            phone.Do(() =>
-            {
-                detail.FindByName<Entry>("searchData").Text = "rina";
-                Tap(detail.FindByName<Image>("searchAction"));
-            });
+            Search(phone, detail, "rina");
             Assert.Equal(new[] { "Rina Suspect|SUSPECT" }, names());
             phone.Do(() => Nav().PopAsync());
 

@@ -1,7 +1,7 @@
 // The user's touches the tests share: walking the element tree, finding and pressing a button,
-// tapping a view, picking a row of the search list popup, focusing an entry, and waiting for the
-// app. Those taking the Phone act on its main loop and wait there; the others are called on the
-// main loop (inside phone.Do or phone.Get).
+// tapping a view, picking a row of the search list popup, focusing an entry, searching a list
+// page, pressing a toolbar item, and waiting for the app. Those taking the Phone act on its main
+// loop and wait there; the others are called on the main loop (inside phone.Do or phone.Get).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,6 +58,16 @@ namespace TalsaVex.Tests
             ((IElementController)entry).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
             ((IElementController)entry).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
         });
+
+        /// <summary>Types text in the page's search field and taps its search icon.</summary>
+        public static void Search(Phone phone, Page page, string text) => phone.Do(() =>
+        {
+            page.FindByName<Entry>("searchData").Text = text;
+            Tap(page.FindByName<Image>("searchAction"));
+        });
+
+        /// <summary>Presses the page's toolbar item of that text.</summary>
+        public static void Toolbar(Phone phone, Page page, string text) => phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
 
         /// <summary>Waits until done holds (work the app does off the main loop too).</summary>
         public static void Until(Func<bool> done, string what = "the condition", int timeoutMs = 20000)
