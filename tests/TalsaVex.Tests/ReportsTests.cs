@@ -7,6 +7,7 @@ using TalsaVex.Service.Respons;
 using TalsaVex.Utils;
 using Xamarin.Forms;
 using Xunit;
+using static TalsaVex.Tests.Touch;
 
 namespace TalsaVex.Tests
 {
@@ -24,17 +25,9 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Daftar Prospek", "Report Sales", "Report Unit", "Rekap Prospek" }, Reports(phone, master));
             Assert.True(phone.Get(() => master.SendBackButtonPressed()));
             Assert.True(phone.Find<StackLayout>(master, "layoutGroup").IsVisible);
-            phone.Do(() =>
-            {
-                master.FindByName<Entry>("searchData").Text = "umum";
-                Tap(master.FindByName<Image>("searchAction"));
-            });
+            Search(phone, master, "umum");
             Assert.Empty(Reports(phone, master));
-            phone.Do(() =>
-            {
-                master.FindByName<Entry>("searchData").Text = "";
-                Tap(master.FindByName<Image>("searchAction"));
-            });
+            Search(phone, master, "");
             // The role sees its own reports only: Staff Aktif is the administrator's.
             Assert.DoesNotContain("Staff Aktif", Reports(phone, master));
 
@@ -74,11 +67,7 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Semua", "Baru", "Proses", "Selesai" }, phone.Get(() => ((List<ModelUmum>)filter.ItemsSource).Select(f => f.Keterangan).ToArray()));
             phone.Do(() => filter.SelectedIndex = 1);
             Assert.Equal(new[] { "P001", "P004" }, Rows(phone, grid, "Column1"));
-            phone.Do(() =>
-            {
-                page.FindByName<Entry>("searchData").Text = "fajar";
-                Tap(page.FindByName<Image>("searchAction"));
-            });
+            Search(phone, page, "fajar");
             Assert.Equal(new[] { "P004" }, Rows(phone, grid, "Column1"));
             phone.Do(() =>
             {
@@ -111,11 +100,7 @@ namespace TalsaVex.Tests
             if (Fork.Child()) return;
             var phone = new Phone();
             var page = OpenGrid(phone, "admin", "Daftar Prospek");
-            phone.Do(() =>
-            {
-                page.FindByName<Entry>("searchData").Text = "malang";
-                Tap(page.FindByName<Image>("searchAction"));
-            });
+            Search(phone, page, "malang");
             phone.Answer("Ya");
             phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single()).Activate());
             var file = System.IO.Directory.GetFiles(System.IO.Path.Combine(phone.Home, "sdcard"), "RPT_PROSPEK_*.xlsx").Single();
@@ -188,7 +173,7 @@ namespace TalsaVex.Tests
             phone.Do(() => Cell(grid, "Review", "P001").SendClicked());
             var review = phone.Shown<PageActionReviewReport>();
             Assert.Contains(phone.Get(() => (List<ModelUmum>)review.FindByName<ListView>("listReview").ItemsSource), r => r.Kode == "Nama" && r.Keterangan == "Citra Lestari");
-            phone.Do(() => ((IMenuItemController)review.ToolbarItems.Single(t => t.Text == "Accept")).Activate());
+            Toolbar(phone, review, "Accept");
             Assert.Same(page, phone.Shown<PageReportList>());
             Assert.Equal("PROSES", phone.Scalar("SELECT Status FROM ReportProspek WHERE Kode = 'P001'"));
             Assert.Equal(new[] { "PROSES", "PROSES", "SELESAI" }, Rows(phone, grid, "Column5"));
@@ -234,12 +219,12 @@ namespace TalsaVex.Tests
             phone.Do(() => Cell(grid, "Catat", "P002").SendClicked());
             var input = phone.Shown<PageInputDataReport>();
             var form = phone.Find<CustomPertanyaan>(input, "customPertanyaan");
-            Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan Prospek" }, phone.Get(() => All(form).OfType<Label>().Where(l => l.FontSize == 18).Select(l => l.Text).ToArray()));
+            Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan Prospek" }, phone.Get(() => Walk(form).OfType<Label>().Where(l => l.FontSize == 18).Select(l => l.Text).ToArray()));
             var next = phone.Find<Button>(input, "buttonNextSoal");
             phone.Do(() => next.SendClicked());
             Assert.True(phone.Said("Please Select your Answer!"));
 
-            phone.Do(() => Tap(All(form).OfType<MelsaFen.EvraRex.RFSearchEntry>().Where(e => e.IsVisible).Select(e => (View)((Frame)e.Content).Content).Single()));
+            phone.Do(() => Tap(Walk(form).OfType<MelsaFen.EvraRex.RFSearchEntry>().Where(e => e.IsVisible).Select(e => (View)((Frame)e.Content).Content).Single()));
             var options = phone.Shown<TalsaVex.Dialog.DialogSearchList>();
             phone.Do(() =>
             {
@@ -249,7 +234,7 @@ namespace TalsaVex.Tests
             });
             phone.Do(() =>
             {
-                All(form).OfType<Entry>().Last(e => e.IsVisible).Text = "Masih membandingkan harga";
+                Walk(form).OfType<Entry>().Last(e => e.IsVisible).Text = "Masih membandingkan harga";
                 next.SendClicked();
             });
             Assert.Same(page, phone.Shown<PageReportList>());
@@ -259,7 +244,7 @@ namespace TalsaVex.Tests
 
             phone.Do(() => Cell(grid, "Ubah", "P002").SendClicked());
             var update = phone.Shown<PageInputDataReport>();
-            var entries = phone.Get(() => All(update.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Where(e => e.IsVisible).ToList());
+            var entries = phone.Get(() => Walk(update.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Where(e => e.IsVisible).ToList());
             Assert.Equal(new[] { "Dedi Kurniawan", "Batu" }, phone.Get(() => entries.Select(e => e.Text).ToArray()));
             phone.Do(() =>
             {
@@ -359,18 +344,14 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "Budi Sales|1", "Toni Terkunci|0" }, Rows(phone, grid, "Column2", "Column6"));
             phone.Do(() => city.SelectedIndex = 0);
 
-            phone.Do(() => All(grid).OfType<Button>().Single(b => b.ClassId == "TOTAL#STF003").SendClicked());
+            phone.Do(() => Walk(grid).OfType<Button>().Single(b => b.ClassId == "TOTAL#STF003").SendClicked());
             var detail = phone.Shown<PageReportFilterDetail>();
             var rows = phone.Find<DataGrid>(detail, "dataGridReport");
             Assert.Equal(new[] { "P001|BARU", "P002|PROSES" }, Rows(phone, rows, "Column1", "Column5"));
             phone.Do(() => Tap(Header(rows, "Kode", 0)));
             phone.Do(() => Tap(Header(rows, "Kode", 0)));
             Assert.Equal(new[] { "P002", "P001" }, Rows(phone, rows, "Column1"));
-            phone.Do(() =>
-            {
-                detail.FindByName<Entry>("searchData").Text = "citra";
-                Tap(detail.FindByName<Image>("searchAction"));
-            });
+            Search(phone, detail, "citra");
             Assert.Equal(new[] { "P001" }, Rows(phone, rows, "Column1"));
             phone.Answer("Ya");
             phone.Do(() => ((IMenuItemController)detail.ToolbarItems.Single()).Activate());
@@ -411,11 +392,7 @@ namespace TalsaVex.Tests
             var customers = phone.Find<DataGrid>(detail, "dataGridCust");
             Func<string[]> names = () => phone.Get(() => ((IEnumerable<Customer>)customers.ItemsSource).Select(c => c.Nama + "|" + c.Status).ToArray());
             Assert.Equal(new[] { "Joko Suspect|SUSPECT", "Rina Suspect|SUSPECT" }, names());
-            phone.Do(() =>
-            {
-                detail.FindByName<Entry>("searchData").Text = "rina";
-                Tap(detail.FindByName<Image>("searchAction"));
-            });
+            Search(phone, detail, "rina");
             Assert.Equal(new[] { "Rina Suspect|SUSPECT" }, names());
             phone.Do(() => Nav().PopAsync());
 
@@ -423,7 +400,7 @@ namespace TalsaVex.Tests
             var note = phone.Shown<PageInputDataReport>();
             phone.Do(() =>
             {
-                All(note.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Single(e => e.IsVisible).Text = "Rajin kunjungan";
+                Walk(note.FindByName<CustomPertanyaan>("customPertanyaan")).OfType<Entry>().Single(e => e.IsVisible).Text = "Rajin kunjungan";
                 note.FindByName<Button>("buttonNextSoal").SendClicked();
             });
             Assert.Same(page, phone.Shown<PageUtamaReport>());
@@ -460,7 +437,7 @@ namespace TalsaVex.Tests
             phone.Do(() =>
             {
                 page.FindByName<Picker>("pickLanguage").SelectedIndex = 1;
-                All(page).OfType<Button>().Single(b => b.Text == "Set").SendClicked();
+                Walk(page).OfType<Button>().Single(b => b.Text == "Set").SendClicked();
             });
             Assert.Equal(new[] { "Never give up|2024-05-01 08:00" }, quotes());
             Assert.Equal("1", phone.Get(() => SQLiteDB.GetSetting("BAHASA0001")));
@@ -523,30 +500,12 @@ namespace TalsaVex.Tests
 
         /// <summary>The button of a row: a phone cell by its number, an action by its caption and row.</summary>
         static Button Cell(DataGrid grid, string text, string row = null) =>
-            All(grid.FindByName<HorizontalListview>("listDataGrid")).OfType<Button>().First(b => b.Text == text && (row == null || b.ClassId == row));
+            Walk(grid.FindByName<HorizontalListview>("listDataGrid")).OfType<Button>().First(b => b.Text == text && (row == null || b.ClassId == row));
 
         /// <summary>How often the app has asked the server for the released version.</summary>
         static int VersionChecks()
         {
             lock (Android.Host.Log.Lines) return Android.Host.Log.Lines.Count(l => l.Contains("Kode:APPSVERSI"));
-        }
-
-        static void Tap(View view) => ((TapGestureRecognizer)view.GestureRecognizers[0]).SendTapped(view);
-
-        /// <summary>The element and everything inside it.</summary>
-        static IEnumerable<Element> All(Element e)
-        {
-            yield return e;
-            IEnumerable<Element> inner = e switch
-            {
-                Layout<View> l => l.Children,
-                ContentView c => new[] { c.Content },
-                ScrollView s => new[] { s.Content },
-                ContentPage p => new[] { p.Content },
-                _ => Array.Empty<Element>(),
-            };
-            foreach (var i in inner.Where(i => i != null))
-                foreach (var d in All(i)) yield return d;
         }
     }
 }
