@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using SuaveControls.MaterialForms;
 using TalsaVex.DetailView;
@@ -27,7 +24,7 @@ namespace TalsaVex.Tests
             var dir = Directory.CreateDirectory(Path.Combine(phone.Home, "ftp")).FullName;
             var photo = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
             File.WriteAllBytes(Path.Combine(dir, "CD001_PROFILE.jpg"), photo);
-            using var ftp = Ftp(dir);
+            using var ftp = new FtpServer(dir);
             phone.SignIn("sales");
             var page = OpenDetail(phone, "CD001");
             var head = Header(phone, page);
@@ -434,29 +431,5 @@ namespace TalsaVex.Tests
             if (radio != null) radio.IsChecked = true;
             else Walk(view).OfType<Entry>().Single(e => e.IsVisible).Text = answer;
         });
-
-        /// <summary>Debian's pyftpdlib on a free loopback port serving dir; TALSAVEX_FTP points at it.</summary>
-        static IDisposable Ftp(string dir)
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            var p = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-m pyftpdlib -i 127.0.0.1 -p {port} -w -d {dir} -u user -P pass"));
-            for (int i = 0; i < 100; i++)
-            {
-                try { using var c = new TcpClient("127.0.0.1", port); break; }
-                catch (SocketException) { Thread.Sleep(100); }
-            }
-            Environment.SetEnvironmentVariable("TALSAVEX_FTP", $"ftp://user:pass@127.0.0.1:{port}/");
-            return new Stop(p);
-        }
-
-        sealed class Stop : IDisposable
-        {
-            readonly Process p;
-            public Stop(Process p) => this.p = p;
-            public void Dispose() { p.Kill(); p.WaitForExit(); }
-        }
     }
 }

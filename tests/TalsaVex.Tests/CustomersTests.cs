@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using MelsaFen.EvraRex;
 using TalsaVex.MainHome;
@@ -388,31 +385,6 @@ namespace TalsaVex.Tests
         /// <summary>Taps a look-up field (RFSearchEntry) by its placeholder.</summary>
         static void Search(Phone phone, Element root, string placeholder) =>
             phone.Do(() => Touch.Tap(Find<RFSearchEntry>(root, s => s.Placeholder == placeholder)));
-
-        /// <summary>Debian's pyftpdlib on a free loopback port, its folder, and TALSAVEX_FTP set.</summary>
-        sealed class FtpServer : IDisposable
-        {
-            public readonly string Dir = Path.Combine(Path.GetTempPath(), "talsavex-ftp-" + Guid.NewGuid().ToString("N"), "ftp");
-            readonly Process process;
-
-            public FtpServer()
-            {
-                Directory.CreateDirectory(Dir);
-                var l = new TcpListener(IPAddress.Loopback, 0);
-                l.Start();
-                int port = ((IPEndPoint)l.LocalEndpoint).Port;
-                l.Stop();
-                process = Process.Start("/usr/bin/python3", $"-m pyftpdlib -i 127.0.0.1 -p {port} -w -d {Dir} -u user -P pass");
-                for (int i = 0; i < 100; i++)
-                {
-                    try { using var c = new TcpClient("127.0.0.1", port); break; }
-                    catch (SocketException) { Thread.Sleep(100); }
-                }
-                Environment.SetEnvironmentVariable("TALSAVEX_FTP", $"ftp://user:pass@127.0.0.1:{port}/");
-            }
-
-            public void Dispose() => process.Kill();
-        }
 
         static IEnumerable<TalsaVex.Service.Respons.ReportList> Rows(TalsaVex.Utils.DataGrid grid) =>
             ((IEnumerable<TalsaVex.Service.Respons.ReportList>)grid.ItemsSource).ToList();
