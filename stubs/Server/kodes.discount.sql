@@ -16,12 +16,6 @@ INSERT INTO PengajuanDiskon (KodeCust, KodeStaff, NominalDiskon, NominalTandaJad
 VALUES (@p0, @staff, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, @p17, @p18, @p19,
         @p20, @p21, @p23, @p24, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'));
 INSERT INTO KirimanUnit (KodeCust, Data) VALUES (@p0, @p25);
-UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
- WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
-INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
-SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
-       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
-DELETE FROM KirimanUnit;
 INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi, Bonus, KodeStaff) VALUES (@p0, 'Pengajuan', @p1, @p6, @p5, @staff);
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) VALUES (@p0, @staff, 'Pengajuan diskon Rp ' || @p1 || ': ' || @p3);
 
@@ -31,12 +25,6 @@ INSERT INTO PengajuanDiskon (KodeCust, KodeStaff, NominalDiskon, NominalTandaJad
        KomisiName, TglJanjiBayar, DownPaymentCustomer, Demografi, TandaJadiMethod, TglEntry)
 VALUES (@p0, @staff, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p14, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'));
 INSERT INTO KirimanUnit (KodeCust, Data) VALUES (@p0, @p12);
-UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
- WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
-INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
-SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
-       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
-DELETE FROM KirimanUnit;
 INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi, Bonus, KodeStaff) VALUES (@p0, 'Pengajuan', @p1, @p6, @p5, @staff);
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) VALUES (@p0, @staff, 'Pengajuan diskon Rp ' || @p1 || ': ' || @p3);
 
@@ -52,12 +40,6 @@ INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi
 SELECT @p0, 'Update', @p1, @p5, @p4, @staff WHERE changes() > 0;
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) SELECT @p0, @staff, 'Pengajuan diskon diupdate Rp ' || @p1 || ': ' || @p3 WHERE changes() > 0;
 INSERT INTO KirimanUnit (KodeCust, Data) SELECT @p0, @p24 WHERE changes() > 0;
-UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
- WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
-INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
-SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
-       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
-DELETE FROM KirimanUnit;
 
 -- kode: UPADTEPENGAJUANDISKONJW
 -- The older form: p1…p9 as above, p11 the unit list, p13 TandaJadiMethod.
@@ -68,12 +50,6 @@ INSERT INTO HistoryPengajuanDiskon (KodeCust, Aksi, NominalDiskon, NominalKomisi
 SELECT @p0, 'Update', @p1, @p5, @p4, @staff WHERE changes() > 0;
 INSERT INTO DetailPengajuanDiskon (KodeCust, KodeStaff, Pesan) SELECT @p0, @staff, 'Pengajuan diskon diupdate Rp ' || @p1 || ': ' || @p3 WHERE changes() > 0;
 INSERT INTO KirimanUnit (KodeCust, Data) SELECT @p0, @p11 WHERE changes() > 0;
-UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
- WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
-INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
-SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
-       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
-DELETE FROM KirimanUnit;
 
 -- kode: GETMASTERPENGAJUANDISKON
 -- p0 KodeCust -> the request (PengajuanDiskon); NamaSales the customer's owner.

@@ -2,8 +2,8 @@
 -- PageMatchingUnitStok, PageMatchingUnitSPK).
 
 -- The unit list a request sends ("KODE.Model.Unit.Tahun,…", its dots, commas and quotes written
--- <titik>, <koma>, <petiksatu>; KODE NEW_n for a new unit), kept while the request is stored;
--- KirimanUnitData reads it as rows.
+-- <titik>, <koma>, <petiksatu>; KODE NEW_n for a new unit), held only
+-- while its trigger applies it; KirimanUnitData reads it as rows.
 CREATE TABLE IF NOT EXISTS KirimanUnit (KodeCust TEXT NOT NULL, Data TEXT NOT NULL);
 CREATE VIEW IF NOT EXISTS KirimanUnitData AS
 SELECT k.KodeCust, json_extract(j.value, '$[0]') AS Kode,
@@ -13,6 +13,16 @@ SELECT k.KodeCust, json_extract(j.value, '$[0]') AS Kode,
   FROM KirimanUnit k,
        json_each('[["' || replace(replace(replace(replace(k.Data, '\', '\\'), '"', '\"'), ',', '"],["'), '.', '","') || '"]]') j
  WHERE json_array_length(j.value) = 4;
+-- The list is applied to the customer's owned units as it arrives: listed units changed, NEW_n
+-- units added.
+CREATE TRIGGER IF NOT EXISTS KirimanUnitMasuk AFTER INSERT ON KirimanUnit BEGIN
+UPDATE DetailCustLastUnit SET Model = d.Model, Keterangan = d.Unit, TahunUnit = d.Tahun FROM KirimanUnitData d
+ WHERE d.KodeCust = DetailCustLastUnit.KodeCust AND d.Kode = DetailCustLastUnit.Kode;
+INSERT INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit)
+SELECT KodeCust || '_' || ((SELECT COUNT(*) FROM DetailCustLastUnit x WHERE x.KodeCust = d.KodeCust) + row_number() OVER (ORDER BY d.Kode)),
+       KodeCust, Model, Unit, Tahun FROM KirimanUnitData d WHERE Kode LIKE 'NEW%';
+DELETE FROM KirimanUnit;
+END;
 
 -- One discount request per customer; the fields of Service/Respons/PengajuanDiskon.cs.
 -- StatusPengajuan 'Pengajuan' while open, 'Approve' once approved; Diajukan 2 forwarded to SM,
