@@ -22,19 +22,9 @@ INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, Photo, Tang
     ('CD002', 'STF004', 'Agus Salim', 'SPK', '', '2024-02-01 11:00:00.000', '2024-02-01 11:00:00.000', 'HOTPROSPECT HIGH', '081355500002', 'Jl. Ijen 20', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', '', '00001/01/000101', 'FIRST', 'supervisor', '2024-01-08 10:00:00.000', 'sales', '2024-02-01 11:00:00.000'),
     ('CD003', 'STF004', 'Dewi Lestari', 'SPK', '', '2024-02-03 10:00:00.000', '2024-02-03 10:00:00.000', 'PROSPECT', '081355500003', 'Jl. Kawi 3', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', '', '00001/01/000303', 'FIRST', 'supervisor', '2024-01-20 10:00:00.000', 'sales', '2024-02-03 10:00:00.000');
 
--- The questions and answers used here, as the customers part seeds them (same rows), and a look-up
--- of leasing companies added to the Leasing question.
-INSERT OR IGNORE INTO MasterPertanyaan (Kode, Keterangan, Type, Proses, GroupPage, Urutan, NextProses) VALUES
-    ('S0002_01', 'Pekerjaan', 'FREETEXT', 'S0002', 1, 2, ''),
-    ('S0002_02', 'Cara Bayar', 'RADIOBUTTON', 'S0002', 2, 1, ''),
-    ('S0003_01', 'Pekerjaan', 'FREETEXT', 'S0003', 1, 2, ''),
-    ('S0006_01', 'Leasing', 'RADIOBUTTON', 'S0006', 1, 1, '');
-
+-- The questions and answers are the customers part's rows; a look-up of leasing companies is added
+-- to its Leasing question.
 INSERT OR IGNORE INTO DetailPertanyaan (Kode, Keterangan, KodePertanyaan, LoadQuery, NextProses) VALUES
-    ('J0002_02_1', 'Tunai', 'S0002_02', '0', 'S0005'),
-    ('J0002_02_2', 'Kredit', 'S0002_02', '0', 'S0006'),
-    ('J0006_01_1', 'Adira Finance', 'S0006_01', '0', ''),
-    ('J0006_01_2', 'BCA Finance', 'S0006_01', '0', ''),
     ('J0006_01_Q', 'SELECT Kode, Keterangan FROM MasterLeasing WHERE Keterangan <> <petiksatu><petiksatu> ORDER BY Keterangan', 'S0006_01', '1', '');
 
 INSERT OR IGNORE INTO MasterLeasing (Kode, Keterangan) VALUES ('LS01', 'Mandala Finance'), ('LS02', 'Sinar Leasing');
@@ -55,12 +45,6 @@ INSERT OR IGNORE INTO DetailStatusCust (Kode, Tgl, Status, Keterangan, KodeCust,
 
 INSERT OR IGNORE INTO DetailCustLastUnit (Kode, KodeCust, Model, Keterangan, TahunUnit, CreateBy, Operator) VALUES
     ('CD001_1', 'CD001', 'TOYOTA', 'Avanza G', '2015', 'sales', 'sales');
-
--- Regions and brands used here, as the customers part seeds them (same rows).
-INSERT OR IGNORE INTO MasterWilayah (Kode, Keterangan, KodeMaster) VALUES
-    ('3573', 'KOTA MALANG', '2'), ('357302', 'BLIMBING', '3573'), ('3573021001', 'POLEHAN', '357302');
-
-INSERT OR IGNORE INTO MerekMobil (Kode, Keterangan) VALUES ('TOYOTA', 'TOYOTA'), ('SUZUKI', 'SUZUKI');
 
 INSERT OR IGNORE INTO DataSPK (KodeNota, NamaSTNK, NamaDebitur, KodeStaff, NamaUnit, Lunas) VALUES
     ('00001/01/000101', 'Agus Salim', 'Agus Salim', 'STF003', 'Toyota Rush 1.5 S', 0),
