@@ -396,8 +396,6 @@ namespace TalsaVex.Tests
 
         static void Act(Phone phone, DataGrid grid, string row, string choice) => Press(phone, grid, row, "Action", choice);
 
-        static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
-
         static PageMasterReminder Reminders(Phone phone, string user)
         {
             var home = phone.SignIn(user);

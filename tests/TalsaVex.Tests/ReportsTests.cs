@@ -452,8 +452,6 @@ namespace TalsaVex.Tests
 
         // ---- helpers: the user's touches on the report pages ----
 
-        static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
-
         static PageMasterReport OpenReports(Phone phone, string user)
         {
             var home = phone.SignIn(user);

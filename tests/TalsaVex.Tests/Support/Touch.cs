@@ -69,6 +69,9 @@ namespace TalsaVex.Tests
         /// <summary>Presses the page's toolbar item of that text.</summary>
         public static void Toolbar(Phone phone, Page page, string text) => phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
 
+        /// <summary>The app's outer navigation page (MainPage), where pages are pushed over home.</summary>
+        public static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
+
         /// <summary>Waits until done holds (work the app does off the main loop too).</summary>
         public static void Until(Func<bool> done, string what = "the condition", int timeoutMs = 20000)
         {
