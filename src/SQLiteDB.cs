@@ -349,8 +349,9 @@ namespace TalsaVex
             return setting;
         }
         /// <summary>
-        /// With a kode, marks that row; with "", marks the row with the newest TglEntry. A null
-        /// kode throws into the catch and nothing changes.
+        /// With a kode, marks that row; with "", marks the row whose TglEntry text sorts last
+        /// (the device row's OS text sorts above every date). A null kode throws into the catch
+        /// and nothing changes.
         /// </summary>
         public static void SetSyncroned(string kode = "")
         {
@@ -359,8 +360,6 @@ namespace TalsaVex
                 var dt = DateTime.Now;
                 var tgl = dt.ToString("yyyy-MM-dd HH:mm:ss.fff");
 
-                // TglEntry is written as "yyyy-MM-dd HH:mm:ss.fff", so its text order is the same
-                // as its time order.
                 var query = "SELECT * FROM ActivitasUser "+
                         "Order By TglEntry DESC LIMIT 1";
                 var args = new object[0];

@@ -1010,10 +1010,9 @@ namespace TalsaVex.Droid
                                     if (respons.result.Count > 0)
                                     {
                                         SQLiteDB.Execute("DELETE FROM MasterMenu");
+                                        StaticItems.Items_Menu.Clear();
                                         foreach (ModulAkses modulAkses in respons.result)
                                         {
-                                            // New items are added to Items_Menu without clearing
-                                            // it first.
                                             StaticItems.Items_Menu.Add(modulAkses);
                                             simpanTLocal(modulAkses);
                                         }

@@ -346,7 +346,7 @@ namespace MelsaFen
                                 {
                                     if (isSuccess)
                                     {
-                                        SQLiteDB.SetSyncroned("");
+                                        SQLiteDB.SetSyncroned(rec.Kode);
                                     }
                                 }
                                 catch { }

@@ -656,6 +656,7 @@ namespace TalsaVex.ReportData
                                 pLoading.IsVisible = true;
                                 // Resets the step counter to match the fresh load.
                                 counterPage = 0;
+                                listReview.Clear();
                                 LoadData();
                             }
                             else

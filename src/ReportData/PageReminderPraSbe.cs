@@ -78,8 +78,7 @@ namespace TalsaVex.ReportData
             sales = App.StaffLogin.UserName;
             sbetype = "1000 km saja";
             monthRange = 1;
-            // Setting the index fires SelectedSBEBulanValue_Changed while isNotLoadData is still
-            // false, so this already starts a load. OnAppearing starts another one later.
+            isNotLoadData = true;
             pickerSBEBulan.SelectedIndex = monthRange - 1;
 
             footerGrid = new DataGridPagination<ReportList>(dataGridReport);

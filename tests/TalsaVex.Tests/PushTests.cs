@@ -204,6 +204,7 @@ namespace TalsaVex.Tests
             Assert.Equal("Budi Santoso", MelsaFen.App.StaffLogin.NamaLengkap);
             Deliver(phone, "torlevex#datareload#menu");
             Until(() => Local<MasterMenu>(phone, "SELECT * FROM MasterMenu").Select(m => m.Kode).OrderBy(k => k).SequenceEqual(new[] { "1", "2", "3", "4", "6", "7", "8", "9" }));
+            Assert.Equal(new[] { "1", "2", "3", "4", "6", "7", "8", "9" }, StaticItems.Items_Menu.Select(m => m.Kode).OrderBy(k => k));
         }
 
         [Fact]

@@ -227,6 +227,8 @@ namespace TalsaVex.Tests
             PraBooking(phone);
             var (_, grid) = PraSbe(phone, "sales");
             Assert.Equal(new[] { "MHRM0000000000001" }, Rows(phone, grid));
+            // Opening loads the picker's first kind and again on appearing; the kind picked, once.
+            lock (Log.Lines) Assert.Equal(3, Log.Lines.Count(l => l.Contains("Kode:REMINDERPRASBE")));
             Assert.DoesNotContain("Batal Booking", phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
             Act(phone, grid, "MHRM0000000000001", "History NoKa");
             Assert.True(Logged("Action PRA-SBE (Rudi Hartono-N1001RM)", "[Non Booking, History NoKa, History FollowUP,"));
@@ -284,6 +286,15 @@ namespace TalsaVex.Tests
                 if (kode == "StBooking") Assert.Equal("Rudi Hartono", phone.Get(() => ((PageBooking.PageAddBooking)phone.Top).Items_soal.First(s => s.Kode == "NamaBooking").JawabanUser));
                 phone.Do(() => Nav().PopAsync());
             }
+
+            // A second follow-up from the result stores its own answers only.
+            Next(phone, page, "FOLLOWUP LAGI");
+            phone.Do(() => Views<MelsaFen.EvraRex.RFCheckBox>(phone, page).First(c => c.Title == "STNK").IsChecked = true);
+            Next(phone, page, "NEXT");
+            Next(phone, page, "NEXT");
+            Next(phone, page, "SUBMIT");
+            Until(() => phone.Rows("SELECT Kolom FROM FUCleansing").Count == 2);
+            Assert.Equal(7, ((string)phone.Scalar("SELECT Kolom FROM FUCleansing ORDER BY rowid DESC")).Split(',').Length);
         }
 
         [Fact]

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Android.Gms.Extensions;
 using Android.Host;
+using Firebase.Messaging;
 using MelsaFen;
 using TalsaVex.MainHome;
 using TalsaVex.MainView;
@@ -119,6 +121,9 @@ namespace TalsaVex.Tests
             Assert.Equal(1L, phone.Scalar("SELECT COUNT(*) FROM ActivitasUser WHERE StatusData = 2 AND TglClose <> ''"));
             Foreground(phone);
             phone.Server.StopAsync().GetAwaiter().GetResult();
+            // A token renewed while the server is away waits in the device row for a later send.
+            FirebaseMessaging.Instance.DeleteToken().GetAwaiter().GetResult();
+            string token = FirebaseMessaging.Instance.GetToken().GetAwaiter().GetResult().ToString();
             Background(phone);
             Until(() => phone.Get(() => SQLiteDB.GetActivitasUsers(0).Count) > 0, "a close row left unsent");
             ServerHost.Start(phone.ServerUrl, phone.ServerDb);
@@ -126,6 +131,7 @@ namespace TalsaVex.Tests
             Until(() => phone.Get(() => SQLiteDB.GetActivitasUsers(0).Count) == 0, "every row sent");
             Assert.Equal(2L, phone.Scalar("SELECT COUNT(*) FROM ActivitasUser WHERE StatusData = 2 AND TglClose <> ''"));
             Assert.Equal(1L, phone.Scalar("SELECT COUNT(*) FROM ActivitasUser WHERE StatusData = 1 AND TglClose = ''"));
+            Assert.Equal(token, phone.Scalar("SELECT TokenFireBase FROM MasterStaff WHERE UserName = 'sales'"));
         }
 
         [Fact]
