@@ -1,12 +1,14 @@
--- The server stand-in's kode table, customers part (see kodes.sql for the form): the dashboard,
--- the add-customer wizards, the follow-up list, the customer filter, call logs and the
--- sparepart SOLVENO form. Texts the app sends with doubled quotes (StaticItems.CekPetik) are
--- stored with single ones.
+-- The server stand-in's kode table, customers part (see kodes.sql for the form): the dashboard
+-- and its reminder reports, the add-customer wizards, the follow-up list, the customer filter,
+-- call logs and the sparepart SOLVENO form. Texts the app sends with doubled quotes
+-- (StaticItems.CekPetik) are stored with single ones.
 
 -- kode: TODOLISTSTAFF
--- p0 KodeStaff -> the dashboard counts: the staff's customers per status; PENAGIHAN the
--- customers of the staff's billing list (made by the staff). The SBE, booking, birthday,
--- SPK-report and leave lists belong to other parts of the server: counted 0 here.
+-- p0 KodeStaff -> the dashboard counts, each the rows of its tile's list: the staff's customers
+-- per status; PENAGIHAN the customers of the staff's billing list (made by the staff); SBE the
+-- units PageReminderSBE opens on (REMINDERSBENEW's scope, last SBE 'Belum 1K', due within a
+-- month); BOOKING, ULANGTAHUN and PELAPORAN-SPK the rows of the reports below as they open
+-- (their range today); FORMIZINAKTIF the staff's leave forms still OPEN.
 SELECT s.Kode, CAST(COUNT(m.Kode) AS TEXT) AS Jml
   FROM MasterStatusCust s LEFT JOIN MasterCustomer m ON m.Status = s.Kode AND m.KodeStaff = @p0
  GROUP BY s.Kode
@@ -14,7 +16,47 @@ UNION ALL
 SELECT 'PENAGIHAN', CAST(COUNT(*) AS TEXT)
   FROM MasterCustomer m JOIN MasterStaff st ON st.UserName = m.CreateBy WHERE st.KodeStaff = @p0
 UNION ALL
-SELECT column1, '0' FROM (VALUES ('SBE'), ('BOOKING'), ('ULANGTAHUN'), ('PELAPORAN-SPK'), ('FORMIZINAKTIF'));
+SELECT 'SBE', CAST(COUNT(*) AS TEXT)
+  FROM UnitSBE u JOIN MasterStaff s ON s.KodeStaff = u.KodeStaff JOIN MasterStaff me ON me.KodeStaff = @p0
+ WHERE u.Dijual = 0 AND u.LastSBE = 'Belum 1K' AND u.TglSBE <= date('now', 'localtime', '+1 months')
+   AND (me.Jabatan = 'administrator' OR s.kodesales = me.kodesales OR s.kodesupervisior = me.KodeStaff)
+UNION ALL
+SELECT 'BOOKING', CAST(COUNT(*) AS TEXT) FROM Booking
+ WHERE KodeStaff = @p0 AND date(TglBooking) = date('now', 'localtime', '+1 day') AND StatusBooking <> 'BATAL' AND Pra = 0
+UNION ALL
+SELECT 'ULANGTAHUN', CAST(COUNT(*) AS TEXT) FROM MasterCustomer
+ WHERE KodeStaff = @p0 AND strftime('%m-%d', TglLahir) = strftime('%m-%d', 'now', 'localtime')
+UNION ALL
+SELECT 'PELAPORAN-SPK', CAST(COUNT(*) AS TEXT) FROM DataSPK WHERE KodeStaff = @p0
+UNION ALL
+SELECT 'FORMIZINAKTIF', CAST(COUNT(*) AS TEXT)
+  FROM FormIzin f JOIN FormIzinStaff s ON s.KodeForm = f.Kode WHERE s.KodeStaff = @p0 AND f.Status = 'OPEN';
+
+-- kode: getReportList/RPT-BOOKINGH1 report
+-- The staff's (kodestaff) bookings for tomorrow, neither cancelled nor pra-bookings, by hour.
+SELECT Kode, NamaBooking AS Nama, NoTelpn AS Telp, TglBooking AS Jadwal, NOPOL AS Nopol, TypeUnit AS Unit,
+       Keterangan, StatusBooking AS Status
+  FROM Booking
+ WHERE KodeStaff = @kodestaff AND date(TglBooking) = date('now', 'localtime', '+1 day') AND StatusBooking <> 'BATAL' AND Pra = 0
+ ORDER BY TglBooking, Kode;
+
+-- kode: getReportList/RPT-ULTAH report
+-- The staff's (kodestaff) customers whose birthday (month and day of TglLahir) falls from
+-- startdate to enddate, a range over the new year included; a year or more takes every one.
+WITH r(a, b, y) AS (SELECT strftime('%m-%d', @startdate), strftime('%m-%d', @enddate), julianday(@enddate) - julianday(@startdate) >= 365)
+SELECT m.Kode, m.Nama, m.NoTelpn AS Telp, m.TglLahir, m.Status, m.Kota
+  FROM MasterCustomer m, r
+ WHERE m.KodeStaff = @kodestaff AND m.TglLahir <> ''
+   AND (r.y OR CASE WHEN r.a <= r.b THEN strftime('%m-%d', m.TglLahir) BETWEEN r.a AND r.b
+                    ELSE strftime('%m-%d', m.TglLahir) >= r.a OR strftime('%m-%d', m.TglLahir) <= r.b END)
+ ORDER BY strftime('%m-%d', m.TglLahir) < r.a, strftime('%m-%d', m.TglLahir), m.Nama;
+
+-- kode: getReportList/RPT-SPK report
+-- The staff's (kodestaff) SPKs, with their payment and the customer who holds the nota ('' none).
+SELECT s.KodeNota AS Nota, s.NamaSTNK AS STNK, s.NamaDebitur AS Debitur, s.NamaUnit AS Unit,
+       CASE WHEN s.Lunas = 1 THEN 'LUNAS' ELSE 'BELUM LUNAS' END AS Pembayaran,
+       COALESCE((SELECT c.Nama FROM MasterCustomer c WHERE c.NotaSPK = s.KodeNota), '') AS Pelanggan
+  FROM DataSPK s WHERE s.KodeStaff = @kodestaff ORDER BY s.KodeNota;
 
 -- kode: REMINDERLIST
 -- p0 the role -> its reminder reports (GroupReport 'REMINDER').

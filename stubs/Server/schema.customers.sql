@@ -1,8 +1,8 @@
--- Server stand-in store, customers part: customers and their answers, status history and
--- owned units (shared with the customer-detail part, so IF NOT EXISTS and the column names of
--- the app's own SQL and of Service/Respons/Customer.cs); the questions of the add-customer
--- wizard; statuses, regions, units; the dashboard's reports and grid settings; call logs and
--- the sparepart SOLVENO forms.
+-- Server stand-in store, customers part: customers (TglLahir the birthday, yyyy-MM-dd) and their
+-- answers, status history and owned units (shared with the customer-detail part, so IF NOT
+-- EXISTS and the column names of the app's own SQL and of Service/Respons/Customer.cs); the
+-- questions of the add-customer wizard; statuses, regions, units; the dashboard's reports and
+-- grid settings; call logs and the sparepart SOLVENO forms.
 
 CREATE TABLE IF NOT EXISTS MasterCustomer (
     Kode TEXT PRIMARY KEY, KodeStaff TEXT, Nama TEXT, Status TEXT, Photo TEXT NOT NULL DEFAULT '',
@@ -11,7 +11,7 @@ CREATE TABLE IF NOT EXISTS MasterCustomer (
     demografi TEXT, CreateBy TEXT, CreateDate TEXT DEFAULT (strftime('%Y-%m-%d %H:%M:%f','now','localtime')),
     Operator TEXT, TglEntry TEXT DEFAULT (strftime('%Y-%m-%d %H:%M:%f','now','localtime')),
     NamaCustAltius TEXT NOT NULL DEFAULT '', SudahPengajuanDiskon TEXT NOT NULL DEFAULT '0',
-    BolehPengajuanDiskon TEXT NOT NULL DEFAULT '0'
+    BolehPengajuanDiskon TEXT NOT NULL DEFAULT '0', TglLahir TEXT NOT NULL DEFAULT ''
 );
 
 -- A customer's answers: KodeSoal a question of MasterPertanyaan, Keterangan the answer.

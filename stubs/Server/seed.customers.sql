@@ -1,8 +1,9 @@
 -- Server stand-in seed, customers part: the dashboard tiles and filter modules per role; the
 -- statuses, questions, regions and units of the add-customer wizards; a few customers of the
--- sales user and of the administrator (two of them made today, for the date filter); the
--- dashboard's reminder reports; spare parts and service kinds. OR IGNORE: other parts may seed
--- the same shared rows.
+-- sales user and of the administrator (two of them made today, for the date filter; two whose
+-- birthday is today and one in three days); the dashboard's reminder reports (the birthdays'
+-- one over a date range); spare parts and service kinds. OR IGNORE: other parts may seed the
+-- same shared rows.
 
 INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan) VALUES
     ('SBE', 'Tile SBE', 'sales', 'Sales', 11), ('SUSPECTPROSPECT', 'Tile status', 'sales', 'Sales', 12),
@@ -59,18 +60,18 @@ INSERT OR IGNORE INTO MasterUnit (Model, Type, Warna) VALUES
 INSERT OR IGNORE INTO MerekMobil (Kode, Keterangan) VALUES
     ('TOYOTA', 'TOYOTA'), ('HONDA', 'HONDA'), ('SUZUKI', 'SUZUKI');
 
-INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, TanggalStatus, StatusAwal, NoTelpn, Alamat, Kecamatan, Kota, Propinsi, Kelurahan, demografi, CreateBy, CreateDate, Operator, TglEntry, SudahPengajuanDiskon, BolehPengajuanDiskon) VALUES
-    ('CST000001', 'STF003', 'Rina Suspect', 'SUSPECT', '2024-03-01 09:00:00.000', 'SUSPECT', '081234500001', 'Jl. Kawi 10', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'KAUMAN', 'FIRST', 'sales', '2024-03-01 09:00:00.000', 'sales', '2024-03-01 09:00:00.000', '0', '0'),
-    ('CST000002', 'STF003', 'Joko Suspect', 'SUSPECT', '2024-03-05 10:00:00.000', 'SUSPECT', '081234500002', 'Jl. Ijen 20', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'ORO-ORO DOWO', 'FIRST', 'sales', '2024-03-05 10:00:00.000', 'sales', '2024-03-05 10:00:00.000', '0', '0'),
-    ('CST000003', 'STF003', 'Dewi Prospect', 'PROSPECT', '2024-04-02 11:00:00.000', 'SUSPECT', '081234500003', 'Jl. Borobudur 3', 'BLIMBING', 'KOTA MALANG', 'JAWA TIMUR', 'POLEHAN', 'ADD', 'sales', '2024-02-01 08:00:00.000', 'sales', '2024-04-02 11:00:00.000', '0', '0'),
-    ('CST000004', 'STF003', 'Agus Hotprospect', 'HOTPROSPECT HIGH', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'PROSPECT', '081234500004', 'Jl. Tumapel 4', 'SINGOSARI', 'KAB. MALANG', 'JAWA TIMUR', 'ARDIMULYO', 'FIRST', 'sales', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'sales', '2024-01-10 08:00:00.000', '0', '1'),
-    ('CST000005', 'STF001', 'Hendra Admin', 'PROSPECT', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'PROSPECT', '081234500005', 'Jl. Merdeka 5', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'KAUMAN', 'FIRST', 'admin', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'admin', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), '0', '1');
+INSERT OR IGNORE INTO MasterCustomer (Kode, KodeStaff, Nama, Status, TanggalStatus, StatusAwal, NoTelpn, Alamat, Kecamatan, Kota, Propinsi, Kelurahan, demografi, CreateBy, CreateDate, Operator, TglEntry, SudahPengajuanDiskon, BolehPengajuanDiskon, TglLahir) VALUES
+    ('CST000001', 'STF003', 'Rina Suspect', 'SUSPECT', '2024-03-01 09:00:00.000', 'SUSPECT', '081234500001', 'Jl. Kawi 10', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'KAUMAN', 'FIRST', 'sales', '2024-03-01 09:00:00.000', 'sales', '2024-03-01 09:00:00.000', '0', '0', date('now', 'localtime', '+3 days', '-40 years')),
+    ('CST000002', 'STF003', 'Joko Suspect', 'SUSPECT', '2024-03-05 10:00:00.000', 'SUSPECT', '081234500002', 'Jl. Ijen 20', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'ORO-ORO DOWO', 'FIRST', 'sales', '2024-03-05 10:00:00.000', 'sales', '2024-03-05 10:00:00.000', '0', '0', ''),
+    ('CST000003', 'STF003', 'Dewi Prospect', 'PROSPECT', '2024-04-02 11:00:00.000', 'SUSPECT', '081234500003', 'Jl. Borobudur 3', 'BLIMBING', 'KOTA MALANG', 'JAWA TIMUR', 'POLEHAN', 'ADD', 'sales', '2024-02-01 08:00:00.000', 'sales', '2024-04-02 11:00:00.000', '0', '0', date('now', 'localtime', '-28 years')),
+    ('CST000004', 'STF003', 'Agus Hotprospect', 'HOTPROSPECT HIGH', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'PROSPECT', '081234500004', 'Jl. Tumapel 4', 'SINGOSARI', 'KAB. MALANG', 'JAWA TIMUR', 'ARDIMULYO', 'FIRST', 'sales', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'sales', '2024-01-10 08:00:00.000', '0', '1', ''),
+    ('CST000005', 'STF001', 'Hendra Admin', 'PROSPECT', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'PROSPECT', '081234500005', 'Jl. Merdeka 5', 'KLOJEN', 'KOTA MALANG', 'JAWA TIMUR', 'KAUMAN', 'FIRST', 'admin', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), 'admin', strftime('%Y-%m-%d %H:%M:%f','now','localtime'), '0', '1', date('now', 'localtime', '-32 years'));
 
-INSERT OR IGNORE INTO MasterReport (Kode, Keterangan, QueryReport, Type, Urutan, Jabatan, GroupReport) VALUES
-    ('RPT-SBE', 'Reminder SBE', 'remindersbe', 'PAGE', 1, '%', 'REMINDER'),
-    ('RPT-BOOKINGH1', 'Booking Konfirmasi H-1', 'bookingkonfirmasih1', 'REMINDER', 2, '%', 'REMINDER'),
-    ('RPT-ULTAH', 'Reminder Ultah', 'reminderultah', 'REMINDER', 3, '%', 'REMINDER'),
-    ('RPT-SPK', 'Report Pelaporan SPK', 'pelaporanspk', 'REMINDER', 4, '%', 'REMINDER');
+INSERT OR IGNORE INTO MasterReport (Kode, Keterangan, QueryReport, Type, Urutan, Jabatan, GroupReport, useRangeDate) VALUES
+    ('RPT-SBE', 'Reminder SBE', 'remindersbe', 'PAGE', 1, '%', 'REMINDER', ''),
+    ('RPT-BOOKINGH1', 'Booking Konfirmasi H-1', 'bookingkonfirmasih1', 'REMINDER', 2, '%', 'REMINDER', ''),
+    ('RPT-ULTAH', 'Reminder Ultah', 'reminderultah', 'REMINDER', 3, '%', 'REMINDER', '1'),
+    ('RPT-SPK', 'Report Pelaporan SPK', 'pelaporanspk', 'REMINDER', 4, '%', 'REMINDER', '');
 
 -- The SBE reminder grid offers six months of range.
 INSERT OR IGNORE INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, KodeLinked, Type, Data, IsSetting) VALUES

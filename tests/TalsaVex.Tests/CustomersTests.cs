@@ -31,6 +31,9 @@ namespace TalsaVex.Tests
             Assert.Equal("2", Badge(phone, menu, "SUSPECT"));
             Assert.Equal(phone.Scalar("SELECT COUNT(*) FROM MasterCustomer WHERE CreateBy = 'sales'").ToString(), Badge(phone, menu, "PENAGIHAN"));
             Assert.Null(Badge(phone, menu, "HOTPRO LOW"));
+            // The unit due for its first SBE, tomorrow's booking, today's birthday; the OPEN leave form.
+            Assert.Equal(new[] { "1", "1", "1" }, new[] { "SBE", "BOOKING", "ULANGTAHUN" }.Select(t => Badge(phone, menu, t)));
+            Assert.True(phone.Get(() => menu.AktifFormIzin));
 
             phone.Rows("INSERT INTO MasterCustomer (Kode, KodeStaff, Nama, Status, CreateBy) VALUES ('CST000009', 'STF003', 'Tono Baru', 'SUSPECT', 'sales')");
             phone.Do(() => menu.FindByName<RefreshView>("refreshViewDashboard").Command.Execute(null));
@@ -46,13 +49,18 @@ namespace TalsaVex.Tests
             phone.Shown<PageJanjiTagih>();
 
             phone.Do(() => home.ShowPage(1));
-            Tap(phone, phone.Shown<PageMenu>(), "BOOKING");
-            phone.Shown<PageReportList>();
-            phone.Do(() => home.Navigation.PopAsync());
+            foreach (var (tile, rows) in new[] { ("BOOKING", "BK-S01"), ("ULANGTAHUN", "CST000003"), ("SPK REG", "00001/01/000101 00001/01/000202 00001/01/000303") })
+            {
+                Tap(phone, phone.Shown<PageMenu>(), tile);
+                var report = phone.Shown<PageReportList>();
+                Assert.Equal(rows, phone.Get(() => string.Join(" ", Rows(report.FindByName<TalsaVex.Utils.DataGrid>("dataGridReport")).Select(r => r.Column1))));
+                phone.Do(() => home.Navigation.PopAsync());
+            }
 
             Tap(phone, phone.Shown<PageMenu>(), "SBE");
             var sbe = phone.Shown<PageReminderSBE>();
             Assert.Equal(6, phone.Get(() => sbe.FindByName<Picker>("pickerSBEBulan").Items.Count));
+            Assert.Equal("MHRM0000000000003", phone.Get(() => Rows(sbe.FindByName<TalsaVex.Utils.DataGrid>("dataGridReport")).Single().Column1));
         }
 
         [Fact]
