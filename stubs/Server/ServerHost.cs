@@ -262,12 +262,12 @@ namespace TalsaVex.Server
         }
 
         /// <summary>kodes.sql: each "-- kode: NAME" line (with " report" for the ReportList
-        /// form) starts the SQL that answers NAME.</summary>
+        /// form) starts the SQL that answers NAME; "-- kode:" lines that follow one another share
+        /// the SQL after the last of them.</summary>
         static Dictionary<string, (string, bool)> LoadKodes()
         {
             var table = new Dictionary<string, (string, bool)>(StringComparer.OrdinalIgnoreCase);
-            string name = null;
-            bool report = false;
+            var names = new List<(string Name, bool Report)>();
             var sql = new StringBuilder();
             foreach (var line in (Resource("kodes") + "\n-- kode: -").Split('\n'))
             {
@@ -277,10 +277,13 @@ namespace TalsaVex.Server
                     sql.AppendLine(line);
                     continue;
                 }
-                if (name != null) table[name] = (sql.ToString().Trim(), report);
-                name = m.Groups[1].Value;
-                report = m.Groups[2].Success;
-                sql.Clear();
+                if (sql.ToString().Trim().Length > 0)
+                {
+                    foreach (var (name, report) in names) table[name] = (sql.ToString().Trim(), report);
+                    names.Clear();
+                    sql.Clear();
+                }
+                names.Add((m.Groups[1].Value, m.Groups[2].Success));
             }
             return table;
         }

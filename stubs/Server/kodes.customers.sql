@@ -139,7 +139,9 @@ SELECT m.Kode, m.Nama, m.Status, m.TanggalStatus AS TglStatus, COALESCE(m.Tangga
  ORDER BY COALESCE(m.TanggalLastFollowUP, m.TanggalStatus);
 
 -- kode: PELANGGAN
--- p0 a customer's Kode -> the customer; UmurCust its age in days.
+-- kode: GETDATACUST
+-- p0 a customer's Kode -> the customer; UmurCust its age in days (GETDATACUST: a report row's
+-- pagedetailcust action).
 SELECT m.Kode, m.KodeStaff, m.Nama, m.Status, m.Photo, m.TanggalStatus, m.TanggalLastFollowUP, m.StatusAwal, m.NoTelpn,
        m.Alamat, m.Kecamatan, m.Kota, m.Propinsi, m.Kelurahan, s.NamaLengkap AS NamaSales, m.NotaSPK, m.demografi,
        m.CreateBy, m.CreateDate, m.Operator, CAST(julianday('now', 'localtime') - julianday(m.CreateDate) AS INTEGER) AS UmurCust,

@@ -212,3 +212,17 @@ SELECT u.NoRangka, u.RRN, u.Katashiki, u.Suffix, u.Tahun, u.StatusUnit, u.Posisi
        CAST(CAST(julianday('now', 'localtime') - julianday(u.TglWS) AS INTEGER) AS TEXT) AS UmurWS, u.NoSPK
   FROM StokUnit u JOIN MasterSPK p ON p.Katashiki = u.Katashiki
  WHERE p.KodeNota = @p0 ORDER BY u.NoSPK = '' DESC, u.TglWS;
+
+-- kode: getReportList/RPT_STOKUNIT report
+-- The stock units, longest in stock first; NoRangka is the link of the detailmachingunit action.
+SELECT NoRangka, RRN, Katashiki, Warna, StatusUnit AS Status, PosisiUnit AS Posisi, TglWS, NoSPK
+  FROM StokUnit ORDER BY TglWS, NoRangka;
+
+-- kode: REPORTSPKUNIT report
+-- The SPK Unit report (PageReportFilter): p1 the filter, 'SEMUA', 'BELUM MATCHING' or 'SUDAH
+-- MATCHING' -> those SPKs, oldest first, with the unit matched to each; the SPK is the link of
+-- the pagematchingspk action.
+SELECT KodeNota AS SPK, NamaDebitur AS Debitur, NamaSales AS Sales, JenisPembayaran AS Bayar, Katashiki, TglSPK, NoRangka
+  FROM MasterSPK
+ WHERE @p1 = 'SEMUA' OR @p1 = CASE NoRangka WHEN '' THEN 'BELUM MATCHING' ELSE 'SUDAH MATCHING' END
+ ORDER BY TglSPK, KodeNota;

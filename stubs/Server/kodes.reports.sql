@@ -118,6 +118,30 @@ SELECT Kode, Nama, Telp, Kota, Status, TglEntry AS Tanggal
    AND (COALESCE(@p4, '%') IN ('', '%') OR Kota = @p4)
  ORDER BY Kode;
 
+-- kode: REPORTBOOKINGSTAFF report
+-- Report Booking: bookings per staff and booking status. p0 a supervisor's code (his team and
+-- himself), a staff code, 'OTHER' (staff outside the sales teams) or '%' (all); p1 the unit's
+-- status ('1' SHOW, '0' NOSHOW, '%' all); p2 and p3 the booking dates. KodeStaff is the row's id
+-- for the count buttons.
+SELECT s.KodeStaff, s.UserName, s.NamaLengkap, COUNT(CASE b.StatusBooking WHEN 'CREATE' THEN 1 END) AS "CREATE",
+       COUNT(CASE b.StatusBooking WHEN 'RESCHEDULE' THEN 1 END) AS RESCHEDULE, COUNT(CASE b.StatusBooking WHEN 'WORKSHOP' THEN 1 END) AS WORKSHOP,
+       COUNT(CASE b.StatusBooking WHEN 'BATAL' THEN 1 END) AS BATAL, COUNT(b.Kode) AS TOTAL
+  FROM MasterStaff s LEFT JOIN Booking b ON b.KodeStaff = s.KodeStaff AND date(b.TglBooking) BETWEEN @p2 AND @p3
+       AND (@p1 = '%' OR b.StatusUnit = CASE @p1 WHEN '1' THEN 'SHOW' ELSE 'NOSHOW' END)
+ WHERE s.Aktif = 1 AND (@p0 = '%' OR s.KodeStaff = @p0 OR s.kodesupervisior = @p0
+       OR @p0 = 'OTHER' AND s.Jabatan NOT IN ('sales', 'supervisor'))
+ GROUP BY s.KodeStaff ORDER BY s.NamaLengkap;
+
+-- kode: REPORTBOOKINGDETAIL report
+-- The bookings behind one count: p0 the staff, p1 the booking status counted (TOTAL every
+-- status), p2 and p3 the dates, p4 the unit's status as in REPORTBOOKINGSTAFF.
+SELECT Kode, NamaBooking AS Nama, TglBooking AS Tanggal, NOPOL, TypeUnit AS Unit, StatusBooking AS Status,
+       StatusUnit, NoTelpn, Keterangan
+  FROM Booking
+ WHERE KodeStaff = @p0 AND (@p1 = 'TOTAL' OR StatusBooking = @p1) AND date(TglBooking) BETWEEN @p2 AND @p3
+   AND (@p4 = '%' OR StatusUnit = CASE @p4 WHEN '1' THEN 'SHOW' ELSE 'NOSHOW' END)
+ ORDER BY TglBooking;
+
 -- kode: GETDATAKOTACUST
 -- p0 a supervisor's or sales code, or '%' -> the cities of their customers.
 SELECT DISTINCT c.Kota AS Kode, c.Kota AS Keterangan
@@ -162,9 +186,10 @@ SELECT c.Model, c.Model, '', '', '',
 -- kode: reportdetailnew
 -- The customers behind one count: staff the sales' user name (or, with kodesales set, the model
 -- within the sales scope kodesales), statuscust ('%' all), startdate, enddate, kota, search; page
--- (from 1) of rows.
+-- (from 1) of rows. UmurCust each customer's age in days.
 SELECT c.Kode, c.KodeStaff, c.Nama, c.Status, c.TanggalStatus, c.TanggalLastFollowUP, c.StatusAwal, c.NoTelpn,
-       c.Alamat, c.Kota, c.NotaSPK, c.NamaCustAltius, c.CreateDate, s.NamaLengkap AS NamaSales
+       c.Alamat, c.Kota, c.NotaSPK, c.NamaCustAltius, c.CreateDate, s.NamaLengkap AS NamaSales,
+       CAST(julianday('now', 'localtime') - julianday(c.CreateDate) AS INTEGER) AS UmurCust
   FROM MasterCustomer c JOIN MasterStaff s ON s.KodeStaff = c.KodeStaff
  WHERE substr(c.TanggalStatus, 1, 10) BETWEEN @startdate AND @enddate AND (COALESCE(@kota, '') IN ('', '%') OR c.Kota = @kota)
    AND (@statuscust = '%' OR c.Status = @statuscust)
@@ -185,3 +210,11 @@ VALUES (@kode, @p0, @p1, @username, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localt
 -- The sales report detail's note on a customer: p0 the customer, p1 the note.
 INSERT INTO ReportCatatanSales (KodeAction, Kode, Catatan, UserName, TglEntry)
 VALUES (@kode, @p0, @p1, @username, strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'));
+
+-- kode: getReportList/RPT_PELANGGAN report
+-- The customers: every one for an administrator, else the staff's own and those of the sales he
+-- supervises. Kode is the link of the pagedetailcust action.
+SELECT c.Kode, c.Nama, c.Status, c.Kota, s.NamaLengkap AS Sales
+  FROM MasterCustomer c JOIN MasterStaff s ON s.KodeStaff = c.KodeStaff JOIN MasterStaff u ON u.KodeStaff = @kodestaff
+ WHERE u.Jabatan = 'administrator' OR c.KodeStaff = u.KodeStaff OR s.kodesupervisior = u.KodeStaff
+ ORDER BY c.Nama;

@@ -7,6 +7,7 @@
 -- without rows the answer is status "true". "-- kode: NAME report" answers as ReportList:
 -- row 0 the captions, then the rows, as Column1…N. In a kode whose SQL names {lookup}, the first
 -- statement reads look-up SQL kept in the store's own rows, which stands for {lookup} in the rest.
+-- "-- kode:" lines that follow one another name one SQL: the app asks for it by each name.
 
 -- kode: ACTIVITYLOGIN
 -- p0 user, p1 password -> Sales; the app itself checks Aktif, LogedIn and DeviceID.

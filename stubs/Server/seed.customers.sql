@@ -42,8 +42,7 @@ INSERT OR IGNORE INTO DetailPertanyaan (Kode, Keterangan, KodePertanyaan, LoadQu
     ('J0002_02_2', 'Kredit', 'S0002_02', '0', 'S0006'),
     ('J0003_02_1', 'Tunai', 'S0003_02', '0', 'S0005'),
     ('J0003_02_2', 'Kredit', 'S0003_02', '0', 'S0006'),
-    ('J0006_01_1', 'Adira Finance', 'S0006_01', '0', ''),
-    ('J0006_01_2', 'BCA Finance', 'S0006_01', '0', '');
+    ('J0006_01_1', 'Adira Finance', 'S0006_01', '0', '');
 
 INSERT OR IGNORE INTO MasterWilayah (Kode, Keterangan, KodeMaster) VALUES
     ('3573', 'KOTA MALANG', '2'), ('3507', 'KAB. MALANG', '2'),

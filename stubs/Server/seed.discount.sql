@@ -2,7 +2,7 @@
 -- plan), Pak Wahyu (a request within the supervisor's limit, discussed) and Bu Sari (a request
 -- over it).
 -- Unit matching: Avanza stock (one matched, one without RRN, one free) and their SPKs, a Rush
--- SPK with its unit and a Sienta SPK whose only unit has no RRN.
+-- SPK with its unit and a Sienta SPK whose only unit has no RRN; the reports that list them.
 
 INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan) VALUES
     ('PENGAJUANDISKONBARU', 'Form pengajuan diskon baru', 'sales', 'Sales', 30),
@@ -59,6 +59,19 @@ INSERT OR IGNORE INTO MasterSPK (KodeNota, NamaDebitur, NamaSales, JenisPembayar
     ('00001/01/SPK009', 'Pak Budi', 'Budi Sales', 'TUNAI', 'F653RM-GMDFJ', date('now', 'localtime', '-30 days'), date('now', 'localtime', '+2 days'), 'Lunas', 'MHKA1BA1JFK000111'),
     ('00001/01/SPK003', 'Pak Wahyu', 'Budi Sales', 'KREDIT', 'B401RA-GQVFJ', date('now', 'localtime', '-6 days'), '', '', ''),
     ('00001/01/SPK004', 'Bu Sari', 'Budi Sales', 'TUNAI', 'NSP170R-MWXNJ', date('now', 'localtime', '-4 days'), date('now', 'localtime', '+5 days'), 'DP minggu ini', '');
+
+-- The stock and SPK reports (administrator) whose rows open the unit's and the SPK's matching.
+INSERT OR IGNORE INTO MasterReport (Kode, Keterangan, QueryReport, Type, DetailReport, Urutan, useRangeDate, GroupReport, KeteranganGroup, KodeWarna, Jabatan) VALUES
+    ('RPT_STOKUNIT', 'Stok Unit', 'stokunit', 'GRID', 'Unit stok dan SPK-nya', 1, '0', 'UN', 'Unit', '#f3e5f5', 'ADMINISTRATOR'),
+    ('RPT_SPKUNIT', 'SPK Unit', 'reportfilter#2#REPORTSPKUNIT#NO', 'PAGE', 'SPK dan unit-nya', 2, '0', 'UN', 'Unit', '#f3e5f5', 'ADMINISTRATOR');
+
+INSERT OR IGNORE INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, KodeLinked, Type, Data, LinkDetail, Urutan, IsSetting, HakAkses) VALUES
+    ('RPT_STOKUNIT', '1', 'ACT_STOK_MATCHING', 'Matching', 'RPT_STOKUNIT', 'PAGE', 'detailmachingunit', 'Column1', '1', '0', '%'),
+    ('RPT_SPKUNIT', '1', 'RPT_SPKUNIT_HIDESALES', '', 'RPT_SPKUNIT', 'HIDE', 'SALES', '', '1', '1', '%'),
+    ('RPT_SPKUNIT', '1', 'RPT_SPKUNIT_HIDEDATE', '', 'RPT_SPKUNIT', 'HIDE', 'RANGEDATE', '', '1', '1', '%'),
+    ('RPT_SPKUNIT', '1', 'RPT_SPKUNIT_FILTER', '', 'RPT_SPKUNIT', 'FILTERDATA', 'SEMUA#BELUM_MATCHING#SUDAH_MATCHING', '', '1', '1', '%'),
+    ('RPT_SPKUNIT', '1', 'RPT_SPKUNIT_NORMAL', '', 'RPT_SPKUNIT', 'NORMALCOLUMN', 'SPK#Debitur#Sales#Bayar#Katashiki#TglSPK#NoRangka', '', '1', '1', '%'),
+    ('RPT_SPKUNIT', '1', 'ACT_SPK_MATCHING', 'Matching', 'RPT_SPKUNIT', 'PAGE', 'pagematchingspk', 'Column1', '1', '0', '%');
 
 -- Twelve past matchings of the matched Avanza, latest the SPK it is on now.
 WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 12)

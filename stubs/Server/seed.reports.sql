@@ -11,6 +11,7 @@ INSERT OR IGNORE INTO MasterReport (Kode, Keterangan, QueryReport, Type, LinkDet
     ('RPT_SALES', 'Report Sales', 'salesreport', 'PAGE', 0, 'Status customer per sales', 2, '', '0', 'PJ', 'Penjualan', '#c8e6c9', 'ADMINISTRATOR#SUPERVISOR'),
     ('RPT_UNIT', 'Report Unit', 'unitreport', 'PAGE', 0, 'Status customer per unit', 3, '', '0', 'PJ', 'Penjualan', '#c8e6c9', 'ADMINISTRATOR#SUPERVISOR'),
     ('RPT_FILTER', 'Rekap Prospek', 'reportfilter#2#RPTF_MASTER#RPTF_DETAIL', 'PAGE', 0, 'Jumlah prospek per sales dan status', 4, '', '0', 'PJ', 'Penjualan', '#c8e6c9', 'ADMINISTRATOR#SUPERVISOR'),
+    ('RPT_PELANGGAN', 'Daftar Pelanggan', 'pelanggan', 'GRID', 0, 'Pelanggan per sales', 5, '', '0', 'PJ', 'Penjualan', '#c8e6c9', 'ADMINISTRATOR#SUPERVISOR'),
     ('RPT_DOKUMEN', 'Kendala Dokumen Unit', 'dokumen', 'GRID', 0, 'Kendala dokumen unit terjual', 1, '', '0', 'DK', 'Dokumen', '#ffe0b2', 'ADMINISTRATOR#SUPERVISOR'),
     ('RPT_STAFF', 'Staff Aktif', 'staff', 'GRID', 0, 'Staff yang aktif', 1, '', '0', 'UM', 'Umum', '#e1f5fe', 'ADMINISTRATOR'),
     ('RPT_BOOKING', 'Report Booking', 'reportbooking', 'PAGE', 0, 'Booking per staff', 2, '', '0', 'UM', 'Umum', '#e1f5fe', 'ADMINISTRATOR#SUPERVISOR'),
@@ -54,7 +55,8 @@ INSERT OR IGNORE INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, Kode
     ('RPT_FILTER', '1', 'ACTF_MATCHING', 'Matching', 'RPT_FILTER', 'PAGE', 'pagematchingspk', 'Column1', '1', '', '0', '%'),
     ('RPT_FILTER', '0', 'RPTFD_SORT', '', 'RPT_FILTER', 'USESORTING', '1', '', '1', '', '1', '%'),
     ('RPT_FILTER', '0', 'RPTFD_EXPORT', '', 'RPT_FILTER', 'EXPORTEXCEL', '1', '', '1', '', '1', '%'),
-    ('RPT_FILTER', '0', 'ACTF_SELESAI', 'Selesai', 'RPT_FILTER', 'ACTION', '', 'Column1', '2', '', '0', '%');
+    ('RPT_FILTER', '0', 'ACTF_SELESAI', 'Selesai', 'RPT_FILTER', 'ACTION', '', 'Column1', '2', '', '0', '%'),
+    ('RPT_PELANGGAN', '1', 'ACT_PELANGGAN', 'Pelanggan', 'RPT_PELANGGAN', 'PAGE', 'pagedetailcust', 'Column1', '1', '', '0', '%');
 
 INSERT INTO ReportPilihan (KodeSetting, Kode, Keterangan, Urutan) VALUES
     ('RPT_PROSPEK_FILTER', '%', 'Semua', 1), ('RPT_PROSPEK_FILTER', 'BARU', 'Baru', 2),

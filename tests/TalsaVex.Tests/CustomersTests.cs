@@ -100,6 +100,7 @@ namespace TalsaVex.Tests
             Click(phone, page, "NEXT");
             Check(phone, page, "Kredit");
             Click(phone, page, "NEXT");
+            Assert.Single(Views<RadioButton>(phone, page), r => (r.Content as string) == "BCA Finance");
             Check(phone, page, "BCA Finance");
             Click(phone, page, "NEXT");
             phone.Do(() => Find<Entry>(page, e => e.Placeholder == "Catatan Customer").Text = "Minta brosur");

@@ -311,10 +311,14 @@ namespace TalsaVex.Tests
             Assert.Equal("3000000", phone.Scalar("SELECT NominalDiskon FROM PengajuanDiskon WHERE KodeCust = 'DK003'"));
         }
 
-        /// <summary>Opens a unit's matching detail as the report action does.</summary>
-        static PageDetailMachingUnit Unit(Phone phone, MainHome.PageUtama home, string noRangka)
+        /// <summary>Taps the Matching action of a row of a report grid (Stok Unit, SPK Unit).</summary>
+        static void Matching(Phone phone, Page report, string row) =>
+            phone.Do(() => ReportsTests.Cell(report.FindByName<Utils.DataGrid>("dataGridReport"), "Matching", row).SendClicked());
+
+        /// <summary>Opens a unit's matching detail from its row of the stock report.</summary>
+        static PageDetailMachingUnit Unit(Phone phone, ReportData.PageReportList stock, string noRangka)
         {
-            phone.Do(() => home.Detail.Navigation.PushAsync(new PageDetailMachingUnit(noRangka)));
+            Matching(phone, stock, noRangka);
             return phone.Shown<PageDetailMachingUnit>();
         }
 
@@ -329,7 +333,7 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var detail = Unit(phone, phone.SignIn("admin"), "MHKA1BA1JFK000111");
+            var detail = Unit(phone, ReportsTests.OpenGrid(phone, "admin", "Stok Unit"), "MHKA1BA1JFK000111");
             Assert.Equal(new[] { "Detail Unit", "Maching Unit" }, phone.Get(() => detail.Children.Select(c => c.Title).ToArray()));
             var unit = Header(phone, phone.Get(() => ((NavigationPage)detail.Children[0]).RootPage));
             Assert.Equal(new[] { "NoRangka: MHKA1BA1JFK000111", "RRN: RRN0111", "Katashiki: F653RM-GMDFJ" }, unit.Take(3));
@@ -353,12 +357,12 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var home = phone.SignIn("admin");
-            var detail = Unit(phone, home, "MHKA1BA1JFK000222");
+            var stock = ReportsTests.OpenGrid(phone, "admin", "Stok Unit");
+            var detail = Unit(phone, stock, "MHKA1BA1JFK000222");
             Toolbar(phone, Tab(phone, detail, 1), "ADD");
             Assert.True(phone.Said("RRN pada Unit ini masih kosong"));
             phone.Do(() => detail.Navigation.PopAsync());
-            detail = Unit(phone, home, "MHKA1BA1JFK000333");
+            detail = Unit(phone, stock, "MHKA1BA1JFK000333");
             Toolbar(phone, Tab(phone, detail, 1), "ADD");
             var stok = phone.Shown<PageMatchingUnitStok>();
             Assert.Equal("SPK001", phone.Find<Label>(stok, "lblNoKaSuggest").Text);
@@ -386,14 +390,18 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var home = phone.SignIn("admin");
-            phone.Do(() => home.Detail.Navigation.PushAsync(new PageMatchingUnitSPK("00001/01/SPK004")));
+            ReportsTests.OpenReport(phone, ReportsTests.OpenReports(phone, "admin"), "SPK Unit");
+            var spks = phone.Shown<MainHome.PageReportFilter>();
+            phone.Do(() => spks.FindByName<Picker>("pickerStatus").SelectedIndex = 1);
+            Assert.Equal(new[] { "00001/01/SPK001", "00001/01/SPK002", "00001/01/SPK003", "00001/01/SPK004" },
+                ReportsTests.Rows(phone, phone.Find<Utils.DataGrid>(spks, "dataGridReport"), "Column1"));
+            Matching(phone, spks, "00001/01/SPK004");
             var spk = phone.Shown<PageMatchingUnitSPK>();
             phone.Answer("Ya");
             Click(phone, spk, "Matching From Suggest");
             Assert.True(phone.Said("RRN pada Unit ini masih kosong"));
             phone.Do(() => spk.Navigation.PopAsync());
-            phone.Do(() => home.Detail.Navigation.PushAsync(new PageMatchingUnitSPK("00001/01/SPK003")));
+            Matching(phone, spks, "00001/01/SPK003");
             spk = phone.Shown<PageMatchingUnitSPK>();
             Assert.True(phone.Get(() => spk.FindByName<StackLayout>("layoutPertanyaan").IsVisible));
             Answer(phone, spk, "TglJanjiBayar", Day(2), "Keterangan", "Pencairan leasing");

@@ -22,7 +22,7 @@ namespace TalsaVex.Tests
             var groups = phone.Get(() => ((List<ModelUmum>)phone.Find<ListView>(master, "listviewGroup").ItemsSource).Select(g => g.Keterangan).ToList());
             Assert.Equal(new[] { "ALL", "Absensi", "Dokumen", "Penjualan", "Umum" }, groups);
             PickGroup(phone, master, "Penjualan");
-            Assert.Equal(new[] { "Daftar Prospek", "Report Sales", "Report Unit", "Rekap Prospek" }, Reports(phone, master));
+            Assert.Equal(new[] { "Daftar Prospek", "Report Sales", "Report Unit", "Rekap Prospek", "Daftar Pelanggan" }, Reports(phone, master));
             Assert.True(phone.Get(() => master.SendBackButtonPressed()));
             Assert.True(phone.Find<StackLayout>(master, "layoutGroup").IsVisible);
             Search(phone, master, "umum");
@@ -366,6 +366,36 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void BookingReportCountsPerStaffAndUnitStatusAndOpensTheCountedBookings()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            OpenReport(phone, OpenReports(phone, "supervisor"), "Report Booking");
+            var page = phone.Shown<PageReportFilter>();
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            Assert.Equal(new[] { "NamaLengkap", "CREATE", "RESCHEDULE", "WORKSHOP", "BATAL", "TOTAL" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
+            phone.Do(() => page.FindByName<DatePicker>("startDate").Date = DateTime.Today.AddDays(-1));
+            Assert.Equal(new[] { "Budi Sales|0|1|1", "Siti Supervisor|0|0|0", "Toni Terkunci|0|0|0" }, Rows(phone, grid, "Column3", "Column4", "Column6", "Column8"));
+            phone.Do(() => page.FindByName<Picker>("pickerStatus").SelectedIndex = 0);
+            Assert.Equal(new[] { "Budi Sales|1|1|2", "Siti Supervisor|0|0|0", "Toni Terkunci|0|0|0" }, Rows(phone, grid, "Column3", "Column4", "Column6", "Column8"));
+            phone.Do(() => Walk(grid).OfType<Button>().Single(b => b.ClassId == "TOTAL#STF003").SendClicked());
+            var detail = phone.Shown<PageReportFilterDetail>();
+            Assert.Equal(new[] { "BK-S03|WORKSHOP", "BK-S02|CREATE" }, Rows(phone, phone.Find<DataGrid>(detail, "dataGridReport"), "Column1", "Column6"));
+        }
+
+        [Fact]
+        public void CustomerReportRowOpensTheCustomersDetail()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = OpenGrid(phone, "supervisor", "Daftar Pelanggan");
+            phone.Do(() => Cell(page.FindByName<DataGrid>("dataGridReport"), "Pelanggan", "DK002").SendClicked());
+            phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
+            var detail = phone.Shown<TalsaVex.DetailView.PageDetailCust>();
+            Assert.Equal("Bu Rina", phone.Get(() => ((TalsaVex.DetailView.ViewDetailCust)detail.FindByName<ListView>("listviewDetail").Header).FindByName<Label>("lblNamaCust").Text));
+        }
+
+        [Fact]
         public void SalesAndUnitReportsCountPerStatusAndOpenTheCustomersBehindACount()
         {
             if (Fork.Child()) return;
@@ -392,6 +422,8 @@ namespace TalsaVex.Tests
             var customers = phone.Find<DataGrid>(detail, "dataGridCust");
             Func<string[]> names = () => phone.Get(() => ((IEnumerable<Customer>)customers.ItemsSource).Select(c => c.Nama + "|" + c.Status).ToArray());
             Assert.Equal(new[] { "Joko Suspect|SUSPECT", "Rina Suspect|SUSPECT" }, names());
+            Assert.All(phone.Get(() => ((IEnumerable<Customer>)customers.ItemsSource).ToList()),
+                c => Assert.Equal((int)(DateTime.Now - DateTime.Parse(c.CreateDate)).TotalDays + " Hari", c.UmurCustHari));
             Search(phone, detail, "rina");
             Assert.Equal(new[] { "Rina Suspect|SUSPECT" }, names());
             phone.Do(() => Nav().PopAsync());
@@ -452,7 +484,7 @@ namespace TalsaVex.Tests
 
         // ---- helpers: the user's touches on the report pages ----
 
-        static PageMasterReport OpenReports(Phone phone, string user)
+        internal static PageMasterReport OpenReports(Phone phone, string user)
         {
             var home = phone.SignIn(user);
             phone.Do(() => home.ShowPage(5));
@@ -469,7 +501,7 @@ namespace TalsaVex.Tests
             phone.Get(() => ((IEnumerable<MasterReport>)master.FindByName<ListView>("listviewReport").ItemsSource ?? new List<MasterReport>()).Select(r => r.Keterangan).ToList());
 
         /// <summary>Shows every report (group ALL) and taps the one named.</summary>
-        static void OpenReport(Phone phone, PageMasterReport master, string report)
+        internal static void OpenReport(Phone phone, PageMasterReport master, string report)
         {
             if (phone.Get(() => master.FindByName<StackLayout>("layoutGroup").IsVisible)) PickGroup(phone, master, "ALL");
             phone.Do(() =>
@@ -480,7 +512,7 @@ namespace TalsaVex.Tests
         }
 
         /// <summary>Opens the report list as user and taps the report named; returns its grid page.</summary>
-        static PageReportList OpenGrid(Phone phone, string user, string report)
+        internal static PageReportList OpenGrid(Phone phone, string user, string report)
         {
             var master = OpenReports(phone, user);
             OpenReport(phone, master, report);
@@ -488,7 +520,7 @@ namespace TalsaVex.Tests
         }
 
         /// <summary>The rows the grid shows now: the columns named, joined by "|".</summary>
-        static string[] Rows(Phone phone, DataGrid grid, params string[] columns) =>
+        internal static string[] Rows(Phone phone, DataGrid grid, params string[] columns) =>
             phone.Get(() => ((IEnumerable<ReportList>)grid.ItemsSource ?? new List<ReportList>())
                 .Select(r => string.Join("|", columns.Select(c => r.toArray[int.Parse(c.Substring(6)) - 1]))).ToArray());
 
@@ -497,7 +529,7 @@ namespace TalsaVex.Tests
             grid.FindByName<Grid>("gridHeader").Children[grid.Columns.FindIndex(c => c.Text == column) * 4 + part];
 
         /// <summary>The button of a row: a phone cell by its number, an action by its caption and row.</summary>
-        static Button Cell(DataGrid grid, string text, string row = null) =>
+        internal static Button Cell(DataGrid grid, string text, string row = null) =>
             Walk(grid.FindByName<HorizontalListview>("listDataGrid")).OfType<Button>().First(b => b.Text == text && (row == null || b.ClassId == row));
 
         /// <summary>How often the app has asked the server for the released version.</summary>
