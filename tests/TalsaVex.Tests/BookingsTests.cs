@@ -18,8 +18,7 @@ namespace TalsaVex.Tests
             return phone.Shown<PageMasterBooking>();
         }
 
-        static List<string> Rows(Phone phone, PageMasterBooking list) =>
-            phone.Get(() => list.FindByName<TalsaVex.Utils.DataGrid>("dataGridBooking").ItemsSource.Cast<ReportList>().Select(r => r.Column1).ToList());
+        static string[] Rows(Phone phone, PageMasterBooking list) => Touch.Rows(phone, phone.Find<TalsaVex.Utils.DataGrid>(list, "dataGridBooking"));
 
         // Taps the Detail cell of the booking's row and waits for its detail page.
         static PageBookingDetail Open(Phone phone, PageMasterBooking list, string kode)

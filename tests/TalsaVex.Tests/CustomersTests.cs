@@ -53,14 +53,14 @@ namespace TalsaVex.Tests
             {
                 Tap(phone, phone.Shown<PageMenu>(), tile);
                 var report = phone.Shown<PageReportList>();
-                Assert.Equal(rows, phone.Get(() => string.Join(" ", Rows(report.FindByName<TalsaVex.Utils.DataGrid>("dataGridReport")).Select(r => r.Column1))));
+                Assert.Equal(rows, string.Join(" ", Rows(phone, phone.Find<TalsaVex.Utils.DataGrid>(report, "dataGridReport"))));
                 phone.Do(() => home.Navigation.PopAsync());
             }
 
             Tap(phone, phone.Shown<PageMenu>(), "SBE");
             var sbe = phone.Shown<PageReminderSBE>();
             Assert.Equal(6, phone.Get(() => sbe.FindByName<Picker>("pickerSBEBulan").Items.Count));
-            Assert.Equal("MHRM0000000000003", phone.Get(() => Rows(sbe.FindByName<TalsaVex.Utils.DataGrid>("dataGridReport")).Single().Column1));
+            Assert.Equal("MHRM0000000000003", Rows(phone, phone.Find<TalsaVex.Utils.DataGrid>(sbe, "dataGridReport")).Single());
         }
 
         [Fact]
@@ -262,7 +262,7 @@ namespace TalsaVex.Tests
             phone.Do(() => home.ShowPage(9));
             var page = phone.Shown<PageUtamaDetail>();
             var grid = page.FindByName<TalsaVex.Utils.DataGrid>("dataGridCust");
-            Assert.Equal(new[] { "Agus Hotprospect", "Hendra Admin" }, phone.Get(() => Rows(grid).Select(r => r.Column2).OrderBy(n => n).ToArray()));
+            Assert.Equal(new[] { "Agus Hotprospect", "Hendra Admin" }, Rows(phone, grid, 2).OrderBy(n => n));
 
             Click(phone, grid, b => b.Text == "Ajukan Diskon" && b.ClassId == "CST000004");
             Assert.True(phone.Said("Pemilik Pelanggan belum mengajuakan Diskon."));
@@ -279,7 +279,7 @@ namespace TalsaVex.Tests
                 page.FindByName<Entry>("entrySearch").Text = "suspect";
                 Touch.Tap(Find<Image>(page, i => (i.Source as FileImageSource)?.File == "icon_search_black.png"));
             });
-            Assert.Equal(new[] { "Joko Suspect", "Rina Suspect" }, phone.Get(() => Rows(grid).Select(r => r.Column2).ToArray()));
+            Assert.Equal(new[] { "Joko Suspect", "Rina Suspect" }, Rows(phone, grid, 2));
             Click(phone, grid, b => b.Text == "Detail" && b.ClassId == "CST000001");
             phone.Shown<TalsaVex.DetailView.PageMainDetailCust>();
         }
@@ -394,9 +394,6 @@ namespace TalsaVex.Tests
         /// <summary>Taps a look-up field (RFSearchEntry) by its placeholder.</summary>
         static void Search(Phone phone, Element root, string placeholder) =>
             phone.Do(() => Touch.Tap(Find<RFSearchEntry>(root, s => s.Placeholder == placeholder)));
-
-        static IEnumerable<TalsaVex.Service.Respons.ReportList> Rows(TalsaVex.Utils.DataGrid grid) =>
-            ((IEnumerable<TalsaVex.Service.Respons.ReportList>)grid.ItemsSource).ToList();
 
         static List<CustomIsi> Tiles(PageMenu menu) =>
             menu.FindByName<CustomPageMenu>("customPageMenu").gridOutliner.Children.OfType<CustomIsi>().ToList();

@@ -394,7 +394,7 @@ namespace TalsaVex.Tests
             var spks = phone.Shown<MainHome.PageReportFilter>();
             phone.Do(() => spks.FindByName<Picker>("pickerStatus").SelectedIndex = 1);
             Assert.Equal(new[] { "00001/01/SPK001", "00001/01/SPK002", "00001/01/SPK003", "00001/01/SPK004" },
-                ReportsTests.Rows(phone, phone.Find<Utils.DataGrid>(spks, "dataGridReport"), "Column1"));
+                Rows(phone, phone.Find<Utils.DataGrid>(spks, "dataGridReport")));
             Matching(phone, spks, "00001/01/SPK004");
             var spk = phone.Shown<PageMatchingUnitSPK>();
             phone.Answer("Ya");

@@ -394,9 +394,6 @@ namespace TalsaVex.Tests
         }
 
         /// <summary>The grid's rows: the columns named by number (Column1 by default), joined by "|".</summary>
-        static string[] Rows(Phone phone, DataGrid grid, params int[] columns) =>
-            phone.Get(() => ((IEnumerable<ReportList>)grid.ItemsSource ?? new List<ReportList>())
-                .Select(r => string.Join("|", (columns.Length == 0 ? new[] { 1 } : columns).Select(c => r.toArray[c - 1]))).ToArray());
 
         /// <summary>Taps a row's button (Action, Batal Booking, a report action) and answers its sheet.</summary>
         static void Press(Phone phone, DataGrid grid, string row, string button, params string[] answers)

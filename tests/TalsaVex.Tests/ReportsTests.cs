@@ -59,16 +59,16 @@ namespace TalsaVex.Tests
             var grid = phone.Find<DataGrid>(page, "dataGridReport");
             Assert.Equal(new[] { "Kode", "Nama", "Telp", "Kota", "Status", "Sales", "Tanggal", "Detail" },
                 phone.Get(() => grid.Columns.Select(c => c.Text).Take(8).ToArray()));
-            Assert.Equal(new[] { "P001", "P002", "P003" }, Rows(phone, grid, "Column1"));
+            Assert.Equal(new[] { "P001", "P002", "P003" }, Rows(phone, grid, 1));
             phone.Do(() => page.FindByName<DatePicker>("startDate").Date = DateTime.Today.AddDays(-30));
-            Assert.Equal(new[] { "P001", "P002", "P003", "P004" }, Rows(phone, grid, "Column1"));
+            Assert.Equal(new[] { "P001", "P002", "P003", "P004" }, Rows(phone, grid, 1));
 
             var filter = phone.Find<Picker>(page, "pickerFilter");
             Assert.Equal(new[] { "Semua", "Baru", "Proses", "Selesai" }, phone.Get(() => ((List<ModelUmum>)filter.ItemsSource).Select(f => f.Keterangan).ToArray()));
             phone.Do(() => filter.SelectedIndex = 1);
-            Assert.Equal(new[] { "P001", "P004" }, Rows(phone, grid, "Column1"));
+            Assert.Equal(new[] { "P001", "P004" }, Rows(phone, grid, 1));
             Search(phone, page, "fajar");
-            Assert.Equal(new[] { "P004" }, Rows(phone, grid, "Column1"));
+            Assert.Equal(new[] { "P004" }, Rows(phone, grid, 1));
             phone.Do(() =>
             {
                 page.FindByName<Entry>("searchData").Text = "";
@@ -77,7 +77,7 @@ namespace TalsaVex.Tests
 
             phone.Do(() => Tap(Header(grid, "Nama", 0)));
             phone.Do(() => Tap(Header(grid, "Nama", 0)));
-            Assert.Equal(new[] { "Fajar Nugroho", "Eka Putri", "Dedi Kurniawan", "Citra Lestari" }, Rows(phone, grid, "Column2"));
+            Assert.Equal(new[] { "Fajar Nugroho", "Eka Putri", "Dedi Kurniawan", "Citra Lestari" }, Rows(phone, grid, 2));
             phone.Do(() => Tap(Header(grid, "Kota", 2)));
             var popup = phone.Shown<TalsaVex.Dialog.DialogMultySearch>();
             phone.Do(() =>
@@ -87,7 +87,7 @@ namespace TalsaVex.Tests
                 options.First(o => o.Kode == "Batu").isCheck = true;
                 popup.FindByName<Button>("btnSubmit").SendClicked();
             });
-            Assert.Equal(new[] { "P002" }, Rows(phone, grid, "Column1"));
+            Assert.Equal(new[] { "P002" }, Rows(phone, grid, 1));
 
             phone.Answer("Phone");
             phone.Do(() => Cell(grid, "081311110002").SendClicked());
@@ -124,13 +124,13 @@ namespace TalsaVex.Tests
             Assert.Equal("Detail Daftar Prospek", detail.Title);
             Assert.Equal(new[] { "Tanggal", "Hasil", "Catatan", "Oleh", "Telp", "Alamat" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
             Assert.Equal(250, phone.Get(() => grid.Columns.Single(c => c.Text == "Catatan").width.Value));
-            Assert.Equal(new[] { "Minta brosur" }, Rows(phone, grid, "Column3"));
+            Assert.Equal(new[] { "Minta brosur" }, Rows(phone, grid, 3));
 
             phone.Do(() => Nav().PopAsync());
             phone.Do(() => Cell(page.FindByName<DataGrid>("dataGridReport"), "Riwayat", "P001").SendClicked());
             var riwayat = phone.Shown<PageReminderListDetail>();
             Assert.Equal("Riwayat", riwayat.Title);
-            Assert.Equal(new[] { "Dihubungi-Tertarik" }, Rows(phone, phone.Find<DataGrid>(riwayat, "dataGridReport"), "Column2"));
+            Assert.Equal(new[] { "Dihubungi-Tertarik" }, Rows(phone, phone.Find<DataGrid>(riwayat, "dataGridReport"), 2));
         }
 
         [Fact]
@@ -160,7 +160,7 @@ namespace TalsaVex.Tests
             OpenReport(phone, master, "Rekap Prospek");
             var filter = phone.Shown<PageReportFilter>();
             Assert.False(phone.Find<StackLayout>(filter, "layoutHeader").IsVisible);
-            Assert.Equal(new[] { "Budi Sales", "Toni Terkunci" }, Rows(phone, phone.Find<DataGrid>(filter, "dataGridReport"), "Column2"));
+            Assert.Equal(new[] { "Budi Sales", "Toni Terkunci" }, Rows(phone, phone.Find<DataGrid>(filter, "dataGridReport"), 2));
         }
 
         [Fact]
@@ -176,14 +176,14 @@ namespace TalsaVex.Tests
             Toolbar(phone, review, "Accept");
             Assert.Same(page, phone.Shown<PageReportList>());
             Assert.Equal("PROSES", phone.Scalar("SELECT Status FROM ReportProspek WHERE Kode = 'P001'"));
-            Assert.Equal(new[] { "PROSES", "PROSES", "SELESAI" }, Rows(phone, grid, "Column5"));
+            Assert.Equal(new[] { "PROSES", "PROSES", "SELESAI" }, Rows(phone, grid, 5));
             phone.Do(() => Cell(grid, "Lihat", "P001").SendClicked());
             Assert.Empty(phone.Shown<PageActionReviewReport>().ToolbarItems);
             phone.Do(() => Nav().PopAsync());
 
             phone.Do(() => Cell(grid, "Selesai", "P002").SendClicked());
             Assert.True(phone.Said("Success!"));
-            Assert.Equal(new[] { "PROSES", "SELESAI", "SELESAI" }, Rows(phone, grid, "Column5"));
+            Assert.Equal(new[] { "PROSES", "SELESAI", "SELESAI" }, Rows(phone, grid, 5));
             phone.Do(() => Cell(grid, "Info", "P001").SendClicked());
             Assert.True(phone.Said("Prospek Citra Lestari (PROSES): 1 catatan"));
             phone.Do(() => Cell(grid, "WA", "P003").SendClicked());
@@ -252,7 +252,7 @@ namespace TalsaVex.Tests
                 update.FindByName<Button>("buttonNextSoal").SendClicked();
             });
             Assert.Equal("Malang", phone.Scalar("SELECT Kota FROM ReportProspek WHERE Kode = 'P002'"));
-            Assert.Equal("Malang", Rows(phone, grid, "Column4")[1]);
+            Assert.Equal("Malang", Rows(phone, grid, 4)[1]);
         }
 
         [Fact]
@@ -310,7 +310,7 @@ namespace TalsaVex.Tests
                 doc.FindByName<Button>("btnSaveDokument").SendClicked();
             });
             Assert.Same(page, phone.Shown<PageReportList>());
-            Assert.Equal(new[] { "BPKB jadi 10 hari lagi, kata Pak O'Neil", "" }, Rows(phone, grid, "Column5"));
+            Assert.Equal(new[] { "BPKB jadi 10 hari lagi, kata Pak O'Neil", "" }, Rows(phone, grid, 5));
             Assert.Equal("0", phone.Scalar("SELECT IsClose FROM ReportDokumenUnit WHERE KodeSPK = 'SPK001'"));
 
             phone.Do(() => Cell(grid, "Kendala", "SPK001_AVANZA").SendClicked());
@@ -318,7 +318,7 @@ namespace TalsaVex.Tests
             Assert.Equal("BPKB jadi 10 hari lagi, kata Pak O'Neil", phone.Find<Editor>(doc, "editKendala").Text);
             phone.Do(() => doc.FindByName<Button>("btnCloseDokument").SendClicked());
             phone.Shown<PageReportList>();
-            Assert.Equal(new[] { "CLOSE", "OPEN" }, Rows(phone, grid, "Column6"));
+            Assert.Equal(new[] { "CLOSE", "OPEN" }, Rows(phone, grid, 6));
         }
 
         [Fact]
@@ -334,25 +334,25 @@ namespace TalsaVex.Tests
             phone.Do(() => spv.SelectedItem = ((IEnumerable<Sales>)spv.ItemsSource).ElementAt(1));
             var grid = phone.Find<DataGrid>(page, "dataGridReport");
             Assert.Equal(new[] { "Sales", "BARU", "PROSES", "SELESAI", "TOTAL", "Matching" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
-            Assert.Equal(new[] { "Budi Sales|1|1|0|2", "Toni Terkunci|0|0|1|1" }, Rows(phone, grid, "Column2", "Column3", "Column4", "Column5", "Column6"));
+            Assert.Equal(new[] { "Budi Sales|1|1|0|2", "Toni Terkunci|0|0|1|1" }, Rows(phone, grid, 2, 3, 4, 5, 6));
             phone.Do(() => page.FindByName<DatePicker>("startDate").Date = DateTime.Today.AddDays(-30));
-            Assert.Equal(new[] { "Budi Sales|1|1|0|2", "Toni Terkunci|1|0|1|2" }, Rows(phone, grid, "Column2", "Column3", "Column4", "Column5", "Column6"));
+            Assert.Equal(new[] { "Budi Sales|1|1|0|2", "Toni Terkunci|1|0|1|2" }, Rows(phone, grid, 2, 3, 4, 5, 6));
             Assert.Equal("4", phone.Get(() => ((List<ReportList>)grid.ItemsFooter)[0].Column6));
             var city = phone.Find<Picker>(page, "pickerStatus");
             Assert.Equal(new[] { "Semua Kota", "Malang", "Batu" }, phone.Get(() => ((List<ModelUmum>)city.ItemsSource).Select(c => c.Keterangan).ToArray()));
             phone.Do(() => city.SelectedIndex = 2);
-            Assert.Equal(new[] { "Budi Sales|1", "Toni Terkunci|0" }, Rows(phone, grid, "Column2", "Column6"));
+            Assert.Equal(new[] { "Budi Sales|1", "Toni Terkunci|0" }, Rows(phone, grid, 2, 6));
             phone.Do(() => city.SelectedIndex = 0);
 
             phone.Do(() => Walk(grid).OfType<Button>().Single(b => b.ClassId == "TOTAL#STF003").SendClicked());
             var detail = phone.Shown<PageReportFilterDetail>();
             var rows = phone.Find<DataGrid>(detail, "dataGridReport");
-            Assert.Equal(new[] { "P001|BARU", "P002|PROSES" }, Rows(phone, rows, "Column1", "Column5"));
+            Assert.Equal(new[] { "P001|BARU", "P002|PROSES" }, Rows(phone, rows, 1, 5));
             phone.Do(() => Tap(Header(rows, "Kode", 0)));
             phone.Do(() => Tap(Header(rows, "Kode", 0)));
-            Assert.Equal(new[] { "P002", "P001" }, Rows(phone, rows, "Column1"));
+            Assert.Equal(new[] { "P002", "P001" }, Rows(phone, rows, 1));
             Search(phone, detail, "citra");
-            Assert.Equal(new[] { "P001" }, Rows(phone, rows, "Column1"));
+            Assert.Equal(new[] { "P001" }, Rows(phone, rows, 1));
             phone.Answer("Ya");
             phone.Do(() => ((IMenuItemController)detail.ToolbarItems.Single()).Activate());
             Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(phone.Home, "sdcard"), "RPT_FILTER_*.xlsx"));
@@ -375,12 +375,12 @@ namespace TalsaVex.Tests
             var grid = phone.Find<DataGrid>(page, "dataGridReport");
             Assert.Equal(new[] { "NamaLengkap", "CREATE", "RESCHEDULE", "WORKSHOP", "BATAL", "TOTAL" }, phone.Get(() => grid.Columns.Select(c => c.Text).ToArray()));
             phone.Do(() => page.FindByName<DatePicker>("startDate").Date = DateTime.Today.AddDays(-1));
-            Assert.Equal(new[] { "Budi Sales|0|1|1", "Siti Supervisor|0|0|0", "Toni Terkunci|0|0|0" }, Rows(phone, grid, "Column3", "Column4", "Column6", "Column8"));
+            Assert.Equal(new[] { "Budi Sales|0|1|1", "Siti Supervisor|0|0|0", "Toni Terkunci|0|0|0" }, Rows(phone, grid, 3, 4, 6, 8));
             phone.Do(() => page.FindByName<Picker>("pickerStatus").SelectedIndex = 0);
-            Assert.Equal(new[] { "Budi Sales|1|1|2", "Siti Supervisor|0|0|0", "Toni Terkunci|0|0|0" }, Rows(phone, grid, "Column3", "Column4", "Column6", "Column8"));
+            Assert.Equal(new[] { "Budi Sales|1|1|2", "Siti Supervisor|0|0|0", "Toni Terkunci|0|0|0" }, Rows(phone, grid, 3, 4, 6, 8));
             phone.Do(() => Walk(grid).OfType<Button>().Single(b => b.ClassId == "TOTAL#STF003").SendClicked());
             var detail = phone.Shown<PageReportFilterDetail>();
-            Assert.Equal(new[] { "BK-S03|WORKSHOP", "BK-S02|CREATE" }, Rows(phone, phone.Find<DataGrid>(detail, "dataGridReport"), "Column1", "Column6"));
+            Assert.Equal(new[] { "BK-S03|WORKSHOP", "BK-S02|CREATE" }, Rows(phone, phone.Find<DataGrid>(detail, "dataGridReport"), 1, 6));
         }
 
         [Fact]
@@ -518,11 +518,6 @@ namespace TalsaVex.Tests
             OpenReport(phone, master, report);
             return phone.Shown<PageReportList>();
         }
-
-        /// <summary>The rows the grid shows now: the columns named, joined by "|".</summary>
-        internal static string[] Rows(Phone phone, DataGrid grid, params string[] columns) =>
-            phone.Get(() => ((IEnumerable<ReportList>)grid.ItemsSource ?? new List<ReportList>())
-                .Select(r => string.Join("|", columns.Select(c => r.toArray[int.Parse(c.Substring(6)) - 1]))).ToArray());
 
         /// <summary>A header's caption (part 0), sort icon (1) or filter icon (2).</summary>
         static View Header(DataGrid grid, string column, int part) =>

@@ -69,6 +69,12 @@ namespace TalsaVex.Tests
         /// <summary>Presses the page's toolbar item of that text.</summary>
         public static void Toolbar(Phone phone, Page page, string text) => phone.Do(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
 
+        /// <summary>The rows a report grid shows now: the columns given by number (1 when none),
+        /// joined by "|".</summary>
+        public static string[] Rows(Phone phone, TalsaVex.Utils.DataGrid grid, params int[] columns) =>
+            phone.Get(() => ((IEnumerable<TalsaVex.Service.Respons.ReportList>)grid.ItemsSource ?? new List<TalsaVex.Service.Respons.ReportList>())
+                .Select(r => string.Join("|", (columns.Length == 0 ? new[] { 1 } : columns).Select(c => r.toArray[c - 1]))).ToArray());
+
         /// <summary>The app's outer navigation page (MainPage), where pages are pushed over home.</summary>
         public static NavigationPage Nav() => (NavigationPage)Application.Current.MainPage;
 
