@@ -245,7 +245,9 @@ namespace TalsaVex.Chatting
                     }
                 }
                 catch
-                {}
+                {
+                    adaErrorLoad = true;
+                }
             }
             // The retry question is asked only after the loading dialog is disposed, so the prompt
             // is not hidden behind it.
