@@ -300,10 +300,11 @@ namespace TalsaVex.Chatting
 					else
 					{
 						refreshData = true;
+						listDataStaff.Clear();
 						foreach (ModelUmum xx in ListMasterDataStaff)
 						{
-							// listDataStaff is not cleared here, so this appends onto whatever
-							// filterData last left in it.
+							// listDataStaff is cleared first, so whatever filterData last left in
+							// it is replaced by the full list.
 							listDataStaff.Add(xx);
 						}
 					}
