@@ -811,6 +811,10 @@ namespace TalsaVex
                                 }
                             }
                         }
+                        else if (itemshow.Type.Contains("ONLYTIMES"))
+                        {
+                            // jawaban sudah diisi saat waktu dipilih
+                        }
                         else if (itemshow.Type.Equals("CHECKBOX"))
                         {
                             jawaban = checkJawab.CheckedToString();
@@ -981,9 +985,11 @@ namespace TalsaVex
                     else if (itemshow.Type.Contains("DATE"))
                     {
                         datePicter.IsVisible = true;
+                        bool adaJawaban = false;
                         try
                         {
                             datePicter.Date = DateTime.Parse(jawaban.Trim());
+                            adaJawaban = true;
                         }
                         catch
                         {
@@ -991,12 +997,18 @@ namespace TalsaVex
                         }
                         if (itemshow.DateAction > 0)
                         {
-                            datePicter.Date = DateTime.Now.Date.AddDays(1);
+                            if (!adaJawaban)
+                            {
+                                datePicter.Date = DateTime.Now.Date.AddDays(1);
+                            }
                             datePicter.MinimumDate = DateTime.Now.Date;
                         }
                         else if (itemshow.DateAction < 0)
                         {
-                            datePicter.Date = DateTime.Now.Date.AddDays(-1);
+                            if (!adaJawaban)
+                            {
+                                datePicter.Date = DateTime.Now.Date.AddDays(-1);
+                            }
                             datePicter.MaximumDate = DateTime.Now.Date;
                         }
                         if (itemshow.Type.Contains("TIMEEDITED"))
@@ -1005,9 +1017,9 @@ namespace TalsaVex
 
                             searchJawab.TextChanged += EntryJawab_TextChanged;
                             searchJawab.Placeholder = "Select Time";
-                            string time = jawaban.Substring(jawaban.Length - 23).Trim();
                             try
                             {
+                                string time = jawaban.Substring(jawaban.Length - 23).Trim();
                                 searchJawab.TextDefault = DateTime.Parse(time).ToString("HH:mm");
                             }
                             catch
