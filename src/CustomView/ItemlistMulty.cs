@@ -50,8 +50,8 @@ namespace TalsaVex.CustomView
             {
                 try
                 {
-                    // A null or empty dictionary leaves the old labels in layoutData and only
-                    // hides them, so the getter still returns the previous pairs.
+                    // A null or empty dictionary removes the old labels from layoutData and
+                    // hides the list, so the getter returns no pairs.
                     if (value != null && value.Count > 0)
                     {
                         if (layoutData.Children.Count > 0)
@@ -79,6 +79,7 @@ namespace TalsaVex.CustomView
                     }
                     else
                     {
+                        layoutData.Children.Clear();
                         btnClose.IsVisible = false;
                         layoutData.IsVisible = false;
                         lblItemList.IsVisible = true;
