@@ -341,7 +341,7 @@ namespace TalsaVex.DetailView {
 						foreach (Pertanyaan soal in Items_Review) {
 							// Builds "k1.j1,k2.j2": a comma only goes between pairs, so an empty
 							// review list sends an empty string. A null Kode or JawabanUser throws
-							// and ends the save silently.
+							// and ends the save with a failure message.
 							anwser += (anwser.Equals("") ? "" : ",") + cekString(soal.Kode) + "." + cekString(soal.JawabanUser);
 						}
 						// Defaults to today when no date is picked, formatted yyyy-MM-dd for the
@@ -379,7 +379,9 @@ namespace TalsaVex.DetailView {
 					} else {
 						await DisplayAlert("Info", pesan, "Ok");
 					}
-				} catch (Exception) {
+				} catch (Exception ex) {
+					Global.ShowLog("Gagal Simpan : " + ex.Message);
+					await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
 				}
 			}
 		}
@@ -472,6 +474,8 @@ namespace TalsaVex.DetailView {
 						}
 					}
 					// The questionnaire always starts from proses S0003.
+					Items_GroupSoal.Clear();
+					counterSOal = 0;
 					NextQuestionProses("S0003");
 					if (Items_GroupSoal.Count > 0) {
 						customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan);
