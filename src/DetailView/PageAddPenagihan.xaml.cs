@@ -164,6 +164,7 @@ namespace TalsaVex.DetailView
                 }
                 catch (Exception )
                 {
+                    await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
                     
                 }
             }
@@ -226,6 +227,7 @@ namespace TalsaVex.DetailView
                 }
                 catch
                 {
+                    adaErrorLoad = true;
                     
                 }
                 try
