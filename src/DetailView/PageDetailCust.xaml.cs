@@ -392,6 +392,8 @@ namespace TalsaVex.DetailView
         {
             using (UserDialogs.Instance.Loading("Loading...", null, "Cancel"))
             {
+              try
+              {
                 var UrlParameter = new Dictionary<string, string> {
                     { "params[0]", custData.Kode},
                     { "params[1]", MelsaFen.App.StaffLogin.UserName},
@@ -410,6 +412,11 @@ namespace TalsaVex.DetailView
                         }
                     }
                 }
+              }
+              catch (Exception ex)
+              {
+                  Global.ShowLog("Pesan err: " + ex.Message);
+              }
             }
         }
 
