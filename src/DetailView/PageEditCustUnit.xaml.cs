@@ -26,6 +26,8 @@ namespace TalsaVex.DetailView {
         private global::TalsaVex.Service.Respons.Customer custData;
 
         private string status = "";
+
+        private HashSet<string> loadedUnitKeys = new HashSet<string>();
         
         public PageEditCustUnit(Customer cust = null) {
             this.InitializeComponent();
@@ -108,6 +110,9 @@ namespace TalsaVex.DetailView {
                                                 + "\'  ");
                             }
                             else {
+                                while (this.loadedUnitKeys.Contains(this.custData.Kode + "_" + no.ToString())) {
+                                    no = (no + 1);
+                                }
                                 str += (((((((((((" INSERT INTO DetailCustLastUnit " +
                                                 " (Kode,KodeCust,Model,Keterangan,TahunUnit,CreateBy,Operator) " +
                                                 " VALUES ('") 
@@ -174,6 +179,7 @@ namespace TalsaVex.DetailView {
                         foreach (Jawaban silst in resulttgkjwb.result) {
                             ModelUnitView model = new ModelUnitView(true);
                             model.UpdateData(silst);
+                            this.loadedUnitKeys.Add(model.kodeUnit);
                             this.layoutLastUnit.Children.Add(model);
                         }
                     }
