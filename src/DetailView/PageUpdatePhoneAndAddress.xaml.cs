@@ -39,14 +39,14 @@ namespace TalsaVex.DetailView
             };
 
             entryCustKecamatan.Focused += (s, e) => {
-                PageLoad = 3;
-                ShowOtherAnswer(Kode_Kota);
+                PageLoad = string.IsNullOrEmpty(Kode_Kota) ? 2 : 3;
+                ShowOtherAnswer(PageLoad == 2 ? "2" : Kode_Kota);
             };
 
             entryCustKelurahan.Focused += (s, e) =>
             {
-                PageLoad = 4;
-                ShowOtherAnswer(Kode_Kecamatan);
+                PageLoad = string.IsNullOrEmpty(Kode_Kota) ? 2 : string.IsNullOrEmpty(Kode_Kecamatan) ? 3 : 4;
+                ShowOtherAnswer(PageLoad == 2 ? "2" : PageLoad == 3 ? Kode_Kota : Kode_Kecamatan);
             };
         }
         public string Kode_Kota = "";
@@ -56,6 +56,8 @@ namespace TalsaVex.DetailView
         {
             List<DataPopup> data = new List<DataPopup>();
 
+            try
+            {
             using (UserDialogs.Instance.Loading("Loading..."))
             {
                 var parameterPost = new Dictionary<string, string> {
@@ -67,6 +69,12 @@ namespace TalsaVex.DetailView
                 {
                     data.Add(new DataPopup(item.Kode, item.Keterangan, true));
                 }
+            }
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Info", "Gagal memuat data " + JudulDialog[PageLoad] + "!", "Ok");
+                return;
             }
 
             popupType = new DialogSearchList(data);
@@ -84,11 +92,14 @@ namespace TalsaVex.DetailView
             {
                 entryCustCity.Text = tempCheck;
                 Kode_Kota = kode;
+                Kode_Kecamatan = "";
+                Kode_kelurahan = "";
             }
             else if (PageLoad == 3)
             {
                 entryCustKecamatan.Text = tempCheck;
                 Kode_Kecamatan = kode;
+                Kode_kelurahan = "";
             }
             else if (PageLoad == 4)
             {
@@ -190,7 +201,8 @@ namespace TalsaVex.DetailView
                 }
                 catch (Exception e)
                 {
-                    return;
+                    Global.ShowLog("Gagal Simpan : " + e.Message);
+                    await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
                 }
             }
         }
