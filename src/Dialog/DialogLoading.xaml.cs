@@ -24,8 +24,8 @@ namespace TalsaVex.Dialog
         }
 
         /// <summary>
-        /// System.Timers raises Elapsed on a pool thread, not the UI thread, while the Rotation
-        /// property is set here.
+        /// System.Timers raises Elapsed on a pool thread, not the UI thread, so the Rotation
+        /// property is read and set on the main thread here.
         /// </summary>
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -35,6 +35,8 @@ namespace TalsaVex.Dialog
 
             // Subtracting each tick turns the image counter-clockwise, since Forms rotation grows
             // clockwise.
+            Device.BeginInvokeOnMainThread(() =>
+            {
             double target = imageLoad.Rotation;
             target -= change; //rotation result will be reverse
             // Wraps the angle into 0..360, so 0 minus 3 becomes 357 rather than going negative.
@@ -47,6 +49,7 @@ namespace TalsaVex.Dialog
                 target -= 360;
             }
             imageLoad.Rotation = target;
+            });
 
         }
 
