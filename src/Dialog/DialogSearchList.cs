@@ -154,6 +154,10 @@ public partial class DialogSearchList : PopupPage
 
 	private void SearchPopup(object sender, TextChangedEventArgs e)
 	{
+		if (dataList == null)
+		{
+			return;
+		}
 		// A null or empty search text shows the full list again.
 		if (SearchBarPopup.Text != null && SearchBarPopup.Text != "")
 		{
@@ -293,12 +297,18 @@ public partial class DialogSearchList : PopupPage
 
 	protected override bool OnBackButtonPressed()
 	{
+		isClosedDialog = true;
 		return false;
 	}
 
 	protected override bool OnBackgroundClicked()
 	{
-		return base.OnBackgroundClicked();
+		bool result = base.OnBackgroundClicked();
+		if (result)
+		{
+			isClosedDialog = true;
+		}
+		return result;
 	}
 
 	public async void CloseDialog()
