@@ -584,8 +584,8 @@ namespace TalsaVex.Droid
 
                     var data = new Dictionary<string, string>() {
                                     {  "params[0]", kodestaff },
-                                    {  "params[1]", latitude.ToString() ?? ""},
-                                    {  "params[2]", longitude.ToString() ?? "" },
+                                    {  "params[1]", latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? ""},
+                                    {  "params[2]", longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? "" },
                                     {  "params[3]", status }
                                 };
 
