@@ -784,6 +784,7 @@ namespace TalsaVex
                 else
                 {
                     entryJawab.IsEnabled = true;
+                    entryJawab.IsVisible = !checkBoxSelectMode;
                     radioJawab.IsVisible = false;
                 }
             }
