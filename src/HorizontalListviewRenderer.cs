@@ -14,8 +14,8 @@ namespace TalsaVex
         }
 
         /// <summary>
-        /// Render is called only for a HorizontalListview element. NewElement is dereferenced
-        /// without a null check, so this assumes a non-null new element.
+        /// Render is called only for a HorizontalListview element. NewElement may be null when
+        /// the renderer is detached, so it is only subscribed to when present.
         /// </summary>
         protected override void OnElementChanged(VisualElementChangedEventArgs e)
         {
@@ -27,7 +27,10 @@ namespace TalsaVex
             {
                 e.OldElement.PropertyChanged -= OnElementPropertyChanged;
             }
-            e.NewElement.PropertyChanged += OnElementPropertyChanged;
+            if (e.NewElement != null)
+            {
+                e.NewElement.PropertyChanged += OnElementPropertyChanged;
+            }
         }
 
         /// <summary>
