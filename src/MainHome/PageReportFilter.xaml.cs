@@ -959,8 +959,8 @@ namespace TalsaVex.MainHome
                 {
                     ListDataMaster.Clear();
                     ListDataReport.Clear();
-                    // The retry reloads with the default "%", not with lastLoadSPV.
-                    loadData();
+                    // The retry reloads with lastLoadSPV, the code of the load that failed.
+                    loadData(lastLoadSPV);
                 }
             } else if (StaticItems.CekNotEmpty(KodeFilterData)&&!isFilterLoaded)
             {
@@ -1605,7 +1605,7 @@ namespace TalsaVex.MainHome
         }
         private void ToolbarItemReload_Clicked(object sender, EventArgs e)
         {
-            loadData(App.staffLogin?.kodesales);
+            loadData(lastLoadSPV);
         }
         private void ActionSearch_Tapped(object sender, EventArgs e)
         {
