@@ -482,9 +482,8 @@ namespace TalsaVex.MainHome
                 if (resultK)
                 {
                     ListDataReport.Clear();
-                    // A retry calls loadData with its default "%" rather than the last supervisor,
-                    // so it reloads for all staff.
-                    loadData();
+                    // A retry calls loadData with the same staff filter as the failed load.
+                    loadData(kodespv);
                 }
             }
         }
