@@ -130,6 +130,7 @@ namespace TalsaVex.MainHome
         private void OnButtonNextClicked(object sender, System.EventArgs e)
         {
             counterPage += 1;
+            btnBackPage.IsEnabled = true;
             LoadData();
         }
         
@@ -168,9 +169,9 @@ namespace TalsaVex.MainHome
                     {
                         Service.Respons.Customer resCustomer = result;
                         Global.ShowLog("Customer : " + resCustomer.result.Count.ToString());
+                        ListCustomer.Clear();
                         if (resCustomer.result.Count > 0)
                         {
-                            ListCustomer.Clear();
                             foreach (var item in resCustomer.result)
                             {
                                 ListCustomer.Add(item);
@@ -187,9 +188,10 @@ namespace TalsaVex.MainHome
                 }
                 catch
                 {
+                    adaErrorLoad = true;
                 }
             }
-            // A failure reported by the service clears the list and reloads the same page number.
+            // A failed load clears the list and reloads the same page number.
             // The method calls itself again, so each further failure asks once more.
             if (adaErrorLoad)
             {
