@@ -147,7 +147,8 @@ namespace TalsaVex.MainView
                     DataMaster.ClearData();
                     LoadMasterReport();
                     // The flag is set straight after LoadMasterReport starts, not when it ends,
-                    // because that method is async void and is not awaited.
+                    // because that method is async void and is not awaited; a failed load clears
+                    // it again.
                     DataMaster.isFinish();
                 }
                 else
@@ -341,8 +342,8 @@ namespace TalsaVex.MainView
 
         /// <summary>
         /// Loads the staff position's report list into DataMaster, then loads module access if it
-        /// has not been loaded yet. A non-success reply asks the user whether to reload; a thrown
-        /// exception only ends the load.
+        /// has not been loaded yet. A non-success reply or a thrown exception asks the user whether
+        /// to reload.
         /// </summary>
         private async void LoadMasterReport()
         {
@@ -377,6 +378,7 @@ namespace TalsaVex.MainView
 
                             }
                         }
+                        DataMaster.isFinish();
 
 
                     }
@@ -394,7 +396,7 @@ namespace TalsaVex.MainView
                 }
                 catch
                 {
-
+                    adaErrorLoad = true;
 
                 }
                 finally
@@ -426,6 +428,7 @@ namespace TalsaVex.MainView
             if (adaErrorLoad)
             {
                 Global.ShowLog("Ada Kesalahan Load Data");
+                DataMaster.setLoadFalse();
                 bool answer = await Application.Current.MainPage.DisplayAlert("Confirm", "Ada Proses Load data yang gagal, apakah kamu mau load ulang", "Yes", "No");
 
                 if (answer)
