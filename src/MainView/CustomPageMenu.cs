@@ -223,8 +223,7 @@ namespace TalsaVex.MainView
                 ModelUmum content = await WebService.PostApiLoad<ModelUmum>("TODOLISTSTAFF", post, false);
 
 
-                // Any reply other than "success" retries immediately with no delay and no limit,
-                // so a service that keeps failing loops here.
+                // Any reply other than "success" asks the user before loading again.
                 if (WebService.pesan.ToLower().Equals("success"))
                 {
 
@@ -387,7 +386,11 @@ namespace TalsaVex.MainView
                 {
 
 
-                    await GetDataDashboard();
+                    bool answer = await Application.Current.MainPage.DisplayAlert("Info", "Ada Gagal Load data, apakah ingin reload ulang?", "Ya", "Tidak");
+                    if (answer)
+                    {
+                        await GetDataDashboard();
+                    }
                 }
 
 
@@ -509,6 +512,18 @@ namespace TalsaVex.MainView
                                 {
                                     dataMenu[9] = Column2;
                                     dataTitleMenu[9] = Column1;
+
+                                    break;
+                                }
+                            case "FORMIZINAKTIF":
+                                {
+                                    adaFormIzinAktif = Column2 != "0";
+
+                                    break;
+                                }
+                            case "PELAPORAN-SPK":
+                                {
+                                    dataTitleMenu[10] = "SPK REG";
 
                                     break;
                                 }
