@@ -380,6 +380,7 @@ namespace TalsaVex.MainView
             if (read != "failed")
             {
                 Global.ShowLog("dapat approved table");
+                DataApprov.ClearData();
                 //menambah data berdasarkan json yang didapat
                 JObject joResponse = JObject.Parse(read);
                 JArray ojObject = (JArray)joResponse["result"];
