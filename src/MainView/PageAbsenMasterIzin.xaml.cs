@@ -165,8 +165,8 @@ namespace TalsaVex.MainView
                         }
                     }
                     catch { }
-                    // Despite the name, gagal is true when the default filter was found; selecting
-                    // it fires FilterData_Changed, which loads the data itself, so LoadData is
+                    // Despite the name, gagal is true when selecting the default filter changed the
+                    // filter; that fires FilterData_Changed, which loads the data itself, so LoadData is
                     // skipped here to avoid a second load.
                     bool gagal = false;
                     if (StaticItems.CekNotEmpty(LoadDefFilter))
@@ -175,8 +175,9 @@ namespace TalsaVex.MainView
                         {
                             if (kd.Kode.Equals(LoadDefFilter))
                             {
+                                string filterLama = filterLoad;
                                 pickerStatus.SelectedItem = kd;
-                                gagal = true;
+                                gagal = !filterLoad.Equals(filterLama);
                                 break;
                             }
                         }
