@@ -107,8 +107,8 @@ namespace TalsaVex.MainView
         {
             base.OnDisappearing();
 
-            MessagingCenter.Unsubscribe<PageDetailIjin>(this, "Refresh");
-            MessagingCenter.Unsubscribe<CustomTableApproved>(this, "ShowMenu");
+            MessagingCenter.Unsubscribe<PageDetailIjin, String>(this, "Refresh");
+            MessagingCenter.Unsubscribe<CustomTableApproved, String>(this, "ShowMenu");
 
         }
        
