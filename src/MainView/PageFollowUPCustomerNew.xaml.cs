@@ -381,7 +381,7 @@ namespace TalsaVex.MainView
                         }
                     }
                 }
-                catch { }
+                catch { adaErrorLoad = true; }
 
             }
             if (adaErrorLoad)
