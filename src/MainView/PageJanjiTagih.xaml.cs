@@ -70,7 +70,7 @@ namespace TalsaVex.MainView
                     }
                     catch
                     {
-
+                        adaErrorLoad = true;
                     }
                 }
                 if (adaErrorLoad)
