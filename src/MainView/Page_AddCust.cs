@@ -241,6 +241,7 @@ namespace TalsaVex.MainView
             
             }
            catch ( Exception eX ) {
+             adaErrorLoad = true;
              Global.ShowLog( "Pesan errX: " + eX.Message );
              }
              
@@ -250,9 +251,9 @@ namespace TalsaVex.MainView
              foreach ( Service.Respons.Pertanyaan item in Items_soal ) {
                     bool found = false ;
                     foreach (Service.Respons.GroupPertanyaan group in Master_GroupSoal) {
-                       // found ends up holding only the result for the last group, so a match in
-                       // an earlier group can still create a new group for the same item.
-                       found = group.cekData( item ); 
+                       // found stays true once any group matches, so a matched item does not
+                       // create a new group.
+                       found = group.cekData( item ) || found; 
                       }
                      if( ! found ) {
                          Master_GroupSoal.Add( new Service.Respons.GroupPertanyaan( item ) );
@@ -287,6 +288,7 @@ namespace TalsaVex.MainView
                 // duplicate groups and statuses; the nested call is not awaited.
                 Items_soal.Clear();
                 Master_GroupSoal.Clear();
+                Items_GroupSoal.Clear();
                 Items_Status.Clear();
                 LoadData();
             } 
@@ -317,6 +319,7 @@ namespace TalsaVex.MainView
             
             }
            catch ( Exception e ) {
+             adaErrorLoad = true;
              Global.ShowLog( "Pesan errX: " + e.Message );
              }
              
@@ -326,7 +329,7 @@ namespace TalsaVex.MainView
              foreach ( Service.Respons.Pertanyaan item in Items_soal ) {
                     bool found = false ;
                     foreach (Service.Respons.GroupPertanyaan group in Master_GroupSoal) {
-                       found = group.cekData( item ); 
+                       found = group.cekData( item ) || found; 
                       }
                      if( ! found ) {
                          Master_GroupSoal.Add( new Service.Respons.GroupPertanyaan( item ) );
@@ -357,6 +360,7 @@ namespace TalsaVex.MainView
                 // Items_Status is kept on retry because this method never reloads it.
                 Items_soal.Clear();
                 Master_GroupSoal.Clear();
+                Items_GroupSoal.Clear();
                 LoadSoal();
             } 
         }
