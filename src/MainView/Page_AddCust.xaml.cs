@@ -102,12 +102,12 @@ namespace TalsaVex.MainView
                 // An empty list sends the code to the server; it is not treated as "no children".
                 if (list.Count <= 0)
                 {
-                    using (UserDialogs.Instance.Loading("Loading...", null, "Cancel", true))
+                    bool cancelLoad = false;
+                    using (UserDialogs.Instance.Loading("Loading...", () => cancelLoad = true, "Cancel", true))
                     {
                         bool successLoad = false;
-                        // This loop only ends on a successful response, so with no connection the
-                        // user keeps getting the warning until the call succeeds; the only way out
-                        // is the Cancel on the loading dialog.
+                        // This loop ends on a successful response or when the user taps Cancel on
+                        // the loading dialog; until then the warning repeats after each failure.
                         do
                         {
                             try
@@ -152,11 +152,15 @@ namespace TalsaVex.MainView
                             {
                             }
 
-                            if (!successLoad)
+                            if (!successLoad && !cancelLoad)
                             {
                                 await DisplayAlert("Warning", "There is a problem when getting data, the Apps tries to get data again.", "OK");
                             }
-                        } while (!successLoad);
+                        } while (!successLoad && !cancelLoad);
+                        if (!successLoad)
+                        {
+                            return;
+                        }
                     }
                 }
 
@@ -177,8 +181,8 @@ namespace TalsaVex.MainView
         }
         /// <summary>
         /// The chosen item is routed by PageLoad, so the value set before the popup opened decides
-        /// which entry and code field get it. Choosing a higher level does not clear the levels
-        /// below it.
+        /// which entry and code field get it. Choosing a different city clears the district and
+        /// village below it.
         /// </summary>
         private void DataSelected(object sender, DataPopup e)
         {
@@ -188,6 +192,13 @@ namespace TalsaVex.MainView
             {
                 if (PageLoad == 2)
                 {
+                    if (Kode_Kota != Kode)
+                    {
+                        entryCustKecamatan.Text = "";
+                        Kode_Kecamatan = "";
+                        entryCustKelurahan.Text = "";
+                        Kode_kelurahan = "";
+                    }
                     entryCustCity.Text = value;
                     Kode_Kota = Kode;
                 }
@@ -234,9 +245,10 @@ namespace TalsaVex.MainView
                 {
                     if (counterSOal > 0)
                     {
+                        // Like the Back button handler, this calls ProsesBack before stepping back,
+                        // so groups added for the later step are dropped from Items_GroupSoal.
+                        ProsesBack(Items_GroupSoal[counterSOal].Proses, Items_GroupSoal[counterSOal - 1].Proses);
                         counterSOal--;
-                        // Unlike the Back button handler, this does not call ProsesBack, so groups
-                        // added for the later step stay in Items_GroupSoal.
                         customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan, false);
                         result = true;
                     }
@@ -588,13 +600,13 @@ namespace TalsaVex.MainView
         /// <summary>
         /// When the codes differ, every group whose Proses matches kodelast (ignoring case) is
         /// removed, and nextProses is set back to kodelast so the next forward step reloads it. The
-        /// first comparison upper-cases only kodelast, so a lower-case kodenew never matches.
+        /// first comparison also ignores case.
         /// </summary>
         public void ProsesBack(string kodelast, string kodenew)
         {
             try
             {
-                if (!kodelast.ToUpper().Equals(kodenew))
+                if (!kodelast.ToUpper().Equals(kodenew.ToUpper()))
                 {
                     customPertanyaan.nextProses = kodelast;
                     // Removing from the end keeps the remaining indexes valid.
