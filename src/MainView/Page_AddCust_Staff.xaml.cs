@@ -75,8 +75,10 @@ namespace TalsaVex.MainView
                     customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan, true);
 
                 }
-                catch
+                catch (Exception se)
                 {
+                    Global.ShowLog("Gagal Load Soal : " + se.Message);
+                    await DisplayAlert("Warning", "Some Proses Failed, Please try again!", "Oke");
                 }
             }
 	    }
