@@ -55,8 +55,8 @@ namespace TalsaVex.MainView
 					}
 				} catch (Exception ex)
 				{
-					// An exception starts the check again without asking the user.
-					ClearPandingActivity();
+					// An exception is logged and the check ends without asking the user.
+					Global.ShowLog(ex.ToString());
 				}
 			}
         }
@@ -320,6 +320,7 @@ namespace TalsaVex.MainView
 			catch (Exception ex)
 			{
 				Global.ShowLog("Gagal Simpan : " + ex.Message);
+				throw;
 			}
 		}
 	}
