@@ -33,9 +33,9 @@ namespace TalsaVex.MainView
         public PopUpAbsen(string dataWaktu = "")
         {
             dataTime = dataWaktu;
-            // The seed must have at least three parts separated by ':' (hours, minutes, seconds).
+            // The seed has parts separated by ':' (hours, minutes, seconds); missing parts count as zero.
             // Each part is padded to two digits, so "7:5:9" is shown as "07:05:09".
-            string[] AmbilKata = dataTime.Split(':');
+            string[] AmbilKata = (dataTime + "::").Split(':');
             AmbilKata[0] = AmbilKata[0].PadLeft(2, '0');
             AmbilKata[1] = AmbilKata[1].PadLeft(2, '0');
             AmbilKata[2] = AmbilKata[2].PadLeft(2, '0');
