@@ -7,20 +7,19 @@ using Xamarin.Forms;
 namespace TalsaVex.MainView
 {
     /// <summary>
-    /// Layout parts are static, so a second picker would replace the first one's references and the
-    /// handlers would act on whichever was built last.
+    /// Layout parts belong to each picker, so handlers act on the picker that owns them.
     /// </summary>
     public class CustomDatePicker : ContentView
     {
-        public static Frame frameOutliner;
-        public static Grid gridOutLiner;
-        public static Grid gridContentNavigation;
-        public static Grid gridContentContent;
-        public static StackLayout stackNavigation, stackContentNavigationPrev, stackContentNavigationYear, stackContentNavigationNext,
+        public Frame frameOutliner;
+        public Grid gridOutLiner;
+        public Grid gridContentNavigation;
+        public Grid gridContentContent;
+        public StackLayout stackNavigation, stackContentNavigationPrev, stackContentNavigationYear, stackContentNavigationNext,
             stackContent, stackBottom;
-        public static Label labelCancel, labelDone;
-        public static Label valMontAndYear;
-        public static ImageButton btnNext, btnPrev;
+        public Label labelCancel, labelDone;
+        public Label valMontAndYear;
+        public ImageButton btnNext, btnPrev;
         public int intMont { get; set; }
         public int intYear { get; set; }
 
