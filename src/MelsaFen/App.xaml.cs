@@ -74,7 +74,7 @@ namespace MelsaFen
                 {
                     var results = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Storage, Permission.LocationWhenInUse });
                     storageStatus = results[Permission.Storage];
-                    locationStatus = results[Permission.Location];
+                    locationStatus = results[Permission.LocationWhenInUse];
                 }
                 if (storageStatus == PermissionStatus.Granted)
                 {
@@ -129,7 +129,6 @@ namespace MelsaFen
             }
             catch (Exception Ex)
             {
-                toHome();
                 Global.ShowLog("Error toHome : " + Ex.Message);
             }
         }
