@@ -160,6 +160,10 @@ namespace MelsaFen.EvraRex
                         rb.IsChecked = (i == index) ? true : false;
                         i++;
                     }
+                    for (int j = 0; j < Items.Count; j++)
+                    {
+                        Items[j].IsChecked = (j == index);
+                    }
                 }
                 catch
                 {
