@@ -223,6 +223,7 @@ namespace TalsaVex.PageBooking
                 }
                 else if (counterSOal > 0)
                 {
+                    ProsesBack(Items_GroupSoal[counterSOal].Proses, Items_GroupSoal[counterSOal - 1].Proses);
                     counterSOal--;
                     customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan);
                     back = true;
@@ -262,7 +263,7 @@ namespace TalsaVex.PageBooking
         {
             try
             {
-                if (!kodelast.ToUpper().Equals(kodenew))
+                if (!kodelast.ToUpper().Equals(kodenew.ToUpper()))
                 {
                     customPertanyaan.nextProses = kodelast;
                     for (int a = Items_GroupSoal.Count - 1;  a >= 0; a--)
@@ -957,6 +958,14 @@ namespace TalsaVex.PageBooking
                             );
                             i++;
                         }
+                        if (praSbe)
+                        {
+                            try
+                            {
+                                radioCabang.ValueSelected = dataBooking.KodeCabang;
+                            }
+                            catch { }
+                        }
                         var i2 = 0;
                         var iSBE = 0;
                         foreach (var item in sbe)
@@ -989,6 +998,7 @@ namespace TalsaVex.PageBooking
                                         if (item.Keterangan.ToLower() == praCheckData.ToLower())
                                         {
                                             praCheck = true;
+                                            Items_KetSaran.Add(item.Keterangan);
                                         }
                                     }
                                 }
