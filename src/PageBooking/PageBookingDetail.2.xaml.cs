@@ -720,8 +720,8 @@ namespace TalsaVex.PageBooking
             {
                 Dictionary<string, string> dictionaryLogin = new Dictionary<string, string>();
                 dictionaryLogin.Add("params[0]", dataBooking.Kode);
-                // The extra false argument passed to PostApiLoad is specific to this request; the
-                // reload is meant to run without a prompt of its own.
+                // The extra false argument makes PostApiLoad use the api2Load path; a failed reply
+                // asks before it reloads.
                 Respons.Booking result = await WebService.PostApiLoad<Respons.Booking>("MASTERBOOKING", dictionaryLogin, false);
 
                 if (WebService.pesan.ToLower().Equals("success"))
@@ -741,9 +741,12 @@ namespace TalsaVex.PageBooking
                 }
                 else
                 {
-                    // On a non-success reply this method calls itself again with no retry count
-                    // and no prompt.
-                    await ReloadDetailBooking();
+                    // On a non-success reply this method calls itself again only after the user
+                    // confirms the retry.
+                    if (await DisplayAlert("Confirm", "Ada Proses Load data yang gagal, apakah kamu mau load ulang", "Yes", "No"))
+                    {
+                        await ReloadDetailBooking();
+                    }
                 }
             }
             catch
