@@ -52,6 +52,7 @@ namespace TalsaVex.PageBooking {
 
 					};
 					checkBoxWithImage1.onChecked += AnswerFOChecked;
+					this.layoutCheckBoxService.Children.Add (checkBoxWithImage1);
 					// Items with KodePertanyaan "1" become check boxes; all others become periodic
 					// type options in the radio list.
 					foreach (var item in this.ListServiceType) {
