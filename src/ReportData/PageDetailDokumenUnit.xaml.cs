@@ -147,8 +147,8 @@ namespace TalsaVex.ReportData
             catch { }
         }
         /// <summary>
-        /// Saves the note and the close flag. A retry after failure calls this with no argument, so
-        /// a retried CLOSE is sent with the loaded IsCloseDoc value, not "1".
+        /// Saves the note and the close flag. A retry after failure calls this with the same flag
+        /// that was sent before.
         /// </summary>
         private async void SimpanData(string kode = "")
         {
@@ -211,7 +211,7 @@ namespace TalsaVex.ReportData
                 if (a)
                 {
                     listAction.Clear();
-                    SimpanData();
+                    SimpanData(kode);
                 }
             }
         }
