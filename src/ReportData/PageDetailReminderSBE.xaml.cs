@@ -217,7 +217,7 @@ namespace TalsaVex.ReportData
             // either closes the popup or leaves the page, never both.
             if (isCloseDialog())
             {
-                retu = false;
+                retu = true;
                 Navigation.PopAsync();
             }
             return retu;
