@@ -655,9 +655,9 @@ namespace TalsaVex.ReportData
             {
                 // Leaving a step means dropping every group of that step, so going Next again
                 // rebuilds them through NextQuestionProses. The step is also put back as the
-                // control's pending next step. Only the left side is upper-cased in this
-                // comparison, while the removal loop compares case-insensitively.
-                if (!kodelast.ToUpper().Equals(kodenew))
+                // control's pending next step. Both this comparison and the removal loop
+                // compare case-insensitively.
+                if (!kodelast.ToUpper().Equals(kodenew.ToUpper()))
                 {
                     customPertanyaan.nextProses = kodelast;
                     // The loop walks backward so that RemoveAt does not skip the element that
