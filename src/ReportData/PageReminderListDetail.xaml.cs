@@ -778,9 +778,9 @@ namespace TalsaVex.ReportData
                 if (listData.Count > 0)
                 {
                     var splitstr = headerData.toArray;
-                    // The loop stops one cell before the end of the header, so the last header
-                    // column is never exported, even though the grid shows it.
-                    for (int i = 0; i < splitstr.Length - 1; i++)
+                    // The loop covers every header cell, so the exported columns match those the
+                    // grid shows.
+                    for (int i = 0; i < splitstr.Length; i++)
                     {
                         var isHiden = isHidenColumn(splitstr[i]);
                         if (!isHiden)
