@@ -596,12 +596,13 @@ namespace TalsaVex.ReportData
                     }
                 }
 
+                listColActionInput.Clear();
                 foreach (ModelUmum act in listAction)
                 {
                     if (act.Type.Equals("DATACOLUMNACTION"))
                     {
-                        // listColActionInput is never cleared, so each "Non Booking" choice
-                        // appends the same DATACOLUMNACTION items again.
+                        // listColActionInput is rebuilt on each call from the current
+                        // DATACOLUMNACTION items.
                         listColActionInput.Add(act);
                     }
                     else if (act.Type.Equals("ACTIONINPUT"))
