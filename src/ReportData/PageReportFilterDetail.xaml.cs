@@ -590,15 +590,14 @@ namespace TalsaVex.ReportData
                                 listreview.Add(new ModelUmum { Kode = arrHeader[i], Keterangan = arrData[i] });
                             }
                         }
-
-                        // A Data of "0" or "noaction" opens the review read-only. If the row
-                        // lookup fails, the review still opens with whatever pairs were collected.
-                        if (action.Data.Equals("0") || action.Data.Equals("noaction"))
-                        {
-                            adaaksi = false;
-                        }
                     }
                     catch { }
+                    // A Data of "0" or "noaction" opens the review read-only. If the row
+                    // lookup fails, the review still opens with whatever pairs were collected.
+                    if ("0".Equals(action.Data) || "noaction".Equals(action.Data))
+                    {
+                        adaaksi = false;
+                    }
                     await Navigation.PushAsync(new PageActionReviewReport(listreview, adaaksi, "Accept")
                     {
                         action = action,
