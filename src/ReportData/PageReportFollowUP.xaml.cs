@@ -146,7 +146,6 @@ namespace TalsaVex.ReportData
                     }
 
                     listDataView.Add(new ModelUmum() { Kode = plg, Keterangan = plg });
-                    radioAction.AddItem(plg);
                 }
             }
             catch (Exception e)
