@@ -910,10 +910,9 @@ namespace TalsaVex.ReportData
                     if (listData.Count > 0)
                     {
                         string[] list = headerData.toArray;
-                        // The loop stops one short of the header length, so the last header entry
-                        // is never exported. As in addHeader, a blank name ends the list, and
-                        // binding names stay one-based.
-                        for (int stax = 0; stax < list.Length - 1; stax++)
+                        // The loop covers every header entry. As in addHeader, a blank name ends
+                        // the list, and binding names stay one-based.
+                        for (int stax = 0; stax < list.Length; stax++)
                         {
                             if (!isHidenColumn(list[stax]))
                             {
