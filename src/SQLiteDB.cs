@@ -588,6 +588,7 @@ namespace TalsaVex
                 sqlite_exac.Close();
             }
             catch { }
+            sqlite_exac = null;
         }
 
         /// <summary>
