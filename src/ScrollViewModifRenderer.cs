@@ -57,7 +57,18 @@ namespace TalsaVex
                 this.GetChildAt(0).CanScrollVertically(touchResult ? -1 : 1);
                 this.GetChildAt(0).NestedScrollingEnabled = touchResult;
                 this.GetChildAt(0).SetScrollContainer(touchResult);
+                this.GetChildAt(0).Touch -= OnChildTouch;
+                this.GetChildAt(0).Touch += OnChildTouch;
             }
+        }
+
+        /// <summary>
+        /// The horizontal scrolling is done by the native child, so its touches are taken here
+        /// while ScrollingEnabled is false; taps still reach the views inside it.
+        /// </summary>
+        void OnChildTouch(object sender, TouchEventArgs e)
+        {
+            e.Handled = !((ScrollViewModif)Element).ScrollingEnabled;
         }
 
     }

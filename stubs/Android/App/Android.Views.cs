@@ -41,6 +41,8 @@ namespace Android.Views
         public bool IsFocused => focused == this;
 
         public event EventHandler<FocusChangeEventArgs> FocusChange;
+        /// <summary>A touch on the view; nothing here raises it, as nothing is drawn.</summary>
+        public event EventHandler<TouchEventArgs> Touch;
 
         public virtual bool CanScrollHorizontally(int direction) => false;
         public virtual bool CanScrollVertically(int direction) => false;
@@ -62,6 +64,11 @@ namespace Android.Views
         {
             public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
             public bool HasFocus { get; }
+        }
+
+        public class TouchEventArgs : EventArgs
+        {
+            public bool Handled { get; set; }
         }
     }
 
