@@ -259,8 +259,10 @@ namespace TalsaVex.Unit
                         await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Global.ShowLog("Gagal Simpan : " + ex.Message);
+                    await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
                 }
             }
         }
