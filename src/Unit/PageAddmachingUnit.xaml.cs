@@ -81,9 +81,8 @@ namespace TalsaVex.Unit
         {
             try
             {
-                // kodelast is upper-cased but kodenew is not, so a kodenew in lower case always
-                // counts as a different process.
-                if (!kodelast.ToUpper().Equals(kodenew))
+                // Both codes are upper-cased, so the process codes are compared without case.
+                if (!kodelast.ToUpper().Equals(kodenew.ToUpper()))
                 {
                     // When the page being left belongs to a different process, that code is put
                     // back as nextProses and every page of that process is removed, so going
@@ -263,9 +262,10 @@ namespace TalsaVex.Unit
                         Global.ShowLog("Gagal Simpan : " + WebService.pesan + " <> " + responMain.pesan);
                         await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
                     }
-                }catch
+                }catch (Exception ex)
                 {
-
+                    Global.ShowLog("Gagal Simpan : " + ex.Message);
+                    await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
                 }
             }
         }
