@@ -199,9 +199,12 @@ namespace TalsaVex.Unit
                 {
                     if (aksesAddJanjibayar)
                     {
-                        // These two questions are appended on every load without a payment date,
-                        // so a repeated appearance adds them again; the grouping loop then puts
-                        // duplicates into an existing group when cekData accepts them.
+                        // The question lists are rebuilt on every load without a payment date;
+                        // the grouping loop puts a question into an existing group when cekData
+                        // accepts it.
+                        Items_soal.Clear();
+                        Items_GroupSoal.Clear();
+                        counterSOal = 0;
                         Items_soal.Add(new Pertanyaan("TglJanjiBayar", "Tanggal Janji Bayar", 1, "DATE", "XX"));
                         Items_soal.Add(new Pertanyaan("Keterangan", "Keterangan Janji Bayar", 1, "FREETEXT", "XX"));
 
@@ -224,8 +227,8 @@ namespace TalsaVex.Unit
                         }
 
 
-                        // counterSOal is not reset here, so it must still be a valid index into
-                        // Items_GroupSoal.
+                        // counterSOal is reset with the groups above, so it indexes the first
+                        // group.
                         customPertanyaan.LoadData(Items_GroupSoal[counterSOal].ListPertanyaan,true);
                         this.showJanjiBayar();
                     }
@@ -366,9 +369,9 @@ namespace TalsaVex.Unit
             List<ModelUmum> dataPD = new List<ModelUmum> { };
             var isSuccessData = false;
 
-            // Retries until a pass completes without throwing; a request that keeps failing keeps
-            // this loop running with no limit or delay. A non-success reply still counts as
-            // complete and returns an empty list.
+            // Retries until a pass completes without throwing; after a failure the user chooses
+            // whether to retry. A non-success reply still counts as complete and returns an
+            // empty list.
             do
             {
                 try
@@ -420,7 +423,13 @@ namespace TalsaVex.Unit
 
                     isSuccessData = true;
                 }
-                catch { }
+                catch
+                {
+                    if (!await DisplayAlert("Confirm", "Ada Proses Load data yang gagal, apakah kamu mau load ulang", "Yes", "No"))
+                    {
+                        break;
+                    }
+                }
             } while (!isSuccessData);
             return dataPD;
         }
@@ -429,8 +438,8 @@ namespace TalsaVex.Unit
             List<ReportList> dataPD = new List<ReportList> { };
             var isSuccessData = false;
 
-            // Same unbounded retry as GetMasterSPK; the first row returned is a header row, not a
-            // vehicle.
+            // Same user-confirmed retry as GetMasterSPK; the first row returned is a header row,
+            // not a vehicle.
             do
             {
                 try
@@ -447,7 +456,13 @@ namespace TalsaVex.Unit
                     }
                     isSuccessData = true;
                 }
-                catch { }
+                catch
+                {
+                    if (!await DisplayAlert("Confirm", "Ada Proses Load data yang gagal, apakah kamu mau load ulang", "Yes", "No"))
+                    {
+                        break;
+                    }
+                }
             } while (!isSuccessData);
             return dataPD;
         }
