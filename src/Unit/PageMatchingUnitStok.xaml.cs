@@ -332,8 +332,8 @@ namespace TalsaVex.Unit
         {
             List<ReportList> dataPD = new List<ReportList>();
             bool isSuccessData = false;
-            // Retries without limit or delay for as long as the call throws. A request that
-            // returns but is not "success" ends the loop with an empty list.
+            // A call that throws, or a request that returns but is not "success", ends the loop
+            // with an empty list.
             do
             {
                 try
@@ -361,7 +361,7 @@ namespace TalsaVex.Unit
                 }
                 catch
                 {
-
+                    isSuccessData = true;
                 }
             } while (!isSuccessData);
             return dataPD;
