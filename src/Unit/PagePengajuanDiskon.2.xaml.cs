@@ -404,6 +404,7 @@ namespace TalsaVex.Unit
 				{
 					Items_GroupSoal.Clear();
 				}
+				Master_GroupSoal.Clear();
 				isUpdatePengajuan = true;
 				layoutPertanyaan.IsVisible = true;
 				layoutApproveDiskon.IsVisible = false;
