@@ -63,8 +63,8 @@ namespace TalsaVex.Unit
         }
 
         /// <summary>
-        /// The loop repeats until a request finishes without throwing. An empty or unsuccessful
-        /// answer still ends the loop and returns null. Only the first result row is used.
+        /// The loop ends after the first request, whether it finishes or throws. An empty,
+        /// unsuccessful or failed answer returns null. Only the first result row is used.
         /// </summary>
         public async Task<PengajuanDiskon> GetPengajuanDiskon(string kode = "GETMASTERPENGAJUANDISKON")
         {
@@ -89,7 +89,7 @@ namespace TalsaVex.Unit
                     }
                     isSuccessData = true;
                 }
-                catch { }
+                catch { break; }
             } while (!isSuccessData);
             return dataPD;
         }
@@ -107,7 +107,7 @@ namespace TalsaVex.Unit
                     KodeCust = KodeCust,
                 };
             }
-            // Like the other loaders, this retries only when an exception is thrown.
+            // An exception ends the loop without retrying.
             bool isSuccessData = false;
             do
             {
@@ -243,7 +243,7 @@ namespace TalsaVex.Unit
                     }
                     isSuccessData = true;
                 }
-                catch { }
+                catch { break; }
             } while (!isSuccessData);
             return dataPD;
         }
@@ -275,7 +275,7 @@ namespace TalsaVex.Unit
                     }
                     isSuccessData = true;
                 }
-                catch { }
+                catch { break; }
             } while (!isSuccessData);
             return dataPD;
         }
@@ -304,7 +304,7 @@ namespace TalsaVex.Unit
                     }
                     isSuccessData = true;
                 }
-                catch { }
+                catch { break; }
             } while (!isSuccessData);
             return list;
         }
@@ -618,7 +618,7 @@ namespace TalsaVex.Unit
                     }
                     isSuccessData = true;
                 }
-                catch { }
+                catch { break; }
             } while (!isSuccessData);
         }
         void OnBtnAddUnit_Clicked(object sender, EventArgs e)
