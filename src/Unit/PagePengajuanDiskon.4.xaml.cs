@@ -313,14 +313,14 @@ namespace TalsaVex.Unit
             public string product_name { get; set; }
 
             /// <summary>
-            /// This display text is computed on every read from created_date, which must still be
-            /// in the raw "yyyy-MM-dd HH:mm:ss" form at that point.
+            /// This display text is computed on every read from created_date, which may be in the
+            /// raw "yyyy-MM-dd HH:mm:ss" form or the "dd/MM/yyyy" form at that point.
             /// </summary>
             public string createDate {
                 get { 
                     string val = "Dari";
-                    string starttime = DateTime.ParseExact(this.created_date, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy");
-                    TimeSpan Span = TimeSpan.Parse(DateTime.Now.ToString("dd/MM/yy HH:mm").Split(' ')[0]).Subtract(TimeSpan.Parse(starttime));
+                    DateTime starttime = DateTime.ParseExact(this.created_date, new[] { "yyyy-MM-dd HH:mm:ss", "dd/MM/yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
+                    TimeSpan Span = DateTime.Now.Subtract(starttime);
                     val += $" : {created_by}, Diajukan di Tanggal {Span.Days} Hari {Span.Hours} Jam {Span.Minutes} Menit yg lalu";
 
                     return val;
@@ -377,7 +377,7 @@ namespace TalsaVex.Unit
             mobilePengajuanDiskon.Current.dataJsonArray.Clear();
             mobilePengajuanDiskon.Current.dataJsonArray.Add(JsonConvert.SerializeObject(dataList));
 
-            double lb = Convert.ToDouble("0.01");
+            double lb = Convert.ToDouble("0.01", CultureInfo.InvariantCulture);
             // Integer division happens before the conversion to double, so the limit loses its
             // last digit. For example, 57 becomes 5.
             double callLimitDiscount = await userData.maxApproveDiskon(mobilePengajuanDiskon.Current.currentProduct) / 10;
@@ -391,11 +391,11 @@ namespace TalsaVex.Unit
             }
 
             // The adjustment is rounded to call + 1 digits and added to productCost. The
-            // multiplier string "0.0{call+1}" must parse as a double under the current culture.
-            double res = Math.Round(Convert.ToDouble((callLimitDiscount * Convert.ToDouble($"0.0{call + 1}"))) * Convert.ToDouble(mobilePengajuanDiskon.Current.productCost), call + 1) + Convert.ToDouble(mobilePengajuanDiskon.Current.productCost);
+            // multiplier string "0.0{call+1}" must parse as a double under the invariant culture.
+            double res = Math.Round(Convert.ToDouble((callLimitDiscount * Convert.ToDouble($"0.0{call + 1}", CultureInfo.InvariantCulture))) * Convert.ToDouble(mobilePengajuanDiskon.Current.productCost), call + 1) + Convert.ToDouble(mobilePengajuanDiskon.Current.productCost);
             bool check = true;
             int a = 0;
-            // Each pass subtracts 1 until the rounded and raw string forms have equal length. a
+            // Each pass drops the fraction until the rounded and raw string forms have equal length. a
             // counts the passes.
             while(check == true)
             {
@@ -404,7 +404,7 @@ namespace TalsaVex.Unit
                     check = false;
                 } else
                 {
-                    res -= 1;
+                    res = Math.Floor(res);
                     a += 1;
                 }
             }
@@ -424,7 +424,7 @@ namespace TalsaVex.Unit
                     }
                     else
                     {
-                        res -= 1;
+                        res = Math.Floor(res);
                     }
                 }
 
@@ -515,7 +515,7 @@ namespace TalsaVex.Unit
             Dictionary<string, string> ee = new Dictionary<string, string>();
             int val = 0;
             // Code 0 and Code 1 rows each get a fixed key, so a second row with the same code
-            // throws on Dictionary.Add. Other codes are keyed by the running Qty total, which
+            // replaces the earlier entry. Other codes are keyed by the running Qty total, which
             // repeats after a zero-quantity row.
             foreach (Dictionary<string, double> Me in list)
             {
@@ -523,17 +523,17 @@ namespace TalsaVex.Unit
                 switch ((int)Me["Code"])
                 {
                     case 0:
-                        ee.Add($"[DiskonItemTop]", ((int)Me["Qty"]).ToString());
+                        ee[$"[DiskonItemTop]"] = ((int)Me["Qty"]).ToString();
                         val += ((int)Me["Qty"]);
                         break;
 
                     case 1:
-                        ee.Add($"[DiskonItemTambah]", ((int)Me["Qty"]).ToString());
+                        ee[$"[DiskonItemTambah]"] = ((int)Me["Qty"]).ToString();
                         val += ((int)Me["Qty"]);
                         break;
 
                     default:
-                        ee.Add($"[DiskonItem559e{val}]", ((int)Me["Qty"]).ToString());
+                        ee[$"[DiskonItem559e{val}]"] = ((int)Me["Qty"]).ToString();
                         val += ((int)Me["Qty"]);
                         break;
 
