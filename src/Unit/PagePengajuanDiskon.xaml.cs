@@ -291,7 +291,7 @@ namespace TalsaVex.Unit
                                             // If dataPengajuan has not been loaded yet, this
                                             // throws and the outer catch silently ends the flow.
                                             send = await SendNotifCust("Approve Diskon", MelsaFen.App.StaffLogin?.NamaLengkap + " Mengajuakan Diskon untuk Sales " + dataPengajuan.NamaSales + ", Silahakan Di cek terlebih Dahulu.", "SendNotifDiscToKacab");
-                                        } while (!send);
+                                        } while (!send && await DisplayAlert("Info", "Gagal Send Notif, Kirim ulang?", "Ya", "Tidak"));
                                     }
                                     else
                                     {
@@ -341,7 +341,7 @@ namespace TalsaVex.Unit
                                 do
                                 {
                                     send = await SendNotifCust("Approve Diskon", MelsaFen.App.StaffLogin?.NamaLengkap + " Mengajuakan Diskon untuk Sales " + dataPengajuan.NamaSales + ", Silahakan Di cek terlebih Dahulu.", "SendNotifDiscToSM");
-                                } while (!send);
+                                } while (!send && await DisplayAlert("Info", "Gagal Send Notif, Kirim ulang?", "Ya", "Tidak"));
                             }
                             else
                             {
@@ -529,13 +529,13 @@ namespace TalsaVex.Unit
                                     try
                                     {
                                         bool send = false;
-                                        // Repeats until SendNotifCust reports success, with no
-                                        // limit or delay, so the loading dialog stays open for as
-                                        // long as sending keeps failing.
+                                        // Repeats until SendNotifCust reports success or the
+                                        // user declines to retry; the loading dialog stays open
+                                        // while retrying.
                                         do
                                         {
                                             send = await SendNotifCust("Approve Diskon", "Pengajuan Diskon anda telah di Approve oleh " + MelsaFen.App.StaffLogin?.NamaLengkap, "SendNotifDisc");
-                                        } while (!send);
+                                        } while (!send && await DisplayAlert("Info", "Gagal Send Notif, Kirim ulang?", "Ya", "Tidak"));
                                     }
                                     catch
                                     {
@@ -604,13 +604,14 @@ namespace TalsaVex.Unit
                 {
                     try
                     {
-                        // Same unbounded retry as in the normal approval: the approval is already
-                        // saved, and this loop holds the page until the notification goes out.
+                        // Same retry as in the normal approval: the approval is already saved, and
+                        // this loop holds the page until the notification goes out or the user
+                        // declines to retry.
                         bool send = false;
                         do
                         {
                             send = await SendNotifCust("Approve Diskon", "Pengajuan Diskon anda telah di Approve oleh " + MelsaFen.App.StaffLogin?.NamaLengkap, "SendNotifDisc");
-                        } while (!send);
+                        } while (!send && await DisplayAlert("Info", "Gagal Send Notif, Kirim ulang?", "Ya", "Tidak"));
                     }
                     catch
                     {
@@ -664,7 +665,7 @@ namespace TalsaVex.Unit
                             do
                             {
                                 send = await SendNotifCust("Pengajuan Diskon", pesan, "SendNotifDisc");
-                            } while (!send);
+                            } while (!send && await DisplayAlert("Info", "Gagal Send Notif, Kirim ulang?", "Ya", "Tidak"));
                             await LoadDetailDiskon();
                             Global.ShowLog("Sukses Simpan ");
                             await DisplayAlert("Success", "Success Create!", "Oke");
