@@ -773,6 +773,23 @@ namespace TalsaVex.Utils
 
         private DialogMultySearch popupType;
 
+        private List<T> SortRows<T>(List<T> rows, Func<T, string, object> column)
+        {
+            IOrderedEnumerable<T> rdr = null;
+            foreach (DataGridColumn cl in Columns)
+            {
+                if (cl.SortType == 1)
+                {
+                    rdr = rdr == null ? rows.OrderBy(t => column(t, cl.BindingName)) : rdr.ThenBy(t => column(t, cl.BindingName));
+                }
+                else if (cl.SortType == 2)
+                {
+                    rdr = rdr == null ? rows.OrderByDescending(t => column(t, cl.BindingName)) : rdr.ThenByDescending(t => column(t, cl.BindingName));
+                }
+            }
+            return rdr != null ? rdr.ToList() : rows;
+        }
+
         /// <summary>
         /// Applies every column's selected values to listReport as an AND, column by column. First
         /// it turns a pending popup result into the marked column's value list. When the popup
@@ -843,6 +860,7 @@ namespace TalsaVex.Utils
                                 onlyNewRepList.Add(t);
                             }
                             newRepList.Clear();
+                            dfooter[0] = new ReportList();
                             foreach (var t in onlyNewRepList)
                             {
                                 if (cl.inArray((string)t.getColumnName(cl.BindingName)))
@@ -886,6 +904,7 @@ namespace TalsaVex.Utils
                     }
                     else
                     {
+                        newRepList = SortRows(newRepList, (t, c) => t.getColumnName(c));
                         if (paging == null)
                         {
                             ItemsSource = newRepList;
@@ -1205,6 +1224,7 @@ namespace TalsaVex.Utils
                         }
                         else
                         {
+                            newRepList = SortRows(newRepList, (t, c) => t.getColumnName(c));
                             if (paging == null)
                             {
                                 ItemsSource = newRepList;
