@@ -288,7 +288,8 @@ namespace TalsaVex.Utils
                         var datfts = filterdata.Replace(" ", "").Split("#");
                         foreach (var df in datfts)
                         {
-                            this.ListStatus.Add(new ModelUmum {Kode = df,Keterangan = df });
+                            if (!string.IsNullOrEmpty(df))
+                                this.ListStatus.Add(new ModelUmum {Kode = df,Keterangan = df });
                         }
 
                         if (this.ListStatus.Count > 0)
