@@ -243,6 +243,7 @@ namespace TalsaVex.Utils
 									int loadedData = 0; 
 									do
 									{
+										loadedData = 0;
 										try
 										{
 											Dictionary<string, string> parms = new Dictionary<string, string>();
@@ -410,6 +411,7 @@ namespace TalsaVex.Utils
 							int loadedData = 0;
 							do
 							{
+								loadedData = 0;
 								Dictionary<string, string> parms = new Dictionary<string, string>();
 								parms.Add("token", "YOUR_API_TOKEN");
 								parms.Add("kode", dataQuery.Kode);
