@@ -454,7 +454,7 @@ namespace TalsaVex
 					string param = "";
 					foreach (var d in parameters)
 					{
-						param += (param.Equals("") ? "" : "&") + d.Key + "=" + d.Value;
+						param += (param.Equals("") ? "" : "&") + Uri.EscapeDataString(d.Key) + "=" + Uri.EscapeDataString(d.Value ?? "");
 					}
 					System.Net.WebRequest request = System.Net.WebRequest.Create(uri);
 					request.Method = "POST";
@@ -576,7 +576,7 @@ namespace TalsaVex
 					string param = "";
 					foreach (var d in parameters)
 					{
-						param += (param.Equals("") ? "" : "&") + d.Key + "=" + d.Value;
+						param += (param.Equals("") ? "" : "&") + Uri.EscapeDataString(d.Key) + "=" + Uri.EscapeDataString(d.Value ?? "");
 					}
 					System.Net.WebRequest request = System.Net.WebRequest.Create(uri);
 					request.Method = "POST";

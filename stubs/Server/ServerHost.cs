@@ -93,9 +93,7 @@ namespace TalsaVex.Server
             await ctx.Response.WriteAsync(answer);
         }
 
-        /// <summary>The fields of a body: JSON (fcm/send), or k=v&amp;k=v as the app joins them.
-        /// PostApiLoad joins values as they are; FormUrlEncodedContent encodes them, and then the
-        /// body holds nothing but the characters of that encoding.</summary>
+        /// <summary>The fields of a body: JSON (fcm/send), or URL-encoded k=v&amp;k=v.</summary>
         static Dictionary<string, string> Form(string body)
         {
             var form = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -105,13 +103,12 @@ namespace TalsaVex.Server
                     form[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
                 return form;
             }
-            bool encoded = !Regex.IsMatch(body, @"[^A-Za-z0-9\-_.~+%=&]");
             foreach (var part in body.Split('&'))
             {
                 if (part.Length == 0) continue;
                 int i = part.IndexOf('=');
                 string k = i < 0 ? part : part.Substring(0, i), v = i < 0 ? "" : part.Substring(i + 1);
-                form[encoded ? WebUtility.UrlDecode(k) : k] = encoded ? WebUtility.UrlDecode(v) : v;
+                form[WebUtility.UrlDecode(k)] = WebUtility.UrlDecode(v);
             }
             return form;
         }
