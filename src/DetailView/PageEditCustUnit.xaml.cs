@@ -155,6 +155,7 @@ namespace TalsaVex.DetailView {
                 }
             }
             catch {
+                await this.DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
             }
         }
         
