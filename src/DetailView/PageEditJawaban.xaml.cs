@@ -264,7 +264,7 @@ namespace TalsaVex.DetailView
                     
            }catch(Exception)
            {
-                    
+                await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
            }      
 
            }
