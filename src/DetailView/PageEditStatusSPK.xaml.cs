@@ -229,7 +229,7 @@ namespace TalsaVex.DetailView
                 }
                 catch (Exception)
                 {
-
+                    await DisplayAlert("Info", "Some Proses Failed, Please Submit again!", "Oke");
                 }
             }
         }
