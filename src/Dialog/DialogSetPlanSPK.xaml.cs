@@ -185,7 +185,7 @@ namespace TalsaVex.Dialog
                 ResponseMain jenisrespon = await WebService.PostApiLoad<ResponseMain>("CUSTPLANINGSPK", paramsD, false);
 
                 ResponseMain fd = jenisrespon;
-                if (WebService.pesan.ToLower().Equals("success") && fd.status.ToLower().Equals("true"))
+                if (WebService.pesan.ToLower().Equals("success") && "true".Equals(fd.status?.ToLower()))
                 {
                     InvokeOnSubmited("SUCCESS");
                     CloseDialog();
