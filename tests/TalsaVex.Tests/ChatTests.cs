@@ -141,6 +141,9 @@ namespace TalsaVex.Tests
             chat = Tap(phone, list, "Andi Administrator");
             Assert.Equal(new[] { "Pak, stok Avanza hitam?" }, Messages(phone, chat));
             Assert.Single(phone.Rows("SELECT * FROM DetailChat WHERE KodeChat = 'CS-STF001-STF003' AND id_asal = 'STF003' AND id_tujuan = 'STF001'"));
+            Back(phone, chat);
+            phone.Do(() => list.FindByName<ImageButton>("btnAddChat").SendClicked());
+            Assert.Equal(3, Items<ModelUmum>(phone, list, "listViewStaff").Count);
         }
 
         [Fact]
