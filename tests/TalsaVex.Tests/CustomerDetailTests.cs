@@ -254,6 +254,9 @@ namespace TalsaVex.Tests
             phone.Do(() => add.FindByName<MaterialEntry>("entryKeterangan").Text = "Test drive hari Sabtu");
             phone.Do(() => add.FindByName<Button>("buttonSubmit").SendClicked());
             Assert.True(phone.Get(() => add.FindByName<StackLayout>("layoutPertanyaan").IsVisible));
+            Click(phone, add, "BACK");
+            phone.Do(() => add.FindByName<Button>("buttonSubmit").SendClicked());
+            Assert.Single(phone.Get(() => add.Items_GroupSoal));
             AnswerQuestion(phone, add.FindByName<CustomPertanyaan>("customPertanyaan"), "Pekerjaan", "Wiraswasta, toko bangunan");
             phone.Do(() => add.FindByName<Button>("buttonSubmit").SendClicked());
             Assert.True(phone.Said("Sukses Tambah Follow UP!"));
