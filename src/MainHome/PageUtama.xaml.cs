@@ -582,8 +582,8 @@ namespace TalsaVex.MainHome
                     Dictionary<string, string> values1 = new Dictionary<string, string>()
                     {
                         ["params[0]"] = kdStaf,
-                        ["params[1]"] = latitude.ToString() ?? "",
-                        ["params[2]"] = longitude.ToString() ?? "",
+                        ["params[1]"] = latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? "",
+                        ["params[2]"] = longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? "",
                         ["params[3]"] = status
                     };
                     var respData = await WebService.PostApiLoad<ResponseMain>("SAVELOCATION", values1);
