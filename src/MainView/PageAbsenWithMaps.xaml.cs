@@ -386,8 +386,8 @@ namespace TalsaVex.MainView
 
                     Dictionary<string, string> data = new Dictionary<string, string>();
                     data.Add("params[0]", MelsaFen.App.StaffLogin.KodeStaff);
-                    data.Add("params[1]", myPosition.Latitude + "");
-                    data.Add("params[2]", myPosition.Longitude + "");
+                    data.Add("params[1]", myPosition.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    data.Add("params[2]", myPosition.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     data.Add("params[3]", LocationName);
                     data.Add("params[4]", statusRange);
                     data.Add("params[5]", keterangan);
