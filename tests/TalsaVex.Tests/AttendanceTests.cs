@@ -210,6 +210,21 @@ namespace TalsaVex.Tests
             Assert.Equal(new[] { "STF003|-7.9366|112.6265|", "STF003|0|0|Gagal Ambil Lokasi : Data Kosong", "STF003|0|0|Gagal Ambil Lokasi : Data Kosong" }, rows.Select(r => string.Join("|", r.Values)));
         }
 
+        [Fact]
+        public void CommaDecimalLocaleSendsDotCoordinates()
+        {
+            if (Fork.Child()) return;
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("id-ID");
+            Environment.SetEnvironmentVariable("TALSAVEX_GPS", Kantor);
+            var phone = new Phone();
+            var page = OpenCheckLog(phone, "Tidak");
+            CheckLog(phone, page, "PULANG KERJA", "Ya");
+            Assert.Equal("-7.9366|112.6265", string.Join("|", Assert.Single(phone.Rows("SELECT Latitude, Longitude FROM KaryawanAbsen")).Values));
+            Android.Host.Launcher.Deliver(new Android.Content.Intent(Android.App.Application.Context, typeof(TalsaVex.Droid.MainActivity)).PutExtra("data", "torlevex#requestlocation"));
+            phone.Idle();
+            Assert.Equal("-7.9366|112.6265", string.Join("|", Assert.Single(phone.Rows("SELECT Latitude, Longitude FROM LokasiStaff")).Values));
+        }
+
         /// <summary>Signs in as sales and taps the dashboard's CHECK LOG tile, answering the WIFI question.</summary>
         static PageAbsenWithMaps OpenCheckLog(Phone phone, string wifi)
         {
