@@ -422,6 +422,10 @@ namespace TalsaVex.Tests
             var customers = phone.Find<DataGrid>(detail, "dataGridCust");
             Func<string[]> names = () => phone.Get(() => ((IEnumerable<Customer>)customers.ItemsSource).Select(c => c.Nama + "|" + c.Status).ToArray());
             Assert.Equal(new[] { "Joko Suspect|SUSPECT", "Rina Suspect|SUSPECT" }, names());
+            phone.Do(() => detail.FindByName<Button>("btnNextPage").SendClicked());
+            Assert.Empty(names());
+            phone.Do(() => detail.FindByName<Button>("btnBackPage").SendClicked());
+            Assert.Equal(new[] { "Joko Suspect|SUSPECT", "Rina Suspect|SUSPECT" }, names());
             Assert.All(phone.Get(() => ((IEnumerable<Customer>)customers.ItemsSource).ToList()),
                 c => Assert.Equal((int)(DateTime.Now - DateTime.Parse(c.CreateDate)).TotalDays + " Hari", c.UmurCustHari));
             Search(phone, detail, "rina");
