@@ -708,8 +708,7 @@ namespace TalsaVex.MainHome
         }
 
         /// <summary>
-        /// Calls itself again when the user agrees to retry, and calls itself unconditionally on
-        /// any exception, which can loop while the sync keeps throwing.
+        /// Calls itself again when the user agrees to retry; an exception is only logged.
         /// </summary>
         public async void ClearPandingActivity()
         {
@@ -728,7 +727,7 @@ namespace TalsaVex.MainHome
                         }
                     }
                 }
-                catch { ClearPandingActivity(); }
+                catch (Exception ex) { Global.ShowLog(ex.ToString()); }
             }
         }
         #endregion 
