@@ -157,7 +157,7 @@ namespace TalsaVex.DetailView
         public void ProsesBack(String kodelast,String kodenew)
         { 
             try{
-                if (!kodelast.ToUpper().Equals(kodenew))
+                if (!kodelast.ToUpper().Equals(kodenew.ToUpper()))
                 {
                     customPertanyaan.nextProses = kodelast;                    
                     for (int i = Items_GroupSoal.Count - 1; i >= 0; i--)
