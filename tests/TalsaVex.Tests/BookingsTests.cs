@@ -363,6 +363,22 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void ModifyServicesToFoggingOnly()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var detail = Detail(phone, "sales", "BK-S01");
+            phone.Do(() => phone.Find<Button>(detail, "BtnModify").SendClicked());
+            var page = phone.Shown<PageServiceType>();
+            Check(phone, page, "FOGGING ONLY");
+            Assert.False(phone.Get(() => Views<MelsaFen.EvraRex.RFCheckBox>(phone, page).Single(c => c.Text == "AUTODETAILING").IsEnabled));
+            phone.Do(() => phone.Find<Entry>(page, "entryKeteranganService").Text = "Fogging saja");
+            phone.Do(() => Views<Button>(phone, page).Single(b => b.Text == "Save").SendClicked());
+            Assert.True(phone.Said("Success Change Service!"));
+            Assert.Equal("FOGGING", phone.Scalar("SELECT group_concat(Keterangan) FROM BookingService WHERE KodeBooking = 'BK-S01' AND CreateBy = 'sales'"));
+        }
+
+        [Fact]
         public void CallsTheCustomerAndTheStaff()
         {
             if (Fork.Child()) return;
