@@ -207,6 +207,9 @@ namespace TalsaVex.Tests
             var booking = phone.Shown<PageBooking.PageAddBooking>();
             Assert.Equal(("SBE10K", true), phone.Get(() => (booking.sbetype, booking.praSbe)));
             Assert.Equal(new[] { "SBE", "SERVICE" }, phone.Get(() => booking.Items_ServiceType.Distinct().OrderBy(x => x).ToArray()));
+            // The stored branch and suggestion note are kept.
+            Assert.Equal("00001/02", phone.Get(() => booking.FindByName<MelsaFen.EvraRex.RFRadioButton>("radioCabang").ValueSelected));
+            Assert.Equal(new[] { "Cek Rem" }, phone.Get(() => booking.Items_KetSaran.ToArray()));
             phone.Do(() => Nav().PopAsync());
 
             // An empty reason is refused by the server; the pra-booking stays.
@@ -348,8 +351,8 @@ namespace TalsaVex.Tests
         /// <summary>The sales user's pra-booking (as PRABOOKINGADD stores it) of the first unit.</summary>
         static void PraBooking(Phone phone)
         {
-            phone.Rows("INSERT INTO Booking (Kode, KodeStaff, NamaBooking, TglBooking, NOPOL, TypeUnit, CreateBy, CreateDate, NoTelpn, KodeCabang, Pra) " +
-                "VALUES ('RM-PRA01', 'STF003', 'Rudi Hartono', @p0, 'N1001RM', 'AVANZA 1.3 E MT', 'sales', @p0, '081355500001', '00001/02', 1)",
+            phone.Rows("INSERT INTO Booking (Kode, KodeStaff, NamaBooking, TglBooking, NOPOL, TypeUnit, CreateBy, CreateDate, NoTelpn, KodeCabang, KetSaranBooking, Pra) " +
+                "VALUES ('RM-PRA01', 'STF003', 'Rudi Hartono', @p0, 'N1001RM', 'AVANZA 1.3 E MT', 'sales', @p0, '081355500001', '00001/02', 'Cek Rem', 1)",
                 DateTime.Today.AddDays(2).ToString("yyyy-MM-dd") + " 09:00:00");
             phone.Rows("INSERT INTO BookingService (KodeBooking, Keterangan, CreateBy, CreateDate) VALUES ('RM-PRA01', 'SERVICE', 'sales', '2024-01-01'), ('RM-PRA01', 'SBE', 'sales', '2024-01-01')");
         }
