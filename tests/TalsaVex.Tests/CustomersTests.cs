@@ -178,6 +178,31 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void AddCustomerClearsDistrictAndVillageWhenTheCityChanges()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var home = phone.SignIn("sales");
+            phone.Do(() => home.ShowPage(2));
+            var page = phone.Shown<Page_AddCust>();
+            phone.Do(() =>
+            {
+                Find<Entry>(page, e => e.Placeholder == "Nama Pelanggan").Text = "Bayu";
+                Find<Entry>(page, e => e.Placeholder == "NoTelp").Text = "0857000111";
+            });
+            Search(phone, page, "Kota");
+            Pick(phone, "KAB. MALANG");
+            Search(phone, page, "Kecamatan");
+            Pick(phone, "SINGOSARI");
+            Search(phone, page, "Kelurahan");
+            Pick(phone, "ARDIMULYO");
+            Search(phone, page, "Kota");
+            Pick(phone, "KOTA MALANG");
+            Click(phone, page, "NEXT");
+            Assert.True(phone.Said("Please insert Kecamatan first!"));
+        }
+
+        [Fact]
         public void QuickAddStoresCustomerWithItsAnswers()
         {
             if (Fork.Child()) return;
