@@ -957,17 +957,16 @@ namespace TalsaVex.ReportData
                             }
                         }
 
-                        // A Data value of "0" or "noaction" opens the review page without its
-                        // finish option.
-                        if (action.Data.Equals("0") || action.Data.Equals("noaction") )
-                        {
-                            pakeSelasan = false;
-                        }
-
                     }
                     catch
                     {
 
+                    }
+                    // A Data value of "0" or "noaction" opens the review page without its
+                    // finish option.
+                    if ("0".Equals(action.Data) || "noaction".Equals(action.Data))
+                    {
+                        pakeSelasan = false;
                     }
 
                     await Navigation.PushAsync(new PageActionReviewReport(listown, pakeSelasan) { action = action, Kode = id });
@@ -1394,9 +1393,9 @@ namespace TalsaVex.ReportData
                     if (listData.Count > 0)
                     {
                         string[] header = headerData.toArray;
-                        // The last header cell is never exported. Columns stop at the first blank
-                        // title, the same as in the grid.
-                        for (int i = 0; i < header.Length - 1; i++)
+                        // Every header cell is exported. Columns stop at the first blank title, the
+                        // same as in the grid.
+                        for (int i = 0; i < header.Length; i++)
                         {
                             if (!isHidenColumn(header[i]))
                             {
