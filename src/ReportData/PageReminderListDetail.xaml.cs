@@ -481,16 +481,16 @@ namespace TalsaVex.ReportData
                                 });
                             }
                         }
-                        // A Data value of "0" or "noaction" hides the reject option on the review
-                        // page.
-                        if (action.Data.Equals("0") || action.Data.Equals("noaction"))
-                        {
-                            isShowReject = false;
-                        }
                     }
                     catch
                     {
 
+                    }
+                    // A Data value of "0" or "noaction" hides the reject option on the review
+                    // page.
+                    if ("0".Equals(action.Data) || "noaction".Equals(action.Data))
+                    {
+                        isShowReject = false;
                     }
                     await Navigation.PushAsync(new PageActionReviewReport(listreview, isShowReject)
                     {
