@@ -564,15 +564,15 @@ namespace TalsaVex.ReportData
                                 listreview.Add(new Service.Respons.ModelUmum() { Kode = key[a], Keterangan = val[a] });
                             }
                         }
-                        // An action Data of "0" or "noaction" opens the review page without the
-                        // reason input.
-                        if (action.Data.Equals("0") || action.Data.Equals("noaction"))
-                        {
-                            showReason = false;
-                        }
                     }
                     catch
                     {
+                    }
+                    // An action Data of "0" or "noaction" opens the review page without the
+                    // reason input.
+                    if ("0".Equals(action.Data) || "noaction".Equals(action.Data))
+                    {
+                        showReason = false;
                     }
                     await Navigation.PushAsync(new PageActionReviewReport(listreview, showReason, "Accept") { action = action, Kode = id });
                 }
