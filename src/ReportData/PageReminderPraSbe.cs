@@ -676,6 +676,7 @@ namespace TalsaVex.ReportData
                 // The row Type decides the role. DATACOLUMNACTION rows become form columns, the
                 // ACTIONINPUT row named NonBooking becomes the non-booking form, and SENDWHATSAPP
                 // (in any case) becomes the WhatsApp action.
+                listColActionInput.Clear();
                 foreach (ModelUmum s in listAction)
                 {
                     if (s.Type.Equals("DATACOLUMNACTION"))
