@@ -179,7 +179,7 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
-            var (_, _, page) = FollowUp(phone);
+            var (sbe, _, page) = FollowUp(phone);
             phone.Do(() => page.FindByName<MaterialEntry>("entryKeterangan").Text = "Catatan");
             Submit(phone, page);
             Assert.True(phone.Said("Please fill data!"));
@@ -191,6 +191,9 @@ namespace TalsaVex.Tests
             Assert.True(phone.Said("Silahkan isi status Follow UP"));
             Assert.Same(page, phone.Top);
             Assert.Empty(phone.Rows("SELECT * FROM UnitSBEFollowUp"));
+            // Back leaves the follow-up for the list, one page only.
+            phone.Do(() => Nav().SendBackButtonPressed());
+            Assert.Same(sbe, phone.Top);
         }
 
         [Fact]
