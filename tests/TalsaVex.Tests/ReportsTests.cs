@@ -168,6 +168,8 @@ namespace TalsaVex.Tests
         {
             if (Fork.Child()) return;
             var phone = new Phone();
+            phone.Rows("INSERT INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, KodeLinked, Type, Data, LinkDetail, Urutan, SettingColumn, IsSetting, HakAkses) " +
+                "VALUES ('RPT_PROSPEK', '1', 'ACT_LIHAT_TELP', 'LihatTelp', 'RPT_PROSPEK', 'ACTIONREVIEW', 'noaction', 'Column3', '4', '', '0', '%')");
             var page = OpenGrid(phone, "admin", "Daftar Prospek");
             var grid = phone.Find<DataGrid>(page, "dataGridReport");
             phone.Do(() => Cell(grid, "Review", "P001").SendClicked());
@@ -178,6 +180,10 @@ namespace TalsaVex.Tests
             Assert.Equal("PROSES", phone.Scalar("SELECT Status FROM ReportProspek WHERE Kode = 'P001'"));
             Assert.Equal(new[] { "PROSES", "PROSES", "SELESAI" }, Rows(phone, grid, 5));
             phone.Do(() => Cell(grid, "Lihat", "P001").SendClicked());
+            Assert.Empty(phone.Shown<PageActionReviewReport>().ToolbarItems);
+            phone.Do(() => Nav().PopAsync());
+            // A read-only review keyed by a later column (no row found by it) stays read-only.
+            phone.Do(() => Cell(grid, "LihatTelp", "081311110001").SendClicked());
             Assert.Empty(phone.Shown<PageActionReviewReport>().ToolbarItems);
             phone.Do(() => Nav().PopAsync());
 
