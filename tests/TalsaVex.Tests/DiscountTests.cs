@@ -284,6 +284,22 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void UpdateOpenedAgainAsksEachQuestionOnce()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            var page = Open(phone, phone.SignIn("sales"), "DK003");
+            Menu(phone, page, "Update Diskon");
+            Click(phone, page, "BACK");
+            Menu(phone, page, "Update Diskon");
+            Assert.Single(phone.Get(() => Walk(page).OfType<CustomPertanyaan.DisplayQuestion>().Where(q => q.IsVisible && q.KodeSoal == "NominalDiskon").ToList()));
+            Answer(phone, page, "NominalDiskon", "2750000");
+            Submit(phone, page, 4);
+            Assert.True(phone.Said("Success Update"));
+            Assert.Equal("2750000", phone.Scalar("SELECT NominalDiskon FROM PengajuanDiskon WHERE KodeCust = 'DK003'"));
+        }
+
+        [Fact]
         public void UpdateByStaffWithAccessSendsTheOlderForm()
         {
             if (Fork.Child()) return;
