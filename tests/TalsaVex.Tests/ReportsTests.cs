@@ -92,6 +92,19 @@ namespace TalsaVex.Tests
             phone.Answer("Phone");
             phone.Do(() => Cell(grid, "081311110002").SendClicked());
             Assert.Contains("tel:081311110002", Android.Host.Settings.OpenedUris);
+
+            // Every value ticked clears the city filter; a status filter keeps the Nama sort.
+            phone.Do(() => Tap(Header(grid, "Kota", 2)));
+            popup = phone.Shown<TalsaVex.Dialog.DialogMultySearch>();
+            phone.Do(() => popup.FindByName<Button>("btnSubmit").SendClicked());
+            phone.Do(() => Tap(Header(grid, "Status", 2)));
+            popup = phone.Shown<TalsaVex.Dialog.DialogMultySearch>();
+            phone.Do(() =>
+            {
+                ((List<TalsaVex.Dialog.DataPopup>)popup.FindByName<ListView>("listViewPopup").ItemsSource).First(o => o.Kode == "BARU").isCheck = true;
+                popup.FindByName<Button>("btnSubmit").SendClicked();
+            });
+            Assert.Equal(new[] { "P004", "P001" }, Rows(phone, grid, 1));
         }
 
         [Fact]
