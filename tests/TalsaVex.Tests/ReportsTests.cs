@@ -385,6 +385,37 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void FilterReportFooterSumsOnlyTheRowsThatPassEveryHeaderFilter()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone();
+            phone.Rows("UPDATE MasterStaff SET Aktif = 1 WHERE KodeStaff = 'STF004'");
+            phone.Rows("INSERT INTO ReportAction (KodeReport, IsMaster, Kode, Keterangan, KodeLinked, Type, Data, LinkDetail, Urutan, SettingColumn, IsSetting, HakAkses) VALUES ('RPT_FILTER', '1', 'RPTF_SORT', '', 'RPT_FILTER', 'USESORTING', '1', '', '1', '', '1', '%')");
+            var master = OpenReports(phone, "admin");
+            OpenReport(phone, master, "Rekap Prospek");
+            var page = phone.Shown<PageReportFilter>();
+            var spv = phone.Find<ListView>(page, "listviewSPV");
+            phone.Do(() => spv.SelectedItem = ((IEnumerable<Sales>)spv.ItemsSource).ElementAt(1));
+            var grid = phone.Find<DataGrid>(page, "dataGridReport");
+            Assert.Equal(new[] { "Budi Sales|1|2", "Nina Nonaktif|0|0", "Toni Terkunci|0|1" }, Rows(phone, grid, 2, 3, 6));
+            void Filter(string column, params string[] values)
+            {
+                phone.Do(() => Tap(Header(grid, column, 2)));
+                var popup = phone.Shown<TalsaVex.Dialog.DialogMultySearch>();
+                phone.Do(() =>
+                {
+                    foreach (var o in (List<TalsaVex.Dialog.DataPopup>)popup.FindByName<ListView>("listViewPopup").ItemsSource)
+                        o.isCheck = values.Contains(o.Kode);
+                    popup.FindByName<Button>("btnSubmit").SendClicked();
+                });
+            }
+            Filter("TOTAL", "2", "1");
+            Filter("BARU", "1");
+            Assert.Equal(new[] { "Budi Sales|1|2" }, Rows(phone, grid, 2, 3, 6));
+            Assert.Equal("2", phone.Get(() => ((List<ReportList>)grid.ItemsFooter)[0].Column6));
+        }
+
+        [Fact]
         public void BookingReportCountsPerStaffAndUnitStatusAndOpensTheCountedBookings()
         {
             if (Fork.Child()) return;
