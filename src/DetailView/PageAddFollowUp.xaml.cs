@@ -119,9 +119,9 @@ namespace TalsaVex.DetailView {
 		/// </summary>
 		public void ProsesBack(string kodelast, string kodenew) {
 			try {
-				// Only kodelast is upper-cased here, so codes differing only in case count as
-				// different.
-				if (!kodelast.ToUpper().Equals(kodenew)) {
+				// Both codes are upper-cased here, so codes differing only in case count as
+				// the same proses.
+				if (!kodelast.ToUpper().Equals(kodenew.ToUpper())) {
 					customPertanyaan.nextProses = kodelast;
 					// Walks backwards so RemoveAt does not skip the element that slides into the
 					// freed index.
@@ -462,10 +462,10 @@ namespace TalsaVex.DetailView {
 							}
 							if (addData) {
 								bool hasAdd = false;
-								// Only the result of the last group's cekData decides whether a
-								// new group is created.
+								// hasAdd stays true once any group's cekData matches, so a matched
+								// question does not create a new group.
 								foreach (GroupPertanyaan data in Master_GroupSoal) {
-									hasAdd = data.cekData(datasoal);
+									hasAdd = data.cekData(datasoal) || hasAdd;
 								}
 								if (!hasAdd) {
 									Master_GroupSoal.Add(new GroupPertanyaan(datasoal));
