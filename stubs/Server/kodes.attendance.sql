@@ -1,4 +1,4 @@
--- Attendance (issue 10). The *LOKAL kodes are the same work asked of the mirror / data centre
+-- Attendance. The *LOKAL kodes are the same work asked of the mirror / data centre
 -- (apiload, ApiLokal/apiLoad), which this stand-in also is.
 
 -- kode: KARYAWANABSENLOKASI

@@ -1,4 +1,4 @@
--- Bookings (issue 9): the list, the booking form, the detail and its changes.
+-- Bookings: the list, the booking form, the detail and its changes.
 
 -- kode: MASTERBOOKINGNEW report
 -- p0 KodeStaff, p1 the filter: 0 all, 1 outstanding (not in the workshop yet), 2 expired (an

@@ -1,4 +1,4 @@
--- Kode table, customer detail part (issue 5): the detail page and its tabs, follow-ups, SPK,
+-- Kode table, customer detail part: the detail page and its tabs, follow-ups, SPK,
 -- plan SPK, units and billing promises. Notes (p2) come with their quotes doubled by the app.
 
 -- kode: DETAILCUSTDATA

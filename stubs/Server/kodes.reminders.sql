@@ -1,4 +1,4 @@
--- Reminders (issue 8): the SBE and pra-SBE reminders, their follow-ups and histories, the
+-- Reminders: the SBE and pra-SBE reminders, their follow-ups and histories, the
 -- cleansing follow-up of a unit. REMINDERLIST and REPORTACTIONDATANEW are kodes.customers.sql's,
 -- REPORTFOLLOWUP kodes.reports.sql's. Who sees a unit: its sales, their supervisor, every
 -- administrator. Texts the app sends with doubled quotes (StaticItems.CekPetik) are stored with

@@ -1,4 +1,4 @@
--- Reports (issue 7). The report grid's kodes are generic: getReportList, getDetailReportList,
+-- Reports. The report grid's kodes are generic: getReportList, getDetailReportList,
 -- detailReportAction, detailReportActionInfo and getDetailReportAction run "METHOD/KODE", KODE
 -- being the form's kode (the report, or the action of a ReportAction row); a report of another
 -- part adds its own METHOD/KODE entries. REPORTACTIONDATANEW is kodes.customers.sql's. Dates come

@@ -1,4 +1,4 @@
--- Attendance (issue 10): offices, check-ins, leave forms and location reports.
+-- Attendance: offices, check-ins, leave forms and location reports.
 
 -- Offices where a check-in counts (KARYAWANABSENLOKASI); Akurasi is the range in metres.
 CREATE TABLE IF NOT EXISTS KaryawanAbsenLokasi (

@@ -1,4 +1,4 @@
--- Service bookings (issue 9): the fields of Service/Respons/Respons.Booking.cs. TglBooking is
+-- Service bookings: the fields of Service/Respons/Respons.Booking.cs. TglBooking is
 -- 'yyyy-MM-dd HH:mm:ss'; StatusUnit NOSHOW until the unit comes, SHOW after; StatusBooking
 -- CREATE, RESCHEDULE, WORKSHOP, BATAL …; a Kode holding "00001/01" came from the workshop system.
 CREATE TABLE IF NOT EXISTS Booking (

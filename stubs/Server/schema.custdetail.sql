@@ -1,4 +1,4 @@
--- Server stand-in store, customer detail part (issue 5): the customer, its answers, statuses,
+-- Server stand-in store, customer detail part: the customer, its answers, statuses,
 -- units, SPKs, plans and billing promises. Shared tables use the column names of the app's own
 -- SQL and response classes (Service/Respons/Customer.cs, Respons.Jawaban.cs, Pertanyaan.cs).
 

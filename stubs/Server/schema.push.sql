@@ -1,4 +1,4 @@
--- Push part (issue 12): the quotes that the triggerapps#quote push shows (MASTERQUOTENEW), the
+-- Push part: the quotes that the triggerapps#quote push shows (MASTERQUOTENEW), the
 -- fields of Service/Respons/Quote.cs.
 CREATE TABLE IF NOT EXISTS MasterQuote (
     Kode TEXT PRIMARY KEY, QuoteIndo TEXT NOT NULL, QuoteIngris TEXT NOT NULL,

@@ -1,4 +1,4 @@
--- Reminders (issue 8): the sold units due for their periodic service (SBE), their service
+-- Reminders: the sold units due for their periodic service (SBE), their service
 -- history, the SBE follow-ups, the cancelled pra-bookings and the cleansing follow-ups. The
 -- reminder list is MasterReport's rows of GroupReport 'REMINDER'; pra-bookings are Booking's rows
 -- of Pra 1; plain follow-ups go to ReportFollowUp.

@@ -1,4 +1,4 @@
--- Reports (issue 7): option lists and the small tables that the seeded reports read and write.
+-- Reports: option lists and the small tables that the seeded reports read and write.
 
 -- The report list (REPORTMASTERLIST) lives in MasterReport, a report's settings and row actions
 -- (REPORTACTIONDATANEW) in ReportAction: both are made by schema.customers.sql. A report's Jabatan

@@ -1,4 +1,4 @@
--- Attendance (issue 10): the offices (the main office in Malang where the app centres its map).
+-- Attendance: the offices (the main office in Malang where the app centres its map).
 
 INSERT INTO KaryawanAbsenLokasi (Id, Latitude, Longitude, Akurasi, Aktif, Alamat, Kota) VALUES
     (1, '-7.936564', '112.626447', 100, 1, 'Jl. Soekarno Hatta 1', 'Malang'),

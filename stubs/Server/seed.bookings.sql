@@ -1,4 +1,4 @@
--- Bookings (issue 9): branches, the booking form's options, the booking rights of each role,
+-- Bookings: branches, the booking form's options, the booking rights of each role,
 -- and bookings dated from today (yesterday, today, tomorrow), so the list's filters hold rows.
 INSERT INTO Cabang (Kode, KodeKategori, NamaCabang) VALUES
     ('C01', '00001/01', 'Malang Kota'),

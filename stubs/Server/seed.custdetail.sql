@@ -1,4 +1,4 @@
--- Server stand-in seed, customer detail part (issue 5): three customers of Nina, the inactive
+-- Server stand-in seed, customer detail part: three customers of Nina, the inactive
 -- salesperson, entered by the supervisor and now followed up by the sales user (so they stay out
 -- of the sales user's own lists): Rina, a hot prospect paying cash, with a photo and a car; Agus,
 -- with an SPK on credit; Dewi, with an SPK paid in cash. Their answers, history and units; leasing

@@ -1,4 +1,4 @@
--- Reminders seed (issue 8): the pra-SBE and cleansing reminders and their settings, the SBE
+-- Reminders seed: the pra-SBE and cleansing reminders and their settings, the SBE
 -- page's WhatsApp and Non Booking actions, a few units of the sales user (and one of another
 -- sales), their services and numbers, the follow-up and cleansing choices. Sales may give a
 -- Non Booking reason (NEWREASON).

@@ -1,4 +1,4 @@
--- Reports seed (issue 7): the report list, each report's settings and actions, their options,
+-- Reports seed: the report list, each report's settings and actions, their options,
 -- a few prospects and document problems, and the models the seeded customers want.
 
 INSERT OR IGNORE INTO ModulAkses (Kode, Keterangan, Jabatan, NamaJabatan, Urutan) VALUES
