@@ -162,7 +162,7 @@ namespace TalsaVex.ReportData
                 SelectionMode = ListViewSelectionMode.None
             };
             var reviewTemplate = new DataTemplate();
-            var reviewTemplateLoader = new gt
+            var reviewTemplateLoader = new ReviewTemplateLoader
             {
                 parentValues = new object[] { reviewTemplate, listVjawaban, reviewContent, pReviewFU, root, this },
                 root = this
@@ -202,7 +202,7 @@ namespace TalsaVex.ReportData
                 SelectionMode = ListViewSelectionMode.None
             };
             var detailTemplate = new DataTemplate();
-            var detailTemplateLoader = new gu
+            var detailTemplateLoader = new DetailTemplateLoader
             {
                 parentValues = new object[] { detailTemplate, listVDetail, detailContent, pDetailFU, root, this },
                 root = this
@@ -226,14 +226,14 @@ namespace TalsaVex.ReportData
         /// Template loaders of the two lists: each call builds a new row cell, the review rows as
         /// CreateActionCell does and the result rows as CreateActionItemTemplate does.
         /// </summary>
-        class gt
+        class ReviewTemplateLoader
         {
             public object[] parentValues;
             public PageFUCleansingUnit root;
             public object LoadDataTemplate() => root.CreateActionCell();
         }
 
-        class gu
+        class DetailTemplateLoader
         {
             public object[] parentValues;
             public PageFUCleansingUnit root;
