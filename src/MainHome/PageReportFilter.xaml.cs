@@ -1004,14 +1004,14 @@ namespace TalsaVex.MainHome
                     };
                     if(cols[a].ToLower().Equals("notelpn") ||cols[a].ToLower().Contains("telp")|| cols[a].ToLower().Equals("telpn"))
                     {
-                        coldata.type = 3;
+                        coldata.type = TypeCell.TextClicked;
                         coldata.BindingID = "Column"+((a + 1).ToString());
                         coldata.Clicked += actionCallPhone_Clicked;
                         coldata.isPhone = true;
                     }
                     else if (!isSetCol1)
                     {
-                        coldata.type = 3;
+                        coldata.type = TypeCell.TextClicked;
                         coldata.BindingID = "Column1";
                         coldata.Clicked += actionDataSHow_Clicked;
                         coldata.width = defWidthColumn;
@@ -1049,7 +1049,7 @@ namespace TalsaVex.MainHome
                         Text = data.Keterangan,
                         BindingName = tmpKey,
                         width = setWidth,
-                        type = 2,
+                        type = TypeCell.Button,
                         Clicked = actionReportClick
                     };
                 }

@@ -56,38 +56,38 @@ namespace TalsaVex.MainHome
 
 
             dataGridReport.AddHeader = new DataGridColumn { Text = "Nama", BindingName = "NamaLengkap", width = 180 };
-            dataGridReport.AddHeader = new DataGridColumn { Text = "LEADS", BindingName = "LEADS", width = 100, BindingID = "UserName", type = 3, Clicked = actionSuspectClick };
-            dataGridReport.AddHeader = new DataGridColumn { Text = "PROSPECT", BindingName = "PROSPECT", width = 100, BindingID = "UserName", type = 3, Clicked = actionProspectClick };
-            dataGridReport.AddHeader = new DataGridColumn { Text = "HP LOW", BindingName = "HOTPROSPECTLOW", width = 100, BindingID = "UserName", type = 3, Clicked = actionHPLowClick };
-            dataGridReport.AddHeader = new DataGridColumn { Text = "HP MEDIUM", BindingName = "HOTPROSPECTMED", width = 100, BindingID = "UserName", type = 3, Clicked = actionHPMediumClick };
-            dataGridReport.AddHeader = new DataGridColumn { Text = "HP HIGH", BindingName = "HOTPROSPECTHIGH", width = 100, BindingID = "UserName", type = 3, Clicked = actionHPHighClick };
-            dataGridReport.AddHeader = new DataGridColumn { Text = "SPK", BindingName = "SPK", width = 100, BindingID = "UserName", type = 3, Clicked = actionSpkClick };
-            dataGridReport.AddHeader = new DataGridColumn { Text = "BATAL SPK", BindingName = "BATALSPK", width = 100, BindingID = "UserName", type = 3, Clicked = actionBatalSPKClick };
-            dataGridReport.AddHeader = new DataGridColumn { Text = "SELESAI", BindingName = "LUNAS", width = 100, BindingID = "UserName", type = 3, Clicked = actionSelesaiClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "LEADS", BindingName = "LEADS", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionSuspectClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "PROSPECT", BindingName = "PROSPECT", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionProspectClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "HP LOW", BindingName = "HOTPROSPECTLOW", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionHPLowClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "HP MEDIUM", BindingName = "HOTPROSPECTMED", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionHPMediumClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "HP HIGH", BindingName = "HOTPROSPECTHIGH", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionHPHighClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "SPK", BindingName = "SPK", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionSpkClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "BATAL SPK", BindingName = "BATALSPK", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionBatalSPKClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "SELESAI", BindingName = "LUNAS", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionSelesaiClick };
 
 
             // These four columns exist only on the sales report (type 0). Their buttons hand the
             // click to handlers that open the matching status list.
             if (reportType == 0)
             {
-                dataGridReport.AddHeader = new DataGridColumn { Text = "FOLLOW UP", BindingName = "FOLLOWUP", width = 100, BindingID = "UserName", type = 3, Clicked = actionFollowUPClick };
+                dataGridReport.AddHeader = new DataGridColumn { Text = "FOLLOW UP", BindingName = "FOLLOWUP", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionFollowUPClick };
             }
             if (reportType == 0)
             {
-                dataGridReport.AddHeader = new DataGridColumn { Text = "PLANSPK", BindingName = "PLANTSPK", width = 100, BindingID = "UserName", type = 3, Clicked = actionPlatSPKClick };
+                dataGridReport.AddHeader = new DataGridColumn { Text = "PLANSPK", BindingName = "PLANTSPK", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionPlatSPKClick };
             }
             if (reportType == 0)
             {
                 // With useHeaderID, the button ClassId carries "STATUS#user" instead of a bare
                 // user name, and actionClickPublic splits it.
-                dataGridReport.AddHeader = new DataGridColumn { Text = "SUSPEND", BindingName = "SUSPEND", width = 100, BindingID = "UserName", type = 3, Clicked = actionClickPublic, useHeaderID = true };
+                dataGridReport.AddHeader = new DataGridColumn { Text = "SUSPEND", BindingName = "SUSPEND", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionClickPublic, useHeaderID = true };
             }
             if (reportType == 0)
             {
-                dataGridReport.AddHeader = new DataGridColumn { Text = "STOP FOLLOWUP", BindingName = "STOPFU", width = 100, BindingID = "UserName", type = 3, Clicked = actionClickPublic, useHeaderID = true };
+                dataGridReport.AddHeader = new DataGridColumn { Text = "STOP FOLLOWUP", BindingName = "STOPFU", width = 100, BindingID = "UserName", type = TypeCell.TextClicked, Clicked = actionClickPublic, useHeaderID = true };
             }
 
-            dataGridReport.AddHeader = new DataGridColumn { Text = "Detail", BindingName = "UserName", width = 100, type = 2, Clicked = actionClick };
+            dataGridReport.AddHeader = new DataGridColumn { Text = "Detail", BindingName = "UserName", width = 100, type = TypeCell.Button, Clicked = actionClick };
             dataGridReport.ShowFooter = true;
 
             bool bolSales = false;
@@ -130,7 +130,7 @@ namespace TalsaVex.MainHome
                 {
                     // The Note column is added after the Detail column, so it appears last, and
                     // only for users with ADDNOTESALES access.
-                    dataGridReport.AddHeader = new DataGridColumn { Text = "Note", BindingName = "UserName", width = 100, type = 2, Clicked = actionNoteClick };
+                    dataGridReport.AddHeader = new DataGridColumn { Text = "Note", BindingName = "UserName", width = 100, type = TypeCell.Button, Clicked = actionNoteClick };
                 }
                 if (bolSales)
                 {

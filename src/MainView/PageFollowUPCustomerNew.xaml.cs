@@ -57,7 +57,7 @@ namespace TalsaVex.MainView
             dataGridFollowUp.AddHeader = new DataGridColumn { Text = "Status", BindingName = "Status", width = 200 };
             dataGridFollowUp.AddHeader = new DataGridColumn { Text = "Tgl Status", BindingName = "FormatedTglStatus", width = 150 };
             dataGridFollowUp.AddHeader = new DataGridColumn { Text = "Tgl FollowUP", BindingName = "FormatedTglFU", width = 150 };
-            dataGridFollowUp.AddHeader = new DataGridColumn { Text = "No Telpn", BindingName = "NoTelpn", BindingID = "NoTelpn", type = 3
+            dataGridFollowUp.AddHeader = new DataGridColumn { Text = "No Telpn", BindingName = "NoTelpn", BindingID = "NoTelpn", type = TypeCell.TextClicked
             , Clicked = actionCallPhone_Clicked};
             // The column layout is stored under the key "FOLLOWUPCUST". The action buttons below
             // are added through actionDefButton, and columns named in listColumnHide are kept out
@@ -67,9 +67,9 @@ namespace TalsaVex.MainView
             setting.actionDefButton = new Command((s) => {
                 // All three action buttons bind to Column1. Each handler reads the row's key back
                 // from the button's ClassId.
-                dataGridFollowUp.AddHeader = new DataGridColumn { Text = "Detail", BindingName = "Column1", width = 100, type = 2, Clicked = OnButtonDetailClicked };
-                dataGridFollowUp.AddHeader = new DataGridColumn { Text = "FollowUp", BindingName = "Column1", width = 100, type = 2, Clicked = OnButtonFUClicked };
-                dataGridFollowUp.AddHeader = new DataGridColumn { Text = "Booking", BindingName = "Column1", width = 100, type = 2, Clicked = OnButtonBookingClicked };
+                dataGridFollowUp.AddHeader = new DataGridColumn { Text = "Detail", BindingName = "Column1", width = 100, type = TypeCell.Button, Clicked = OnButtonDetailClicked };
+                dataGridFollowUp.AddHeader = new DataGridColumn { Text = "FollowUp", BindingName = "Column1", width = 100, type = TypeCell.Button, Clicked = OnButtonFUClicked };
+                dataGridFollowUp.AddHeader = new DataGridColumn { Text = "Booking", BindingName = "Column1", width = 100, type = TypeCell.Button, Clicked = OnButtonBookingClicked };
             });
 
             // The pager is added after the grid in layoutUtama, so it sits below the grid. It

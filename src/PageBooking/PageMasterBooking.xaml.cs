@@ -83,14 +83,14 @@ namespace TalsaVex.PageBooking
             dataGridBooking.AddHeader = new DataGridColumn { Text = "Booking Altius", BindingName = "KodeBookingAltius", width = 200 };
             // This column shares BindingName "Kode" with the first column. The handler reads the
             // booking code back from the button's ClassId.
-            dataGridBooking.AddHeader = new DataGridColumn { Text = "Detail", BindingName = "Kode", width = 100, type = 2, Clicked = OnButtonDetailClicked };
+            dataGridBooking.AddHeader = new DataGridColumn { Text = "Detail", BindingName = "Kode", width = 100, type = TypeCell.Button, Clicked = OnButtonDetailClicked };
 
             // The column setting is keyed "MASTERBOOKING". Its default-button action adds a Detail
             // column bound to "Column1", not to "Kode".
             setting = new DataGridSettingColumn("MASTERBOOKING", 1);
             setting.dataGrid = dataGridBooking;
             setting.actionDefButton = new Command(s => {
-                dataGridBooking.AddHeader = new DataGridColumn { Text = "Detail", BindingName = "Column1", width = 100, type = 2, Clicked = OnButtonDetailClicked };
+                dataGridBooking.AddHeader = new DataGridColumn { Text = "Detail", BindingName = "Column1", width = 100, type = TypeCell.Button, Clicked = OnButtonDetailClicked };
             });
             setting.listColumnHide = new List<string>();
             #endregion

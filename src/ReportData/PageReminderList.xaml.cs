@@ -149,7 +149,7 @@ namespace TalsaVex.ReportData
                     Text = "Detail",
                     BindingName = "Column" + (dataReport.LinkDetail + 1).ToString(),
                     width = new GridLength(100),
-                    type = 2,
+                    type = TypeCell.Button,
                     Clicked = actionClick
                 };
             }

@@ -323,7 +323,7 @@ namespace TalsaVex.ReportData
                     // ClassId carries the cell value that is dialled.
                     if (splitstr[i].ToLower().Equals("notelpn") || splitstr[i].ToLower().Contains("telp") || splitstr[i].ToLower().Equals("telpn"))
                     {
-                        col.type = 3;
+                        col.type = TypeCell.TextClicked;
                         col.BindingID = "Column" + (i + 1).ToString();
                         col.Clicked += actionCallPhone_Clicked;
                         col.isPhone = true;
@@ -359,7 +359,7 @@ namespace TalsaVex.ReportData
                             Text = list.Keterangan,
                             BindingName = url,
                             width = widthCol,
-                            type = 2,
+                            type = TypeCell.Button,
                             Clicked = actionReportClick,
                         };
                     }

@@ -313,7 +313,7 @@ namespace TalsaVex.ReportData
 
                     if (array[i].ToLower().Contains("notelpn"))
                     {
-                        column.type = 3;
+                        column.type = TypeCell.TextClicked;
                         column.BindingID = "Column" + (i + 1).ToString();
                         column.Clicked += actionCallPhone_Clicked;
                         column.isPhone = true;
@@ -337,7 +337,7 @@ namespace TalsaVex.ReportData
                 Text = "Action",
                 BindingName = "Column1",
                 width = 100,
-                type = 2,
+                type = TypeCell.Button,
                 Clicked = actionClick
             };
 
@@ -350,7 +350,7 @@ namespace TalsaVex.ReportData
                     Text = "Batal Booking",
                     BindingName = "Column2",
                     width = 100,
-                    type = 2,
+                    type = TypeCell.Button,
                     Clicked = actionClickBatal
                 };
             }

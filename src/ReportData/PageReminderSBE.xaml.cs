@@ -274,7 +274,7 @@ namespace TalsaVex.ReportData
                     // button passes the cell value through ClassId to actionCallPhone_Clicked.
                     if (header[i].ToLower().Contains("telp"))
                     {
-                        des.type = 3;
+                        des.type = TypeCell.TextClicked;
                         des.BindingID = "Column" + (i + 1).ToString();
                         des.Clicked += actionCallPhone_Clicked;
                         des.isPhone = true;
@@ -302,7 +302,7 @@ namespace TalsaVex.ReportData
                 Text = "Action",
                 BindingName = "Column1",
                 width = (GridLength)100,
-                type = 2,
+                type = TypeCell.Button,
                 Clicked = actionClick,
             };
         }

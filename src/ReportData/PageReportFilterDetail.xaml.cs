@@ -482,7 +482,7 @@ namespace TalsaVex.ReportData
                     // which actionCallPhone_Clicked dials.
                     if (arrHeader[i].ToLower().Equals("notelpn") || arrHeader[i].ToLower().Contains("telpn") || arrHeader[i].ToLower().Equals("telp"))
                     {
-                        lbl.type = 3;
+                        lbl.type = TypeCell.TextClicked;
                         lbl.BindingID = "Column" + (i + 1);
                         lbl.Clicked += actionCallPhone_Clicked;
                         lbl.isPhone = true;
@@ -519,7 +519,7 @@ namespace TalsaVex.ReportData
                         lebarBtn = 120;
                     }
 
-                    dataGridReport.AddHeader = new DataGridColumn { Text = act.Keterangan, BindingName = IDBind, width = lebarBtn, type = 2, Clicked = new EventHandler(actionReportClick) };
+                    dataGridReport.AddHeader = new DataGridColumn { Text = act.Keterangan, BindingName = IDBind, width = lebarBtn, type = TypeCell.Button, Clicked = new EventHandler(actionReportClick) };
                 }
             }
         }

@@ -706,7 +706,7 @@ namespace TalsaVex.ReportData
                         // tappable phone column that dials the cell value.
                         if (header[i].ToLower().Equals("notelpn") || header[i].ToLower().Contains("telp") || header[i].ToLower().Equals("telpn"))
                         {
-                            column.type = 3;
+                            column.type = TypeCell.TextClicked;
                             column.BindingID = "Column" + (i + 1).ToString();
                             column.Clicked += actionCallPhone_Clicked;
                             column.isPhone = true;
@@ -736,7 +736,7 @@ namespace TalsaVex.ReportData
                     Text = "Detail",
                     BindingName = "Column" + (dataReport.LinkDetail + 1).ToString(),
                     width = 100,
-                    type = 2,
+                    type = TypeCell.Button,
                     Clicked = actionClick,
                 };
             }
@@ -765,7 +765,7 @@ namespace TalsaVex.ReportData
                         Text = data.Keterangan,
                         BindingName = BindingName,
                         width = widthColumn,
-                        type = 2,
+                        type = TypeCell.Button,
                         Clicked = actionReportClick,
 
                     };

@@ -390,7 +390,7 @@ namespace TalsaVex.ReportData
                     // "telp".
                     if (list[stax].ToLower().Equals("notelpn") || list[stax].ToLower().Contains("telp") || list[stax].ToLower().Equals("telpn"))
                     {
-                        newColumn.type = 3;
+                        newColumn.type = TypeCell.TextClicked;
                         newColumn.BindingID = "Column" + (stax + 1);
                         newColumn.Clicked += actionCallPhone_Clicked;
                         newColumn.isPhone = true;
@@ -422,7 +422,7 @@ namespace TalsaVex.ReportData
                     {
                         width = 120;
                     }
-                    dataGridReport.AddHeader = new DataGridColumn() { Text = item.Keterangan, BindingName = data, BindingID = data, width = width, type = 2, Clicked = actionReportClick };
+                    dataGridReport.AddHeader = new DataGridColumn() { Text = item.Keterangan, BindingName = data, BindingID = data, width = width, type = TypeCell.Button, Clicked = actionReportClick };
                 }
             }
         }

@@ -195,7 +195,7 @@ public partial class PageJanjiBayarUnit : ContentPage
 			// number that gets dialled.
 			if (toArray[i].ToLower().Equals("notelpn") || toArray[i].ToLower().Contains("telp") || toArray[i].ToLower().Equals("telpn"))
 			{
-				dataGridColumn.type = 3;
+				dataGridColumn.type = TypeCell.TextClicked;
 				dataGridColumn.BindingID = "Column" + (i + 1);
 				dataGridColumn.Clicked += actionCallPhone_Clicked;
 			}
@@ -213,7 +213,7 @@ public partial class PageJanjiBayarUnit : ContentPage
 					Text = item.Keterangan,
 					BindingName = linkDetail,
 					width = 120.0,
-					type = 2,
+					type = TypeCell.Button,
 					Clicked = actionReportClick
 				};
 			}

@@ -259,7 +259,7 @@ public partial class PageMachingUnit : ContentPage
                         aksesFitur[col].ToLower().Contains("telp") ||
                         aksesFitur[col].ToLower().Equals("telpn"))
                     {
-                        newCol.type = 3;
+                        newCol.type = TypeCell.TextClicked;
                         newCol.BindingID = ("Column" + (col + 1));
                         newCol.Clicked += actionCallPhone_Clicked;
                     }
@@ -280,7 +280,7 @@ public partial class PageMachingUnit : ContentPage
                     Text = item.Keterangan,
                     BindingName = _editName,
                     width = (GridLength)(120),
-                    type = 2,
+                    type = TypeCell.Button,
                     Clicked = actionReportClick
                 };
             }

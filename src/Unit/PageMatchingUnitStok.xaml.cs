@@ -51,7 +51,7 @@ namespace TalsaVex.Unit
                     Text = "MATCHING NOW",
                     BindingName = "Column1",
                     width = 180,
-                    type = 2,
+                    type = TypeCell.Button,
                     Clicked = OnButtonMatchingNonSuggestClicked
                 };
             });

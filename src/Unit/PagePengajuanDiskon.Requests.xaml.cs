@@ -43,7 +43,7 @@ namespace TalsaVex.Unit
                 // number in the cell.
                 if (items[i].ToLower().Equals("notelpn") || items[i].ToLower().Contains("telp") || items[i].ToLower().Equals("telpn"))
                 {
-                    col_test.type = 3;
+                    col_test.type = TypeCell.TextClicked;
                     col_test.BindingID = "Column" + (i + 1).ToString();
                     col_test.Clicked += actionCallPhone_Clicked;
                     col_test.isPhone = true;

@@ -526,7 +526,7 @@ namespace TalsaVex.Utils
         public bool isShowFilter(DataGridColumn col)
         {
             bool showFilter = true;
-            if (col.type == 2)
+            if (col.type == TypeCell.Button)
             {
                 showFilter = false;
             }
@@ -1331,7 +1331,7 @@ namespace TalsaVex.Utils
 							grid_utama.ColumnDefinitions.Add(new ColumnDefinition { Width = cl.width });
                             // Type 3: transparent button whose text shows the bound value, and
                             // whose ClassId can carry a bound id for the click handler.
-                            if (cl.type==3)
+                            if (cl.type==TypeCell.TextClicked)
                             {
                                 Button btn = new Button
                                 {
@@ -1356,7 +1356,7 @@ namespace TalsaVex.Utils
                                 }
                                 grid_utama.Children.Add(btn, i, 0);
                             }
-                            else if (cl.type == 2)
+                            else if (cl.type == TypeCell.Button)
                             {
                                 Button btn = new Button
                                 {
@@ -1494,7 +1494,7 @@ namespace TalsaVex.Utils
                         try
                         {
                             grid_utama.ColumnDefinitions.Add(new ColumnDefinition { Width = cl.width });
-                            if (cl.type == 3)
+                            if (cl.type == TypeCell.TextClicked)
                             {
                                 Button btn = new Button
                                 {
@@ -1509,7 +1509,7 @@ namespace TalsaVex.Utils
                                 btn.SetBinding(Button.TextProperty, new Binding(cl.BindingName, converter: new DateConverter(cl.isPhone)));
                                 grid_utama.Children.Add(btn, i, 0);
                             }
-                            else if (cl.type == 2)
+                            else if (cl.type == TypeCell.Button)
                             {
                                 Label label = CreateText("");
                                 grid_utama.Children.Add(label, i, 0);

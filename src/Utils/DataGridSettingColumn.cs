@@ -387,7 +387,7 @@ namespace TalsaVex.Utils
                         // number.
                         if (da[i].ToLower().Equals("notelpn") || da[i].ToLower().Contains("telp") || da[i].ToLower().Equals("telpn"))
                         {
-                            dc.type = 3;
+                            dc.type = TypeCell.TextClicked;
                             dc.BindingID = "Column" + (i + 1);
                             dc.Clicked += ActionCallPhone_Clicked;
                             dc.isPhone = true;
@@ -419,7 +419,7 @@ namespace TalsaVex.Utils
                             {
                                 wd = wdc;
                             }
-                            dataGrid.AddHeader = new DataGridColumn { Text = al.Keterangan, BindingName = linkD, width = wd, type = 2,Clicked= actionReportClick };
+                            dataGrid.AddHeader = new DataGridColumn { Text = al.Keterangan, BindingName = linkD, width = wd, type = TypeCell.Button,Clicked= actionReportClick };
                         }
 
                     }
