@@ -977,9 +977,9 @@ namespace TalsaVex.Droid
             try
             {
                 NotificationManagerCompat notificationmanagercompat = NotificationManagerCompat.From(this);
-                // 101404 is the fixed ID of the location notification, so this removes only that
-                // one.
-                notificationmanagercompat.Cancel(101404);
+                // MainActivity.REQUEST_LOCATION_ID is the fixed ID of the location notification, so
+                // this removes only that one.
+                notificationmanagercompat.Cancel(MainActivity.REQUEST_LOCATION_ID);
             }
             catch { }
         }
