@@ -224,7 +224,7 @@ namespace TalsaVex
         /// </summary>
         public static async Task<bool> getPermition()
         {
-            var result = await RFPermission.CekRequest(1);
+            var result = await RFPermission.CekRequest(RFPermission.Storage);
             return (result == PermissionStatus.Granted);
         }
 

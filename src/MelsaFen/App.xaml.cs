@@ -50,12 +50,12 @@ namespace MelsaFen
         {
             // The local database is created only inside the command handed to the first request.
             // Requests 4 and 6 start only after that first request completes, one after another.
-            await RFPermission.CekRequest(1, new Xamarin.Forms.Command((s) =>
+            await RFPermission.CekRequest(RFPermission.Storage, new Xamarin.Forms.Command((s) =>
             {
                 TalsaVex.SQLiteDB database = new TalsaVex.SQLiteDB();
             }));
-            await RFPermission.CekRequest(4, null);
-            await RFPermission.CekRequest(6, null);
+            await RFPermission.CekRequest(RFPermission.LocationWhenInUse, null);
+            await RFPermission.CekRequest(RFPermission.Notif, null);
         }
 
         /// <summary>
