@@ -146,7 +146,7 @@ public partial class DialogSearchList : PopupPage
 		listViewPopup.ItemSelected += ListViewPopup_ItemSelected;
 		// The XAML hides this icon, so only this constructor shows it and wires up its tap.
 		btnCloseDialog.IsVisible = true;
-		btnCloseDialog.Source = Icon64.getIcon(4);
+		btnCloseDialog.Source = Icon64.getIcon(Icon64.Cross);
 		TapGestureRecognizer tapGesture = new TapGestureRecognizer();
 		tapGesture.Tapped += ActionClose_Tapped;
 		btnCloseDialog.GestureRecognizers.Add(tapGesture);

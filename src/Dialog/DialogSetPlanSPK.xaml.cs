@@ -32,7 +32,7 @@ namespace TalsaVex.Dialog
                 AddInputView("Tgl Plan", 1);
             }
             btnCloseDialog.IsVisible = true;
-            btnCloseDialog.Source = Utils.Icon64.getIcon(4);
+            btnCloseDialog.Source = Utils.Icon64.getIcon(Utils.Icon64.Cross);
             TapGestureRecognizer tapCancelImage = new TapGestureRecognizer();
             tapCancelImage.Tapped += ActionClose_Tapped;
             btnCloseDialog.GestureRecognizers.Add(tapCancelImage);

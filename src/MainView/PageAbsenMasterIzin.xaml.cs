@@ -45,7 +45,7 @@ namespace TalsaVex.MainView
             if(adminIzin)
             {
                 var toolbarItemTest = new ToolbarItem();
-                toolbarItemTest.IconImageSource= Utils.Icon64.getIcon(0);
+                toolbarItemTest.IconImageSource= Utils.Icon64.getIcon(Utils.Icon64.PlusCircle);
                 toolbarItemTest.Clicked += BtnAddIzin_Clicked;
                 ToolbarItems.Add(toolbarItemTest);
             }

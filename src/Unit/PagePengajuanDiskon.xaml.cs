@@ -81,7 +81,7 @@ namespace TalsaVex.Unit
             ListMasterCustomer = new List<ReportList>();
 
             btnAction.Clicked += BtnAction_Clicked;
-            btnAction.Source = Icon64.getIcon(0);
+            btnAction.Source = Icon64.getIcon(Icon64.PlusCircle);
             btnSendMessage.Source = Icon64.getIcon(2);
             btnSendMessage.Clicked += BtnSendMessage_Clicked;
             btnApprove.Clicked += BtnApprove_Clicked;
