@@ -63,9 +63,9 @@ namespace TalsaVex.MainView
                     var listJawaban_JenisSBE = new List<Jawaban> { new Jawaban { LoadQuery = "1", KodeAPI = "JENISSBE" } };
                     Items_soal.Add(new Pertanyaan("JenisService", "Jenis Service", 5, "SEARCH", "XX") { ListJawaban = listJawaban_JenisSBE, KodeLink = "" });
                     Items_soal.Add(new Pertanyaan("Keluhan", "Keluhan", 6, "FREETEXT", "XX"));
-                    // KodeKeyBoard = 1 is set only on the mileage question, so that field alone
-                    // takes a different keyboard.
-                    Items_soal.Add(new Pertanyaan("Kilometer", "Kilometer", 7, "FREETEXT", "XX") { KodeKeyBoard = 1 });
+                    // KodeKeyBoard = KeyBoardType.Number is set only on the mileage question, so that field
+                    // alone takes a different keyboard.
+                    Items_soal.Add(new Pertanyaan("Kilometer", "Kilometer", 7, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Number });
                     var listJawaban_Payment = new List<Jawaban>
                                 {  new Jawaban("Cash"), new Jawaban("Transfer"),};
                     Items_soal.Add(new Pertanyaan("Payment", "Type Pembayaran", 8, "RADIOBUTTON", "XX") { ListJawaban = listJawaban_Payment });

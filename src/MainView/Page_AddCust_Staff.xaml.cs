@@ -39,7 +39,7 @@ namespace TalsaVex.MainView
                     layoutLoading.IsVisible = false;
 
                     Items_soal.Add(new Pertanyaan("Nama", "Nama Cust", 1, "FREETEXT"));
-                    Items_soal.Add(new Pertanyaan("NoTelpn", "No Telpn Cust", 2, "FREETEXT") { KodeKeyBoard = 1 });
+                    Items_soal.Add(new Pertanyaan("NoTelpn", "No Telpn Cust", 2, "FREETEXT") { KodeKeyBoard = KeyBoardType.Number });
                     var stt = await getMasterStatus();
                     Items_soal.Add(new Pertanyaan("Status", "Tingkat Cust", 3, "RADIOBUTTON") { ListJawaban = stt });
                     Items_soal.Add(new Pertanyaan("Kota", "Wilayah Cust", 4, "SEARCH") { ListJawaban = new List<Jawaban>{

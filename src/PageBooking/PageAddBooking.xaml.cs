@@ -1094,7 +1094,7 @@ namespace TalsaVex.PageBooking
             try
             {
                 Items_soal.Add(new Pertanyaan("NamaBooking", "Nama Customer", 1, "FREETEXT", "XX") { JawabanUser = NamaBooking });
-                Items_soal.Add(new Pertanyaan("NoTelpn", "No Telpn/HP", 1, "FREETEXT", "XX") { JawabanUser = NoTelpn, KodeKeyBoard = 3 });
+                Items_soal.Add(new Pertanyaan("NoTelpn", "No Telpn/HP", 1, "FREETEXT", "XX") { JawabanUser = NoTelpn, KodeKeyBoard = KeyBoardType.Telephon });
                 if (App.isSales)
                 {
                     Items_soal.Add(new Pertanyaan("TglBooking", "Estimasi Tanggal & Jam Booking", 1, "DATETIME30", "XX") {
@@ -1122,7 +1122,7 @@ namespace TalsaVex.PageBooking
                 }
                 Items_soal.Add(new Pertanyaan("NOPOL", "Nopol", 1, "FREETEXT", "XX") { JawabanUser = nopol });
                 Items_soal.Add(new Pertanyaan("TypeUnit", "Unit", 1, "FREETEXT", "XX") { JawabanUser = tipe_unit });
-                Items_soal.Add(new Pertanyaan("OdooMeter", "Odoo Meter", 1, "FREETEXT", "XX") { JawabanUser = odometer, IsRequired=false, KodeKeyBoard=1 });
+                Items_soal.Add(new Pertanyaan("OdooMeter", "Odoo Meter", 1, "FREETEXT", "XX") { JawabanUser = odometer, IsRequired=false, KodeKeyBoard=KeyBoardType.Number });
                 if (App.isSales)
                 {
                     Items_soal.Add(new Pertanyaan("Keterangan", "Keterangan", 1, "FREETEXT", "XX") { JawabanUser = keterangan });

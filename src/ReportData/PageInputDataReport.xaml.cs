@@ -227,22 +227,22 @@ namespace TalsaVex.ReportData
                                     }
                                     else if (data1.Urutan.Equals("5"))
                                     {
-                                        soal.KodeKeyBoard = 1;
+                                        soal.KodeKeyBoard = Service.Respons.KeyBoardType.Number;
                                         break;
                                     }
                                     else if (data1.Urutan.Equals("6"))
                                     {
-                                        soal.KodeKeyBoard = 4;
+                                        soal.KodeKeyBoard = Service.Respons.KeyBoardType.Money;
                                         break;
                                     }
                                     else if (data1.Urutan.Equals("7"))
                                     {
-                                        soal.KodeKeyBoard = 3;
+                                        soal.KodeKeyBoard = Service.Respons.KeyBoardType.Telephon;
                                         break;
                                     }
                                     else if (data1.Urutan.Equals("8"))
                                     {
-                                        soal.KodeKeyBoard = 2;
+                                        soal.KodeKeyBoard = Service.Respons.KeyBoardType.Email;
                                         break;
                                     }
                                     else if (data1.Urutan.Equals("9"))
@@ -461,22 +461,22 @@ namespace TalsaVex.ReportData
                                     }
                                     else if (data1.Urutan.Equals("5"))
                                     {
-                                        soal.KodeKeyBoard = 1;
+                                        soal.KodeKeyBoard = Service.Respons.KeyBoardType.Number;
                                         break;
                                     }
                                     else if (data1.Urutan.Equals("6"))
                                     {
-                                        soal.KodeKeyBoard = 4;
+                                        soal.KodeKeyBoard = Service.Respons.KeyBoardType.Money;
                                         break;
                                     }
                                     else if (data1.Urutan.Equals("7"))
                                     {
-                                        soal.KodeKeyBoard = 3;
+                                        soal.KodeKeyBoard = Service.Respons.KeyBoardType.Telephon;
                                         break;
                                     }
                                     else if (data1.Urutan.Equals("8"))
                                     {
-                                        soal.KodeKeyBoard = 2;
+                                        soal.KodeKeyBoard = Service.Respons.KeyBoardType.Email;
                                         break;
                                     }
                                     else if (data1.Urutan.Equals("9"))

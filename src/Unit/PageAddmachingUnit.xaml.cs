@@ -285,7 +285,7 @@ namespace TalsaVex.Unit
 
                 Items_soal.Add(new Pertanyaan("NoSPK", "Nomor SPK", 1, "FREETEXT", "XX")
                 {
-                    KodeKeyBoard = 1
+                    KodeKeyBoard = KeyBoardType.Number
                 });
 
                 Items_soal.Add(new Pertanyaan("Debitur", "Nama Debitur", 2, "FREETEXT", "XX"));

@@ -413,19 +413,19 @@ namespace TalsaVex.Unit
 
 				// Amount fields go through ClearDecimal so the numeric keyboard field receives
 				// digits only.
-				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalDiskon", "Nominal Diskon", 1, "FREETEXT", "XX") { KodeKeyBoard = 4, JawabanUser = ClearDecimal(dataPengajuan.NominalDiskon) });
-				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TandaJadi", "Nominal Tanda Jadi", 1, "FREETEXT", "XX") { KodeKeyBoard = 4, JawabanUser = ClearDecimal(dataPengajuan.NominalTandaJadi) });
+				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalDiskon", "Nominal Diskon", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Money, JawabanUser = ClearDecimal(dataPengajuan.NominalDiskon) });
+				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TandaJadi", "Nominal Tanda Jadi", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Money, JawabanUser = ClearDecimal(dataPengajuan.NominalTandaJadi) });
 				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TandaJadiMethod", "Jenis Tanda Jadi", 1, "RADIOBUTTON", "XX") { ListJawaban = new List<Jawaban>() { new Jawaban("TUNAI"), new Jawaban("TRANSFER") }, JawabanUser = dataPengajuan.TandaJadiMethod });
 				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("Keterangan", "Keterangan Pengajuan", 1, "FREETEXT", "XX") { JawabanUser = dataPengajuan.Keterangan });
 				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("Bonus", "Bonus Untuk Customer", 1, "FREETEXT", "XX") { JawabanUser = dataPengajuan.Bonus, IsRequired = false });
-				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalKomisi", "Nominal Komisi", 1, "FREETEXT", "XX") { KodeKeyBoard = 4, JawabanUser = ClearDecimal(dataPengajuan.NominalKomisi), IsRequired = false });
+				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalKomisi", "Nominal Komisi", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Money, JawabanUser = ClearDecimal(dataPengajuan.NominalKomisi), IsRequired = false });
 
 				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NamaKomisi", "Nama Penerima Komisi", 1, "FREETEXT", "XX") { JawabanUser = dataPengajuan.KomisiName, IsRequired = false });
 
 				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TglJanjiBayar", "Tanggal Janji Bayar", 1, "DATE", "XX") { JawabanUser = dataPengajuan.TglJanjiBayar });
 
-				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("DownPaymentCustomer", "DP Cust (Dalam %)", 1, "FREETEXT", "XX") { KodeKeyBoard = 1, JawabanUser = dataPengajuan.DownPaymentCustomer });
-				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NoSPK", "Nomor SPK", 1, "FREETEXT", "XX") { KodeKeyBoard = 1, JawabanUser = dataPengajuan.NoSPK });
+				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("DownPaymentCustomer", "DP Cust (Dalam %)", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Number, JawabanUser = dataPengajuan.DownPaymentCustomer });
+				Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NoSPK", "Nomor SPK", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Number, JawabanUser = dataPengajuan.NoSPK });
 				List<Jawaban> lsjwbDemografi = new List<Jawaban>();
 				lsjwbDemografi.Add(new Jawaban("FIRST", "First Buyer"));
 				lsjwbDemografi.Add(new Jawaban("ADD", "Additional Customer (Customer yang mau menambah unit)"));
@@ -446,8 +446,8 @@ namespace TalsaVex.Unit
 					Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NamaLeasing", "Nama Leasing", 2, "SEARCH", "G0001") { NextProses = "G0002", ListJawaban = new List<Jawaban>() { new Jawaban("GETLEASINGAPPS", "GETLEASINGAPPS") { KodeAPI = "GETLEASINGAPPS", LoadQuery = "1" } }, JawabanUser = dataPengajuan.NamaLeasing });
 					// TDP and JmlAngsuran only have thousands separators removed. Unlike the
 					// values above, decimals are kept.
-					Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TDP", "TDP", 2, "FREETEXT", "G0001") { KodeKeyBoard = 4, JawabanUser = dataPengajuan.TDP.Replace(",",""), NextProses = "G0002" });
-					Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("JmlAngsuran", "Jumlah Angsuran", 2, "FREETEXT", "G0001") { KodeKeyBoard = 4 , JawabanUser = dataPengajuan.JmlAngsuran.Replace(",",""), NextProses = "G0002" });
+					Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TDP", "TDP", 2, "FREETEXT", "G0001") { KodeKeyBoard = KeyBoardType.Money, JawabanUser = dataPengajuan.TDP.Replace(",",""), NextProses = "G0002" });
+					Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("JmlAngsuran", "Jumlah Angsuran", 2, "FREETEXT", "G0001") { KodeKeyBoard = KeyBoardType.Money , JawabanUser = dataPengajuan.JmlAngsuran.Replace(",",""), NextProses = "G0002" });
 
 					List<Jawaban> jwbAdaKTP = new List<Jawaban>() { new Jawaban("ADA"), new Jawaban("TIDAK") };
 					Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("AdaKTP", "Ada KTP?", 2, "RADIOBUTTON", "G0002") { ListJawaban = jwbAdaKTP, JawabanUser = dataPengajuan.AdaKTP });
@@ -569,8 +569,8 @@ namespace TalsaVex.Unit
 						layoutLoading.IsVisible = false;
 						layoutMenu.IsVisible = false;
 
-						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalDiskon", "Nominal Diskon", 1, "FREETEXT", "XX") { KodeKeyBoard = 4 });
-						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalTandaJadi", "Nominal Tanda Jadi", 1, "FREETEXT", "XX") { KodeKeyBoard = 4 });
+						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalDiskon", "Nominal Diskon", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Money });
+						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalTandaJadi", "Nominal Tanda Jadi", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Money });
 
 						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TandaJadiMethod", "Jenis Tanda Jadi", 1, "RADIOBUTTON", "XX") { ListJawaban = new List<Jawaban>() { new Jawaban("TUNAI"), new Jawaban("TRANSFER") }, JawabanUser = "TUNAI" });
 
@@ -580,7 +580,7 @@ namespace TalsaVex.Unit
 						// dialog therefore stays up while they load.
 						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("Wilayah", "Wilayah Customer", 1, "SEARCH", "XX") { ListJawaban = await getWilayah() });
 						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("Bonus", "Bonus Untuk Customer", 1, "FREETEXT", "XX") { IsRequired = false });
-						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalKomisi", "Nominal Komisi", 1, "FREETEXT", "XX") { KodeKeyBoard = 4, IsRequired = false });
+						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NominalKomisi", "Nominal Komisi", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Money, IsRequired = false });
 
 
 						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NamaKomisi", "Nama Penerima Komisi", 1, "FREETEXT", "XX") { IsRequired = false });
@@ -588,8 +588,8 @@ namespace TalsaVex.Unit
 
 						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TglJanjiBayar", "Tanggal Janji Bayar", 1, "DATE", "XX") );
 
-						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("DownPaymentCustomer", "DP Cust (Dalam %)", 1, "FREETEXT", "XX") { KodeKeyBoard = 1 });
-						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NoSPK", "Nomor SPK", 1, "FREETEXT", "XX") { KodeKeyBoard = 1 });
+						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("DownPaymentCustomer", "DP Cust (Dalam %)", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Number });
+						Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NoSPK", "Nomor SPK", 1, "FREETEXT", "XX") { KodeKeyBoard = KeyBoardType.Number });
 						List<Jawaban> lsjwbDemografi = new List<Jawaban>();
 						lsjwbDemografi.Add(new Jawaban("FIRST", "First Buyer"));
 						lsjwbDemografi.Add(new Jawaban("ADD", "Additional Customer (Customer yang mau menambah unit)"));
@@ -601,8 +601,8 @@ namespace TalsaVex.Unit
 							Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("PaymentMethod", "Jenis Pembayaran", 2, "RADIOBUTTON", "XX") { ListJawaban = new List<Jawaban>() { new Jawaban("TUNAI"), new Jawaban("KREDIT") { NextProses = "G0001" } }, JawabanUser = "KREDIT" });
 
 							Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("NamaLeasing", "Nama Leasing", 2, "SEARCH", "G0001") { NextProses = "G0002", ListJawaban = new List<Jawaban>() { new Jawaban("GETLEASINGAPPS", "GETLEASINGAPPS") { KodeAPI = "GETLEASINGAPPS", LoadQuery = "1" } } });
-							Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TDP", "TDP", 2, "FREETEXT", "G0001") { KodeKeyBoard = 4, NextProses = "G0002" });
-							Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("JmlAngsuran", "Nominal Angsuran", 2, "FREETEXT", "G0001") { KodeKeyBoard = 4, NextProses = "G0002" });
+							Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("TDP", "TDP", 2, "FREETEXT", "G0001") { KodeKeyBoard = KeyBoardType.Money, NextProses = "G0002" });
+							Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("JmlAngsuran", "Nominal Angsuran", 2, "FREETEXT", "G0001") { KodeKeyBoard = KeyBoardType.Money, NextProses = "G0002" });
 
 							List<Jawaban> jwbAdaKTP = new List<Jawaban>() { new Jawaban("ADA"), new Jawaban("TIDAK") };
 							Items_soal.Add(new TalsaVex.Service.Respons.Pertanyaan("AdaKTP", "Ada KTP?", 2, "RADIOBUTTON", "G0002") { ListJawaban = jwbAdaKTP, JawabanUser = "ADA" });
