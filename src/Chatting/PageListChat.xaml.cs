@@ -66,9 +66,7 @@ namespace TalsaVex.Chatting
 
         public bool sendBack()
         {
-            bool _result = false;
-
-            return _result;
+            return false;
         }
 
         public async Task<bool> LoadChatData()

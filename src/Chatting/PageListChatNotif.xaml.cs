@@ -75,11 +75,7 @@ namespace TalsaVex.Chatting
 
         public bool sendBack()
         {
-            bool IsBack = false;
-
-           
-
-            return IsBack;
+            return false;
         }
 
         /// <summary>

@@ -42,9 +42,7 @@ namespace TalsaVex.DetailView {
         }
         
         protected override bool OnBackButtonPressed() {
-            bool flag = true;
-            flag = false;
-            return flag;
+            return false;
         }
         
         private void OnBtnAddUnit_Clicked(object sender, System.EventArgs e) {
