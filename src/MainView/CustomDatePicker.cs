@@ -340,10 +340,10 @@ namespace TalsaVex.MainView
             // Always resets to today's month, so the view opens on the current month regardless of
             // earlier paging.
             int currentMonth = DateTime.Now.Month;
-            intMont = Convert.ToInt32(currentMonth);
+            intMont = currentMonth;
             string monthName = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(currentMonth);
             int currentYear = DateTime.Now.Year;
-            intYear = Convert.ToInt32(currentYear);
+            intYear = currentYear;
             string valueCalendar = monthName + " " + currentYear.ToString();
             valMontAndYear.Text = valueCalendar;
             valueThisMonth(intYear, intMont);
@@ -466,13 +466,13 @@ namespace TalsaVex.MainView
             {
                 frameIsi.BackgroundColor = Color.FromHex("#FFFF0000");
                 labelTanggal.TextColor = Color.White;
-                TglVariable.Record(labelTanggal.Text.ToString(), bln, thn);
+                TglVariable.Record(labelTanggal.Text, bln, thn);
             }
             if (isNumber == true && checkColor.Equals("#FFFF0000"))
             {
                 frameIsi.BackgroundColor = Color.FromHex("#00FFFFFF");
                 labelTanggal.TextColor = Color.Black;
-                TglVariable.Update(labelTanggal.Text.ToString(), bln, thn);
+                TglVariable.Update(labelTanggal.Text, bln, thn);
             }
         }
     }

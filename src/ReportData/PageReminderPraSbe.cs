@@ -561,9 +561,7 @@ namespace TalsaVex.ReportData
                 {
                     if (s.Kode.ToLower().Equals(Column.ToLower()))
                     {
-                        // CountData is truncated to a whole number of pixels, so a width of 120.7
-                        // becomes 120.
-                        widh = (int)s.CountData;
+                        widh = s.CountData;
                         break;
                     }
                 }
