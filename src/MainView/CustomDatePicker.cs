@@ -263,8 +263,7 @@ namespace TalsaVex.MainView
             int indexDayname = fullDayName.IndexOf(dayName);
             int tglNextMonth = 1;
             int lastdayOfMonth = 1;
-            // Despite the name this holds the month's length, e.g. 31 for January.
-            int startDayCurMonth = DateTime.DaysInMonth(currentYear, currentMonth);
+            int daysInCurMonth = DateTime.DaysInMonth(currentYear, currentMonth);
             DateTime dtMonth = new DateTime(currentYear, currentMonth, 1);
             int prevMonth = dtMonth.AddMonths(-1).Month;
             int prevYear = dtMonth.AddMonths(-1).Year;
@@ -301,7 +300,7 @@ namespace TalsaVex.MainView
             {
                 for (int a = 0; a < 7; a++)
                 {
-                    if (tglNextMonth <= startDayCurMonth)
+                    if (tglNextMonth <= daysInCurMonth)
                     {
                         valueFrameTanggal vftd = new valueFrameTanggal(tglNextMonth.ToString(), 1, currentMonth, currentYear);
                         gridContentContent.Children.Add(vftd, a, b);
