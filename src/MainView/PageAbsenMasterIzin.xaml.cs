@@ -165,10 +165,10 @@ namespace TalsaVex.MainView
                         }
                     }
                     catch { }
-                    // Despite the name, gagal is true when selecting the default filter changed the
+                    // filterChanged is true when selecting the default filter changed the
                     // filter; that fires FilterData_Changed, which loads the data itself, so LoadData is
                     // skipped here to avoid a second load.
-                    bool gagal = false;
+                    bool filterChanged = false;
                     if (StaticItems.CekNotEmpty(LoadDefFilter))
                     {
                         foreach (var kd in ItemsFilter)
@@ -177,12 +177,12 @@ namespace TalsaVex.MainView
                             {
                                 string filterLama = filterLoad;
                                 pickerStatus.SelectedItem = kd;
-                                gagal = !filterLoad.Equals(filterLama);
+                                filterChanged = !filterLoad.Equals(filterLama);
                                 break;
                             }
                         }
                     }
-                    if(!gagal)
+                    if(!filterChanged)
                     {
                         LoadData();
                     }
