@@ -283,9 +283,9 @@ namespace TalsaVex.Unit
                
                 string[] dataArray = header.toArray;
                 string[] dataSArray = suggestItemUnit.toArray;
-                // Despite the name, only these fields appear in the detail text. KodeNota,
-                // NoRangka and TglJanjiBayar are kept as values instead.
-                string[] hideData = new string[] { "NamaDebitur", "NamaSales", "JenisPembayaran" };
+                // Only these fields appear in the detail text. KodeNota, NoRangka and
+                // TglJanjiBayar are kept as values instead.
+                string[] showData = new string[] { "NamaDebitur", "NamaSales", "JenisPembayaran" };
                 for (int i=0;i<dataArray.Length;i++)
                 {
                     if (StaticItems.CekNotEmpty(dataArray[i]))
@@ -302,7 +302,7 @@ namespace TalsaVex.Unit
                         } else if (dataArray[i].Equals("TglJanjiBayar"))
                         {
                             tglJanjiBayar = dataSArray[i];
-                        } else if (hideData.Contains(dataArray[i]))
+                        } else if (showData.Contains(dataArray[i]))
                         {
                             tReview += (tReview.Equals("") ? "" :"\n") + dataArray[i] + " : " + dataSArray[i];
                         }
