@@ -149,7 +149,7 @@ namespace TalsaVex.MainView
                     // The flag is set straight after LoadMasterReport starts, not when it ends,
                     // because that method is async void and is not awaited; a failed load clears
                     // it again.
-                    DataMaster.isFinish();
+                    DataMaster.setFinish();
                 }
                 else
                 {
@@ -378,7 +378,7 @@ namespace TalsaVex.MainView
 
                             }
                         }
-                        DataMaster.isFinish();
+                        DataMaster.setFinish();
 
 
                     }

@@ -44,9 +44,9 @@ namespace TalsaVex.MainView
         }
 
         /// <summary>
-        /// Despite its name this sets the flag to true and returns true.
+        /// Sets the flag to true and returns true.
         /// </summary>
-        public static bool isFinish()
+        public static bool setFinish()
         {
             return dataFinish =  true;
             
