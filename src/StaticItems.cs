@@ -830,16 +830,16 @@ namespace TalsaVex
                 // case-sensitive.
                 if (model.StartsWith(manufacturer))
                 {
-                    return capitalize(model) + " " + VersiOS;
+                    return upperCase(model) + " " + VersiOS;
                 }
-                return capitalize(manufacturer) + " " + model + " " + VersiOS;
+                return upperCase(manufacturer) + " " + model + " " + VersiOS;
             }
         }
 
         /// <summary>
-        /// Despite the name, the whole string is upper-cased, e.g. "samsung" becomes "SAMSUNG".
+        /// Upper-cases the whole string, e.g. "samsung" becomes "SAMSUNG".
         /// </summary>
-        public static string capitalize(string s)
+        public static string upperCase(string s)
         {
             if (s == null || s.Length == 0)
             {
