@@ -41,7 +41,8 @@ namespace TalsaVex.PageBooking {
 		}
 		public async void CekNopolBooking ()
 		{
-			using ((global::Acr.UserDialogs.UserDialogs.Instance.Loading ("Loading...", null, "Cancel", true))) {
+			bool cancelLoad = false;
+			using ((global::Acr.UserDialogs.UserDialogs.Instance.Loading ("Loading...", () => cancelLoad = true, "Cancel", true))) {
 				var arrTipe = new System.Collections.Generic.List<TalsaVex.Service.Respons.Jawaban> ();
 				try {
 					var checkBoxWithImage1 = new MelsaFen.EvraRex.RFCheckBox {
@@ -82,7 +83,7 @@ namespace TalsaVex.PageBooking {
 				}
 				bool successLoad = false;
 				// The loading dialog stays up while the request repeats after each warning until a
-				// load succeeds.
+				// load succeeds or the user cancels it.
 				do {
 					try {
 						var arg = new System.Collections.Generic.Dictionary<string, string> () {
@@ -150,10 +151,10 @@ namespace TalsaVex.PageBooking {
 					} catch {
 						successLoad = false;
 					}
-					if (!successLoad) {
+					if (!successLoad && !cancelLoad) {
 						await this.DisplayAlert ("Warning", "Please Check Your Internet", "OK");
 					}
-				} while (!successLoad);
+				} while (!successLoad && !cancelLoad);
 			}
 		}
 		async void OnButtonSaveService_Clicked (object sender, global::System.EventArgs e)
