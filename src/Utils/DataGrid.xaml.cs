@@ -655,41 +655,12 @@ namespace TalsaVex.Utils
                 if (action.Equals("sorting"))
                 {
                     // The "as" cast returns null if the current source is not a List<ReportList>.
-                    // OrderBy then throws, the inner catch logs it, and rdr stays null.
+                    // SortRows then throws, the inner catch logs it, and rdr stays null.
                     var datas = paging != null ? paging.ItemsSource as List<ReportList> : ItemsSource as List<ReportList>;
                     IOrderedEnumerable<ReportList> rdr = null;
                     try
                     {
-
-                        // Sort keys follow column order, not tap order. Example: column 0
-                        // ascending and column 2 descending gives
-                        // OrderBy(col0).ThenByDescending(col2).
-                        foreach (DataGridColumn cl in Columns)
-                        {
-                            if (cl.SortType == 1)
-                            {
-                                if (rdr == null)
-                                {
-                                    rdr = datas.OrderBy(t => t.getColumnName(cl.BindingName));
-                                }
-                                else
-                                {
-                                    rdr = rdr.ThenBy(t => t.getColumnName(cl.BindingName));
-                                }
-
-                            }
-                            else if (cl.SortType == 2)
-                            {
-                                if (rdr == null)
-                                {
-                                    rdr = datas.OrderByDescending(t => t.getColumnName(cl.BindingName));
-                                }
-                                else
-                                {
-                                    rdr = rdr.ThenByDescending(t => t.getColumnName(cl.BindingName));
-                                }
-                            }
-                        }
+                        rdr = SortRows(datas, (t, c) => t.getColumnName(c));
                     }
                     catch(Exception ex)
                     {
@@ -773,7 +744,12 @@ namespace TalsaVex.Utils
 
         private DialogMultySearch popupType;
 
-        private List<T> SortRows<T>(List<T> rows, Func<T, string, object> column)
+        /// <summary>
+        /// Orders rows by every sorted column, null when no column is sorted. Sort keys follow
+        /// column order, not tap order. Example: column 0 ascending and column 2 descending gives
+        /// OrderBy(col0).ThenByDescending(col2).
+        /// </summary>
+        private IOrderedEnumerable<T> SortRows<T>(List<T> rows, Func<T, string, object> column)
         {
             IOrderedEnumerable<T> rdr = null;
             foreach (DataGridColumn cl in Columns)
@@ -787,7 +763,7 @@ namespace TalsaVex.Utils
                     rdr = rdr == null ? rows.OrderByDescending(t => column(t, cl.BindingName)) : rdr.ThenByDescending(t => column(t, cl.BindingName));
                 }
             }
-            return rdr != null ? rdr.ToList() : rows;
+            return rdr;
         }
 
         /// <summary>
@@ -904,7 +880,7 @@ namespace TalsaVex.Utils
                     }
                     else
                     {
-                        newRepList = SortRows(newRepList, (t, c) => t.getColumnName(c));
+                        newRepList = SortRows(newRepList, (t, c) => t.getColumnName(c))?.ToList() ?? newRepList;
                         if (paging == null)
                         {
                             ItemsSource = newRepList;
@@ -1029,35 +1005,7 @@ namespace TalsaVex.Utils
                     IOrderedEnumerable<Customer> rdr = null;
                     try
                     {
-
-                        foreach (DataGridColumn cl in Columns)
-                        {
-                            if (cl.SortType == 1)
-                            {
-
-                                if (rdr == null)
-                                {
-                                    rdr = datas.OrderBy(t => t.getColumnName(cl.BindingName));
-                                }
-                                else
-                                {
-                                    rdr = rdr.ThenBy(t => t.getColumnName(cl.BindingName));
-                                }
-
-
-                            }
-                            else if (cl.SortType == 2)
-                            {
-                                if (rdr == null)
-                                {
-                                    rdr = datas.OrderByDescending(t => t.getColumnName(cl.BindingName));
-                                }
-                                else
-                                {
-                                    rdr = rdr.ThenByDescending(t => t.getColumnName(cl.BindingName));
-                                }
-                            }
-                        }
+                        rdr = SortRows(datas, (t, c) => t.getColumnName(c));
                     }
                     catch (Exception ex)
                     {
@@ -1224,7 +1172,7 @@ namespace TalsaVex.Utils
                         }
                         else
                         {
-                            newRepList = SortRows(newRepList, (t, c) => t.getColumnName(c));
+                            newRepList = SortRows(newRepList, (t, c) => t.getColumnName(c))?.ToList() ?? newRepList;
                             if (paging == null)
                             {
                                 ItemsSource = newRepList;
