@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -16,6 +15,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.Logging;
 
@@ -103,13 +103,8 @@ namespace TalsaVex.Server
                     form[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
                 return form;
             }
-            foreach (var part in body.Split('&'))
-            {
-                if (part.Length == 0) continue;
-                int i = part.IndexOf('=');
-                string k = i < 0 ? part : part.Substring(0, i), v = i < 0 ? "" : part.Substring(i + 1);
-                form[WebUtility.UrlDecode(k)] = WebUtility.UrlDecode(v);
-            }
+            foreach (var p in QueryHelpers.ParseQuery(body))
+                form[p.Key] = p.Value.ToString();
             return form;
         }
     }
