@@ -484,6 +484,7 @@ namespace TalsaVex.ReportData
                 }
                 catch 
                 {
+                    adaErrorLoad = true;
                 }
 
             }
@@ -716,9 +717,10 @@ namespace TalsaVex.ReportData
                         }
                     }
                 }
+                listColActionInput.Clear();
                 foreach (var item in listAction)
                 {
-                    // Column rows are appended to listColActionInput. If several rows match
+                    // Column rows replace those of an earlier call. If several rows match
                     // AddTestDrive, the last one wins.
                     if (item.Type.Equals("DATACOLUMNACTION"))
                     {
