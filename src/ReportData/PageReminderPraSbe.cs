@@ -259,7 +259,7 @@ namespace TalsaVex.ReportData
                 }
                 catch
                 {
-
+                    adaErrorLoad = true;
                 }
 
                 // Module access rights are fetched once and then reused from StaticItems. hasAkses
