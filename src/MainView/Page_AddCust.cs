@@ -104,15 +104,17 @@ namespace TalsaVex.MainView
                                           }
                                     }
                                   done = false;
-                                  // This loop repeats until Upload returns true, with no retry
-                                  // limit or delay, so a lasting FTP failure keeps the loading
-                                  // dialog up indefinitely.
+                                  // This loop repeats until Upload returns true or the user
+                                  // declines another try; only an uploaded photo is registered.
                                   while( !done ) 
                                    {
                                      // The second path inserts "2" before the extension, so
                                      // "/x/a.jpg" becomes "/x/a2.jpg"; a file with any other
                                      // extension gets the same path twice.
                                      done = await  new FTPConnect().Upload( this.path_file, this.path_file.Replace( ".jpg", "2.jpg" ).Replace( ".png", "2.png" ), filename ) ;
+                                     if( !done && !await DisplayAlert( "Warning", "Gagal Upload Foto, Apakah anda ingin upload ulang?", "Ya", "Tidak" ) ) {
+                                       break;
+                                      }
                                     }
                                   Dictionary<string, string> parametersPhoto = new Dictionary<string, string>{ 
                                            { "params[0]", kodecust }, 
@@ -122,7 +124,9 @@ namespace TalsaVex.MainView
                                        };
                                    // The result of the photo registration is not checked, so the
                                    // success alert below appears even when this call fails.
+                                   if( done ) {
                                    var resultphoto = await WebService.PostApiLoad<Service.ResponseMain>( "CUSTADDPHOTO" , parametersPhoto, false );
+                                    }
                                  
                             }
                             

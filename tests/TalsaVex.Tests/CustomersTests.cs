@@ -131,6 +131,48 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void AddCustomerWhosePhotoCannotBeUploadedIsSavedWithoutIt()
+        {
+            if (Fork.Child()) return;
+            var photo = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");
+            File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            Environment.SetEnvironmentVariable("TALSAVEX_PHOTO", photo);
+            Environment.SetEnvironmentVariable("TALSAVEX_FTP", "ftp://user:pass@127.0.0.1:9/");
+            var phone = new Phone();
+            var home = phone.SignIn("sales");
+            phone.Do(() => home.ShowPage(2));
+            var page = phone.Shown<Page_AddCust>();
+            phone.Answer("Camera");
+            phone.Do(() => Touch.Tap(Find<Image>(page, i => i.GestureRecognizers.Count > 0)));
+            phone.Do(() =>
+            {
+                Find<Entry>(page, e => e.Placeholder == "Nama Pelanggan").Text = "Bayu";
+                Find<Entry>(page, e => e.Placeholder == "NoTelp").Text = "0857000111";
+            });
+            Search(phone, page, "Kota");
+            Pick(phone, "KAB. MALANG");
+            Search(phone, page, "Kecamatan");
+            Pick(phone, "SINGOSARI");
+            Search(phone, page, "Kelurahan");
+            Pick(phone, "ARDIMULYO");
+            Click(phone, page, "NEXT");
+            Search(phone, Question(phone, page, "Model yang diminati"), "Select Option");
+            Pick(phone, "RUSH");
+            phone.Do(() => Find<Entry>(Question(phone, page, "Pekerjaan"), e => true).Text = "Petani");
+            Click(phone, page, "NEXT");
+            Click(phone, page, "NEXT");
+            phone.Do(() => Find<Entry>(Question(phone, page, "Rencana beli (bulan)"), e => true).Text = "3");
+            Click(phone, page, "NEXT");
+            phone.Do(() => Find<Entry>(page, e => e.Placeholder == "Catatan Customer").Text = "Minta brosur");
+            // The upload fails; the user tries once more, then gives up.
+            phone.Answer("Yes", "Ya", "Tidak");
+            Click(phone, page, "SUBMIT");
+            Until(() => phone.Said("Success Add Customer!"), timeoutMs: 30000);
+            Assert.Equal(2, phone.DialogsShown.Count(d => d.Contains("Gagal Upload Foto")));
+            Assert.Equal("", phone.Scalar("SELECT Photo FROM MasterCustomer WHERE Nama = 'Bayu'"));
+        }
+
+        [Fact]
         public void AddCustomerRefusesEmptyFieldsAndReloadsQuestions()
         {
             if (Fork.Child()) return;
