@@ -1156,7 +1156,7 @@ namespace TalsaVex.Droid
 
         // Saves one page of quotes and records its size in jmlQuoteServer for the paging loop.
         // Returns true only when at least one quote was saved.
-        public async Task<bool> getQuoteFromServer(string LastTglENtry, int page = 1)
+        public async Task<bool> getQuoteFromServer(string LastTglENtry, int page = 1, int ulang = 1)
         {
             try
             {
@@ -1183,11 +1183,11 @@ namespace TalsaVex.Droid
                 {
                     Global.ShowLog("No Internet");
                 }
-                else
+                else if (ulang > 0)
                 {
-                    // Any reply other than success or "no internet" restarts from page 1,
-                    // recursively and with no retry limit.
-                    return await getQuoteFromServer(LastTglENtry, 1);
+                    // Any reply other than success or "no internet" asks for the same page again,
+                    // ulang more times.
+                    return await getQuoteFromServer(LastTglENtry, page, ulang - 1);
                 }
             }
             catch (Exception ex)

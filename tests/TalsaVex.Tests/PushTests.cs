@@ -180,6 +180,12 @@ namespace TalsaVex.Tests
             if (Fork.Child()) return;
             var phone = new Phone();
             phone.SignIn("sales");
+            // With the server away, the page is asked for twice and the quotes are told empty.
+            phone.Server.StopAsync().GetAwaiter().GetResult();
+            Deliver(phone, "torlevex#triggerapps#quote");
+            Until(() => Notifications.Shown.Any(n => n.Text == "Quote masih Kosong"), "the empty-quote notice");
+            lock (Log.Lines) Assert.Equal(2, Log.Lines.Count(l => l.Contains("Kode:MASTERQUOTENEW")));
+            Server.ServerHost.Start(phone.ServerUrl, phone.ServerDb);
             Deliver(phone, "torlevex#triggerapps#quote");
             Until(() => Launcher.Current is ActivityDisplayMessage);
             phone.Idle();
@@ -300,7 +306,7 @@ namespace TalsaVex.Tests
         static List<T> Local<T>(Phone phone, string sql) where T : new() => phone.Get(() => SQLiteDB.DBLite.Query<T>(sql));
 
         /// <summary>The phone as a signed-in staff member left it: their MasterStaff row stored.</summary>
-        static void StoreStaff(Phone phone, string user)
+        internal static void StoreStaff(Phone phone, string user)
         {
             var row = phone.Rows("SELECT * FROM MasterStaff WHERE UserName = @p0", user).Single();
             var staff = new MasterStaff();
