@@ -16,7 +16,7 @@ namespace TalsaVex.Utils
 {
 	public class MasterData
 	{
-		public async static Task<List<ModulAkses>> GetModulAkses()
+		public async static Task<List<ModulAkses>> GetModulAkses(int ulang = 1)
 		{
 			try
 			{
@@ -30,7 +30,8 @@ namespace TalsaVex.Utils
 				ModulAkses mdata = await WebService.PostApiLoad<ModulAkses>("MODULAKSES", null, false);
 
 				// WebService.pesan holds the status of the last call. It is compared
-				// case-insensitively, and "no internet" ends the attempt with an empty list.
+				// case-insensitively, and "no internet" ends the attempt with an empty list. Any other
+				// failure is asked again ulang more times, then ends the same way.
 				if (WebService.pesan.ToLower().Equals("success"))
 				{
 					Global.ShowLog("modul akses : " + mdata.result.Count.ToString());
@@ -43,9 +44,9 @@ namespace TalsaVex.Utils
 						return StaticItems.Items_ModulAkses;
 					}
 				}
-				else if (!WebService.pesan.ToLower().Equals("no internet"))
+				else if (ulang > 0 && !WebService.pesan.ToLower().Equals("no internet"))
 				{
-					List<ModulAkses> hasil = await GetModulAkses();
+					List<ModulAkses> hasil = await GetModulAkses(ulang - 1);
 					return hasil;
 				}
 			}
@@ -57,7 +58,7 @@ namespace TalsaVex.Utils
 			return new List<ModulAkses>();
 		}
 
-		public async static Task<List<ModulAkses>> GetMenuData(string jabatan)
+		public async static Task<List<ModulAkses>> GetMenuData(string jabatan, int ulang = 1)
 		{
 			try
 			{
@@ -89,10 +90,10 @@ namespace TalsaVex.Utils
 						return StaticItems.Items_Menu;
 					}
 				} 
-				else if(!WebService.pesan.ToLower().Equals("no internet")) 
+				else if(ulang > 0 && !WebService.pesan.ToLower().Equals("no internet")) 
 				{
 					// hit ulang Servicenya 
-					List<ModulAkses> hasil = await GetMenuData(jabatan);
+					List<ModulAkses> hasil = await GetMenuData(jabatan, ulang - 1);
 					return hasil;
 				}
 			}

@@ -32,6 +32,21 @@ namespace TalsaVex.Tests
         }
 
         [Fact]
+        public void StartWithTheServerAwayAsksTwiceThenShowsHomeWithLogoutOnly()
+        {
+            if (Fork.Child()) return;
+            var phone = new Phone(start: false);
+            PushTests.StoreStaff(phone, "sales");
+            phone.Server.StopAsync().GetAwaiter().GetResult();
+            phone.Answer("Tidak");
+            phone.Launch();
+            var home = phone.Shown<PageUtama>();
+            Until(() => Menu(phone, home).Count == 1, "the menu's end");
+            Assert.Equal("Logout", Menu(phone, home).Single().Title);
+            lock (Log.Lines) Assert.Equal(new[] { 2, 2 }, new[] { "PAGEMENU", "MODULAKSES" }.Select(k => Log.Lines.Count(l => l.Contains("Kode:" + k))));
+        }
+
+        [Fact]
         public void SignInStoresStaffAndShowsHome()
         {
             if (Fork.Child()) return;
