@@ -1110,7 +1110,7 @@ namespace TalsaVex
 						foreach (var result in model.result) { versiApps = result; break; }
 						try
 						{
-							if (Convert.ToDouble(Global.getVersiApps()) < Convert.ToDouble(versiApps.Kode.Trim()) && versiApps!=null)
+							if (new Version(Global.getVersiApps()) < new Version(versiApps.Kode.Trim()) && versiApps!=null)
 							{
 								var update =await Application.Current.MainPage.DisplayAlert("Update APPS", "V" + versiApps.Kode + " sudah rilis, Apakah anda ingin update Apps ini?", "Yes", "No");
 								if (update)

@@ -373,11 +373,11 @@ namespace MelsaFen
                                     }
                                     try
                                     {
-                                        // Versions are compared as numbers. For example, installed
-                                        // "2.3" against server "2.4" gives 2.3 < 2.4, so the
+                                        // Versions are compared part by part. For example, installed
+                                        // "2.9" against server "2.10" gives 9 < 10, so the
                                         // prompt is shown. A value that does not parse throws, is
                                         // swallowed, and no prompt appears.
-                                        if (Convert.ToDouble(Global.getVersiApps()) < Convert.ToDouble(versiApps.Kode.Trim()))
+                                        if (new Version(Global.getVersiApps()) < new Version(versiApps.Kode.Trim()))
                                         {
                                             Device.BeginInvokeOnMainThread(async () =>
                                             {
